@@ -1,0 +1,10 @@
+using UnityEngine;
+using PathologicalGames;
+
+/// <summary>
+/// Bakery building.
+/// </summary>
+public class Bakery : Building
+{
+
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using BehaviorDesigner.Runtime;
+
+namespace BehaviorDesigner.Runtime.Tasks
+{
+    [TaskIcon("ExternalBehaviorTreeIcon.png")]
+    [TaskCategory("HoW")]
+    public class MoveToPositionBehaviorTreeReference : BehaviorTreeReference
+    {
+    }
+}

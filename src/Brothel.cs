@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Brothel building.
+/// </summary>
+public class Brothel : Building {
+}

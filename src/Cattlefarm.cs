@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Animal farm for cattle.
+/// </summary>
+public class Cattlefarm : AnimalFarm {
+
+}

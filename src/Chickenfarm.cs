@@ -1,0 +1,11 @@
+using UnityEngine;
+using PathologicalGames;
+
+
+/// <summary>
+/// Animal farm for chickens.
+/// </summary>
+public class Chickenfarm : AnimalFarm
+{
+
+}

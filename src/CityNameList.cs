@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Asset holding the pool of town names.
+/// </summary>
+[Serializable]
+public class CityNameList : ScriptableObject
+{
+	public CityName[] cityNames;
+}

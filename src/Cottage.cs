@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Cottage building.
+/// </summary>
+public class Cottage : Building {
+
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+// This is used internally by ES2 to manage Decoration objects. *DO NOT DELETE*
+// You can edit the Write and Read methods (e.g. to backup/restore more Decoration properties) but it's recommended to always make a call to the base ones first.
+public class ES2UserType_Decoration : ES2UserType_Building
+{
+    public ES2UserType_Decoration() : base() { }
+
+    public override void Write(object obj, ES2Writer writer)
+    {
+		base.Write( obj, writer);
+    }	
+	
+    public override void Read(ES2Reader reader, object data)
+    {
+		base.Read(reader, data);
+    }
+	
+    /// <summary>
+    /// Creates or fetches a Decoration and fills it through the Building reader; nothing
+    /// Decoration-specific is stored, so the layout equals Building's.
+    /// </summary>
+    public override object Read(ES2Reader reader)
+    {
+		Decoration instance = ES2Type.GetOrCreate<Decoration>();
+		Read(reader, instance);
+        return instance;
+    }
+}

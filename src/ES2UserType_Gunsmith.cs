@@ -1,0 +1,29 @@
+using UnityEngine;
+
+// This is used internally by ES2 to manage Gunsmith objects. *DO NOT DELETE*
+// You can edit the Write and Read methods (e.g. to backup/restore more Gunsmith properties) but it's recommended to always make a call to the base ones first.
+public class ES2UserType_Gunsmith : ES2UserType_Building
+{
+    public ES2UserType_Gunsmith() : base() { }
+
+    public override void Write(object obj, ES2Writer writer)
+    {
+		base.Write( obj, writer);
+    }	
+	
+    public override void Read(ES2Reader reader, object data)
+    {
+		base.Read(reader, data);
+    }
+	
+    /// <summary>
+    /// Creates or fetches a Gunsmith and fills it through the Building reader; nothing
+    /// Gunsmith-specific is stored, so the layout equals Building's.
+    /// </summary>
+    public override object Read(ES2Reader reader)
+    {
+		Gunsmith instance = ES2Type.GetOrCreate<Gunsmith>();
+		Read(reader, instance);
+        return instance;
+    }
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+// This is used internally by ES2 to manage Pigfarm objects. *DO NOT DELETE*
+// You can edit the Write and Read methods (e.g. to backup/restore more Pigfarm properties) but it's recommended to always make a call to the base ones first.
+public class ES2UserType_Pigfarm : ES2UserType_AnimalFarm
+{
+    public ES2UserType_Pigfarm() : base() { }
+
+    public override void Write(object obj, ES2Writer writer)
+    {
+		base.Write( obj, writer);
+    }	
+	
+    public override void Read(ES2Reader reader, object data)
+    {
+		base.Read(reader, data);
+    }
+	
+    /// <summary>
+    /// Creates or fetches a Pigfarm and fills it via the AnimalFarm reader; no extra fields, so its
+    /// layout equals AnimalFarm's.
+    /// </summary>
+    public override object Read(ES2Reader reader)
+    {
+		Pigfarm instance = ES2Type.GetOrCreate<Pigfarm>();
+		Read(reader, instance);
+        return instance;
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+
+/// <summary>
+/// Stonemason saves only the common building data; added fields must be written and read in
+/// matching order.
+/// </summary>
+public class ES2UserType_Stonemason : ES2UserType_Building
+{
+	public ES2UserType_Stonemason() {}
+	public override void Write(System.Object obj, ES2Writer writer)
+	{
+		base.Write (obj, writer);
+	}
+
+	public override void Read(ES2Reader reader, System.Object data)
+	{
+		base.Read (reader, data);
+	}
+
+	public override System.Object Read(ES2Reader reader)
+	{
+		Stonemason instance = ES2Type.GetOrCreate<Stonemason>();
+		Read(reader, instance);
+		return instance;
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Unity property attribute for marking enum fields as flag fields.
+/// </summary>
+public class EnumFlagsFieldAttribute : PropertyAttribute {
+
+}

@@ -1,0 +1,22 @@
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks;
+
+[TaskCategory("HoW")]
+[TaskDescription("Set the gametree used")]
+public class GameTreeSetTaken : BasicActionTask {
+	public SharedObject treeObject;
+	public SharedBool value;
+
+	GameTree tree;
+
+	public override void OnStart () {
+		tree = (GameTree)treeObject.Value;
+	}
+	
+	public override TaskStatus TaskUpdate () {
+		
+		tree.taken = value.Value;
+
+		return TaskStatus.Success;
+	}
+}

@@ -1,0 +1,49 @@
+using Pathfinding;
+using UnityEngine;
+
+/// <summary>
+/// Ghost hunterhut.
+/// </summary>
+public class GhostHunterhut : GhostBuilding
+{
+	/// <summary>
+	/// Determines whether this instance can build.
+	/// </summary>
+	/// <returns><c>true</c> if this instance can build; otherwise, <c>false</c>.</returns>
+	protected override bool CanBuild()
+	{
+		// Placement uses only the shared rules of the base preview.
+		return base.CanBuild();
+	}
+
+	/// <summary>
+	/// Determines whether this instance can start build.
+	/// </summary>
+	/// <returns><c>true</c> if this instance can start build; otherwise, <c>false</c>.</returns>
+	protected virtual bool CanStart_Build()
+	{
+		if (!CanBuild())
+		{
+			return false;
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// Update this instance.
+	/// </summary>
+	protected override void Update()
+	{
+		// The tint is chosen after base.Update so it matches this frame's placement state.
+		base.Update();
+
+        if (CanBuild())
+        {
+            ToGrantColors();
+        }
+        else
+        {
+            ToDenyColors();
+        }
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Ground object with no behaviour of its own.
+/// </summary>
+public class GroundPlanks : GroundObject
+{
+
+}

@@ -1,0 +1,12 @@
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks;
+using UnityEngine;
+
+/// <summary>
+/// Tree reference node that runs the external before-move animation tree.
+/// </summary>
+[TaskIcon("ExternalBehaviorTreeIcon.png")]
+[TaskCategory("HoW")]
+public class HumanAnimationBeforeMove : BehaviorTreeReference
+{
+}

@@ -1,0 +1,29 @@
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks;
+using UnityEngine;
+using GameUtils;
+
+/// <summary>
+/// Random point within the job area patrol radius; Vector3.zero signals failure.
+/// </summary>
+[TaskCategory("HoW")]
+[TaskDescription("Find random position in job area patrol radius.")]
+public class HumanFindRandomPositionInJobArea:BasicActionTask {
+	public SharedObject humanObject;
+	public SharedInt tries;
+	public SharedVector3 positionFound;
+	private Human human;
+	
+	public override void OnStart(){
+		human = (Human)humanObject.Value;
+	}
+
+	public override TaskStatus TaskUpdate(){
+		Vector3 position = human.FindRandomPositionInJobAreaRadius (tries.Value);
+		if (position == Vector3.zero) {
+			return TaskStatus.Failed;
+		}
+		positionFound.Value = position;
+		return TaskStatus.Success;
+	}
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks;
+
+[TaskCategory("HoW")]
+[TaskDescription("Set escorted to cell of human")]
+public class HumanSetEscortedToCell : BasicActionTask
+{
+    public SharedObject humanObject;
+    public SharedBool value;
+
+    private Human human;
+
+    // Use this for initialization
+    public override void OnStart()
+    {
+        human = (Human)humanObject.Value;
+    }
+
+    // Update is called once per frame
+    public override TaskStatus TaskUpdate()
+    {
+        human.escortedToCell = value.Value;
+
+        return TaskStatus.Success;
+    }
+}

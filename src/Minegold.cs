@@ -1,0 +1,23 @@
+using UnityEngine;
+
+/// <summary>
+/// Gold mine; a worker only counts while carrying GoldOre.
+/// </summary>
+public class Minegold : MineBuilding
+{
+    protected override bool WorkerCarryOre()
+    {
+        foreach (HumanJob job in jobs)
+        {
+            if (job.Employee == null)
+            {
+                continue;
+            }
+            if (job.Employee.HasCarryResource && job.Employee.carryResource.ResourceType.entityType == EntityType.GoldOre)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour of its own beyond Building.
+/// </summary>
+public class Workertent : Building
+{
+
+}
