@@ -11,16 +11,6 @@ using Holoville.HOTween.Core;
 using AdvancedInspector;
 using Pathfinding;
 
-public enum GameSpeed 
-{
-	Play, Fast1, Fast2, Fast3
-
-}
-public enum HumanDiseaseType 
-{
-	Gonorrhea, Aids, Alcohol
-}
-
 [AdvancedInspector.AdvancedInspector, ExecuteInEditMode]
 public class GameManager : BaseClass
 {

@@ -40,7 +40,7 @@ public class OrderSlot : MonoBehaviour {
         timeLeftLabel.text = GetFormatedTimeString(contract.GetTimeLeft());
 
         //set good icon and tooltip
-        if (contract.type == ContractType.Good)
+        if (contract.type == ContractType.Item)
         {
             goodIcon.spriteName = contract.resType.SpriteIcon;
             goodTooltip.topic = contract.resType.TranslatedName;
