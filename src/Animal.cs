@@ -6,7 +6,6 @@ using System.Linq;
 
 using GameUtils;
 using GameUtils.ObjectPool;
-using GameUtils.NewVoronoi;
 
 using Pathfinding;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using DarkTonic.MasterAudio;
 using GameUtils.ObjectPool;
-using ew;
 
 #pragma warning disable 0618
 public class Building : GameEntity

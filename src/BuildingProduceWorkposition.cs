@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
+using TooltipAttribute = BehaviorDesigner.Runtime.Tasks.TooltipAttribute;
 
 /// <summary>
 /// For each chosen 1-based position with startLoadStep &lt;= loadStep != endLoadStep, this adds

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
+using TooltipAttribute = BehaviorDesigner.Runtime.Tasks.TooltipAttribute;
 
 /// <summary>
 /// Sets or adds loadStep for one 1-based position or for all positions, then optionally updates the

@@ -1,5 +1,4 @@
 using AdvancedInspector;
-using Assets.Scripts.Scripts.DataClasses.Building;
 using BehaviorDesigner.Runtime;
 using System;
 using UnityEngine;

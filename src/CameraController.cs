@@ -5,7 +5,6 @@ using System.Linq;
 using GameUtils;
 using BehaviorDesigner.Runtime;
 using MadGoat_SSAA;
-using UnityEngine.Rendering;
 
 /// <summary>
 /// Moves the pivot in target over the terrain and keeps this camera at a fixed local offset from

@@ -1,4 +1,3 @@
-using Behave.Runtime;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using Pathfinding;

@@ -1,5 +1,4 @@
 using PathologicalGames;
-using Behave.Runtime;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using Pathfinding;

@@ -354,7 +354,7 @@ public class Creature : GameEntity {
 	}
 
 	public virtual void ResetBehaviorTreePrio() {
-		behaviorTree.SetPriority(BehaviorDesigner.Runtime.TickPriority.High);
+		behaviorTree.SetPriority(TickPriority.High);
 	}
 
 	public virtual void Attack(GameEntity target, bool doubleClick = false) {
@@ -563,7 +563,7 @@ public class Creature : GameEntity {
 		// Move
 		if (action == PlayerAction.Move) {
 			// Stop current bt activity
-			behaviorTree.SetPriority(BehaviorDesigner.Runtime.TickPriority.High);
+			behaviorTree.SetPriority(TickPriority.High);
 			// index picks this creature's entry in InputController.SelectedPositions and must be
 			// within that list.
 			MoveTo(InputController.SelectedPositions[index], doubleClick);

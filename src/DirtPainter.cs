@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using I2.Loc;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 /// <summary>
 /// Paints footpath wear into a render texture that drives the terrain's alpha map and keeps a
 /// CPU-side copy so wear can be sampled by position. One instance is expected, reached through

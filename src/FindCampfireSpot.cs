@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Behave.Runtime;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using GameUtils;

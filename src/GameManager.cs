@@ -1,13 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UnityEngine.UI;
 using System;
 using GameUtils;
-using GameUtils.Json;
 using I2.Loc;
-using WorldEventProcessing;
-using Holoville.HOTween;
-using Holoville.HOTween.Core;
 using AdvancedInspector;
 using Pathfinding;
 

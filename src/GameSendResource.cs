@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Mud;
 
 /// <summary>
 /// Keeps one storage slot of a building at SendAmount units by queuing one-unit carrying jobs into

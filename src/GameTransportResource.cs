@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Mud;
 
 /// <summary>
 /// Same incoming-job helpers as GameSendResource for one storage slot, plus an unload flag and its

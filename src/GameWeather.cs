@@ -8,7 +8,6 @@ using DarkTonic.MasterAudio;
 using AdvancedInspector;
 using GameUtils;
 using System.Threading;
-using TacticalSwing;
 
 
 [AdvancedInspector(generateDescriptor = false, useBinder = false)]

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
-using SharedVariables;
 
 [TaskCategory("HoW")]
 [TaskDescription("Set the next station id")]

@@ -1,6 +1,5 @@
 using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
-using MEC;
 
 /// <summary>
 /// Reads the spawn position of a cell object held as a plain system object.

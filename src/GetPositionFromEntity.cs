@@ -1,6 +1,5 @@
 using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
-using MEC;
 
 /// <summary>
 /// Writes the entity position pushed along its forward axis by forwardOffset.

@@ -1,6 +1,5 @@
 using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
-using MEC;
 
 /// <summary>
 /// Reads the entity's CachedTransform rotation and fails when no entity was captured in OnStart.

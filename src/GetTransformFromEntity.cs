@@ -1,6 +1,5 @@
 using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
-using MEC;
 
 /// <summary>
 /// Exposes the entity's CachedTransform as a shared transform.

@@ -165,7 +165,7 @@ public class GhostBuilding : GhostEntity
 
 		// Asked every time, even when buildOnlyIfSnapped is false, so snapping can stay up to date
 		// as the ghost moves.
-		GameEntity snappedEntity = WorldEventHandler.EntitySnaped();
+		GameEntity snappedEntity = WorldEventHandler.EntitySnaped.Get();
 
 		if (buildOnlyIfSnapped)
 		{
@@ -526,7 +526,7 @@ public class GhostBuilding : GhostEntity
 			groundQuality = CalculateGroundQuality();
 		}
 
-		if (!WorldEventHandler.InputCursorOverUI())
+		if (!WorldEventHandler.InputCursorOverUI.Get())
 		{
 			CheckTooltip();
 		}

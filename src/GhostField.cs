@@ -1,6 +1,5 @@
 using UnityEngine;
 using Pathfinding;
-using Pathfinding.Serialization.JsonFx;
 using System.Collections.Generic;
 using System.Linq;
 using System;

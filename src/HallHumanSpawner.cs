@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using PathologicalGames;
-using SyleRex.Things.locations.buildings;
-using SyleRex;
 
 
 [TaskCategory("HoW")]

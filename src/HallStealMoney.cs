@@ -1,8 +1,6 @@
 using UnityEngine;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
-using SyleRex.Things.locations.buildings;
-using SyleRex;
 
 [TaskCategory("HoW")]
 [TaskDescription("Steal money from hall")]

@@ -2,8 +2,6 @@ using UnityEngine;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using PathologicalGames;
-using SyleRex.Things.locations.buildings;
-using SyleRex;
 
 
 [TaskCategory("HoW")]

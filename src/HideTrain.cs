@@ -1,7 +1,6 @@
 using UnityEngine;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
-using SharedVariables;
 
 /// <summary>
 /// Hides or shows the whole train, depending on hide.

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using BehaviorDesigner.Runtime.Tasks;
+using TooltipAttribute = BehaviorDesigner.Runtime.Tasks.TooltipAttribute;
 using BehaviorDesigner.Runtime;
 
 /// <summary>

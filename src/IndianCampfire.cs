@@ -1,4 +1,3 @@
-using Behave.Runtime;
 using PathologicalGames;
 using GameUtils;
 using GameUtils.ObjectPool;

@@ -3,6 +3,7 @@ using UnityEngine;
 using PathologicalGames;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
+using TooltipAttribute = BehaviorDesigner.Runtime.Tasks.TooltipAttribute;
 
 [TaskCategory("HoW")]
 [TaskDescription("Find Transport task for the laborer")]

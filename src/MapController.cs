@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using GameUtils;
 using PathologicalGames;
 using System;
-using Logic;
 using Vectrosity;
 
 public class MapController : MonoBehaviour

@@ -1,7 +1,6 @@
 using UnityEngine;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
-using SharedVariables;
 
 [TaskDescription("Seek the target of the train position.")]
 [TaskCategory("HoW")]

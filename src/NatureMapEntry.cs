@@ -1,5 +1,4 @@
 using System;
-using Nature;
 using UnityEngine;
 
 [Serializable]

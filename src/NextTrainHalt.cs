@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
-using SyleRex.Things.locations.buildings;
-using SyleRex;
 
 
 

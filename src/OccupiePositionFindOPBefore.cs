@@ -1,8 +1,6 @@
 using UnityEngine;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
-using SyleRex;
-using SyleRex.Things.locations.buildings;
 
 [TaskCategory("HoW")]
 [TaskDescription("Find occupie position before occupiePosition")] 

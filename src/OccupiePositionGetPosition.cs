@@ -1,7 +1,6 @@
 using UnityEngine;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
-using SyleRex;
 
 [TaskCategory("HoW")]
 [TaskDescription("Get position from occupie position")]

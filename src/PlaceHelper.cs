@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DarkTonic.MasterAudio;
-using cakeslice;
 
 using ProCore;
 using GameUtils;

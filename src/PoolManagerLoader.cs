@@ -6,6 +6,7 @@ using I2.Loc;
 using PathologicalGames;
 using UnityEngine;
 using Random = UnityEngine.Random;
+using Debug = UnityEngine.Debug;
 
 
 [Serializable]

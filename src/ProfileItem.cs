@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using PathologicalGames;
 using I2.Loc;
 using GameUtils;
-using DebugEx;
 using Vectrosity;
 
 /// <summary>

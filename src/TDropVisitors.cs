@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
-using SharedVariables;
 
 /// <summary>
 /// Spawns laborers, builders and job-matched visitors around the building's drop point, according

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using ZenFulcrum.Track;
 using UnityEngine;
-using UnityEngine.Networking;
-using UnityEngine.UI;
 
 /// <summary>
 /// Lays track pieces one after another from a random start on a terrain edge, turning at random,

@@ -1,7 +1,6 @@
 using GameUtils.ObjectPool;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Networking;
 
 public class TransportRoute
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 public class UniqueID : MonoBehaviour {
     private static List<UniqueID> uniqueIDList = new List<UniqueID>();

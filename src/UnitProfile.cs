@@ -1,4 +1,3 @@
-using HedgehogTeam.EasyTouch;
 using I2.Loc;
 using PathologicalGames;
 using System;

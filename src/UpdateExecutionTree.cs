@@ -1,7 +1,6 @@
 using UnityEngine;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
-using SharedVariables;
 
 /// <summary>
 /// Pushes variable values and, optionally, a tick priority into a running ExecuteTree whose id

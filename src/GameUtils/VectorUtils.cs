@@ -18,7 +18,7 @@ public static class VectorUtils {
 		return v;
 	}
 
-	public static void Round(Transform transform){
+	public static void Round(this Transform transform){
 		transform.localPosition = Round(transform.localPosition);
 	}
 

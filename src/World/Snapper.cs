@@ -1,4 +1,3 @@
-using cakeslice;
 using UnityEngine;
 
 namespace World{

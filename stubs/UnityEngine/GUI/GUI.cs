@@ -1,0 +1,79 @@
+// Stand-in for the Unity engine (UnityEngine): the immediate-mode GUI (GUI, GUILayout, GUIStyle, Event); nothing is drawn and nothing is clicked.
+namespace UnityEngine
+{
+	public enum FontStyle
+	{
+		Bold = 1
+	}
+
+	public class GUIStyleState
+	{
+		public Color textColor;
+	}
+
+	public class GUIStyle
+	{
+		GUIStyleState m_Normal = new GUIStyleState();
+
+		public GUIStyleState normal
+		{
+			get { return m_Normal; }
+			set { m_Normal = value; }
+		}
+	}
+
+	public sealed class GUILayoutOption
+	{
+	}
+
+	// No input device: the current event is never a key or mouse event.
+	public sealed class Event
+	{
+		static readonly Event s_Current = new Event();
+
+		public static Event current
+		{
+			get { return s_Current; }
+		}
+
+		public bool isKey
+		{
+			get { return false; }
+		}
+
+		public KeyCode keyCode
+		{
+			get { return KeyCode.None; }
+		}
+	}
+
+	public static class GUI
+	{
+		public static void Label(Rect position, string text)
+		{
+		}
+
+		public static bool Button(Rect position, string text)
+		{
+			return false;
+		}
+
+		public static string TextField(Rect position, string text, int maxLength)
+		{
+			return text;
+		}
+	}
+
+	public static class GUILayout
+	{
+		public static bool Button(string text, params GUILayoutOption[] options)
+		{
+			return false;
+		}
+
+		public static string TextArea(string text, params GUILayoutOption[] options)
+		{
+			return text;
+		}
+	}
+}
