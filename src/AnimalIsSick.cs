@@ -22,6 +22,6 @@ public class AnimalIsSick : BasicConditionalTask
     public override TaskStatus TaskUpdate()
     {
         // Any disease other than None counts as sick.
-        return animal.disease != HumanDiseases.None ? TaskStatus.Success : TaskStatus.Failure;
+        return animal.disease != HumanDiseaseType.None ? TaskStatus.Success : TaskStatus.Failure;
     }
 }

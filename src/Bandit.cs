@@ -1,4 +1,5 @@
 using UnityEngine;
+using GameUtils;
 using PathologicalGames;
 using AdvancedInspector;
 using BehaviorDesigner.Runtime;
@@ -194,7 +195,7 @@ public class Bandit : PartyMember {
 				else
 				if(occupiePosition.onPoint && status == HumanStatus.Idle)
 				{
-					status = occupiePosition.type == OccupiedType.Gathering ? HumanStatus.Cheering : HumanStatus.Chilling;
+					status = occupiePosition.type == OccupiedType.Gathering ? HumanStatus.Gathering : HumanStatus.Chilling;
 				}
 				else
 				if(!occupiePosition.onPoint && status != HumanStatus.Moving)
@@ -231,7 +232,7 @@ public class Bandit : PartyMember {
 				}
 				// Creatures are shot with rifle or pistol; buildings get a molotov instead.
 				UnsetJobItem(JobItem.Molotov);
-				SetJobItem(HasRifle ? JobItem.Rifle : JobItem.Pistol);
+				SetJobItem(HasRifle ? JobItem.Rifle : JobItem.Colt);
 			}
 			else
 			if(attackTarget is Building)

@@ -8,8 +8,8 @@ using UnityEngine;
 public class BaseClass : MonoBehaviour
 {
     protected Transform m_Transform;
-    protected GameObject m_GameObject;
-    protected WorldEventHandler m_WorldEventHandler;
+    private GameObject m_CachedGameObject;
+    private WorldEventHandler m_WorldEventHandler;
 
     /// <summary>
     /// The transform that others move and measure; subclasses may answer with another part of
@@ -46,11 +46,11 @@ public class BaseClass : MonoBehaviour
     {
         get
         {
-            if (m_GameObject == null)
+            if (m_CachedGameObject == null)
             {
-                m_GameObject = gameObject;
+                m_CachedGameObject = gameObject;
             }
-            return m_GameObject;
+            return m_CachedGameObject;
         }
     }
 

@@ -794,7 +794,7 @@ public class Building : GameEntity
 
         for (int i = 0; i < slotPositions.Length; i++)
         {
-            if (slotPositions[i].slotType == SlotType.None || slotPositions[i].slotType == SlotType.ForBuildUp)
+            if (slotPositions[i].slotType == 0 || slotPositions[i].slotType == SlotType.ForBuildUp)
             {
                 buildStorageSlots++;
             }
@@ -2313,7 +2313,7 @@ public class Building : GameEntity
     }
     #endregion Public Methods
 
-    public virtual Vector3 GetBuildingPosition(BuildingPositionAnkor position, Human human, GameResource resource)
+    public virtual Vector3 GetBuildingPosition(BuildingPositionAnkor position, Human human, GameResource resource = null)
     {
         if (resource == null || resource.Amount == 0 || resource.ResourceType == null)
         {
@@ -2745,7 +2745,7 @@ public class Building : GameEntity
                 }
             }
         }
-        else if (position == BuildingPositionAnkor.Waiting)
+        else if (position == BuildingPositionAnkor.WaitingArea)
         {
             Vector3 waitingPosition = human.CachedTransform.position;
 
@@ -3159,7 +3159,7 @@ public class Building : GameEntity
                 // Picks the first free generic slot position whose slot type is None or overlaps
                 // the requested type. If none qualifies, the loop runs to the end and idx equals
                 // slotPositions.Length, which SetupResourceItems treats as "no visual".
-                if ((slotPositions[i].slotType == SlotType.None || GameManager.ContainsAny(sl.slotType, slotPositions[i].slotType)) && (i <= slotPositions.Length - 1 && !StorageIndexInUse(idx)))
+                if ((slotPositions[i].slotType == 0 || GameManager.ContainsAny(sl.slotType, slotPositions[i].slotType)) && (i <= slotPositions.Length - 1 && !StorageIndexInUse(idx)))
                 {
                     break;
                 }
@@ -3485,11 +3485,11 @@ public class Building : GameEntity
             GameObject stGo = null;
             if (Unfinished)
             {
-                stGo = (pos.stackTypeUnfinished == StorageSlotStackType.Storage) ? ((ResourceTemplate)slot.ResourceType.Template).combinedStorageStackPrefab : ((ResourceTemplate)slot.ResourceType.Template).combinedWorkStackPrefab;
+                stGo = (pos.stackTypeUnfinished == SlotPositionStackType.StorageStack) ? ((ResourceTemplate)slot.ResourceType.Template).combinedStorageStackPrefab : ((ResourceTemplate)slot.ResourceType.Template).combinedWorkStackPrefab;
             }
             else
             {
-                stGo = (pos.stackTypeFinished == StorageSlotStackType.Storage) ? ((ResourceTemplate)slot.ResourceType.Template).combinedStorageStackPrefab : ((ResourceTemplate)slot.ResourceType.Template).combinedWorkStackPrefab;
+                stGo = (pos.stackTypeFinished == SlotPositionStackType.StorageStack) ? ((ResourceTemplate)slot.ResourceType.Template).combinedStorageStackPrefab : ((ResourceTemplate)slot.ResourceType.Template).combinedWorkStackPrefab;
             }
 
             slot.stackBaker = PoolManager.Pools["ResourceStacks"].Spawn(stGo).GetComponent<ResourceStackBaker>();
@@ -3574,7 +3574,7 @@ public class Building : GameEntity
                 GameTransport transport = transports[i];
 
                 // don't calc already carried off transports
-                if (transport.Occupied && transport.OccupiedBy != null && ((Human)transport.OccupiedBy).IsCarryGoods(null))
+                if (transport.Occupied && transport.OccupiedBy != null && ((Human)transport.OccupiedBy).IsCarryGoods())
                 {
                     continue;
                 }

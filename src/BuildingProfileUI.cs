@@ -1282,7 +1282,7 @@ public class BuildingProfileUI : MonoBehaviour
 
                 for (int i = 0; i < productionItemsBottom.Count; i++)
                 {
-                    if (productionItemsBottom[i].resource.entityType != EntityType.Null)
+                    if (productionItemsBottom[i].resource.entityType != EntityType.None)
                     {
                         // Ingredients are read from crafting slots only, so goods held for
                         // consumption are not counted as input.
@@ -1299,7 +1299,7 @@ public class BuildingProfileUI : MonoBehaviour
 
                 for (int i = 0; i < productionItemsTop.Count; i++)
                 {
-                    if (productionItemsTop[i].resource.entityType != EntityType.Null)
+                    if (productionItemsTop[i].resource.entityType != EntityType.None)
                     {
                         // The top row counts the stored amount across every slot type covered by
                         // the highest-bit mask, while the ingredient row below counts only
@@ -1614,12 +1614,12 @@ public class BuildingProfileUI : MonoBehaviour
             // Must run after both top items exist, because it reads productionItemsTop[0] and [1].
             UpdateProductionResults(currentBuilding.productionIdx);
 
-            if (currentBuilding.BuildingType.productionResults[0].productionResources[0].entityType != EntityType.Null)
+            if (currentBuilding.BuildingType.productionResults[0].productionResources[0].entityType != EntityType.None)
             {
                 isAmountGreaterThanZero = true;
             }
 
-            if (currentBuilding.BuildingType.productionResults[1].productionResources[0].entityType != EntityType.Null)
+            if (currentBuilding.BuildingType.productionResults[1].productionResources[0].entityType != EntityType.None)
             {
                 isAmountGreaterThanZero = true;
             }
@@ -1640,7 +1640,7 @@ public class BuildingProfileUI : MonoBehaviour
                 productionResourceItem.productionIdx = 0;
                 productionItemsTop.Add(productionResourceItem);
 
-                if (currentBuilding.BuildingType.productionResults[currentBuilding.productionIdx].productionResources[i].entityType != EntityType.Null)
+                if (currentBuilding.BuildingType.productionResults[currentBuilding.productionIdx].productionResources[i].entityType != EntityType.None)
                 {
                     isAmountGreaterThanZero = true;
                 }
@@ -1699,7 +1699,7 @@ public class BuildingProfileUI : MonoBehaviour
             productionResourceItem.productionIdx = -1;
             productionItemsBottom.Add(productionResourceItem);
 
-            if (currentBuilding.BuildingType.productionIngredients[currentBuilding.productionIdx].productionResources[i].entityType != EntityType.Null)
+            if (currentBuilding.BuildingType.productionIngredients[currentBuilding.productionIdx].productionResources[i].entityType != EntityType.None)
             {
                 isAmountGreaterThanZero = true;
             }

@@ -167,6 +167,11 @@ public class BuildingType : GameEntityType
         get { return ScriptLocalization.Get(titleLocFile.ToString()); }
     }
 
+    public new BuildingTemplate Template
+    {
+        get { return base.Template as BuildingTemplate; }
+    }
+
     public string SpriteIcon
     {
         // Returns an empty string when no icon is assigned, but the other sprite getters expect

@@ -10,7 +10,7 @@ using UnityEngine;
 public class ClusterCell2 {
 	public Bounds b;
 
-	public HashSet<CellObject2> cellObjects = new HashSet<CellObject2>();
+	public List<CellObject2> cellObjects = new List<CellObject2>();
 	public Dictionary<Biome, ClusterCellBiom2> cellBioms = new Dictionary<Biome, ClusterCellBiom2>();
 
 	public ClusterCell2[] neighbors;

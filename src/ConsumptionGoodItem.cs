@@ -24,7 +24,7 @@ public class ConsumptionGoodItem : MonoBehaviour
         resSprite.spriteName = res.resource.ResourceType.SpriteIcon;
         resSprite.MakePixelPerfect();
         // Non-food starts at 0 of the needed amount. SetValue later updates the 0.
-        if (res.resource.ResourceType.entityType != ResourceTypes.Food)
+        if (!GameResources.IsFood(res.resource.ResourceType))
         {
             resIsLable.text = "0";
             resNeedLabel.text = res.resource.Amount.ToString();

@@ -120,7 +120,7 @@ public class CreatureSeek : BehaviorDesigner.Runtime.Tasks.Movement.AstarPathfin
 
 				// Sickness wins over injury; riding, escorted or cart-bound humans keep their
 				// normal gaits.
-				if (human.disease != HumanDisease.Healthy && !human.isOnHorse && !human.escortedToCell && !human.IsConnectedToCart()){
+				if (human.disease != HumanDiseaseType.None && !human.isOnHorse && !human.escortedToCell && !human.IsConnectedToCart()){
 					creature.CachedAnimator.SetBool("sick_walk", true);
 					creature.CachedAnimator.SetBool("injured_walk", false);
 					creature.CachedAnimator.SetBool("scared", false);

@@ -24,7 +24,7 @@ public class DiplomacyCard : MonoBehaviour
 		moodScrollbar.value = party.Mood;
 		moneyTooltip.topic = string.Format ( ScriptLocalization.Get ( "menu/diplomacy/pay_tribute" ) , 1000 );
 		messageLabel.gameObject.SetActive ( false );
-		if ( party.type == GameParty.Type.Area )
+		if ( party.type == GamePartyType.Gang )
 		{
 			tradeGO.SetActive ( false );
 	

@@ -12,7 +12,7 @@ public class Doctor : Building {
 	{
 		if( !Unfinished && !IsFull )
 		{
-			if( human.Injured || human.disease != DiseaseType.None )
+			if( human.Injured || human.disease != HumanDiseaseType.None )
 				return true;
 			
 			human.actionToDo = PlayerAction.None;

@@ -17,9 +17,9 @@ public class ES2UserType_Contract : ES2Type
 		writer.Write<ContractComplexity>(contract.complexity);
 		writer.Write<int>(contract.forCityId);
 		writer.Write<int>(contract.companyIdx);
-		// A missing resource type is stored as NotSpecified. Read turns NotSpecified back into
+		// A missing resource type is stored as None. Read turns None back into
 		// null.
-		writer.Write<EntityType>((!(contract.resType == null)) ? contract.resType.entityType : EntityType.NotSpecified);
+		writer.Write<EntityType>((!(contract.resType == null)) ? contract.resType.entityType : EntityType.None);
 		writer.Write<int>(contract.amount);
 		writer.Write<int>(contract.amountDelivered);
 		writer.Write<int>(contract.payment);
@@ -43,7 +43,7 @@ public class ES2UserType_Contract : ES2Type
 			companyIdx = reader.Read<int>()
 		};
 		EntityType entityType = reader.Read<EntityType>();
-		contract.resType = ((entityType != EntityType.NotSpecified) ? GameResources.GetResourceTypeByEntityType(entityType) : null);
+		contract.resType = ((entityType != EntityType.None) ? GameResources.GetResourceTypeByEntityType(entityType) : null);
 		contract.amount = reader.Read<int>();
 		contract.amountDelivered = reader.Read<int>();
 		contract.payment = reader.Read<int>();

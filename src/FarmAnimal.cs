@@ -25,7 +25,7 @@ public class FarmAnimal : Animal
 
         // A fresh random threshold is drawn on each call, so the wait before moving on varies
         // between roughly 15 and 20.
-        if (Status == AnimalStatus.Waiting && waitTimer > UnityEngine.Random.Range(15f, 20f))
+        if (Status == AnimalStatus.Idle && waitTimer > UnityEngine.Random.Range(15f, 20f))
         {
             // Assumes homeBuilding is set and is an AnimalFarm, otherwise the cast throws.
             nextPosi = ((AnimalFarm)homeBuilding).GetAnimalAreaPoint();

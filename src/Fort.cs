@@ -7,7 +7,7 @@ public class Fort : Building {
 	{
 		// Anyone who is neither a soldier nor a criminal may enter while there is room; this
 		// matches the fort's "convert" description.
-		if(!IsFull && human.Job != JobType.Soldier && human.PopulationType != PopType.Criminal){
+		if(!IsFull && human.Job != JobType.Soldier && human.criminalActivity == CriminalActivity.None){
 			return true;
 		}
 

@@ -5,7 +5,7 @@ using DarkTonic.MasterAudio;
 using I2.Loc;
 using UnityEngine;
 
-public class GUIManager : BaseClass
+public partial class GUIManager : BaseClass
 {
     public bool showLogoScreen = true;
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using GameUtils;
+using ObjectPool = GameUtils.ObjectPool;
 using PathologicalGames;
 using UnityEngine;
 

@@ -418,17 +418,17 @@ public class GameParties : MonoBehaviour
 				continue;
 
 			float d = hall.GetBorderDistance();
-			Vector3 p = RandomGroundPoint(hall.CachedTransform.position, d + 50f, 0.25f, 10f, 15f, 10);
-			if (p == Vector3.zero)
+			Vector3 pos = RandomGroundPoint(hall.CachedTransform.position, d + 50f, 0.25f, 10f, 15f, 10);
+			if (pos == Vector3.zero)
 				return false;
 
-			if (hall.PointInTerritory(p))
+			if (hall.PointInTerritory(pos))
 				continue;
 
-			if (Terrain.activeTerrain.SampleHeight(p) <= 9.98f)
+			if (Terrain.activeTerrain.SampleHeight(pos) <= 9.98f)
 				continue;
 
-			point = p;
+			point = pos;
 			selectedCamp = hall;
 			break;
 		}
@@ -604,9 +604,9 @@ public class GameParties : MonoBehaviour
 
 		// Checks every fourth river point, trading accuracy for speed; within 20 units of one
 		// counts as too close.
-		for (int i = 0; i < RiverGenerator.instance.RGdata.points.Length; i+=4)
+		for (int i = 0; i < RiverGenerator.instance.guo.points.Length; i+=4)
 		{
-			if (VectorUtils.PointInRadius(point, 20f, RiverGenerator.instance.RGdata.points[i]))
+			if (VectorUtils.PointInRadius(point, 20f, RiverGenerator.instance.guo.points[i]))
 			{
 				return RandomGroundPoint(center, radius + nextRadius, nextRadius, mountainRadius, normPoint, tries);
 			}

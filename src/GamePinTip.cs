@@ -21,8 +21,8 @@ public class GamePinTip : MonoBehaviour {
 	public static void Add(string id, GameObject anchor, string text, Vector3 offset, UIWidget.Pivot pivot = UIWidget.Pivot.Center, bool showOnce = false, bool oneAtTime = false) {
 		if(showOnce && PlayerPrefs.GetInt("pintips." + id) == 1) return;
 		if(oneAtTime) {
-			foreach(PinTip tip in Instance.pintips)
-				if(tip.id == id) return;
+			foreach(PinTip pinTip in Instance.pintips)
+				if(pinTip.id == id) return;
 		}
 		
 		var tipObject = PoolManager.Pools["Gui"].Spawn("PinTip", Instance.uiAnchor);

@@ -90,7 +90,7 @@ public class GameRequestsUI : MonoBehaviour
             }
             Transform trans;
             // Area parties use the gang icon prefab; all others use the other prefab.
-            if ( r.fromParty.type == GameParty.Type.Area )
+            if ( r.fromParty.type == GamePartyType.Gang )
             {
                 trans = PoolManager.Pools["Gui"].Spawn ( "GangRequest" , requestGrid.transform );
             }

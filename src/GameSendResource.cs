@@ -234,7 +234,7 @@ public class GameSendResource
                     break;
                 }
 
-                if (transports[i].Occupied && !transports[i].OccupiedBy.IsCarryGoods())
+                if (transports[i].Occupied && !((Human)transports[i].OccupiedBy).IsCarryGoods())
                 {
                     transports[i].Canceled = true;
                     removed += 1;
@@ -253,7 +253,7 @@ public class GameSendResource
                     break;
                 }
 
-                if (transports[i].Occupied && transports[i].OccupiedBy.IsCarryGoods())
+                if (transports[i].Occupied && ((Human)transports[i].OccupiedBy).IsCarryGoods())
                 {
                     transports[i].Canceled = true;
                     removed += 1;

@@ -99,7 +99,7 @@ public class GameTransportResource {
                     break;
                 }
 
-                if (transports[i].Occupied && !transports[i].OccupiedBy.IsCarryGoods())
+                if (transports[i].Occupied && !((Human)transports[i].OccupiedBy).IsCarryGoods())
                 {
                     transports[i].Canceled = true;
                     removed += 1;
@@ -118,7 +118,7 @@ public class GameTransportResource {
                     break;
                 }
 
-                if (transports[i].Occupied && transports[i].OccupiedBy.IsCarryGoods())
+                if (transports[i].Occupied && ((Human)transports[i].OccupiedBy).IsCarryGoods())
                 {
                     transports[i].Canceled = true;
                     removed += 1;

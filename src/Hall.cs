@@ -464,7 +464,7 @@ public class Hall : Building {
   /// </summary>
   public float TakeAmountFromCityGround(float amount, float minAmountInCity, ResourceType resType) {
     float ressAmount = amount;
-    float cityCount = this.GroundResources.GetAmountByTown(resType.entityType, EntityId);
+    float cityCount = GroundResources.GetAmountByTown(resType.entityType, EntityId);
     if(cityCount <= minAmountInCity) {
       return 0f;
     }

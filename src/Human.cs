@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Text;
 using BehaviorDesigner.Runtime;
 using GameUtils;
+using ObjectPool = GameUtils.ObjectPool;
 using I2.Loc;
 using Pathfinding.RVO;
 using PathologicalGames;
@@ -2086,7 +2087,7 @@ public class Human : Creature
 
                         if (
                             stance == HumanStance.Offensive ||
-                            ((stance == HumanStance.Passive && tempHuman.attackTarget is Building && IsArmed == true))
+                            ((stance == HumanStance.Defensive && tempHuman.attackTarget is Building && IsArmed == true))
                         ) {
                             if (IsArmed == true || (IsArmed == false && tempHuman.AmountOfMeleeAttackers <= 5)) {
                                 if (Job == JobType.Bandit && banditType == BanditEventType.None && IsArmed == false && IsInParty == true && HasOccupiePositionOnPoint == false) {
@@ -2106,7 +2107,7 @@ public class Human : Creature
                             }
                         }
 
-                        if (stance == HumanStance.Passive) {
+                        if (stance == HumanStance.Defensive) {
                             if (tempHuman.IsDead) {
                                 continue;
                             }

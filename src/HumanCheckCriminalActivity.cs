@@ -40,7 +40,7 @@ public class HumanCheckCriminalActivity : BasicActionTask
 			{
 				for(int i=0;i<attributes.Count;i++)
 				{
-					if(human.criminalActivity != CrimeType.None)
+					if(human.criminalActivity != CriminalActivity.None)
 						break;
 					// The first attribute over its threshold sets the crime; later ones are
 					// skipped by the check above.
@@ -56,7 +56,7 @@ public class HumanCheckCriminalActivity : BasicActionTask
 				{
 					if(needs[i].BufferTime * human.HumanType.bufferTimeMultiplicator >= needs[i].gameType.crimeAfterSeconds)
 					{
-						if(human.criminalActivity != CrimeType.None)
+						if(human.criminalActivity != CriminalActivity.None)
 							break;
 						human.criminalActivity = needs[i].gameType.crime;
 						human.criminalValue = needs[i];

@@ -145,7 +145,7 @@ public class HumanFindNeedAttrBuilding:BasicActionTask {
 				if(human.needsList[i].gameType is ResourceType){
 					// Producing buildings only count if they hold at least one unit in a source
 					// slot.
-					if(buildings[ii].ResourceIsAvailable(((ResourceType)human.needsList[i].gameType).entityType, 1f, ((ResourceType)human.needsList[i].gameType).defaultSlotType, sourceOnly:true)==false){
+					if(buildings[ii].ResourceIsAvailable(((ResourceType)human.needsList[i].gameType).entityType, 1f, ((ResourceType)human.needsList[i].gameType).defaultSlotType, ignoreTransports:true)==false){
 						continue;
 					}
 				}

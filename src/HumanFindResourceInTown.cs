@@ -25,7 +25,7 @@ public class HumanFindResourceInTown : BasicActionTask
 				continue;
 			}
 			
-			if (buildings[i].ResourceIsAvailable(this.neededResource.Value)) {
+			if (buildings[i].ResourceIsAvailable(this.neededResource.Value, SlotType.ForConsumption, false)) {
 				this.buildingFound.Value = buildings[i];
 				return TaskStatus.Success;
 			}

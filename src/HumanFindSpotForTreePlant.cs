@@ -21,7 +21,7 @@ public class HumanFindSpotForTreePlant : BasicActionTask
 		// Vector3.zero is treated as "no position found".
 		if (this.position == Vector3.zero) return TaskStatus.Failure;
 
-		CellObject2 co = ClusterManager2.Instance.GetNearestCellObjectByEntityType(EntityType.Tree, this.position);
+		CellObject2 co = ClusterManager2.Instance.GetNearestCellObjectByEntityType(EntityType.Tree, this.position, 2f);
 		// Any tree found by the nearest lookup rejects the spot; another spot is tried on the next
 		// update.
 		if (co != null) {

@@ -17,7 +17,7 @@ public class HumanIsSick : BasicConditionalTask
 
     public override TaskStatus TaskUpdate()
     {
-        if (human.disease != HumanDisease.None)
+        if (human.disease != HumanDiseaseType.None)
         {
             return TaskStatus.Success;
         }

@@ -48,7 +48,7 @@ public class HumanLive : BasicActionTask
             healthValue.Value = -0.0001f;
         }
 
-        if (human.disease != DiseaseType.None) {
+        if (human.disease != HumanDiseaseType.None) {
             healthValue.Value += GameManager.Instance.GetDiseaseByType (human.disease).healthLoss;
         }
 

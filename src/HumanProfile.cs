@@ -384,9 +384,9 @@ public class HumanProfile : MonoBehaviour {
 
 		// Sickness takes priority over injury. While a disease is present, only the sick icon is
 		// shown.
-		if(human.Injured == true && human.disease == Disease.None && injuredButton == null) {
+		if(human.Injured == true && human.disease == HumanDiseaseType.None && injuredButton == null) {
 			AddInjuredButton();
-		} else if( human.Injured == false || human.disease != Disease.None) {
+		} else if( human.Injured == false || human.disease != HumanDiseaseType.None) {
 			if(injuredButton != null) {
 				RemoveInjuredButton();
 			}
@@ -398,9 +398,9 @@ public class HumanProfile : MonoBehaviour {
 			RemoveScaredButton();
 		}
 
-		if(human.disease != Disease.None && sickButton == null) {
+		if(human.disease != HumanDiseaseType.None && sickButton == null) {
 			AddSickButton();
-		} else if( human.disease == Disease.None && sickButton != null) {
+		} else if( human.disease == HumanDiseaseType.None && sickButton != null) {
 			RemoveSickButton();
 		}
 
@@ -641,7 +641,7 @@ public class HumanProfile : MonoBehaviour {
 	}
 
 	public void UnmountHorse() {
-		human.Action(PlayerAction.UnmountHorse, false);
+		human.Action(PlayerAction.UnmountHorse, false, 0);
 	}
 
 	public void ShowWeapons() {

@@ -28,7 +28,7 @@ public class HumanSetJobItem : BasicActionTask
 
         // Picks up the current item entity early when an object position will be activated, in
         // case the dynamic path doesn't refresh it.
-        if (human.currentJobItem != JobItem.NONE && activateObjectsPositions != null && activateObjectsPositions.Value != 0)
+        if (human.currentJobItem != JobItem.None && activateObjectsPositions != null && activateObjectsPositions.Value != 0)
         {
             itemEntity = human.jobItems[human.currentJobItem].go.GetComponent<JobItemEntity>();
         }
@@ -51,7 +51,7 @@ public class HumanSetJobItem : BasicActionTask
         else
         {
             human.SetJobItem(jobItem);
-            if (human.currentJobItem != JobItem.NONE)
+            if (human.currentJobItem != JobItem.None)
             {
                 itemEntity = human.jobItems[human.currentJobItem].go.GetComponent<JobItemEntity>();
             }

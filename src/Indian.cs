@@ -101,8 +101,8 @@ public class Indian : PartyMember {
 			if (!HasOccupiePosition && attackTarget == null && keepOnHorse) {
 				AttackNextCity();
 			} else if (!HasOccupiePosition && attackTarget == null && !keepOnHorse) {
-				// 20% chance of eating, otherwise gathering, within 10 units of the home town.
-				OccupiedType type = Random.value <= .2f ? OccupiedType.Eating : OccupiedType.Gathering;
+				// 20% chance of chilling, otherwise gathering, within 10 units of the home town.
+				OccupiedType type = Random.value <= .2f ? OccupiedType.Chilling : OccupiedType.Gathering;
 
 				GameEntity entity = GameObjects.FindObjectById(homeTownEntityId);
 				if (entity == null) {

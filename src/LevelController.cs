@@ -86,7 +86,7 @@ public class LevelController : BaseClass
                 animation3.onFinished.Add(onFinish);
 
                 var clickFunction = new EventDelegate();
-                clickFunction.Set(GUIManager.Instance, "LoadSaveGameFromEscMenu");
+                clickFunction.Set(GUIManager.Instance, "LoadGame");
                 var slotName = new EventDelegate.Parameter();
                 // The load call gets the save name as a string taken from the label at build time.
                 slotName.value = saveNameLabel.text;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Assets.Map;
+using GameUtils;
 using I2.Loc;
 using PathologicalGames;
 using UnityEngine;

@@ -111,7 +111,7 @@ public class MapEditorController : LevelController
 		
 
 		EventDelegate eventDelegate = new EventDelegate();
-		eventDelegate.Set(GUIManager.Instance, "SelectExistingSaveMap");
+		eventDelegate.Set(GUIManager.Instance, "SelectExistingSaveGame");
 		EventDelegate.Parameter parameter = new EventDelegate.Parameter();
 		// The selection handler receives the label itself, not its text, unlike the load list.
 		parameter.value = label;

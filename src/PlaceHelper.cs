@@ -276,7 +276,7 @@ public class PlaceHelper : BaseClass{
 	public static void ClearGroundArea(CellObject2 co, Vector3 position, Vector2[] corners)
 	{
 		//remove Cellobjects
-		List<ClusterCell2> clusterCells = ClusterManager2.Instance.GetNeighbors(ClusterManager2.Instance.GetCellContaining(position),true);
+		List<ClusterCell2> clusterCells = new List<ClusterCell2>(ClusterManager2.Instance.GetNeighbors(ClusterManager2.Instance.GetCellContaining(position),true));
 		for(int i = 0; i < clusterCells.Count; i++) {
 			for(int j = 0; j < clusterCells[i].cellObjects.Count; j++) {
 				if(clusterCells[i].cellObjects[j] != co && clusterCells[i].cellObjects[j].gameType.removeWhenBuildAt == true) {

@@ -21,7 +21,7 @@ public class ResourcePicker : MonoBehaviour
     {
         // && binds tighter than ||. Updates are skipped for storage pickers with no building, and
         // for any picker that is inactive.
-        if (ResourcePickerType.StorageManager == type && null == building || false == gameObject.activeInHierarchy)
+        if (ResourcePickerType.Storage == type && null == building || false == gameObject.activeInHierarchy)
         {
             return;
         }
@@ -39,7 +39,7 @@ public class ResourcePicker : MonoBehaviour
         {
             CheckTransportStatus();
         }
-        else if (ResourcePickerType.StorageManager == type)
+        else if (ResourcePickerType.Storage == type)
         {
             CheckStorageStatus();
         }

@@ -243,7 +243,7 @@ public class Warehouse : Building
             {
                 GameTransports.RemoveTransportById(transportList[i].TransportId);
             }
-            else if (transportList[i].Occupied && !((Human)transportList[i].OccupiedBy).IsCarryGoods(null))
+            else if (transportList[i].Occupied && !((Human)transportList[i].OccupiedBy).IsCarryGoods())
             {
                 transportList[i].Canceled = true;
                 transportList[i].RemoveAfterCancel = true;

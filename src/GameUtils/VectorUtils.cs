@@ -22,7 +22,7 @@ public static class VectorUtils {
 		transform.localPosition = Round(transform.localPosition);
 	}
 
-	public static Vector3 ToIntVector3(Vector3 vector) {
+	public static Vector3 ToIntVector3(this Vector3 vector) {
 		// Casting truncates toward zero: -1.7 becomes -1, not -2 as Round gives.
 		return new Vector3((int)vector.x, (int)vector.y, (int)vector.z);
 	}

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -13,10 +14,12 @@ namespace Assets.Map
 		public List<Corner> corners = new List<Corner>();
 		public List<Edge> edges = new List<Edge>();
 
-		// Neighbouring cells compute their shared vertices separately, so corners closer than
-		// Snap are one corner. The dictionaries are only looked up, never walked, so the lists
-		// above keep the order in which the cells were built.
-		private const float Snap = 0.001f;
+		// Neighbouring cells compute their shared vertices separately, so vertices closer than
+		// Snap (compared in doubles, before the rounding to float) are one corner. The
+		// dictionaries are only looked up, never walked, so the lists above keep the order in
+		// which the cells were built.
+		private const double Snap = 1e-6;
+		private List<(double x, double y)> exact = new List<(double x, double y)>();
 		private Dictionary<(int, int), List<Corner>> cornersBySquare = new Dictionary<(int, int), List<Corner>>();
 		private Dictionary<(int, int), Edge> edgesByCorners = new Dictionary<(int, int), Edge>();
 
@@ -28,7 +31,7 @@ namespace Assets.Map
 				centers.Add(center);
 				// The cell is convex and holds its point, so its vertices, in the order the
 				// clipping keeps them, already go round the point by angle.
-				foreach (Vector2 vertex in Cell(points, i, size))
+				foreach ((double x, double y) vertex in Cell(points, i, size))
 				{
 					Corner corner = GetCorner(vertex, size);
 					// A side shorter than Snap collapses into one corner.
@@ -48,54 +51,61 @@ namespace Assets.Map
 
 		/// <summary>
 		/// The Voronoi cell of points[i] clipped to the square: the square cut by the half-plane
-		/// nearer to points[i] than to each other point. Counter-clockwise.
+		/// nearer to points[i] than to each other point. Counter-clockwise. In doubles, so that the
+		/// vertices that neighbouring cells share come out equal well within Snap.
 		/// </summary>
-		public static List<Vector2> Cell(List<Vector2> points, int i, float size)
+		public static List<(double x, double y)> Cell(List<Vector2> points, int i, float size)
 		{
 			Vector2 p = points[i];
-			List<Vector2> cell = new List<Vector2> { new Vector2(0f, 0f), new Vector2(size, 0f), new Vector2(size, size), new Vector2(0f, size) };
-			float reach = float.MaxValue;
+			List<(double x, double y)> cell = new List<(double x, double y)> { (0, 0), (size, 0), (size, size), (0, size) };
+			double reach = double.MaxValue;
 			for (int j = 0; j < points.Count; j++)
 			{
-				Vector2 d = points[j] - p;
 				// A point further than twice the cell's farthest vertex cannot cut the cell.
-				if (j == i || d.sqrMagnitude > reach)
+				double dx = points[j].x - p.x;
+				double dy = points[j].y - p.y;
+				if (j == i || dx * dx + dy * dy > reach)
 				{
 					continue;
 				}
-				cell = Clip(cell, (p + points[j]) / 2f, d);
-				reach = 0f;
-				foreach (Vector2 v in cell)
+				cell = Clip(cell, p, points[j]);
+				reach = 0;
+				foreach ((double x, double y) v in cell)
 				{
-					reach = Mathf.Max(reach, 4f * (v - p).sqrMagnitude);
+					reach = Math.Max(reach, 4 * ((v.x - p.x) * (v.x - p.x) + (v.y - p.y) * (v.y - p.y)));
 				}
 			}
 			return cell;
 		}
 
-		// Keeps the part of the convex polygon on the side of m opposite to the direction d.
-		private static List<Vector2> Clip(List<Vector2> polygon, Vector2 m, Vector2 d)
+		// Keeps the part of the convex polygon on p's side of the bisector of p and q.
+		private static List<(double x, double y)> Clip(List<(double x, double y)> polygon, Vector2 p, Vector2 q)
 		{
-			List<Vector2> result = new List<Vector2>();
+			// s(v) = (v - midpoint) . (q - p), negative on p's side.
+			double dx = q.x - p.x;
+			double dy = q.y - p.y;
+			double c = (dx * ((double)p.x + q.x) + dy * ((double)p.y + q.y)) / 2;
+			List<(double x, double y)> result = new List<(double x, double y)>();
 			for (int k = 0; k < polygon.Count; k++)
 			{
-				Vector2 a = polygon[k];
-				Vector2 b = polygon[(k + 1) % polygon.Count];
-				float sa = Vector2.Dot(a - m, d);
-				float sb = Vector2.Dot(b - m, d);
-				if (sa <= 0f)
+				(double x, double y) a = polygon[k];
+				(double x, double y) b = polygon[(k + 1) % polygon.Count];
+				double sa = a.x * dx + a.y * dy - c;
+				double sb = b.x * dx + b.y * dy - c;
+				if (sa <= 0)
 				{
 					result.Add(a);
 				}
-				if (sa < 0f && sb > 0f || sa > 0f && sb < 0f)
+				if (sa < 0 && sb > 0 || sa > 0 && sb < 0)
 				{
-					result.Add(a + (b - a) * (sa / (sa - sb)));
+					double t = sa / (sa - sb);
+					result.Add((a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t));
 				}
 			}
 			return result;
 		}
 
-		private Corner GetCorner(Vector2 v, float size)
+		private Corner GetCorner((double x, double y) v, float size)
 		{
 			int x = (int)v.x;
 			int y = (int)v.y;
@@ -108,7 +118,7 @@ namespace Assets.Map
 					{
 						foreach (Corner c in near)
 						{
-							if ((c.point - v).sqrMagnitude < Snap * Snap)
+							if (Math.Abs(exact[c.index].x - v.x) < Snap && Math.Abs(exact[c.index].y - v.y) < Snap)
 							{
 								return c;
 							}
@@ -117,8 +127,9 @@ namespace Assets.Map
 				}
 			}
 			// Clipping puts the vertices on the square's sides exactly on them.
-			Corner corner = new Corner { index = corners.Count, point = v, border = v.x <= 0f || v.y <= 0f || v.x >= size || v.y >= size };
+			Corner corner = new Corner { index = corners.Count, point = new Vector2((float)v.x, (float)v.y), border = v.x <= 0f || v.y <= 0f || v.x >= size || v.y >= size };
 			corners.Add(corner);
+			exact.Add(v);
 			if (!cornersBySquare.ContainsKey((x, y)))
 			{
 				cornersBySquare[(x, y)] = new List<Corner>();

@@ -96,21 +96,21 @@ namespace Assets.Map
 			return center.moisture < 0.75f ? Biome.PastureLand : Biome.Forest;
 		}
 
-		private static Vector2 Centroid(List<Vector2> polygon)
+		private static Vector2 Centroid(List<(double x, double y)> polygon)
 		{
-			// Summed relative to the first vertex, which keeps the float products small.
-			Vector2 origin = polygon[0];
-			Vector2 sum = Vector2.zero;
-			float area = 0f;
+			// Summed relative to the first vertex, which keeps the products small.
+			(double x, double y) o = polygon[0];
+			double x = 0, y = 0, area = 0;
 			for (int k = 1; k < polygon.Count - 1; k++)
 			{
-				Vector2 a = polygon[k] - origin;
-				Vector2 b = polygon[k + 1] - origin;
-				float cross = a.x * b.y - b.x * a.y;
+				double ax = polygon[k].x - o.x, ay = polygon[k].y - o.y;
+				double bx = polygon[k + 1].x - o.x, by = polygon[k + 1].y - o.y;
+				double cross = ax * by - bx * ay;
 				area += cross;
-				sum += (a + b) * cross;
+				x += (ax + bx) * cross;
+				y += (ay + by) * cross;
 			}
-			return origin + sum / (3f * area);
+			return new Vector2((float)(o.x + x / (3 * area)), (float)(o.y + y / (3 * area)));
 		}
 
 		/// <summary>

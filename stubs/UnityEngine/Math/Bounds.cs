@@ -27,12 +27,6 @@ namespace UnityEngine
 			set { m_Extents = value * 0.5f; }
 		}
 
-		public Vector3 extents
-		{
-			get { return m_Extents; }
-			set { m_Extents = value; }
-		}
-
 		public Vector3 min { get { return m_Center - m_Extents; } }
 		public Vector3 max { get { return m_Center + m_Extents; } }
 
@@ -64,11 +58,6 @@ namespace UnityEngine
 			Vector3 olo = bounds.min;
 			Vector3 ohi = bounds.max;
 			return lo.x <= ohi.x && hi.x >= olo.x && lo.y <= ohi.y && hi.y >= olo.y && lo.z <= ohi.z && hi.z >= olo.z;
-		}
-
-		public override string ToString()
-		{
-			return "Center: " + m_Center + ", Extents: " + m_Extents;
 		}
 	}
 }

@@ -65,11 +65,6 @@ namespace UnityEngine
 			return angle >= 360f ? 0f : angle;
 		}
 
-		public void Normalize()
-		{
-			this = Normalize(this);
-		}
-
 		public static Quaternion Normalize(Quaternion q)
 		{
 			float mag = MathF.Sqrt(Dot(q, q));
@@ -136,7 +131,7 @@ namespace UnityEngine
 			{
 				return FromToRotation(Vector3.forward, f);
 			}
-			r.Normalize();
+			r = r.normalized;
 			Vector3 u = Vector3.Cross(f, r);
 			return FromBasis(r, u, f);
 		}

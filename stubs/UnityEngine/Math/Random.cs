@@ -5,28 +5,6 @@ namespace UnityEngine
 {
 	public static class Random
 	{
-		[Serializable]
-		public struct State
-		{
-			private int s0;
-			private int s1;
-			private int s2;
-			private int s3;
-
-			internal State(uint a, uint b, uint c, uint d)
-			{
-				s0 = (int)a;
-				s1 = (int)b;
-				s2 = (int)c;
-				s3 = (int)d;
-			}
-
-			internal uint this[int i]
-			{
-				get { return (uint)(i == 0 ? s0 : i == 1 ? s1 : i == 2 ? s2 : s3); }
-			}
-		}
-
 		private static uint x;
 		private static uint y;
 		private static uint z;
@@ -44,18 +22,6 @@ namespace UnityEngine
 			y = x * 1812433253u + 1u;
 			z = y * 1812433253u + 1u;
 			w = z * 1812433253u + 1u;
-		}
-
-		public static State state
-		{
-			get { return new State(x, y, z, w); }
-			set
-			{
-				x = value[0];
-				y = value[1];
-				z = value[2];
-				w = value[3];
-			}
 		}
 
 		private static uint Next()

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): Rect, a 2D rectangle (screen and UV areas).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -18,11 +17,6 @@ namespace UnityEngine
 			this.y = y;
 			this.width = width;
 			this.height = height;
-		}
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
 		}
 	}
 }
