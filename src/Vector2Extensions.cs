@@ -106,7 +106,10 @@ public static class Vector2Extensions
 			{
 				if (pY[i] < pixelY && pY[j] >= pixelY || pY[j] < pixelY && pY[i] >= pixelY)
 				{
-					nodeX[nodes++] = (int)(pX[i] + (pixelY - pY[i]) / (pY[j] - pY[i]) * (pX[j] - pX[i]));
+					// Measured from the edge's lower end, so two polygons sharing the edge get the
+					// same crossing whichever way round they go.
+					int lo = pY[i] < pY[j] ? i : j, hi = lo == i ? j : i;
+					nodeX[nodes++] = (int)(pX[lo] + (pixelY - pY[lo]) / (pY[hi] - pY[lo]) * (pX[hi] - pX[lo]));
 				}
 				j = i;
 			}

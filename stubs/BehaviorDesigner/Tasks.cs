@@ -175,12 +175,15 @@ namespace BehaviorDesigner.Runtime.Tasks
 	}
 
 	/// <summary>
-	/// Runs its children in order, within one tick as long as they finish at once, until one fails
-	/// (Failure) or all have succeeded (Success). A running child resumes on the next tick.
+	/// Runs its children in order, within one tick as long as they finish at once, until one ends
+	/// with EndsOn, which the composite then returns; when none does, it returns the other result.
+	/// A running child resumes on the next tick.
 	/// </summary>
-	public class Sequence : ParentTask
+	public abstract class Composite : ParentTask
 	{
 		private int current;
+
+		protected abstract TaskStatus EndsOn { get; }
 
 		public override void OnStart()
 		{
@@ -196,45 +199,30 @@ namespace BehaviorDesigner.Runtime.Tasks
 				{
 					return TaskStatus.Running;
 				}
-				if (result == TaskStatus.Failure)
+				if (result == EndsOn)
 				{
-					return TaskStatus.Failure;
+					return EndsOn;
 				}
 				current++;
 			}
-			return TaskStatus.Success;
+			return EndsOn == TaskStatus.Failure ? TaskStatus.Success : TaskStatus.Failure;
 		}
 	}
 
 	/// <summary>
-	/// Runs its children in order until one succeeds (Success) or all have failed (Failure).
+	/// Fails as soon as a child fails; succeeds when all have succeeded.
 	/// </summary>
-	public class Selector : ParentTask
+	public class Sequence : Composite
 	{
-		private int current;
+		protected override TaskStatus EndsOn { get { return TaskStatus.Failure; } }
+	}
 
-		public override void OnStart()
-		{
-			current = 0;
-		}
-
-		public override TaskStatus OnUpdate()
-		{
-			while (current < children.Count)
-			{
-				TaskStatus result = children[current].Step();
-				if (result == TaskStatus.Running || Status != TaskStatus.Running)
-				{
-					return TaskStatus.Running;
-				}
-				if (result == TaskStatus.Success)
-				{
-					return TaskStatus.Success;
-				}
-				current++;
-			}
-			return TaskStatus.Failure;
-		}
+	/// <summary>
+	/// Succeeds as soon as a child succeeds; fails when all have failed.
+	/// </summary>
+	public class Selector : Composite
+	{
+		protected override TaskStatus EndsOn { get { return TaskStatus.Success; } }
 	}
 
 	/// <summary>

@@ -54,7 +54,7 @@ namespace Assets.Map
 		/// nearer to points[i] than to each other point. Counter-clockwise. In doubles, so that the
 		/// vertices that neighbouring cells share come out equal well within Snap.
 		/// </summary>
-		public static List<(double x, double y)> Cell(List<Vector2> points, int i, float size)
+		internal static List<(double x, double y)> Cell(List<Vector2> points, int i, float size)
 		{
 			Vector2 p = points[i];
 			List<(double x, double y)> cell = new List<(double x, double y)> { (0, 0), (size, 0), (size, size), (0, size) };
@@ -62,8 +62,8 @@ namespace Assets.Map
 			for (int j = 0; j < points.Count; j++)
 			{
 				// A point further than twice the cell's farthest vertex cannot cut the cell.
-				double dx = points[j].x - p.x;
-				double dy = points[j].y - p.y;
+				double dx = (double)points[j].x - p.x;
+				double dy = (double)points[j].y - p.y;
 				if (j == i || dx * dx + dy * dy > reach)
 				{
 					continue;
@@ -82,8 +82,8 @@ namespace Assets.Map
 		private static List<(double x, double y)> Clip(List<(double x, double y)> polygon, Vector2 p, Vector2 q)
 		{
 			// s(v) = (v - midpoint) . (q - p), negative on p's side.
-			double dx = q.x - p.x;
-			double dy = q.y - p.y;
+			double dx = (double)q.x - p.x;
+			double dy = (double)q.y - p.y;
 			double c = (dx * ((double)p.x + q.x) + dy * ((double)p.y + q.y)) / 2;
 			List<(double x, double y)> result = new List<(double x, double y)>();
 			for (int k = 0; k < polygon.Count; k++)

@@ -12,7 +12,7 @@ namespace Assets.Map
 	/// </summary>
 	public class Map
 	{
-		public const float Width = 512f;
+		private const float Width = 512f;
 		private const int PointCount = 500;
 		private const int LloydPasses = 2;
 		// The lowest inland cells, by elevation, hold lakes.
