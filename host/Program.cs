@@ -37,9 +37,8 @@ public static class Program
 		{
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(AppContext.BaseDirectory, "GameData"));
 		}
-		BuildScene();
+		UIInput input = BuildScene();
 		Engine.RunFrame();
-		UIInput input = new GameObject("SeedInput").AddComponent<UIInput>();
 		if (seed == null)
 		{
 			ProceduralMap.Instance.GenerateRandomSeed(input);
@@ -70,16 +69,12 @@ public static class Program
 	// The game's own state: the map's cells by biome, the clock, the money and the registries.
 	public static string Summary(int seed)
 	{
-		SortedDictionary<Biome, int> biomes = new SortedDictionary<Biome, int>();
-		foreach (Center center in ProceduralMap.MapCenters)
-		{
-			biomes.TryGetValue(center.biome, out int n);
-			biomes[center.biome] = n + 1;
-		}
+		IEnumerable<string> biomes = ProceduralMap.MapCenters.GroupBy(c => c.biome).OrderBy(g => g.Key).Select(g => g.Key + " " + g.Count());
 		GameWeather w = GameWeather.Instance;
-		return "Seed " + seed + ": " + ProceduralMap.MapCenters.Length + " cells (" + string.Join(", ", biomes.Select(b => b.Key + " " + b.Value)) + ")\nDay " + w.dayCounter + ", month " + w.monthCounter
-			+ ", year " + w.yearCounter + ", " + w.hourCounter + ":" + w.minuteCounter.ToString("00") + " (" + GameManager.InGameTimeGone.ToString("0.0")
-			+ " s in game), money " + GameManager.Money + "\nBuildings " + WorldEventHandler.Instance.Buildings.Get().Count
+		return "Seed " + seed + ": " + ProceduralMap.MapCenters.Length + " cells (" + string.Join(", ", biomes) + ")"
+			+ "\nDay " + w.dayCounter + ", month " + w.monthCounter + ", year " + w.yearCounter + ", " + w.hourCounter + ":" + w.minuteCounter.ToString("00") + " (" + GameManager.InGameTimeGone.ToString("0.0")
+			+ " s in game), money " + GameManager.Money
+			+ "\nBuildings " + WorldEventHandler.Instance.Buildings.Get().Count
 			+ ", humans " + WorldEventHandler.Instance.Humans.Get().Count + ", animals " + WorldEventHandler.Instance.Animals.Get().Count
 			+ ", units " + WorldEventHandler.Instance.Units.Get().Count;
 	}
@@ -93,7 +88,7 @@ public static class Program
 	}
 
 	// A pool of the scene, with the prefabs that are spawned from it by name.
-	static SpawnPool Pool(Transform parent, string name, params GameObject[] prefabs)
+	static void Pool(Transform parent, string name, params GameObject[] prefabs)
 	{
 		SpawnPool pool = PoolManager.Pools.Create(name, Child(parent, name + "Pool"));
 		foreach (GameObject prefab in prefabs)
@@ -102,7 +97,6 @@ public static class Program
 			prefabPool.preloadAmount = 0;
 			pool.CreatePrefabPool(prefabPool);
 		}
-		return pool;
 	}
 
 	static GameObject Child(Transform parent, string name)
@@ -165,8 +159,8 @@ public static class Program
 
 	// The scene: its objects are made inactive, set as the scene file sets them, then switched on
 	// in order, so that Awake and OnEnable see their fields as in the player. Prefabs are kept under
-	// an object that stays inactive, as assets that are never woken.
-	public static void BuildScene()
+	// an object that stays inactive, as assets that are never woken. Returns the map's seed field.
+	public static UIInput BuildScene()
 	{
 		List<GameObject> roots = new List<GameObject>();
 		Func<string, GameObject> root = name =>
@@ -236,6 +230,7 @@ public static class Program
 		map.bioms = bioms.ToArray();
 		RiverGenerator river = level.AddComponent<RiverGenerator>();
 		river.tracksRoot = Child(level.transform, "RiverTracks").transform;
+		// One carving pass along the river: a step of 1% of a piece, 8 heightmap cells round.
 		river.addDistance = new float[] { 0.01f };
 		river.radius = new float[] { 8f };
 		river.flowMaterial = new Material((Shader)null);
@@ -284,7 +279,9 @@ public static class Program
 		GameObject gui = root("GUI");
 		Transform ui = gui.transform;
 		GUIManager guiManager = gui.AddComponent<GUIManager>();
+		// English, before the SettingsManager, whose Awake picks the language.
 		guiManager.languageSource = gui.AddComponent<LanguageSource>();
+		guiManager.languageSource.mLanguages.Add(new LanguageData { Name = "English", Code = "en" });
 		guiManager.levelRoot = Child(ui, "LevelRoot");
 		guiManager.uiRoot = gui.AddComponent<UIRoot>();
 		guiManager.moneyLabel = Ui<UILabel>(ui, "Money");
@@ -305,8 +302,8 @@ public static class Program
 		tab.Icon = "tab_icon";
 		tab.PaperSprite = "tab_paper";
 		gui.AddComponent<GameBuildingTabs>().buildingTabs = new BuildingTab[] { tab };
-		guiManager.languageSource.mLanguages.Add(new LanguageData { Name = "English", Code = "en" });
 		gui.AddComponent<MenuManager>();
+		UIInput seedInput = Ui<UIInput>(ui, "SeedInput");
 		LoadSaveManager loadSave = gui.AddComponent<LoadSaveManager>();
 		loadSave.entriesScrollView = Ui<UIScrollView>(ui, "SaveEntries");
 		loadSave.entriesScrollView.verticalScrollBar = Ui<UIScrollBar>(ui, "SaveEntriesBar");
@@ -323,6 +320,7 @@ public static class Program
 		settings.referenceAtlas = atlas;
 		settings.referenceLSAtlas = Ui<UIAtlas>(prefabs, "ReferenceLSAtlas");
 		settings.pixelPerfectObjects = new Transform[0];
+		// Before the TopOverview, whose OnEnable adds a pin tip.
 		gui.AddComponent<GamePinTip>().bounceCurve = new AnimationCurve();
 		TopOverview top = gui.AddComponent<TopOverview>();
 		top.armedResidentsBtn = Child(ui, "ArmedResidentsButton");
@@ -383,5 +381,6 @@ public static class Program
 		{
 			go.SetActive(true);
 		}
+		return seedInput;
 	}
 }
