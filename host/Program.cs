@@ -12,6 +12,10 @@ using UnityEngine;
 
 public static class Program
 {
+	// Null in the player: a test's scene data, given the scene's root objects (inactive) and the
+	// prefab root, before BuildScene switches them on.
+	public static Action<List<GameObject>, Transform> SceneData;
+
 	// dotnet run --project host -- SEED FRAMES
 	public static int Main(string[] args)
 	{
@@ -121,6 +125,110 @@ public static class Program
 		return behavior;
 	}
 
+	// A wooden slot prefab (the pickers' and the trade slots' tile): background, icon, the amount
+	// with its slider, the sell and buy buttons and the cargo box, as WoodenSlotItem reaches them.
+	static T WoodenSlot<T>(Transform prefabs, string name, UIAtlas atlas) where T : WoodenSlotItem
+	{
+		GameObject go = Child(prefabs, name);
+		T item = go.AddComponent<T>();
+		item.bgSprite = Ui<UISprite>(go.transform, "Background");
+		item.bgSprite.atlas = atlas;
+		item.bgButton = item.bgSprite.gameObject.AddComponent<UIButton>();
+		item.IconSprite = Ui<UISprite>(go.transform, "Icon");
+		item.IconSprite.atlas = atlas;
+		item.AmountSlider = Ui<UISlider>(go.transform, "AmountSlider");
+		item.amountBackground = Child(go.transform, "AmountBackground");
+		item.amountLabel = Ui<UILabel>(go.transform, "Amount");
+		item.sellBuyGroup = Child(go.transform, "SellBuy");
+		item.cargoBox = Child(go.transform, "CargoBox");
+		item.curtain = Child(go.transform, "Curtain");
+		return item;
+	}
+
+	// A human's portrait (a party leader's in the diplomacy and request windows): head, hair, hat.
+	static ProfileGenerator Profile(Transform parent)
+	{
+		ProfileGenerator profile = Child(parent, "Profile").AddComponent<ProfileGenerator>();
+		profile.headobject = Ui<UITexture>(profile.transform, "Head");
+		profile.hairobject = Ui<UITexture>(profile.transform, "Hair");
+		profile.hatobject = Ui<UITexture>(profile.transform, "Hat");
+		return profile;
+	}
+
+	// The settings screen under the menu's settings panel: the back buttons, the four tabs with their
+	// toggles and panels, the video labels, the audio, controls and gameplay sliders and toggles, and
+	// the accept buttons and restart notice (shut). The controls' sliders and toggles call the
+	// settings' methods as the scene wires them.
+	static void SettingsScreen(SettingsManager settings, MenuManager menu)
+	{
+		Transform root = menu.settingsRoot.transform;
+		menu.settingsManager = settings;
+		menu.settingsBackBtn = Child(root, "Back");
+		menu.settingsEscBackBtn = Child(root, "EscBack");
+		settings.darkBackground = menu.darkBackground;
+		settings.settingsVideoToggleComp = Ui<UIToggle>(root, "VideoTab");
+		settings.settingsAudioToggleComp = Ui<UIToggle>(root, "AudioTab");
+		settings.settingsGameplayToggleComp = Ui<UIToggle>(root, "GameplayTab");
+		settings.settingsControlsToggleComp = Ui<UIToggle>(root, "ControlsTab");
+		Transform video = (settings.settingsVideoRoot = Child(root, "Video")).transform;
+		Transform audio = (settings.settingsAudioRoot = Child(root, "Audio")).transform;
+		Transform gameplay = (settings.settingsGameplayRoot = Child(root, "Gameplay")).transform;
+		Transform controls = (settings.settingsControlsRoot = Child(root, "Controls")).transform;
+		// The tabs' panels are shut until a tab is opened.
+		video.gameObject.SetActive(false);
+		audio.gameObject.SetActive(false);
+		gameplay.gameObject.SetActive(false);
+		controls.gameObject.SetActive(false);
+		settings.resolutionLabel = Ui<UILabel>(video, "Resolution");
+		settings.modeLabel = Ui<UILabel>(video, "Mode");
+		settings.vsyncLabel = Ui<UILabel>(video, "Vsync");
+		settings.shadowQualityLabel = Ui<UILabel>(video, "Shadows");
+		settings.antiAliasingLabel = Ui<UILabel>(video, "AntiAliasing");
+		settings.ambientOcclusionLabel = Ui<UILabel>(video, "AmbientOcclusion");
+		settings.bloomLabel = Ui<UILabel>(video, "Bloom");
+		settings.settingsVideoAcceptRoot = Child(video, "Accept");
+		settings.settingsRestartRoot = Child(root, "RestartNotice");
+		settings.settingsRestartRoot.SetActive(false);
+		settings.audioTotalBar = Ui<UIScrollBar>(audio, "Total");
+		settings.audioMenuBar = Ui<UIScrollBar>(audio, "Menu");
+		settings.audioMusicBar = Ui<UIScrollBar>(audio, "Music");
+		settings.audioIngameMusicBar = Ui<UIScrollBar>(audio, "IngameMusic");
+		settings.audioFXBar = Ui<UIScrollBar>(audio, "FX");
+		settings.languageLabel = Ui<UILabel>(gameplay, "Language");
+		settings.quickSaveLabel = Ui<UILabel>(gameplay, "QuickSave");
+		settings.gameplayDisableCloudsToggle = Ui<UIToggle>(gameplay, "DisableClouds");
+		settings.gameplayAttackPauseToggle = Ui<UIToggle>(gameplay, "AttackPause");
+		settings.gameplayHideFootpathsToggle = Ui<UIToggle>(gameplay, "HideFootpaths");
+		settings.difficultyLabel = Ui<UILabel>(gameplay, "Difficulty");
+		settings.aggrAnimalsToggle = Ui<UIToggle>(gameplay, "AggressiveAnimals");
+		settings.banditsToggle = Ui<UIToggle>(gameplay, "Bandits");
+		settings.wildBreedToggle = Ui<UIToggle>(gameplay, "WildBreed");
+		settings.settingsGameplayAcceptRoot = Child(gameplay, "Accept");
+		settings.settingsControlsScrollbar = Ui<UIScrollBar>(controls, "KeysBar");
+		settings.settingsControlsGrid = Ui<UIGrid>(controls, "Keys");
+		settings.controlsKeyboardMove = Ui<UIScrollBar>(controls, "KeyboardMove");
+		EventDelegate.Add(settings.controlsKeyboardMove.onChange, settings.OnValueMovementKeyboard);
+		settings.controlsKeyboardRotate = Ui<UIScrollBar>(controls, "KeyboardRotate");
+		EventDelegate.Add(settings.controlsKeyboardRotate.onChange, settings.OnValueRotationKeyboard);
+		settings.controlsMouseMove = Ui<UIScrollBar>(controls, "MouseMove");
+		EventDelegate.Add(settings.controlsMouseMove.onChange, settings.OnValueMovementMouse);
+		settings.controlsEdgeMove = Ui<UIScrollBar>(controls, "EdgeMove");
+		EventDelegate.Add(settings.controlsEdgeMove.onChange, settings.OnValueMovementEdge);
+		string[] toggles = { "ToggleAllowDragDropMove", "ToggleEdgeScroll", "Toggle45DegreeRotation" };
+		UIToggle[] controlToggles = new UIToggle[toggles.Length];
+		for (int i = 0; i < toggles.Length; i++)
+		{
+			controlToggles[i] = Ui<UIToggle>(controls, toggles[i]);
+			EventDelegate call = new EventDelegate();
+			call.Set(settings, toggles[i]);
+			call.parameters[0].obj = controlToggles[i];
+			controlToggles[i].onChange.Add(call);
+		}
+		settings.controlsAllowRightClickToggle = controlToggles[0];
+		settings.controlsEdgeScrollToggle = controlToggles[1];
+		settings.controls45DegreeScrollToggle = controlToggles[2];
+	}
+
 	// The building tab button prefab: its background and icon sprites and its glow.
 	static GameObject BuildingTabItem(Transform prefabs, UIAtlas atlas)
 	{
@@ -144,6 +252,7 @@ public static class Program
 			new SharedBool { Name = "startPathfinding" }, new SharedTransform { Name = "moveTargetTransform" });
 		SettlerWagon wagon = go.AddComponent<SettlerWagon>();
 		wagon.entityType = EntityType.SettlerWagon;
+		wagon.selectCircle = Child(go.transform, "SelectCircle");
 		wagon.axisTransform = Child(go.transform, "Axis").transform;
 		wagon.axisTransform.gameObject.AddComponent<Seeker>();
 		wagon.axisTransform.gameObject.AddComponent<AIPathAgent>();
@@ -153,7 +262,143 @@ public static class Program
 		wagon.horse2GameObject = Child(go.transform, "Horse2");
 		wagon.humanAnimator = Ui<Animator>(go.transform, "Driver");
 		wagon.wagonAnimations = new Animation[0];
+		// The prefab's serialized arrays, empty.
+		wagon.occupiePositions = new OccupiePosition[0];
+		wagon.BorderPoints = new Vector2[0];
 		wagon.peopleDropTransform = Child(go.transform, "PeopleDrop").transform;
+		return go;
+	}
+
+	// The hall that the settler wagon founds and its ghost that the settle button shows, each with
+	// the territory's border tool; the art is not there.
+	static BuildingType HallType(Transform prefabs, Population population)
+	{
+		Hall hall = Child(prefabs, "Hall").AddComponent<Hall>();
+		hall.entityType = EntityType.Hall;
+		hall.borderTool = hall.gameObject.AddComponent<BorderTool>();
+		hall.fireLights = new GameObject[0];
+		hall.fireTop = new ParticleSystem[0];
+		hall.fireSmoke = new ParticleSystem[0];
+		// Four storage places, on which the hall panel's trade slots sit (HallUI's storagePositions).
+		hall.slotPositions = new StorageSlotPosition[4];
+		for (int i = 0; i < hall.slotPositions.Length; i++)
+		{
+			hall.slotPositions[i] = new StorageSlotPosition { positionTransform = Child(hall.transform, "Slot" + i).transform, slotType = SlotType.ForStorage, showStorage = false };
+		}
+		// Where traders wait (HallGetTraderPosition); the hall's tree (traders, newcomers, trades
+		// ...), blank; no building objects to switch.
+		hall.traderPosition = Child(hall.transform, "TraderPosition").transform;
+		BlankTree(hall.gameObject);
+		hall.buildingObjects = new GameObject[0];
+		hall.workPositions = new BuildingWorkPosition[0];
+		hall.jobs = new HumanJob[0];
+		hall.inhabitants = new HomeSlot[0];
+		hall.HalloweenGos = new GameObject[0];
+		hall.buildProgressViews = new BuildProgressView[0];
+		hall.smokeParticles = new ParticleSystem[0];
+		hall.occupiePositions = new OccupiePosition[0];
+		hall.onPlaceSpawnObjects = new BuildingSpawnObject[0];
+		hall.hourClockHand = Child(hall.transform, "HourHand").transform;
+		hall.minuteClockHand = Child(hall.transform, "MinuteHand").transform;
+		hall.wagonSpawn = Child(hall.transform, "WagonSpawn").transform;
+		hall.doorPosition = Child(hall.transform, "Door").transform;
+		BuildingAreaResizer area = Child(hall.transform, "BuildingArea").AddComponent<BuildingAreaResizer>();
+		area.buildingAreaCollider = area.gameObject.AddComponent<BoxCollider>();
+		area.buildingAreaCollider.size = new Vector3(8f, 1f, 8f);
+		area.stripeTransform = Child(area.transform, "Stripes").transform;
+		GhostHall ghost = Child(prefabs, "GhostHall").AddComponent<GhostHall>();
+		ghost.entityType = EntityType.Hall;
+		ghost.gameObject.AddComponent<BoxCollider>().size = new Vector3(8f, 1f, 8f);
+		ghost.borderTool = ghost.gameObject.AddComponent<BorderTool>();
+		BuildingType type = new BuildingType { entityType = EntityType.Hall, buildTicks = 1, requiredPopulation = new BuildingPopulation { population = population }, buildResources = new GameResource[0], onPlaceResources = new OnPlaceResource[0], onSecondPlaceResources = new OnPlaceResource[0], onBuildingFinishedTransports = new SlotTypeResource[0] };
+		// What storing goods in the hall reads: no slot maximums, consumption goods or products.
+		type.storageSlotMaximum = new GameResource[0];
+		type.consumptionGoods = new ConsumptionResource[0];
+		type.productionIngredients = new BuildingProduction[0];
+		type.productionResults = new BuildingProduction[0];
+		// And its despawn (a game given up): no worker sounds to stop.
+		type.onWorkerInsideSounds = new SoundItem[0];
+		type.templates = new GameEntityTypeTemplate[] { new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = hall.gameObject, GhostPrefabPoolName = "Ghosts", GhostPrefab = ghost.gameObject, showInBuildMenu = false, bakeResults = new TemplateBakeResult[0] } };
+		return type;
+	}
+
+	// The dust over a demolished building: a particle system that the smoke shapes to the building.
+	static GameObject DestroySmoke(Transform prefabs)
+	{
+		GameObject go = Child(prefabs, "BuildingDestroySmoke");
+		go.AddComponent<ParticleSystem>();
+		go.AddComponent<BuildingDestroySmoke>();
+		return go;
+	}
+
+	// A piece of a territory's border line: a track piece that the border tool colours.
+	static GameObject BorderLine(Transform prefabs)
+	{
+		GameObject go = Child(prefabs, "BorderLine");
+		go.AddComponent<ZenFulcrum.Track.Track>();
+		go.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+		return go;
+	}
+
+	// The settlers that founding a hall brings: the pioneers (unlocked at the start, with the
+	// attributes that a human's life reads) and one laborer type with its template; the human
+	// prefab holds the parts that the Human code reaches, the art is not there.
+	static void Settlers(GameCreatures gc, Transform prefabs)
+	{
+		Population pioneers = ScriptableObject.CreateInstance<Population>();
+		pioneers.type = PopulationType.Pioneer;
+		pioneers.unlockAtStart = true;
+		pioneers.attributes = new GameAttribute[]
+		{
+			new GameAttribute { key = "health", startValue = 1f },
+			new GameAttribute { key = "mood", startValue = 1f },
+			new GameAttribute { key = "hunger", startValue = 1f, substractTick = true },
+			new GameAttribute { key = "thirst", startValue = 1f, substractTick = true }
+		};
+		pioneers.needs = new GameType[0];
+		pioneers.homeBuildings = new BuildingType[0];
+		pioneers.religionBuildings = new BuildingType[0];
+		gc.populations = new Population[] { pioneers };
+
+		GameObject go = Child(prefabs, "Human");
+		Human human = go.AddComponent<Human>();
+		go.AddComponent<Seeker>();
+		go.AddComponent<AIPathAgent>();
+		go.AddComponent<Animator>();
+		human.selectCircle = Child(go.transform, "SelectCircle");
+		human.shineParticle = Child(go.transform, "Shine");
+		human.coltGO = Child(go.transform, "Colt");
+		human.rifleGO = Child(go.transform, "Rifle");
+		human.lawmanCircle = Child(go.transform, "LawmanCircle");
+		human.gunslingerCircle = Child(go.transform, "GunslingerCircle");
+		human.banditCircle = Child(go.transform, "BanditCircle");
+		human.hatBone = Child(go.transform, "Hat").transform;
+		human.spineItemBone = Child(go.transform, "Spine").transform;
+		// The hands (their fists are set when a human dies or fights).
+		human.rightHandBone = Child(go.transform, "RightHand").transform;
+		human.leftHandBone = Child(go.transform, "LeftHand").transform;
+		human.flies = Child(go.transform, "Flies");
+		CreatureTrigger trigger = Child(go.transform, "Trigger").AddComponent<CreatureTrigger>();
+		trigger.creature = human;
+		trigger.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+		HumanTemplate template = new HumanTemplate { PrefabPoolName = "Humans", Prefab = go, materials = new Material[] { new Material((Shader)null) }, hats = new HumanItemPosition[0], hairs = new HumanItemPosition[0], items = new HumanJobItemPosition[0], bakeResults = new TemplateBakeResult[0] };
+		gc.humanTemplates = new HumanTemplate[] { template };
+		HumanType laborer = new HumanType { entityType = EntityType.Laborer, jobType = JobType.Laborer, population = pioneers, spawnAtStart = 3, spawnAfterStart = 1 };
+		laborer.templates = new GameEntityTypeTemplate[] { template };
+		laborer.resourceTemplates = new HumanResourceTemplate[0];
+		laborer.jobItems = new HumanJobItemTemplate[0];
+		gc.humanTypes = new HumanType[] { laborer };
+		gc.humanNameList = ScriptableObject.CreateInstance<HumanNameList>();
+		gc.humanNameList.maleNames = new HumanName[] { new HumanName("Jim", "Miller") };
+		gc.humanNameList.femaleNames = new HumanName[] { new HumanName("Ann", "Miller") };
+	}
+
+	// The human's tree (the pool's TreeHuman), blank, with the variables that the Human code reads.
+	static GameObject HumanTree(Transform prefabs)
+	{
+		GameObject go = Child(prefabs, "TreeHuman");
+		BlankTree(go, new SharedObject { Name = "human" }, new SharedBool { Name = "isPlayerControlled" },
+			new SharedVector3 { Name = "targetPositionPC" }, new SharedFloat { Name = "attackCooldown" });
 		return go;
 	}
 
@@ -175,14 +420,33 @@ public static class Program
 
 		root("WorldEventHandler").AddComponent<WorldEventHandler>();
 
+		// The Steam manager with its stats and achievements (no Steam client: the non-Steam build).
+		GameObject steam = root("SteamManager");
+		steam.AddComponent<SteamManager>();
+		steam.AddComponent<StatsAndAchievements>();
+
 		GameManager gm = root("GameManager").AddComponent<GameManager>();
+		// The save format's version: saves written now carry every field that LoadAll reads (its
+		// highest gate is 56).
+		gm.version = 57;
 		GameResources gr = gm.gameObject.AddComponent<GameResources>();
 		gr.resourceTypes = new ResourceType[0];
+		// A hall's territory: the border points of its first size; every hall's border is blue.
+		gm.territorySizes = new int[] { 40 };
+		gm.ownTerritoryColors = new Color[0];
+		// What lowers or raises a settler's mood besides its attributes, plain: nothing.
+		gm.dCrimeMoodMalus = new DifficultyFloat(); gm.dHomelessMoodMalus = new DifficultyFloat(); gm.dChurchMoodMalus = new DifficultyFloat();
+		gm.dDiseaseMoodMalus = new DifficultyFloat(); gm.hungerMoodMalus = new DifficultyFloat(); gm.dInjuredMoodMalus = new DifficultyFloat();
+		gm.dNoMalusMoodBonus = new DifficultyFloat();
+		// The diseases that every settler's day asks about, plain: nobody catches them by chance.
+		gm.humanDiseases = new HumanDisease[] { new HumanDisease { type = HumanDiseaseType.Flu }, new HumanDisease { type = HumanDiseaseType.Cholera } };
 		GameBuildings gb = gm.gameObject.AddComponent<GameBuildings>();
-		gb.buildingTypes = new BuildingType[0];
+		gb.cityNameList = ScriptableObject.CreateInstance<CityNameList>();
+		// A name for each town that the wagons may found (GenerateCityName looks for an unused one).
+		gb.cityNameList.cityNames = new CityName[] { new CityName("Dry Creek"), new CityName("Red Rock") };
 		GameCreatures gc = gm.gameObject.AddComponent<GameCreatures>();
-		gc.populations = new Population[0];
-		gc.humanTypes = new HumanType[0];
+		Settlers(gc, prefabs);
+		gb.buildingTypes = new BuildingType[] { HallType(prefabs, gc.populations[0]) };
 		gc.animalTypes = new AnimalType[0];
 		gm.gameObject.AddComponent<GameNatures>().natureTypes = new NatureType[0];
 		GameUnits gu = gm.gameObject.AddComponent<GameUnits>();
@@ -190,6 +454,29 @@ public static class Program
 		wagonType.templates = new GameEntityTypeTemplate[] { new GameEntityTypeTemplate { PrefabPoolName = "Units", Prefab = SettlerWagon(prefabs) } };
 		gu.unitTypes = new UnitType[] { wagonType };
 		gm.gameObject.AddComponent<AITickManager>();
+		// The ghost of a building being placed (the hall's, when a settler wagon settles).
+		gm.gameObject.AddComponent<PlaceHelper>();
+		// The delete tool: the building under the pointer, removed on a click.
+		gm.gameObject.AddComponent<DeleteChooser>();
+		// A demolished building sinks from the ground (y 10) for two seconds, then is removed.
+		gm.buildingDestroyYCurve = new AnimationCurve(new Keyframe(0f, 10f), new Keyframe(2f, 6f));
+		// The entity lists that WorldEventHandler's values read (nature, train stations ...).
+		gm.gameObject.AddComponent<EventMethods>();
+		gm.gameObject.AddComponent<GameContracts>();
+		// The transports between buildings and the goods lying on the ground.
+		gm.gameObject.AddComponent<GameTransports>();
+		gm.gameObject.AddComponent<GroundResources>();
+		// The rival gangs and tribes, spawned by their events (game data: none in the plain game),
+		// and the world's objects by type (their camps).
+		GameParties parties = gm.gameObject.AddComponent<GameParties>();
+		parties.partyNamesList = ScriptableObject.CreateInstance<PartyNameList>();
+		parties.partyNamesList.names = new PartyName[0];
+		parties.gangEvents = new GangEvent[0];
+		parties.indianEvents = new IndianEvent[0];
+		parties.blacklistedGoods = new EntityType[0];
+		GameObjects objects = gm.gameObject.AddComponent<GameObjects>();
+		objects.objectTypes = new ObjectType[0];
+		objects.groundObjects = new GroundObjectEvent[0];
 
 		GameObject terrainGo = root("Terrain");
 		terrainGo.layer = 8;
@@ -249,6 +536,11 @@ public static class Program
 		mapController.mapIdLabel = Ui<UILabel>(level.transform, "MapId");
 		mapController.cameraRadiuses = new UISprite[] { Ui<UISprite>(mapController.minimapOverlay.transform, "CameraRadius") };
 		level.AddComponent<ClusterManager2>();
+		// The footpaths' plane over the terrain (its art, the shader's mask, left blank).
+		DirtPainter dirt = Child(level.transform, "DirtPainter").AddComponent<DirtPainter>();
+		dirt.gameObject.AddComponent<MeshFilter>();
+		dirt.dirtRenderer = dirt.gameObject.AddComponent<MeshRenderer>();
+		dirt.rotTrans = Child(level.transform, "DirtRotation").transform;
 		LevelController levelController = level.AddComponent<LevelController>();
 		GameWeather weather = level.AddComponent<GameWeather>();
 		weather.sun = Ui<Light>(level.transform, "Sun");
@@ -256,6 +548,12 @@ public static class Program
 		weather.dropletImpacts = Ui<ParticleSystem>(level.transform, "DropletImpacts");
 		weather.flurries = Ui<ParticleSystem>(level.transform, "Flurries");
 		weather.flurriesFast = Ui<ParticleSystem>(level.transform, "FlurriesFast");
+		// No biome has its own season blend of the baked buildings' textures.
+		weather.specialBiomBlends = new GameWeather.BiomBlendItem[0];
+		// The strikes' bolt (its art not there: a blank placeholder).
+		level.AddComponent<LightningController>().lightningPrefab = Child(prefabs, "Lightning");
+		// The weather's and the night's ambient sounds.
+		level.AddComponent<WorldAmbient>();
 
 		GameObject cam = root("Main Camera");
 		cam.tag = "MainCamera";
@@ -263,8 +561,13 @@ public static class Program
 		cam.AddComponent<MadGoat_SSAA.MadGoatSSAA>();
 		CameraController cameraController = cam.AddComponent<CameraController>();
 		cameraController.target = Child(level.transform, "CameraTarget").transform;
+		// The camera hangs under the target that the controller moves: its local position is the zoom.
+		cam.transform.parent = cameraController.target;
 		cameraController.cloudCameraTransform = Child(cam.transform, "CloudCamera").transform;
 		cameraController.soundListenerTransform = Child(cam.transform, "SoundListener").transform;
+		cameraController.iconCameraTransform = Child(cam.transform, "IconCamera").transform;
+		// The sky camera, for which the building areas' lines are drawn (SkyCam).
+		Child(cam.transform, "SkyCamera").AddComponent<Camera>().gameObject.AddComponent<SkyCam>();
 		cameraController.target.gameObject.AddComponent<ClusterCamera>();
 		levelController.cameraMover = cameraController.target;
 		levelController.cameraController = cameraController;
@@ -290,10 +593,25 @@ public static class Program
 		guiManager.mainMenuRoot = Child(ui, "MainMenu");
 		guiManager.ingameGameObject = Child(ui, "Ingame");
 		guiManager.loadingScreenGameObject = Child(ui, "LoadingScreen");
+		guiManager.tipLabel = Ui<UILabel>(guiManager.loadingScreenGameObject.transform, "Tip");
+		guiManager.loadingBackgrounds = new GameObject[] { Child(guiManager.loadingScreenGameObject.transform, "Background") };
 		guiManager.loadingDrumSmallRoot = Child(ui, "LoadingDrum");
 		guiManager.newPaperRoot = Child(ui, "NewPaper");
 		guiManager.resourcePickerGrid = Ui<UIGrid>(Child(ui, "ResourcePicker").transform, "Grid");
 		guiManager.resourceSalePickerGrid = Ui<UIGrid>(Child(ui, "ResourceSalePicker").transform, "Grid");
+		// The pickers' windows, shut until a slot opens one, and the slot prefabs they fill with goods.
+		guiManager.resourcePickerGameobject = guiManager.resourcePickerGrid.transform.parent.gameObject;
+		guiManager.resourcePickerGameobject.SetActive(false);
+		guiManager.resourcePickerBackground = Ui<UISprite>(guiManager.resourcePickerGameobject.transform, "Background");
+		guiManager.resourceSalePickerGameobject = guiManager.resourceSalePickerGrid.transform.parent.gameObject;
+		guiManager.resourceSalePickerGameobject.SetActive(false);
+		guiManager.resourceSalePickerBackground = Ui<UISprite>(guiManager.resourceSalePickerGameobject.transform, "Background");
+		guiManager.woodenSlotPrefab = WoodenSlot<WoodenSlotItem>(prefabs, "WoodenSlot", atlas).gameObject;
+		// The build menu's items glow through it when their building is new.
+		Child(guiManager.woodenSlotPrefab.transform, "particle_newbuilding");
+		SalePickerItem salePickerItem = WoodenSlot<SalePickerItem>(prefabs, "WoodenSaleSlot", atlas);
+		salePickerItem.saleAmount = Ui<UILabel>(salePickerItem.transform, "SaleAmount");
+		guiManager.woodenSaleSlotPrefab = salePickerItem.gameObject;
 		guiManager.buildingTabsGrid = Ui<UIGrid>(Child(ui, "BuildingTabs").transform, "Grid");
 		guiManager.buildingItemsTable = Ui<UITable>(ui, "BuildingItems");
 		guiManager.buildingTabGridItem = BuildingTabItem(prefabs, atlas);
@@ -302,12 +620,49 @@ public static class Program
 		tab.Icon = "tab_icon";
 		tab.PaperSprite = "tab_paper";
 		gui.AddComponent<GameBuildingTabs>().buildingTabs = new BuildingTab[] { tab };
-		gui.AddComponent<MenuManager>();
+		MenuManager menu = gui.AddComponent<MenuManager>();
+		// The menu's root and its panels: the main panel with the main menu's and the pause menu's
+		// labels, the background, settings, map options, map generation, loading, the quit question.
+		menu.mainRoot = guiManager.mainMenuRoot;
+		menu.mainMenuRoot = Child(menu.mainRoot.transform, "Main");
+		menu.mainMenuLabelsRoot = Child(menu.mainRoot.transform, "MainLabels");
+		menu.mainEscMenuLabelsRoot = Child(menu.mainRoot.transform, "EscLabels");
+		menu.darkBackground = Child(menu.mainRoot.transform, "DarkBackground");
+		menu.settingsRoot = Child(menu.mainRoot.transform, "Settings");
+		menu.mapOptionsRoot = Child(menu.mainRoot.transform, "MapOptions");
+		menu.generateMapRoot = Child(menu.mainRoot.transform, "GenerateMap");
+		menu.loadGameRoot = Child(menu.mainRoot.transform, "LoadGame");
+		menu.quitGameQuestion = Child(menu.mainRoot.transform, "QuitQuestion");
+		menu.newGameToggleComp = Ui<UIToggle>(menu.mainRoot.transform, "NewGameToggle");
+		menu.loadGameToggleComp = Ui<UIToggle>(menu.mainRoot.transform, "LoadGameToggle");
+		menu.escLoadGameToggleComp = Ui<UIToggle>(menu.mainRoot.transform, "EscLoadGameToggle");
+		// The old in-game pause menu, shut.
+		guiManager.escIngameMenu = Child(ui, "EscIngameMenu");
+		guiManager.escIngameMenu.SetActive(false);
+		// The UI's camera.
+		Ui<Camera>(ui, "UICamera").gameObject.AddComponent<UICamera>();
 		UIInput seedInput = Ui<UIInput>(ui, "SeedInput");
 		LoadSaveManager loadSave = gui.AddComponent<LoadSaveManager>();
 		loadSave.entriesScrollView = Ui<UIScrollView>(ui, "SaveEntries");
 		loadSave.entriesScrollView.verticalScrollBar = Ui<UIScrollBar>(ui, "SaveEntriesBar");
 		loadSave.nameInput = Ui<UIInput>(ui, "SaveNameInput");
+		loadSave.savingGameInfo = Child(ui, "SavingGameInfo");
+		// The load screen: its headline, the save button, the list of saves (a row per file, from
+		// the slot prefab), the overwrite question and the error window, both shut.
+		menu.loadSaveManager = loadSave;
+		loadSave.headLineLabel = Ui<UILabel>(menu.loadGameRoot.transform, "Headline");
+		loadSave.saveBtnRoot = Child(menu.loadGameRoot.transform, "SaveButton");
+		loadSave.entriesGrid = Ui<UIGrid>(loadSave.entriesScrollView.transform, "Grid");
+		LoadSaveSlotItem slotItem = Child(prefabs, "SaveSlot").AddComponent<LoadSaveSlotItem>();
+		slotItem.nameLabel = Ui<UILabel>(slotItem.transform, "Name");
+		slotItem.dateLabel = Ui<UILabel>(slotItem.transform, "Date");
+		loadSave.slotItemPrefab = slotItem.gameObject;
+		loadSave.overrideQuestion = Child(menu.loadGameRoot.transform, "OverrideQuestion");
+		loadSave.overrideQuestion.SetActive(false);
+		loadSave.overrideQuestionLabel = Ui<UILabel>(loadSave.overrideQuestion.transform, "Text");
+		loadSave.errorWindow = Child(menu.loadGameRoot.transform, "ErrorWindow");
+		loadSave.errorWindow.SetActive(false);
+		loadSave.errorWindowLabel = Ui<UILabel>(loadSave.errorWindow.transform, "Text");
 		SettingsManager settings = gui.AddComponent<SettingsManager>();
 		settings.allowedResolutions = new GameResolution[0];
 		settings.Keys = new ControlKey[0];
@@ -320,6 +675,7 @@ public static class Program
 		settings.referenceAtlas = atlas;
 		settings.referenceLSAtlas = Ui<UIAtlas>(prefabs, "ReferenceLSAtlas");
 		settings.pixelPerfectObjects = new Transform[0];
+		SettingsScreen(settings, menu);
 		// Before the TopOverview, whose OnEnable adds a pin tip.
 		gui.AddComponent<GamePinTip>().bounceCurve = new AnimationCurve();
 		TopOverview top = gui.AddComponent<TopOverview>();
@@ -329,6 +685,8 @@ public static class Program
 		top.playToggle = Ui<UIToggle>(ui, "PlayToggle");
 		top.forwardToggle = Ui<UIToggle>(ui, "ForwardToggle");
 		top.fastforwardToggle = Ui<UIToggle>(ui, "FastForwardToggle");
+		// The speed buttons are one radio group.
+		top.pauseToggle.group = top.playToggle.group = top.forwardToggle.group = top.fastforwardToggle.group = 1;
 		top.cityNameInput = Ui<UIInput>(ui, "CityNameInput");
 		top.res1Label = Ui<UILabel>(ui, "Res1");
 		top.res2Label = Ui<UILabel>(ui, "Res2");
@@ -343,7 +701,14 @@ public static class Program
 		messages.messageListScrollView = Ui<UIScrollView>(ui, "MessageList");
 		messages.messageListScrollbar = Ui<UIScrollBar>(ui, "MessageListBar");
 		messages.messageListGrid = Ui<UIGrid>(ui, "MessageListGrid");
+		// The pop-ups' root and their lowest place; three pop-ups at a time.
+		messages.root = Child(ui, "Messages").transform;
+		messages.lowestMessageRoot = Child(messages.root, "LowestMessage").transform;
+		messages.maxMessages = 3;
 		gui.AddComponent<InputController>();
+		TransportRoutes routes = gui.AddComponent<TransportRoutes>();
+		routes.postsScrollView = Ui<UIScrollView>(ui, "RoutePosts");
+		routes.postsScrollbar = Ui<UIScrollBar>(ui, "RoutePostsBar");
 		TutorialManager tutorial = gui.AddComponent<TutorialManager>();
 		tutorial.frame = Child(ui, "TutorialFrame");
 		tutorial.cameraMovementPage = Child(ui, "TutorialCameraMovement");
@@ -353,22 +718,124 @@ public static class Program
 		tutorial.transportWagonPage = Child(ui, "TutorialTransportWagon");
 		GUIWindows windows = gui.AddComponent<GUIWindows>();
 		windows.buildingProfileAnchor = Child(ui, "BuildingProfile");
+		windows.buildingsAnchor = Child(ui, "Buildings");
+		windows.buildingToggleComp = Ui<GUIToggle>(ui, "BuildingsToggle");
 		windows.profileAnchor = Child(ui, "Profile");
 		windows.unitAnchor = Child(ui, "UnitProfile");
+		// The unit profile, on its panel's animation.
+		windows.unitAnimation = windows.unitAnchor.AddComponent<Animation>();
+		windows.unitAnchor.AddComponent<UnitProfile>();
 		windows.diplomacyAnchor = Child(ui, "Diplomacy");
 		windows.cityOverviewToggleComp = Ui<GUIToggle>(ui, "CityOverviewToggle");
 		windows.routesToggleComp = Ui<GUIToggle>(ui, "RoutesToggle");
 		windows.mapToggleComp = Ui<GUIToggle>(ui, "MapToggle");
 		windows.popLevelsToggleComp = Ui<GUIToggle>(ui, "PopulationLevelsToggle");
+		// The diplomacy window with its party cards; the parties' request icons (always shown) and
+		// the request window (shut), and the card and icon prefabs that the Gui pool spawns.
+		windows.diplomacyToggleComp = Ui<GUIToggle>(ui, "DiplomacyToggle");
+		EventDelegate.Add(windows.diplomacyToggleComp.onChange, () => windows.ToggleDiplomacy());
+		windows.diplomacyAnchor.AddComponent<DiplomacyUI>().grid = Ui<UIGrid>(windows.diplomacyAnchor.transform, "Grid");
+		DiplomacyCard diplomacyCard = Child(prefabs, "Diplo_slot").AddComponent<DiplomacyCard>();
+		diplomacyCard.partyNameLabel = Ui<UILabel>(diplomacyCard.transform, "Name");
+		diplomacyCard.picGenerator = Profile(diplomacyCard.transform);
+		diplomacyCard.moodScrollbar = Ui<UIScrollBar>(diplomacyCard.transform, "Mood");
+		diplomacyCard.messageLabel = Ui<UILabel>(diplomacyCard.transform, "Message");
+		diplomacyCard.moneyTooltip = Ui<GUILocTooltip>(diplomacyCard.transform, "Tribute");
+		diplomacyCard.tradeGO = Child(diplomacyCard.transform, "Trade");
+		diplomacyCard.tradeGrid = Ui<UIGrid>(diplomacyCard.tradeGO.transform, "Grid");
+		windows.requestUI = Child(ui, "PartyRequests").AddComponent<GameRequestsUI>();
+		windows.requestUI.requestGrid = Ui<UIGrid>(windows.requestUI.transform, "Grid");
+		windows.requestUiGO = Child(ui, "PartyRequestWindow");
+		windows.requestUiGO.SetActive(false);
+		windows.requestUI.requestTitleLabel = Ui<UILabel>(windows.requestUiGO.transform, "Title");
+		windows.requestUI.message = Ui<UILabel>(windows.requestUiGO.transform, "Message");
+		windows.requestUI.moodBar = Ui<UIScrollBar>(windows.requestUiGO.transform, "Mood");
+		windows.requestUI.profileGen = Profile(windows.requestUiGO.transform);
+		GameObject[] requestItems = new GameObject[2];
+		for (int i = 0; i < requestItems.Length; i++)
+		{
+			GameRequestItem item = Child(prefabs, i == 0 ? "GangRequest" : "IndianRequest").AddComponent<GameRequestItem>();
+			item.icon = Ui<UISprite>(item.transform, "Icon");
+			item.circle = Ui<UISprite>(item.transform, "Circle");
+			requestItems[i] = item.gameObject;
+		}
+		// The warnings' icons (a town's high crime, its missing workers) on their grid, and their
+		// prefabs.
+		gui.AddComponent<WarningItemManager>().warningGrid = Ui<UIGrid>(ui, "Warnings");
+		CrimeWarningItem crimeWarning = Child(prefabs, "CrimeWarning").AddComponent<CrimeWarningItem>();
+		crimeWarning.icon = Ui<UISprite>(crimeWarning.transform, "Icon");
+		JobWarningItem jobWarning = Child(prefabs, "JobWarning").AddComponent<JobWarningItem>();
+		jobWarning.icon = Ui<UISprite>(jobWarning.transform, "Icon");
+		// The hall's trade panel (in the building profile): four trade slots on the hall's storage
+		// places 0 to 3, spawned from the Gui pool's SalesSlotItem.
+		HallUI hallUI = Child(ui, "HallTrading").AddComponent<HallUI>();
+		hallUI.slotGrid = Ui<UIGrid>(hallUI.transform, "Slots");
+		hallUI.slotPositions = new Transform[4];
+		hallUI.storagePositions = new int[4];
+		for (int i = 0; i < hallUI.slotPositions.Length; i++)
+		{
+			hallUI.slotPositions[i] = Child(hallUI.slotGrid.transform, "Slot" + i).transform;
+			hallUI.storagePositions[i] = i;
+		}
+		// The contracts window (opened from a train station), its offer and order lists, and the
+		// slot prefabs it spawns from the Gui pool.
+		windows.contractsAnchor = Child(ui, "Contracts");
+		windows.contractsAnchor.SetActive(false);
+		ContractsUI contracts = windows.contractsAnchor.AddComponent<ContractsUI>();
+		contracts.contractScrollView = Ui<UIScrollView>(contracts.transform, "ContractList");
+		contracts.contractScrollView.verticalScrollBar = Ui<UIScrollBar>(contracts.transform, "ContractListBar");
+		contracts.contractGrid = Ui<UIGrid>(contracts.contractScrollView.transform, "Grid");
+		contracts.orderScrollView = Ui<UIScrollView>(contracts.transform, "OrderList");
+		contracts.orderScrollView.verticalScrollBar = Ui<UIScrollBar>(contracts.transform, "OrderListBar");
+		contracts.orderGrid = Ui<UIGrid>(contracts.orderScrollView.transform, "Grid");
+		ContractSlot contractSlot = Child(prefabs, "Contract_slot").AddComponent<ContractSlot>();
+		contractSlot.companyNameLabel = Ui<UILabel>(contractSlot.transform, "Company");
+		contractSlot.penaltyLabel = Ui<UILabel>(contractSlot.transform, "Penalty");
+		contractSlot.paymentLabel = Ui<UILabel>(contractSlot.transform, "Payment");
+		contractSlot.goodAmountLabel = Ui<UILabel>(contractSlot.transform, "Amount");
+		contractSlot.goodIcon = Ui<UISprite>(contractSlot.transform, "Good");
+		contractSlot.goodTooltip = contractSlot.goodIcon.gameObject.AddComponent<GUILocTooltip>();
+		contractSlot.timeLabel = Ui<UILabel>(contractSlot.transform, "Time");
+		contractSlot.offerEndsLabel = Ui<UILabel>(contractSlot.transform, "OfferEnds");
+		OrderSlot orderSlot = Child(prefabs, "Order_slot").AddComponent<OrderSlot>();
+		orderSlot.companyNameLabel = Ui<UILabel>(orderSlot.transform, "Company");
+		orderSlot.penaltyLabel = Ui<UILabel>(orderSlot.transform, "Penalty");
+		orderSlot.paymentLabel = Ui<UILabel>(orderSlot.transform, "Payment");
+		orderSlot.goodAmountToDeliverLabel = Ui<UILabel>(orderSlot.transform, "Amount");
+		orderSlot.goodAmountDeliveredLabel = Ui<UILabel>(orderSlot.transform, "Delivered");
+		orderSlot.goodIcon = Ui<UISprite>(orderSlot.transform, "Good");
+		orderSlot.goodTooltip = orderSlot.goodIcon.gameObject.AddComponent<GUILocTooltip>();
+		orderSlot.timeLeftLabel = Ui<UILabel>(orderSlot.transform, "TimeLeft");
 
 		PinTip pinTip = Child(prefabs, "PinTip").AddComponent<PinTip>();
 		pinTip.textLabel = Ui<UILabel>(pinTip.transform, "Text");
 		pinTip.pinSprite = Ui<UISprite>(pinTip.transform, "Pin");
+		// A message's panel (the pop-up and the history row): its icon and text.
+		MessageItem messageItem = Child(prefabs, "GameMessage").AddComponent<MessageItem>();
+		messageItem.gameObject.AddComponent<UIPanel>();
+		messageItem.iconSprite = Ui<UISprite>(messageItem.transform, "Icon");
+		messageItem.message = Ui<UILabel>(messageItem.transform, "Text");
+		messageItem.curve = new AnimationCurve();
 
 		GameObject pools = root("Pools");
-		Pool(pools.transform, "Gui", pinTip.gameObject, Child(prefabs, "MiniSettlerWagonMarker"));
-		Pool(pools.transform, "Objects", Child(prefabs, "river_ambient"));
+		// With the trade slots and the contract and order slots that the hall and contract panels spawn.
+		Pool(pools.transform, "Gui", pinTip.gameObject, Child(prefabs, "MiniSettlerWagonMarker"), Child(prefabs, "MiniTransportWagonMarker"),
+			WoodenSlot<SaleSlotItem>(prefabs, "SalesSlotItem", atlas).gameObject, contractSlot.gameObject, orderSlot.gameObject, messageItem.gameObject,
+			diplomacyCard.gameObject, requestItems[0], requestItems[1], crimeWarning.gameObject, jobWarning.gameObject);
+		Pool(pools.transform, "Objects", Child(prefabs, "river_ambient"), BorderLine(prefabs), DestroySmoke(prefabs));
 		Pool(pools.transform, "Units");
+		// The trains on the track, which a locomotive gives back at the track's end.
+		Pool(pools.transform, "Trains");
+		// Buildings and the stacks of goods that storage slots and ground piles show.
+		Pool(pools.transform, "Buildings");
+		// The ghosts of buildings being placed; a founding's site marker and the icons over a
+		// settler's head; the settlers and their trees.
+		Pool(pools.transform, "Ghosts");
+		Pool(pools.transform, "Icons", Child(prefabs, "HallIcon"), Child(prefabs, "Homeless"), Child(prefabs, "Injured"), Child(prefabs, "BadMood"),
+			Child(prefabs, "Flu"), Child(prefabs, "Cholera"), Child(prefabs, "Handcuffs"));
+		Pool(pools.transform, "Humans");
+		Pool(pools.transform, "BehaviorTrees", HumanTree(prefabs));
+		Pool(pools.transform, "ResourceStacks");
 		PoolManagerLoader loader = pools.AddComponent<PoolManagerLoader>();
 		loader.preloadPrefabs = ScriptableObject.CreateInstance<PreloadPrefabs>();
 		loader.preloadPrefabs.prefabs = new PreloadPrefab[0];
@@ -377,6 +844,11 @@ public static class Program
 		AstarPath astar = root("A*").AddComponent<AstarPath>();
 		astar.graphs = new Pathfinding.NavGraph[] { new Pathfinding.NavGraph(), new Pathfinding.NavGraph() };
 
+		// Game data that a test gives the scene (types, prefabs), set before the scene is switched on.
+		if (SceneData != null)
+		{
+			SceneData(roots, prefabs);
+		}
 		foreach (GameObject go in roots)
 		{
 			go.SetActive(true);

@@ -3445,8 +3445,12 @@ public class Building : GameEntity
         {
             Debug.LogWarning("Building " + gameObject.name + " has not enough free work storage slots");
             // When a finished building runs out of work slots, slots holding leftover build-up
-            // resources are cleared to make room for later deliveries.
-            CheckForLeftBuildupResources();
+            // resources are cleared to make room for later deliveries: once after it is finished,
+            // and only for types that ask for the check.
+            if (BuildingType.buildUpResLeftCheck && !buildUpResLeftCheck)
+            {
+                CheckForLeftBuildupResources();
+            }
             return false;
         }
 

@@ -36,9 +36,9 @@ public class CreateTransportsForCGoods : BasicActionTask
             float currentAmount = building.GetAmountOfStorageResource(building.BuildingType.consumptionGoods[i].resource.ResourceType.entityType, SlotType.ForConsumption);
             float maxAmount = building.BuildingType.consumptionGoods[i].resource.Amount;
 
-            // The threshold is fixed at 0.5, so amountBelow has no effect, and a maximum of 0 with
-            // current stock 0 gives NaN, which orders nothing.
-            if (currentAmount / maxAmount <= 0.5f)
+            // The tree sets the threshold (amountBelow); a maximum of 0 with current stock 0 gives
+            // NaN, which orders nothing.
+            if (currentAmount / maxAmount <= amountBelow.Value)
             {
 
                 int transportAmount = GameTransports.GetTransportAmountByToEntityId(building.BuildingType.consumptionGoods[i].resource.ResourceType.entityType, building.EntityId);

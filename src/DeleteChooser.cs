@@ -83,9 +83,10 @@ public class DeleteChooser : BaseClass {
 	{
 
 
-        // OnDelete runs before the building goes back to the "Buildings" pool.
+        // OnDelete runs before the building deletes itself: its transports are cancelled and its
+        // cell object unregistered before it goes back to its pool.
         choosenBuilding.OnDelete ();
-		PathologicalGames.PoolManager.Pools ["Buildings"].Despawn (choosenBuilding.CachedTransform);
+		choosenBuilding.Delete ();
 	}
 
     protected virtual void OnStop_DeleteBuilding()

@@ -108,9 +108,10 @@ public class GameParties : MonoBehaviour
 
 	public static void Reset()
 	{
-		// The tribe timers are not cleared here, so a tribe spawn pause can carry over.
 		lastGangEvent = 0f;
 		gangEventCooldown = 0f;
+		lastIndianEvent = 0f;
+		indianEventCooldown = 0f;
 		Parties.Clear();
 		Requests.Clear();
 	}

@@ -973,12 +973,11 @@ public class GameWeather : BaseClass {
         hourCounter = (int)Hour;
 
         // The night range wraps past midnight (min 18, max 5), so it is tested with OR while the
-        // day range uses AND. Hours between the ranges, such as 5.5 or 17.5, match neither test
-        // and the clock stays still there.
-        if (Hour >= dayTimeRange.min && Hour <= dayTimeRange.max && !GameWeather.blockTime) {
+        // day range uses AND. Whole hours are compared, so 17:30 is still day and 5:30 still night.
+        if (hourCounter >= dayTimeRange.min && hourCounter <= dayTimeRange.max && !GameWeather.blockTime) {
             startTime += Time.deltaTime / dayLength / 60;
         }        
-        if (Hour >= nightTimeRange.min || Hour <= nightTimeRange.max) {
+        if (hourCounter >= nightTimeRange.min || hourCounter <= nightTimeRange.max) {
             if (!GameWeather.blockTime) {
                 startTime += Time.deltaTime / nightLength / 60;
             }

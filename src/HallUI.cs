@@ -126,8 +126,8 @@ public class HallUI : MonoBehaviour {
 			return;
 		
 		for (int i = 0; i < Instance.slotItems.Count; i++) {
-			if (Instance.slotItems[i].sendResource != null
-			    && Instance.slotItems[i].sendResource.storageSlotIdx == sendRes.storageSlotIdx) {
+			// The trade itself, not its slot index: the panel may show another city's trades.
+			if (Instance.slotItems[i].sendResource == sendRes) {
 				Instance.slotItems[i].Reset();
 				return;
 			}

@@ -1387,7 +1387,7 @@ public class Human : Creature
                 }
                 else {
                     need.Value += need.gameType.dTickValue.Get() * Time.timeScale;
-                    if (need.Value <= 0) {
+                    if (need.Value >= 1) {
                         need.BufferTime += 1f * Time.timeScale;
                     }
                     else {

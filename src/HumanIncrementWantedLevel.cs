@@ -3,7 +3,8 @@ using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 
 /// <summary>
-/// Raises the wanted level by one while it is below wantedLevels.Length; the task always succeeds.
+/// Raises the wanted level by one while it is below the last of wantedLevels; the task always
+/// succeeds.
 /// </summary>
 [TaskCategory("HoW")]
 [TaskDescription("Set the wanted level and return success.")]
@@ -20,8 +21,8 @@ public class HumanIncrementWantedLevel : BasicActionTask
 
     public override TaskStatus TaskUpdate()
     {
-        // Example: with 3 levels, the wanted level stops rising at 3.
-        if (GameManager.Instance.wantedLevels.Length > human.wantedLevel)
+        // Example: with 3 levels, the wanted level stops rising at 2 (it indexes wantedLevels).
+        if (GameManager.Instance.wantedLevels.Length - 1 > human.wantedLevel)
         {
             human.wantedLevel++;
         }

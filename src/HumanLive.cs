@@ -49,7 +49,7 @@ public class HumanLive : BasicActionTask
         }
 
         if (human.disease != HumanDiseaseType.None) {
-            healthValue.Value += GameManager.Instance.GetDiseaseByType (human.disease).healthLoss;
+            healthValue.Value -= GameManager.Instance.GetDiseaseByType (human.disease).healthLoss;
         }
 
         return TaskStatus.Running;

@@ -92,6 +92,8 @@ public class LoadSaveManager : BaseClass
     public static void ResetAutoSave()
     {
         lastAutoSave = 0;
+        // Counting starts now, so the time spent in the menus before a start or load is not added.
+        realtimeGone = Time.realtimeSinceStartup;
     }
     /// <summary>
     /// Counts unpaused real time and triggers an autosave once the configured interval has passed.

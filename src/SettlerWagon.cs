@@ -55,6 +55,8 @@ public class SettlerWagon : Wagon {
         GhostBuilding.ResetBorder = true;
         CachedAIPathAgent.enabled = false;
 
+        // Asked before the new hall is built (a finished hall counts as built at once).
+        bool afterStart = GameBuildings.BuildingAlreadyBuilt(EntityType.Hall);
         // spawn hall
         Building hall = GameBuildings.SpawnBuilding(GameBuildings.GetBuildingTypeByEntityType(EntityType.Hall), 0, settlePosition, settleRotation);
         // clear grass and crops
@@ -65,11 +67,10 @@ public class SettlerWagon : Wagon {
 
         // spawn people
         int offset = 0;
-		// Each human type spawns spawnAtStart or spawnAfterStart people, chosen by
-		// BuildingAlreadyBuilt(EntityType.Hall).
+		// Each human type spawns spawnAtStart people for the first hall, spawnAfterStart for later ones.
 		for (int i = 0; i < GameCreatures.gc.humanTypes.Length; i++)
 		{
-		    int amount = GameBuildings.BuildingAlreadyBuilt(EntityType.Hall) ? GameCreatures.gc.humanTypes[i].spawnAfterStart : GameCreatures.gc.humanTypes[i].spawnAtStart;
+		    int amount = afterStart ? GameCreatures.gc.humanTypes[i].spawnAfterStart : GameCreatures.gc.humanTypes[i].spawnAtStart;
             for (int x = 0; x < amount; x++) {
                 Human human = GameCreatures.CreateHuman(GameCreatures.gc.humanTypes[i].entityType);
 		        Transform t = human.CachedTransform;

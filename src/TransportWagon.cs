@@ -126,9 +126,9 @@ public class TransportWagon : Wagon {
     }
 
     /// <summary>
-    /// Free space is what partly filled slots of this type can still take, plus 50 for each
-    /// unopened slot. For example, two slots with one holding 30 of a stack of 50 give 20 + 50 =
-    /// 70.
+    /// Free space is what partly filled slots of this type can still take, plus a full stack for
+    /// each unopened slot. For example, two slots with one holding 30 of a stack of 50 give
+    /// 20 + 50 = 70.
     /// </summary>
     public float ResourceAmountCanBeStored(EntityType type) {
         float single = 0f;
@@ -140,7 +140,7 @@ public class TransportWagon : Wagon {
                 }
             }
         }
-        single = single + (float)(this.storageSlotMax - this.storage.Count) * 50f;
+        single = single + (float)(this.storageSlotMax - this.storage.Count) * this.GetMaximumStorageSlotAmount(GameResources.GetResourceTypeByEntityType(type));
         return single;
     }
 

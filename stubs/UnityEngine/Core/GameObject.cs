@@ -178,6 +178,11 @@ namespace UnityEngine
 			{
 				CollectDown(this, list, includeInactive);
 			}
+			else
+			{
+				// The object itself is always searched; includeInactive decides which children are.
+				Collect(this, list);
+			}
 			return list.ToArray();
 		}
 

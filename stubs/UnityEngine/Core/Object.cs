@@ -93,8 +93,9 @@ namespace UnityEngine
 
 		public override bool Equals(object other)
 		{
+			// Only another Object (destroyed ones too) can be equal; == treats a destroyed one as null.
 			Object o = other as Object;
-			if (other != null && o == null)
+			if (other != null && (object)o == null)
 			{
 				return false;
 			}

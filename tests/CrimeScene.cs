@@ -1,0 +1,351 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks;
+using Pathfinding;
+using UnityEngine;
+
+// The game data that the crime and party tests need, built as the scene's data would be: types
+// with placeholder prefabs, in their plainest working form.
+public static class CrimeScene
+{
+	static Transform prefabs;
+
+	// The errors and exceptions that the game logged since the start.
+	public static readonly List<string> Errors = new List<string>();
+
+	// The quit button ends the game; the game logged no error or exception.
+	public static void End()
+	{
+		Program.Quit();
+		Xunit.Assert.True(Errors.Count == 0, string.Join("\n", Errors.Distinct().Take(3)));
+	}
+
+	static void Collect(string message, string stackTrace, LogType type)
+	{
+		if (type == LogType.Error || type == LogType.Exception)
+		{
+			Errors.Add(message + "\n" + stackTrace);
+		}
+	}
+
+	// A new game as the host starts it; data is the scene data of a test, given the scene's root
+	// objects before they are switched on.
+	public static void Start(string seed, Action<List<GameObject>> data = null)
+	{
+		Application.logMessageReceived -= Collect;
+		Application.logMessageReceived += Collect;
+		Errors.Clear();
+		Engine.Reset();
+		Program.SceneData = (roots, scenePrefabs) =>
+		{
+			prefabs = scenePrefabs;
+			if (data != null)
+			{
+				data(roots);
+			}
+		};
+		try
+		{
+			Program.Start(seed);
+		}
+		finally
+		{
+			Program.SceneData = null;
+		}
+	}
+
+	// Unity leaves no serialized array or list null: an empty one where the scene sets none.
+	public static T Serialized<T>(T component) where T : Component
+	{
+		for (Type type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+		{
+			Fill(component, type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly));
+		}
+		return component;
+	}
+
+	// The same for a plain data class (a type, a template).
+	public static T Serialized2<T>(T data)
+	{
+		Fill(data, data.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public));
+		return data;
+	}
+
+	static void Fill(object target, FieldInfo[] fields)
+	{
+		foreach (FieldInfo f in fields)
+		{
+			if (f.GetValue(target) != null || f.IsInitOnly)
+			{
+				continue;
+			}
+			if (f.FieldType.IsArray)
+			{
+				f.SetValue(target, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+			}
+			else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				f.SetValue(target, Activator.CreateInstance(f.FieldType));
+			}
+		}
+	}
+
+	public static GameObject Child(Transform parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		return go;
+	}
+
+	// A building type with one placeholder prefab that holds the building's component.
+	public static BuildingType AddBuildingType<T>(EntityType entityType, Action<T> set = null) where T : Building
+	{
+		BuildingType type = GameBuildings.gb.buildingTypes.FirstOrDefault(t => t.entityType == entityType);
+		if (type != null)
+		{
+			return type;
+		}
+		GameObject go = Child(prefabs, entityType.ToString());
+		T building = go.AddComponent<T>();
+		building.entityType = entityType;
+		// Its body, on the buildings' layer (where a body stands is no water).
+		go.layer = 10;
+		go.AddComponent<BoxCollider>().size = new Vector3(6f, 4f, 6f);
+		BuildingAreaResizer area = Child(go.transform, "Area").AddComponent<BuildingAreaResizer>();
+		area.buildingAreaCollider = area.gameObject.AddComponent<BoxCollider>();
+		area.buildingAreaCollider.size = new Vector3(8f, 1f, 8f);
+		area.stripeTransform = Child(area.transform, "Stripes").transform;
+		Serialized(building);
+		if (set != null)
+		{
+			set(building);
+		}
+		type = new BuildingType { entityType = entityType, buildTicks = 10 };
+		Serialized2(type);
+		type.templates = new GameEntityTypeTemplate[] { Serialized2(new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = go }) };
+		GameBuildings.gb.buildingTypes = GameBuildings.gb.buildingTypes.Concat(new[] { type }).ToArray();
+		GameManager.entityTypeToGameEntityType[entityType] = type;
+		return type;
+	}
+
+	// A human type with one template, whose placeholder prefab holds the human's component (T) and
+	// the parts the code reaches: its path agent, trigger, bones and circles.
+	public static HumanType AddHumanType<T>(EntityType entityType, JobType job, Action<HumanType> set = null) where T : Human
+	{
+		HumanType type = GameCreatures.gc.humanTypes.FirstOrDefault(t => t.entityType == entityType);
+		if (type != null)
+		{
+			return type;
+		}
+		GameObject go = Child(prefabs, entityType.ToString());
+		go.layer = 9;
+		go.AddComponent<Seeker>();
+		go.AddComponent<AIPathAgent>();
+		go.AddComponent<Animator>();
+		T human = Serialized(go.AddComponent<T>());
+		human.entityType = entityType;
+		GameObject trigger = Child(go.transform, "Trigger");
+		trigger.layer = 14;
+		trigger.AddComponent<SphereCollider>().radius = 1f;
+		trigger.AddComponent<CreatureTrigger>().creature = human;
+		foreach (string part in new string[] { "hatBone", "spineItemBone", "rightHandBone", "leftHandBone" })
+		{
+			typeof(Human).GetField(part).SetValue(human, Child(go.transform, part).transform);
+		}
+		foreach (string part in new string[] { "coltGO", "rifleGO", "selectCircle", "lawmanCircle", "gunslingerCircle", "banditCircle", "soldierCircle", "shineParticle", "flies" })
+		{
+			GameObject partGo = Child(go.transform, part);
+			partGo.SetActive(false);
+			typeof(Human).GetField(part).SetValue(human, partGo);
+		}
+		HumanTemplate template = Serialized2(new HumanTemplate { PrefabPoolName = "Humans", Prefab = go, materials = new Material[] { new Material((Shader)null) } });
+		type = Serialized2(new HumanType { entityType = entityType, jobType = job, templates = new GameEntityTypeTemplate[] { template } });
+		if (set != null)
+		{
+			set(type);
+		}
+		GameCreatures.gc.humanTypes = GameCreatures.gc.humanTypes.Concat(new[] { type }).ToArray();
+		GameCreatures.gc.humanTemplates = (GameCreatures.gc.humanTemplates ?? new HumanTemplate[0]).Concat(new[] { template }).ToArray();
+		GameManager.entityTypeToGameEntityType[entityType] = type;
+		return type;
+	}
+
+	// A human of the type, placed as the settler wagon places its people.
+	public static T Human<T>(EntityType entityType, Vector3 at, int homeTownId) where T : Human
+	{
+		Human human = GameCreatures.CreateHuman(entityType);
+		human.CachedTransform.position = at;
+		human.homeTownEntityId = homeTownId;
+		human.hired = human.HumanType.hireAtStart;
+		CellObject2 cellObject = GameUtils.ObjectPool.ListObjectPool<CellObject2>.Claim().Initialize(human.HumanType, 1, human.templateIndex, at, Quaternion.identity, ProceduralMap.Instance.GetBiomByPoint(at));
+		cellObject.Place(human);
+		return (T)human;
+	}
+
+	// The wanted levels (the scene's data): no bounty first, then 100 for a minute and 500 for two.
+	public static void WantedLevels(List<GameObject> roots)
+	{
+		roots.Select(r => r.GetComponent<GameManager>()).First(c => c != null).wantedLevels = new WantedLevel[]
+		{
+			new WantedLevel { bounty = 0, jailTime = 30f },
+			new WantedLevel { bounty = 100, jailTime = 60f },
+			new WantedLevel { bounty = 500, jailTime = 120f, hungAfterJailTime = true }
+		};
+	}
+
+	// The town's sheriff station (built as far as buildProgress): its jail cell (work position 0) behind its door.
+	public static Sheriff Sheriff(Hall hall, Vector3 offset, int buildProgress = 100)
+	{
+		BuildingType type = AddBuildingType<Sheriff>(EntityType.Sheriff, b =>
+		{
+			b.doorPosition = Child(b.transform, "Door").transform;
+			b.doorPosition.localPosition = new Vector3(0f, 0f, 3f);
+			b.workPositions = new BuildingWorkPosition[] { Serialized2(new BuildingWorkPosition(b, Child(b.transform, "Cell").transform)) };
+		});
+		return (Sheriff)GameBuildings.SpawnBuilding(type, 0, hall.CachedTransform.position + offset, Quaternion.identity, buildProgress, hall.EntityId);
+	}
+
+	// The town's gibbet: the rope (its open and its ready loop, the beam's bone and the rope's end)
+	// over the place where the body hangs (work position 1), and the trap door's animation.
+	public static Gibbet Gibbet(Hall hall, Vector3 offset)
+	{
+		BuildingType type = AddBuildingType<Gibbet>(EntityType.Gibbet, g =>
+		{
+			g.workPositions = new BuildingWorkPosition[] { Serialized2(new BuildingWorkPosition(g, Child(g.transform, "Stairs").transform)), Serialized2(new BuildingWorkPosition(g, Child(g.transform, "Rope").transform)) };
+			g.openloop = Child(g.transform, "OpenLoop").transform;
+			g.rdyloop = Child(g.transform, "ReadyLoop").transform;
+			g.bone1 = Child(g.transform, "Beam").transform;
+			g.bone2 = Child(g.bone1, "RopeEnd").transform;
+			g.buildingAnimations = new BuildingAnimation[] { new BuildingAnimation { animation = g.gameObject.AddComponent<Animation>(), animationClip = "gibbet__door_fall" } };
+		});
+		return (Gibbet)GameBuildings.SpawnBuilding(type, 0, hall.CachedTransform.position + offset, Quaternion.identity, 100, hall.EntityId);
+	}
+
+	// A settler of the town (a laborer), beside its hall.
+	public static Human Settler(Hall hall, float x = 10f)
+	{
+		AddHumanType<Human>(EntityType.Laborer, JobType.Laborer);
+		return Human<Human>(EntityType.Laborer, hall.CachedTransform.position + new Vector3(x, 0f, 0f), hall.EntityId);
+	}
+
+	// A tree of the game's tasks (the designers' trees are not there) run for the human by the
+	// AITickManager, with the human in its "human" variable.
+	public static AdvancedBehaviorTree Tree(Human human, Task root, params SharedVariable[] variables)
+	{
+		ExternalBehaviorTree tree = ScriptableObject.CreateInstance<ExternalBehaviorTree>();
+		tree.BehaviorSource.RootTask = root;
+		tree.BehaviorSource.Variables.Add(new SharedObject { Name = "human", IsShared = true });
+		tree.BehaviorSource.Variables.AddRange(variables);
+		GameObject go = new GameObject("Tree");
+		go.SetActive(false);
+		AdvancedBehaviorTree behavior = go.AddComponent<AdvancedBehaviorTree>();
+		behavior.ExternalBehavior = tree;
+		behavior.SetVariableValue("human", human);
+		go.SetActive(true);
+		AITickManager.AddTree(behavior);
+		return behavior;
+	}
+
+	// A tree's shared variable, for a task's field.
+	public static T Variable<T>(string name) where T : SharedVariable, new()
+	{
+		return new T { Name = name, IsShared = true };
+	}
+
+	public static SharedObject HumanVariable()
+	{
+		return Variable<SharedObject>("human");
+	}
+
+	// The parties' data on the scene's GameParties (before its Awake sorts the events): the gang
+	// and the tribe event that a test gives, a gang's and two tribes' names; a minute to answer a
+	// request.
+	public static void Parties(List<GameObject> roots, GangEvent gang, IndianEvent tribe)
+	{
+		GameParties parties = roots.Select(r => r.GetComponent<GameParties>()).First(c => c != null);
+		parties.requestDuration = 60f;
+		parties.gangEvents = gang == null ? new GangEvent[0] : new GangEvent[] { gang };
+		parties.indianEvents = tribe == null ? new IndianEvent[0] : new IndianEvent[] { tribe };
+		HumanName[] men = new HumanName[] { new HumanName("Red", "Cloud") }, women = new HumanName[] { new HumanName("Morning", "Star") };
+		parties.partyNamesList.names = new PartyName[]
+		{
+			new PartyName { name = "Dalton Gang", type = GamePartyType.Gang, membersMale = men, membersFemale = new HumanName[0] },
+			new PartyName { name = "Apache", type = GamePartyType.Indian, membersMale = men, membersFemale = women },
+			new PartyName { name = "Sioux", type = GamePartyType.Indian, membersMale = men, membersFemale = women }
+		};
+	}
+
+	// A camp's object type: its placeholder prefab holds the campfire (T), its fire, its two
+	// levels (the first grown to at the start) with members, and its sitting place.
+	public static void AddCampType<T>(EntityType entityType, int members) where T : Campfire
+	{
+		GameObject go = Child(prefabs, entityType.ToString());
+		T camp = Serialized(go.AddComponent<T>());
+		camp.entityType = entityType;
+		camp.borderTool = go.AddComponent<BorderTool>();
+		camp.cut = go.AddComponent<NMeshCut>();
+		camp.fireLight = Child(go.transform, "FireLight");
+		OccupiePosition place = Serialized2(new OccupiePosition { type = OccupiedType.Chilling, PositionTransform = Child(go.transform, "Place").transform });
+		place.PositionTransform.localPosition = new Vector3(2f, 0f, 0f);
+		camp.occupiePositions = new OccupiePosition[] { place };
+		IndianCampLevel[] levels = new IndianCampLevel[] { Serialized2(new IndianCampLevel()), Serialized2(new IndianCampLevel { maxTribeMembers = members }) };
+		typeof(T).GetField("levels").SetValue(camp, levels);
+		ObjectType type = new ObjectType { entityType = entityType, templates = new GameEntityTypeTemplate[] { Serialized2(new GameEntityTypeTemplate { PrefabPoolName = "Objects", Prefab = go }) } };
+		GameObjects.Instance.objectTypes = GameObjects.Instance.objectTypes.Concat(new[] { type }).ToArray();
+		GameManager.entityTypeToGameEntityType[entityType] = type;
+	}
+
+	// A town's territory sizes and their prices (the scene's data): a first and two larger ones.
+	public static void Territories(List<GameObject> roots)
+	{
+		GameManager gm = roots.Select(r => r.GetComponent<GameManager>()).First(c => c != null);
+		gm.territorySizes = new int[] { 40, 50, 60 };
+		gm.territoryPrices = new int[] { 0, 500, 1000 };
+	}
+
+	// The gangs' members and camp: a camp of three bandits.
+	public static void Gangs()
+	{
+		AddHumanType<Bandit>(EntityType.BanditNew, JobType.Bandit, t => { t.isNPC = true; t.hireAtStart = false; });
+		AddCampType<BanditCampfireNew>(EntityType.BanditCampfireNew, 3);
+	}
+
+	// The tribes' chiefs (men) and members (women, who ride no horse) and camp: a chief and two.
+	public static void Tribes()
+	{
+		AddHumanType<Indian>(EntityType.IndianChief, JobType.Bandit, t => { t.isNPC = true; t.hireAtStart = false; });
+		AddHumanType<Indian>(EntityType.Indian, JobType.Bandit, t => { t.isNPC = true; t.hireAtStart = false; ((HumanTemplate)t.templates[0]).Sex = HumanSex.Female; });
+		AddCampType<IndianCampfire>(EntityType.IndianCampfire, 2);
+	}
+
+	// Frames until the parties' minute checks have made count parties: frames of 20 s of real time
+	// (as slow frames of the player: the game's time goes on by a third of a second each), since
+	// the checks' clock goes on from the last game's, as the player's real time does.
+	public static void RunUntilParties(int count)
+	{
+		Engine.FrameStep = 20f;
+		for (int i = 0; i < 2000 && GameParties.Parties.Count < count; i++)
+		{
+			Engine.RunFrame();
+		}
+	}
+
+	// The point of the grassland cell nearest the map's centre, on the ground.
+	public static Vector3 Ground()
+	{
+		Vector3 centre = ProceduralMap.Instance.Center;
+		Vector2 p = ProceduralMap.MapCenters.Where(c => c.biome == Biome.Grassland).OrderBy(c => Vector2.Distance(c.point, new Vector2(centre.x, centre.z))).First().point;
+		Vector3 point = new Vector3(p.x, 0f, p.y);
+		point.y = Terrain.activeTerrain.SampleHeight(point);
+		return point;
+	}
+
+	// The town hall (the scene's hall type), spawned as the settler wagon's Settle spawns it.
+	public static Hall Hall(Vector3 at)
+	{
+		return (Hall)GameBuildings.SpawnBuilding(GameBuildings.GetBuildingTypeByEntityType(EntityType.Hall), 0, at, Quaternion.identity);
+	}
+}

@@ -1,0 +1,319 @@
+using System.Linq;
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks;
+using UnityEngine;
+using Xunit;
+
+public class CrimeTests
+{
+	// A settler whose want (an attribute of his population that runs out) has lasted its crime
+	// time turns to its crime, as his tree's HumanCheckCriminalActivity checks every second; the
+	// crime done raises his town's crime by its weight, and setting the activity back to none (as
+	// the tree does after the arrest) clears the want's time.
+	[Fact]
+	public void ASettlerInWantLongEnoughTurnsCriminalAndHisCrimeRaisesTheTownsCrime()
+	{
+		CrimeScene.Start("1234");
+		GameAttribute greed = new GameAttribute { key = "greed", name = "greed", startValue = 1f, substractTick = true, crime = CriminalActivity.Robbery, crimeAfterSeconds = 3f };
+		greed.dTickValue.normal = 0.5f;
+		Population pioneer = GameCreatures.GetPopulation(PopulationType.Pioneer);
+		pioneer.attributes = pioneer.attributes.Concat(new[] { greed }).ToArray();
+		Hall hall = CrimeScene.Hall(CrimeScene.Ground());
+		Human settler = CrimeScene.Settler(hall);
+		CrimeScene.Tree(settler, new HumanCheckCriminalActivity { humanObject = CrimeScene.HumanVariable(), tick = 1f });
+		Engine.FrameStep = 0.25f;
+		for (int i = 0; i < 60 && settler.criminalActivity == CriminalActivity.None; i++)
+		{
+			Engine.RunFrame();
+		}
+		Assert.True(settler.criminalActivity != CriminalActivity.None, "buffer " + settler.attributes["greed"].BufferTime + " value " + settler.attributes["greed"].Value + " attrs " + string.Join(",", settler.attributes.Keys));
+		Assert.Equal(CriminalActivity.Robbery, settler.criminalActivity);
+		Assert.Same(settler.attributes["greed"], settler.criminalValue);
+		Assert.True(settler.criminalValue.BufferTime >= 3f);
+
+		settler.SetCrimeDone(true);
+		Assert.Equal(0.05f, hall.Crime, 4);
+		CrimeScene.End();
+	}
+
+	// A bandit's wanted level rises with each crime (HumanIncrementWantedLevel, run by his tree)
+	// up to the last level. Arrested (he gave up, the lawman took him into custody and gave him the
+	// sheriff's cell), his own AI walks him into the cell, where the bounty of his level is paid
+	// once, and lets him go when his level's jail time is over.
+	[Fact]
+	public void AnArrestedBanditServesHisWantedLevelsJailTimeAndHisBountyIsPaid()
+	{
+		CrimeScene.Start("1234", CrimeScene.WantedLevels);
+		Hall hall = CrimeScene.Hall(CrimeScene.Ground());
+		Sheriff sheriff = CrimeScene.Sheriff(hall, new Vector3(0f, 0f, 20f));
+		CrimeScene.AddHumanType<Bandit>(EntityType.BanditNew, JobType.Bandit, t => { t.isNPC = true; t.hireAtStart = false; });
+		Bandit bandit = CrimeScene.Human<Bandit>(EntityType.BanditNew, sheriff.CachedTransform.position + new Vector3(3f, 0f, 6f), 0);
+		bandit.GaveUp = true;
+		bandit.inCustody = true;
+		bandit.OccupieWorkPosition(sheriff.workPositions[0]);
+		Sequence crimes = new Sequence();
+		crimes.AddChild(new HumanIncrementWantedLevel { humanObject = CrimeScene.HumanVariable() });
+		crimes.AddChild(new HumanIncrementWantedLevel { humanObject = CrimeScene.HumanVariable() });
+		crimes.AddChild(new HumanIncrementWantedLevel { humanObject = CrimeScene.HumanVariable() });
+		CrimeScene.Tree(bandit, crimes);
+		Engine.RunFrame();
+		Assert.Equal(2, bandit.wantedLevel);
+		int money = GameManager.Money;
+		Engine.FrameStep = 0.25f;
+		for (int i = 0; i < 200 && !bandit.inPrison; i++)
+		{
+			Engine.RunFrame();
+		}
+		Assert.True(bandit.inPrison, bandit.CachedTransform.position + " cell " + sheriff.workPositions[0].positionTransform.position + " " + bandit.status + " gave " + bandit.GaveUp + " horse " + bandit.isOnHorse + " occ " + bandit.HasOccupieWorkPosition + " inside " + bandit.IsInside(sheriff) + " dead " + bandit.IsDead + " agent " + bandit.CachedAIPathAgent.canMove + " " + bandit.CachedAIPathAgent.speed + " t " + Time.time + string.Join("\n", CrimeScene.Errors));
+		Assert.Equal(money + 500, GameManager.Money);
+		bandit.CollectBounty();
+		Assert.Equal(money + 500, GameManager.Money);
+
+		Time.timeScale = 10f;
+		for (int i = 0; i < 100 && bandit.inPrison; i++)
+		{
+			Engine.RunFrame();
+		}
+		Assert.False(bandit.inPrison);
+		Assert.InRange(bandit.statusTime, 120f, 200f);
+		Assert.True(bandit.leavesTown);
+		CrimeScene.End();
+	}
+
+	// A criminal held in the sheriff's cell is sentenced: his tree finds the town's free gibbet
+	// and plans the execution (GibbetFindFreeGibbet, GibbetSetExecution); the player's Hang button
+	// (Gibbet.HangSomeone) hangs him, which lowers the town's crime by a half, and the crime warning
+	// that the town's high crime raised goes once the crime is low again.
+	[Fact]
+	public void TheGibbetHangsTheJailedCriminalAndTheTownsCrimeFalls()
+	{
+		CrimeScene.Start("1234");
+		Hall hall = CrimeScene.Hall(CrimeScene.Ground());
+		Sheriff sheriff = CrimeScene.Sheriff(hall, new Vector3(0f, 0f, 20f));
+		Gibbet gibbet = CrimeScene.Gibbet(hall, new Vector3(20f, 0f, 0f));
+		Human criminal = CrimeScene.Settler(hall);
+		criminal.criminalActivity = CriminalActivity.Murder;
+		criminal.SetCrimeDone(true);
+		criminal.OccupieWorkPosition(sheriff.workPositions[0]);
+		criminal.CachedTransform.position = sheriff.workPositions[0].positionTransform.position;
+		hall.Crime = 0.8f;
+		Assert.Contains(WarningItemManager.warningItems, w => w is CrimeWarningItem && ((CrimeWarningItem)w).halls.Contains(hall));
+
+		Sequence sentence = new Sequence();
+		sentence.AddChild(new GibbetFindFreeGibbet { humanObject = CrimeScene.HumanVariable(), buildingResult = CrimeScene.Variable<SharedObject>("gibbet") });
+		sentence.AddChild(new GibbetSetExecution { gibbetObject = CrimeScene.Variable<SharedObject>("gibbet"), executionPlaned = true, executionInProgress = false, executionDone = false, hungHuman = new SharedObject() });
+		CrimeScene.Tree(criminal, sentence, CrimeScene.Variable<SharedObject>("gibbet"));
+		Engine.RunFrame();
+		Assert.True(gibbet.executionPlanned);
+
+		gibbet.HangSomeone();
+		Engine.RunFrame();
+		Assert.Same(criminal, gibbet.HungHuman);
+		Assert.True(criminal.IsDead && criminal.Hang);
+		Assert.Null(sheriff.workPositions[0].occupiedBy);
+		Assert.Equal(0.3f, hall.Crime, 4);
+		Engine.FrameStep = 1f / 3f;
+		for (int i = 0; i < 20; i++)
+		{
+			Engine.RunFrame();
+		}
+		Assert.False(gibbet.executionPlanned);
+		Assert.Same(criminal, gibbet.HungHuman);
+		Assert.DoesNotContain(WarningItemManager.warningItems, w => w is CrimeWarningItem);
+		CrimeScene.End();
+	}
+
+	// Once a minute the GameParties check the gang events: the one that has come camps a gang of
+	// its members on a ring 50 beyond the town's border, hostile and in a low mood, with a message
+	// to the player; the event's cooldown starts, and no second gang comes past its maximum.
+	[Fact]
+	public void AGangCampsBesideTheTownWhenItsEventComes()
+	{
+		CrimeScene.Start("1234", roots => CrimeScene.Parties(roots, new GangEvent { cooldown = 60f, maxGangs = 1, maxMembers = 5 }, null));
+		CrimeScene.Gangs();
+		Hall hall = CrimeScene.Hall(CrimeScene.Ground());
+		CrimeScene.RunUntilParties(1);
+		GameParty gang = Assert.Single(GameParties.Parties);
+		Assert.Equal("Dalton Gang", gang.partyName);
+		Assert.Equal(GamePartyType.Gang, gang.type);
+		Assert.Equal(PartyAttitude.Bad, gang.attitude);
+		Assert.InRange(gang.Mood, 0f, 0.4f);
+		Assert.Equal(60f, GameParties.gangEventCooldown);
+		BanditCampfireNew camp = Assert.IsType<BanditCampfireNew>(gang.mainEntity);
+		Assert.Same(camp, GameObjects.FindObjectById(camp.EntityId));
+		Vector3 at = camp.CachedTransform.position;
+		Assert.False(hall.PointInTerritory(at));
+		Assert.InRange(Vector3.Distance(at, hall.CachedTransform.position), hall.GetBorderDistance() + 45f, hall.GetBorderDistance() + 55f);
+		Human[] members = GameCreatures.Humans.Where(h => h.partyId == gang.id).ToArray();
+		Assert.Equal(3, members.Length);
+		Assert.All(members, h => Assert.True(h is Bandit && h.homeTownEntityId == camp.EntityId && !h.hired));
+		Assert.Same(members[0], gang.Leader);
+		Assert.Contains(GameMessages.messages, m => m.icon == "icon_bandit");
+
+		for (int i = 0; i < 7; i++)
+		{
+			Engine.RunFrame();
+		}
+		Assert.Single(GameParties.Parties);
+		CrimeScene.End();
+	}
+
+	// The tribes' events, checked every minute too, camp a tribe on a ring just inside the map's
+	// edge: the first one hostile, with a low tribute's worth and a fast falling mood, a later one
+	// neutral; each camp has its chief and its members, named after the tribe.
+	[Fact]
+	public void TheFirstTribeIsHostileAndTheNextNeutral()
+	{
+		CrimeScene.Start("1234", roots => CrimeScene.Parties(roots, null, new IndianEvent { maxTribes = 2, startMood = 0.5f }));
+		CrimeScene.Tribes();
+		CrimeScene.RunUntilParties(2);
+		Assert.Equal(2, GameParties.TribeAmount);
+		GameParty hostile = GameParties.Parties[0], neutral = GameParties.Parties[1];
+		Assert.Equal(PartyAttitude.Bad, hostile.attitude);
+		Assert.Equal(0.25f, hostile.tributeMultiplier);
+		Assert.InRange(hostile.Mood, 0.24f, 0.25f);
+		Assert.Equal(PartyAttitude.Neutral, neutral.attitude);
+		Assert.Equal(1f, neutral.tributeMultiplier);
+		Assert.InRange(neutral.Mood, 0.39f, 0.55f);
+		Assert.NotEqual(hostile.partyName, neutral.partyName);
+		foreach (GameParty tribe in GameParties.Parties)
+		{
+			IndianCampfire camp = Assert.IsType<IndianCampfire>(tribe.mainEntity);
+			Vector3 fromCentre = camp.CachedTransform.position - ProceduralMap.Instance.Center;
+			Assert.InRange(new Vector2(fromCentre.x, fromCentre.z).magnitude, 225f, 240f);
+			Human[] members = GameCreatures.Humans.Where(h => h.partyId == tribe.id).ToArray();
+			Assert.Equal(new[] { "Chief Red", "Morning", "Morning" }, members.Select(h => h.humanName).OrderBy(n => n));
+		}
+		CrimeScene.End();
+	}
+
+	// A tribe whose camp has died out (its people dead, the camp decomposes, the minute check
+	// removes the party) pauses the tribes' events for a while; a new game starts without that
+	// pause (GameParties.Reset, which the New Game button's ResetGame calls).
+	[Fact]
+	public void ADeadTribesPauseEndsWithItsGame()
+	{
+		System.Action<System.Collections.Generic.List<GameObject>> tribes = roots => CrimeScene.Parties(roots, null, new IndianEvent { maxTribes = 1 });
+		CrimeScene.Start("1234", tribes);
+		CrimeScene.Tribes();
+		CrimeScene.RunUntilParties(1);
+		GameParty tribe = Assert.Single(GameParties.Parties);
+		foreach (Human member in GameCreatures.Humans.Where(h => h.partyId == tribe.id).ToArray())
+		{
+			member.Die();
+		}
+		Time.timeScale = 3f;
+		for (int i = 0; i < 100 && GameParties.Parties.Count > 0; i++)
+		{
+			Engine.RunFrame();
+		}
+		Assert.Empty(GameParties.Parties);
+		Assert.True(tribe.mainEntity.IsDespawned);
+		Assert.Equal(GameParties.Instance.partyDiedSpawnPause, GameParties.indianEventCooldown);
+		Program.Quit();
+
+		CrimeScene.Start("1234", tribes);
+		CrimeScene.Tribes();
+		CrimeScene.RunUntilParties(1);
+		Assert.Single(GameParties.Parties);
+		CrimeScene.End();
+	}
+
+	// The player widens the town's territory (the expand button): the tribes take it badly, their
+	// mood falls and they send a request, which opens the request window and shows its icon; while
+	// the request is open a second widening asks nothing more. Unanswered, the request runs out
+	// after its duration (the minute check), the window shuts and the tribe's request cooldown runs.
+	[Fact]
+	public void WideningTheTerritoryAngersTheTribeWhoseRequestRunsOut()
+	{
+		CrimeScene.Start("1234", roots => { CrimeScene.Territories(roots); CrimeScene.Parties(roots, null, new IndianEvent { maxTribes = 1, startMood = 0.5f }); });
+		CrimeScene.Tribes();
+		Hall hall = CrimeScene.Hall(CrimeScene.Ground());
+		CrimeScene.RunUntilParties(1);
+		GameParty tribe = GameParties.Parties[0];
+		float mood = tribe.Mood;
+		int money = GameManager.Money;
+		hall.ExpandTerritory();
+		Engine.RunFrame();
+		Assert.Equal(money - 500, GameManager.Money);
+		Assert.Equal(mood - 0.1f, tribe.Mood, 4);
+		GamePartyRequest request = Assert.Single(GameParties.Requests);
+		Assert.Same(tribe, request.fromParty);
+		Assert.True(GUIWindows.Instance.requestUiGO.activeSelf);
+		Assert.Equal(tribe.partyName, GUIWindows.Instance.requestUI.requestTitleLabel.text);
+		Assert.Same(request, Assert.Single(GameRequestsUI.requestItems).request);
+		hall.ExpandTerritory();
+		Assert.Single(GameParties.Requests);
+		Assert.Equal(mood - 0.2f, tribe.Mood, 4);
+
+		Time.timeScale = 3f;
+		for (int i = 0; i < 200 && GameParties.Requests.Count > 0; i++)
+		{
+			Engine.RunFrame();
+		}
+		Assert.Empty(GameParties.Requests);
+		Assert.InRange(tribe.lastRequestTime, request.requestedAtTime + GameParties.Instance.requestDuration, GameManager.InGameTimeGone);
+		Assert.False(GUIWindows.Instance.requestUiGO.activeSelf);
+		Engine.RunFrame();
+		Assert.Empty(GameRequestsUI.requestItems);
+		CrimeScene.End();
+	}
+
+	// The player opens the diplomacy window (its toggle): a card for each party; the card's tribute
+	// button costs 1000 and raises the party's mood by a tenth of its tribute's worth, and the card
+	// shows the party's message and its new mood.
+	[Fact]
+	public void ATributeRaisesTheGangsMoodByItsWorth()
+	{
+		CrimeScene.Start("1234", roots => CrimeScene.Parties(roots, new GangEvent { maxGangs = 1, maxMembers = 5 }, null));
+		CrimeScene.Gangs();
+		CrimeScene.Hall(CrimeScene.Ground());
+		CrimeScene.RunUntilParties(1);
+		GameParty gang = GameParties.Parties[0];
+		GUIWindows.Instance.diplomacyToggleComp.SendMessage("OnClick");
+		Assert.True(GUIWindows.Instance.diplomacyAnchor.activeSelf);
+		DiplomacyCard card = Assert.Single(GUIWindows.Instance.diplomacyAnchor.GetComponent<DiplomacyUI>().cards);
+		Assert.Same(gang, card.party);
+		Assert.Equal(gang.partyName, card.partyNameLabel.text);
+		Assert.False(card.tradeGO.activeSelf);
+		float mood = gang.Mood;
+		int money = GameManager.Money;
+		card.Tribute();
+		Assert.Equal(money - 1000, GameManager.Money);
+		Assert.Equal(mood + 0.1f * gang.tributeMultiplier, gang.Mood, 4);
+		Engine.RunFrame();
+		Assert.Equal(gang.Mood, card.moodScrollbar.value);
+		Assert.True(card.messageLabel.gameObject.activeSelf);
+		CrimeScene.End();
+	}
+
+	// A gang in a bad mood whose camp is an hour old raids the nearest town by day: its camp sends
+	// two or three of its fighters (a normal game) against the town's finished buildings, never
+	// against one still being built, and waits an hour or more before the next raid.
+	[Fact]
+	public void AGangInABadMoodRaidsTheNearestTownsFinishedBuildings()
+	{
+		CrimeScene.Start("1234", roots => CrimeScene.Parties(roots, new GangEvent { maxGangs = 1, maxMembers = 5 }, null));
+		CrimeScene.Gangs();
+		Hall hall = CrimeScene.Hall(CrimeScene.Ground());
+		CrimeScene.Sheriff(hall, new Vector3(0f, 0f, 20f), 0);
+		CrimeScene.RunUntilParties(1);
+		GameParty gang = GameParties.Parties[0];
+		BanditCampfireNew camp = (BanditCampfireNew)gang.mainEntity;
+		Engine.RunFrame();
+		Assert.Equal(0f, camp.lastTribeAttackTime);
+		// The gang's mood has fallen; an hour of the game goes by (the game's clock, as a save an
+		// hour later would set it: running it frame by frame would take minutes).
+		gang.Mood = 0.1f;
+		GameManager.InGameTimeGone += 3600f;
+		for (int i = 0; i < 10 && camp.lastTribeAttackTime == 0f; i++)
+		{
+			Engine.RunFrame();
+		}
+		Assert.InRange(camp.lastTribeAttackTime, GameManager.InGameTimeGone + 3599f, GameManager.InGameTimeGone + 5800f);
+		Human[] raiders = GameCreatures.Humans.Where(h => h.partyId == gang.id && h.attackTarget != null).ToArray();
+		Assert.InRange(raiders.Length, 2, 3);
+		Assert.All(raiders, h => Assert.True(h.attackTarget == hall && h.keepOnHorse && h.AttackOnSight));
+		CrimeScene.End();
+	}
+}

@@ -1,0 +1,313 @@
+// The game data that the trade tests give the scene: two goods, the trader's wagon, the train
+// station and a locomotive; a hall founded where the start's wagon stands, and the game's behaviour
+// tree tasks assembled into small trees (the designers' tree assets are not there).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks;
+using PathologicalGames;
+using UnityEngine;
+
+public static class TradeScene
+{
+	public static ResourceType Wood;
+	public static ResourceType Tools;
+
+	// A new game on the seed, with the goods, the trader, the train station and a locomotive in the
+	// scene's data.
+	public static void Start(string seed)
+	{
+		Program.SceneData = AddData;
+		Engine.Reset();
+		try
+		{
+			Program.Start(seed);
+		}
+		finally
+		{
+			Program.SceneData = null;
+		}
+	}
+
+	static void AddData(List<GameObject> roots, Transform prefabs)
+	{
+		GameObject gm = roots.First(r => r.name == "GameManager");
+		// Wood buys at 10 and sells at 5, tools at 40 and 20.
+		Wood = Good(EntityType.WoodenPlank, "wood", 10, 5);
+		Tools = Good(EntityType.Hammer, "tools", 40, 20);
+		GameResources gr = gm.GetComponent<GameResources>();
+		gr.resourceTypes = gr.resourceTypes.Concat(new[] { Wood, Tools }).ToArray();
+		UnitType trader = new UnitType { entityType = EntityType.TraderWagon };
+		trader.templates = new GameEntityTypeTemplate[] { Serialized(new GameEntityTypeTemplate { PrefabPoolName = "Units", Prefab = TraderWagon(prefabs) }) };
+		GameUnits gu = gm.GetComponent<GameUnits>();
+		gu.unitTypes = gu.unitTypes.Concat(new[] { trader }).ToArray();
+		PoolManager.Pools["Units"].CreatePrefabPool(new PrefabPool(trader.Template.Prefab.transform) { preloadAmount = 0 });
+		GameBuildings gb = gm.GetComponent<GameBuildings>();
+		gb.buildingTypes = gb.buildingTypes.Concat(new[] { TrainStationType(prefabs) }).ToArray();
+		PoolManager.Pools["Trains"].CreatePrefabPool(new PrefabPool(Locomotive(prefabs).transform) { preloadAmount = 0 });
+	}
+
+	static ResourceType Good(EntityType type, string name, int price, int sellPrice)
+	{
+		ResourceType r = Serialized(new ResourceType { entityType = type, name = name, price = price, sellPrice = sellPrice, StackAmount = 100, defaultSlotType = SlotType.ForStorage });
+		r.icon = ScriptableObject.CreateInstance<GameSprite>();
+		r.icon.spriteName = "res_icon_" + name;
+		r.nameLocFile = ScriptableObject.CreateInstance<GameLocalisation>();
+		r.nameLocFile.I18n = "resource/" + name;
+		return r;
+	}
+
+	// The trader's wagon as the hall's tree spawns it from the units' pool: its parts as the Wagon
+	// code reaches them and its tree with the wagon's variables, blank; the art is not there.
+	static GameObject TraderWagon(Transform prefabs)
+	{
+		GameObject go = Child(prefabs, "Trader");
+		go.AddComponent<AdvancedBehaviorTree>().ExternalBehavior = Tree(null, new SharedVector3 { Name = "targetPosition" },
+			new SharedGameObject { Name = "wagonGameObject" }, new SharedGameObject { Name = "horse1GameObject" }, new SharedGameObject { Name = "horse2GameObject" },
+			new SharedBool { Name = "startPathfinding" }, new SharedTransform { Name = "moveTargetTransform" });
+		TraderWagon wagon = Serialized(go.AddComponent<TraderWagon>());
+		wagon.entityType = EntityType.TraderWagon;
+		wagon.axisTransform = Child(go.transform, "Axis").transform;
+		wagon.axisTransform.gameObject.AddComponent<Seeker>();
+		wagon.axisTransform.gameObject.AddComponent<AIPathAgent>();
+		wagon.wagonTransform = Child(go.transform, "Wagon").transform;
+		wagon.wagonGameObject = wagon.wagonTransform.gameObject;
+		wagon.horse1GameObject = Child(go.transform, "Horse1");
+		wagon.horse2GameObject = Child(go.transform, "Horse2");
+		wagon.humanAnimator = Child(go.transform, "Driver").AddComponent<Animator>();
+		return go;
+	}
+
+	// The train station, built on two pieces of the track; the art is not there.
+	static BuildingType TrainStationType(Transform prefabs)
+	{
+		GameObject go = Child(prefabs, "TrainStation");
+		TrainStation station = Serialized(go.AddComponent<TrainStation>());
+		station.entityType = EntityType.TrainStation;
+		station.doorPosition = Child(go.transform, "Door").transform;
+		station.visitorDropPosition = Child(go.transform, "VisitorDrop").transform;
+		BuildingAreaResizer area = Child(go.transform, "BuildingArea").AddComponent<BuildingAreaResizer>();
+		area.buildingAreaCollider = area.gameObject.AddComponent<BoxCollider>();
+		area.buildingAreaCollider.size = new Vector3(8f, 1f, 20f);
+		area.stripeTransform = Child(area.transform, "Stripes").transform;
+		BuildingType type = Serialized(new BuildingType { entityType = EntityType.TrainStation, buildTicks = 1 });
+		type.requiredPopulation = new BuildingPopulation { population = ScriptableObject.CreateInstance<Population>() };
+		type.templates = new GameEntityTypeTemplate[] { Serialized(new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = go, showInBuildMenu = false }) };
+		return type;
+	}
+
+	// A locomotive that rides the track at 20 a second and halts 2 seconds at a station; nothing in
+	// the game spawns one (its spawner is not there), so it is test data.
+	static GameObject Locomotive(Transform prefabs)
+	{
+		GameObject go = Child(prefabs, "Locomotive");
+		Locomotive locomotive = go.AddComponent<Locomotive>();
+		locomotive.cartTransform = go.transform;
+		locomotive.speed = 20f;
+		locomotive.haltTime = 2f;
+		locomotive.wheelAnimation = go.AddComponent<Animation>();
+		locomotive.smoke = Child(go.transform, "Smoke").AddComponent<ParticleSystem>();
+		return go;
+	}
+
+	// A station on the given pieces at the given fractions of them, as its ghost hands them over
+	// (GhostTrainStation.OnStartBuild), built where the first piece is, in the hall's city.
+	public static TrainStation Station(Hall hall, ZenFulcrum.Track.Track first, float firstDistance, ZenFulcrum.Track.Track second, float secondDistance)
+	{
+		TrainStation station = (TrainStation)GameBuildings.SpawnBuilding(GameBuildings.GetBuildingTypeByEntityType(EntityType.TrainStation), 0, first.TrackAbsoluteStart.position, Quaternion.identity, 100, hall.EntityId);
+		station.firstTrack = first;
+		station.firstTrackDistance = firstDistance;
+		station.secondTrack = second;
+		station.secondTrackDistance = secondDistance;
+		return station;
+	}
+
+	// The scene's train (LevelController.train): a locomotive as fast as its wagons (5 a second)
+	// with two wagons behind it, 10 apart, each able to show a wood wagon with a stack of four
+	// planks (the art is not there), and a tree of the game's train tasks that ticks as the game's
+	// trees do.
+	public static TrainController Train(Vector3 at, Task root, params SharedVariable[] variables)
+	{
+		GameObject go = new GameObject("Train");
+		go.SetActive(false);
+		go.transform.position = at;
+		go.AddComponent<Seeker>();
+		AdvancedBehaviorTree tree = go.AddComponent<AdvancedBehaviorTree>();
+		tree.ExternalBehavior = Tree(root, variables);
+		TrainController train = go.AddComponent<TrainController>();
+		train.speed = 5f;
+		List<GameObject> wagons = new List<GameObject>();
+		for (WagonController wagon = null, front = null; wagons.Count < 2; front = wagon)
+		{
+			GameObject w = new GameObject("Wagon" + (wagons.Count + 1));
+			w.SetActive(false);
+			w.transform.position = at - Vector3.forward * 10f * (wagons.Count + 1);
+			w.AddComponent<Seeker>();
+			wagon = w.AddComponent<WagonController>();
+			wagon.lok = train;
+			wagon.frontWagon = front;
+			if (front == null)
+			{
+				train.firstWagon = wagon;
+			}
+			else
+			{
+				front.backWagon = wagon;
+			}
+			GameObject body = Child(w.transform, "WoodWagon");
+			GameObject stack = Child(body.transform, "WoodStack");
+			for (int i = 0; i < 4; i++)
+			{
+				Child(stack.transform, "Plank" + i);
+			}
+			WagonResourceInfo planks = new WagonResourceInfo { Resource = EntityType.WoodenPlank, StackRoot = stack, StackItems = new GameObject[0] };
+			wagon.wagonInfos = new WagonTypeInfo[] { new WagonTypeInfo { type = WagonType.Wood, gameobject = body, wagonLength = 6f, resourceInfos = new WagonResourceInfo[] { planks } } };
+			wagons.Add(w);
+		}
+		go.SetActive(true);
+		wagons.ForEach(w => w.SetActive(true));
+		AITickManager.AddTree(tree);
+		return train;
+	}
+
+	// The track's pieces from the first on.
+	public static List<ZenFulcrum.Track.Track> Track()
+	{
+		List<ZenFulcrum.Track.Track> pieces = new List<ZenFulcrum.Track.Track>();
+		for (ZenFulcrum.Track.Track t = TrainTrackGenerator.FirstTrack; t != null; t = t.NextTrack)
+		{
+			pieces.Add(t);
+		}
+		return pieces;
+	}
+
+	// The hall that the settler wagon founds, where the wagon stands (GameBuildings.SpawnBuilding, as
+	// SettlerWagon.Settle spawns it); the camera looks at it, so it is the current city.
+	public static Hall FoundHall()
+	{
+		return FoundHall(WorldEventHandler.Instance.Units.Get()[0].CachedTransform.position);
+	}
+
+	public static Hall FoundHall(Vector3 at)
+	{
+		Hall hall = (Hall)GameBuildings.SpawnBuilding(GameBuildings.GetBuildingTypeByEntityType(EntityType.Hall), 0, at, Quaternion.identity);
+		Frames(2);
+		return hall;
+	}
+
+	// The hall's tree runs the hall task (its buildingObject bound to the hall) in the next frame.
+	public static void HallTask(Hall hall, Task task)
+	{
+		AdvancedBehaviorTree hallTree = hall.GetComponent<AdvancedBehaviorTree>();
+		hallTree.ExternalBehavior = Tree(task, new SharedObject { Name = "buildingObject", Value = hall });
+		hallTree.EnableBehavior();
+		Frames(1);
+	}
+
+	// The hall's tree sends a trader (HallTraderSpawner), and the trader's tree trades at the hall
+	// (TraderDoTrades); each tree holds only that task, and the trader's binds traderObject to its
+	// wagon as the asset binds it to the prefab's own.
+	public static TraderWagon Trader(Hall hall)
+	{
+		HallTask(hall, new HallTraderSpawner { buildingObject = Shared<SharedObject>("buildingObject"), spawnRadius = 20f });
+		TraderWagon trader = WorldEventHandler.Instance.Units.Get().OfType<TraderWagon>().Last();
+		AdvancedBehaviorTree tree = trader.GetComponent<AdvancedBehaviorTree>();
+		tree.ExternalBehavior = Tree(new TraderDoTrades { traderObject = Shared<SharedObject>("traderObject") },
+			new SharedObject { Name = "traderObject", Value = trader });
+		tree.EnableBehavior();
+		return trader;
+	}
+
+	// A contract for the hall's city with a payment of 2000 and a penalty of 500, two days to
+	// deliver and a day's offer, as a save brings it into GameContracts; accepted at the given hour
+	// unless that is 0 (an offer).
+	public static Contract Contract(Hall hall, ContractType type, int amount, int acceptedAtHour)
+	{
+		Contract contract = new Contract(type, ContractComplexity.Normal, hall.EntityId)
+		{
+			resType = type == ContractType.Item ? Wood : null, amount = amount, payment = 2000, penalty = 500,
+			hoursToComplete = 48, hoursOfferEnds = 24, createdAtHour = GameWeather.Instance.HoursInGame,
+			accepted = acceptedAtHour != 0, acceptedAtHour = acceptedAtHour
+		};
+		GameContracts.Instance.contractList.Add(contract);
+		return contract;
+	}
+
+	// What the building holds of the good in all its storage places.
+	public static float Stock(Building building, ResourceType good)
+	{
+		return building.storage.Where(s => s.ResourceType == good).Sum(s => s.Amount);
+	}
+
+	public static void Frames(int n)
+	{
+		for (int i = 0; i < n; i++)
+		{
+			Engine.RunFrame();
+		}
+	}
+
+	// A sequence of the game's tasks.
+	public static Sequence Sequence(params Task[] tasks)
+	{
+		Sequence sequence = new Sequence();
+		foreach (Task task in tasks)
+		{
+			sequence.AddChild(task);
+		}
+		return sequence;
+	}
+
+	// A tree of the game's tasks, as the designer draws one: the root and the tree's variables.
+	public static ExternalBehaviorTree Tree(Task root, params SharedVariable[] variables)
+	{
+		ExternalBehaviorTree tree = ScriptableObject.CreateInstance<ExternalBehaviorTree>();
+		tree.BehaviorSource.RootTask = root;
+		foreach (SharedVariable variable in variables)
+		{
+			variable.IsShared = true;
+			tree.BehaviorSource.Variables.Add(variable);
+		}
+		return tree;
+	}
+
+	// A task's field that the designer binds to the tree's variable of that name.
+	public static T Shared<T>(string name) where T : SharedVariable, new()
+	{
+		return new T { Name = name, IsShared = true };
+	}
+
+	static GameObject Child(Transform parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		return go;
+	}
+
+	// As the scene's serializer leaves an object: every array and list that the data does not fill
+	// is empty.
+	static T Serialized<T>(T o)
+	{
+		for (Type t = o.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+		{
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (f.IsInitOnly || f.GetValue(o) != null)
+				{
+					continue;
+				}
+				if (f.FieldType.IsArray)
+				{
+					f.SetValue(o, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+				}
+				else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+				{
+					f.SetValue(o, Activator.CreateInstance(f.FieldType));
+				}
+			}
+		}
+		return o;
+	}
+}
