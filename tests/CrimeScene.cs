@@ -35,6 +35,11 @@ public static class CrimeScene
 	// objects before they are switched on.
 	public static void Start(string seed, Action<List<GameObject>> data = null)
 	{
+		// A game left running (by a test that failed) is quit first, as the quit button does.
+		if (GameManager.GameStarted)
+		{
+			Program.Quit();
+		}
 		Application.logMessageReceived -= Collect;
 		Application.logMessageReceived += Collect;
 		Errors.Clear();
@@ -196,7 +201,8 @@ public static class CrimeScene
 		};
 	}
 
-	// The town's sheriff station (built as far as buildProgress): its jail cell (work position 0) behind its door.
+	// The town's sheriff station (built as far as buildProgress): its jail cell (work position 0)
+	// behind its door.
 	public static Sheriff Sheriff(Hall hall, Vector3 offset, int buildProgress = 100)
 	{
 		BuildingType type = AddBuildingType<Sheriff>(EntityType.Sheriff, b =>
@@ -225,25 +231,26 @@ public static class CrimeScene
 	}
 
 	// A settler of the town (a laborer), beside its hall.
-	public static Human Settler(Hall hall, float x = 10f)
+	public static Human Settler(Hall hall)
 	{
 		AddHumanType<Human>(EntityType.Laborer, JobType.Laborer);
-		return Human<Human>(EntityType.Laborer, hall.CachedTransform.position + new Vector3(x, 0f, 0f), hall.EntityId);
+		return Human<Human>(EntityType.Laborer, hall.CachedTransform.position + new Vector3(10f, 0f, 0f), hall.EntityId);
 	}
 
-	// A tree of the game's tasks (the designers' trees are not there) run for the human by the
-	// AITickManager, with the human in its "human" variable.
-	public static AdvancedBehaviorTree Tree(Human human, Task root, params SharedVariable[] variables)
+	// A tree of the game's tasks (the designers' trees are not there) run for the entity by the
+	// AITickManager, with the entity in its variable ("human" or "building").
+	public static AdvancedBehaviorTree Tree(GameEntity entity, Task root, params SharedVariable[] variables)
 	{
+		string name = entity is Human ? "human" : "building";
 		ExternalBehaviorTree tree = ScriptableObject.CreateInstance<ExternalBehaviorTree>();
 		tree.BehaviorSource.RootTask = root;
-		tree.BehaviorSource.Variables.Add(new SharedObject { Name = "human", IsShared = true });
+		tree.BehaviorSource.Variables.Add(new SharedObject { Name = name, IsShared = true });
 		tree.BehaviorSource.Variables.AddRange(variables);
 		GameObject go = new GameObject("Tree");
 		go.SetActive(false);
 		AdvancedBehaviorTree behavior = go.AddComponent<AdvancedBehaviorTree>();
 		behavior.ExternalBehavior = tree;
-		behavior.SetVariableValue("human", human);
+		behavior.SetVariableValue(name, entity);
 		go.SetActive(true);
 		AITickManager.AddTree(behavior);
 		return behavior;
@@ -278,8 +285,9 @@ public static class CrimeScene
 		};
 	}
 
-	// A camp's object type: its placeholder prefab holds the campfire (T), its fire, its two
-	// levels (the first grown to at the start) with members, and its sitting place.
+	// A camp's object type: its placeholder prefab holds the campfire (T) on the ground objects'
+	// layer, its fire, its sitting place and, for a party's camp, its two levels (the first grown
+	// to at the start) with members.
 	public static void AddCampType<T>(EntityType entityType, int members) where T : Campfire
 	{
 		GameObject go = Child(prefabs, entityType.ToString());
@@ -288,11 +296,16 @@ public static class CrimeScene
 		camp.borderTool = go.AddComponent<BorderTool>();
 		camp.cut = go.AddComponent<NMeshCut>();
 		camp.fireLight = Child(go.transform, "FireLight");
+		go.layer = 28;
+		go.AddComponent<SphereCollider>().radius = 1f;
 		OccupiePosition place = Serialized2(new OccupiePosition { type = OccupiedType.Chilling, PositionTransform = Child(go.transform, "Place").transform });
 		place.PositionTransform.localPosition = new Vector3(2f, 0f, 0f);
 		camp.occupiePositions = new OccupiePosition[] { place };
-		IndianCampLevel[] levels = new IndianCampLevel[] { Serialized2(new IndianCampLevel()), Serialized2(new IndianCampLevel { maxTribeMembers = members }) };
-		typeof(T).GetField("levels").SetValue(camp, levels);
+		FieldInfo levels = typeof(T).GetField("levels");
+		if (levels != null)
+		{
+			levels.SetValue(camp, new IndianCampLevel[] { Serialized2(new IndianCampLevel()), Serialized2(new IndianCampLevel { maxTribeMembers = members }) });
+		}
 		ObjectType type = new ObjectType { entityType = entityType, templates = new GameEntityTypeTemplate[] { Serialized2(new GameEntityTypeTemplate { PrefabPoolName = "Objects", Prefab = go }) } };
 		GameObjects.Instance.objectTypes = GameObjects.Instance.objectTypes.Concat(new[] { type }).ToArray();
 		GameManager.entityTypeToGameEntityType[entityType] = type;
@@ -304,6 +317,22 @@ public static class CrimeScene
 		GameManager gm = roots.Select(r => r.GetComponent<GameManager>()).First(c => c != null);
 		gm.territorySizes = new int[] { 40, 50, 60 };
 		gm.territoryPrices = new int[] { 0, 500, 1000 };
+	}
+
+	// A town's bandit camp (the old kind, of the scene's camp events): the camp event that comes at
+	// once, two tents and two defenders, its tent and camp types and its bandits.
+	public static void BanditCamps(List<GameObject> roots)
+	{
+		GameManager gm = roots.Select(r => r.GetComponent<GameManager>()).First(c => c != null);
+		gm.banditCampEvents = new BanditCampEvent[] { new BanditCampEvent { cooldown = 600f, maxCamps = 1, minBuildings = 2, maxBuildings = 2, maxDefenders = 2, defenderCooldown = 60f } };
+		gm.banditEvents = new BanditEvent[0];
+	}
+
+	public static void BanditCampTypes()
+	{
+		AddHumanType<Human>(EntityType.Bandit, JobType.Bandit, t => { t.isNPC = true; t.hireAtStart = false; });
+		AddBuildingType<Bandittent>(EntityType.Bandittent);
+		AddCampType<BanditCampfire>(EntityType.BanditCampfire, 0);
 	}
 
 	// The gangs' members and camp: a camp of three bandits.

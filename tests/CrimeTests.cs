@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
@@ -6,10 +8,10 @@ using Xunit;
 
 public class CrimeTests
 {
-	// A settler whose want (an attribute of his population that runs out) has lasted its crime
-	// time turns to its crime, as his tree's HumanCheckCriminalActivity checks every second; the
-	// crime done raises his town's crime by its weight, and setting the activity back to none (as
-	// the tree does after the arrest) clears the want's time.
+	// A settler whose want (an attribute of his population that runs out, ticked by his life every
+	// second) has lasted its crime time turns to its crime, as his tree's
+	// HumanCheckCriminalActivity checks every second; the crime done raises his town's crime by
+	// its weight.
 	[Fact]
 	public void ASettlerInWantLongEnoughTurnsCriminalAndHisCrimeRaisesTheTownsCrime()
 	{
@@ -26,7 +28,6 @@ public class CrimeTests
 		{
 			Engine.RunFrame();
 		}
-		Assert.True(settler.criminalActivity != CriminalActivity.None, "buffer " + settler.attributes["greed"].BufferTime + " value " + settler.attributes["greed"].Value + " attrs " + string.Join(",", settler.attributes.Keys));
 		Assert.Equal(CriminalActivity.Robbery, settler.criminalActivity);
 		Assert.Same(settler.attributes["greed"], settler.criminalValue);
 		Assert.True(settler.criminalValue.BufferTime >= 3f);
@@ -64,7 +65,7 @@ public class CrimeTests
 		{
 			Engine.RunFrame();
 		}
-		Assert.True(bandit.inPrison, bandit.CachedTransform.position + " cell " + sheriff.workPositions[0].positionTransform.position + " " + bandit.status + " gave " + bandit.GaveUp + " horse " + bandit.isOnHorse + " occ " + bandit.HasOccupieWorkPosition + " inside " + bandit.IsInside(sheriff) + " dead " + bandit.IsDead + " agent " + bandit.CachedAIPathAgent.canMove + " " + bandit.CachedAIPathAgent.speed + " t " + Time.time + string.Join("\n", CrimeScene.Errors));
+		Assert.True(bandit.inPrison);
 		Assert.Equal(money + 500, GameManager.Money);
 		bandit.CollectBounty();
 		Assert.Equal(money + 500, GameManager.Money);
@@ -193,7 +194,7 @@ public class CrimeTests
 	[Fact]
 	public void ADeadTribesPauseEndsWithItsGame()
 	{
-		System.Action<System.Collections.Generic.List<GameObject>> tribes = roots => CrimeScene.Parties(roots, null, new IndianEvent { maxTribes = 1 });
+		Action<List<GameObject>> tribes = roots => CrimeScene.Parties(roots, null, new IndianEvent { maxTribes = 1 });
 		CrimeScene.Start("1234", tribes);
 		CrimeScene.Tribes();
 		CrimeScene.RunUntilParties(1);
@@ -234,17 +235,18 @@ public class CrimeTests
 		float mood = tribe.Mood;
 		int money = GameManager.Money;
 		hall.ExpandTerritory();
-		Engine.RunFrame();
 		Assert.Equal(money - 500, GameManager.Money);
 		Assert.Equal(mood - 0.1f, tribe.Mood, 4);
 		GamePartyRequest request = Assert.Single(GameParties.Requests);
 		Assert.Same(tribe, request.fromParty);
 		Assert.True(GUIWindows.Instance.requestUiGO.activeSelf);
 		Assert.Equal(tribe.partyName, GUIWindows.Instance.requestUI.requestTitleLabel.text);
-		Assert.Same(request, Assert.Single(GameRequestsUI.requestItems).request);
+		mood = tribe.Mood;
 		hall.ExpandTerritory();
 		Assert.Single(GameParties.Requests);
-		Assert.Equal(mood - 0.2f, tribe.Mood, 4);
+		Assert.Equal(mood - 0.1f, tribe.Mood, 4);
+		Engine.RunFrame();
+		Assert.Same(request, Assert.Single(GameRequestsUI.requestItems).request);
 
 		Time.timeScale = 3f;
 		for (int i = 0; i < 200 && GameParties.Requests.Count > 0; i++)
@@ -314,6 +316,40 @@ public class CrimeTests
 		Human[] raiders = GameCreatures.Humans.Where(h => h.partyId == gang.id && h.attackTarget != null).ToArray();
 		Assert.InRange(raiders.Length, 2, 3);
 		Assert.All(raiders, h => Assert.True(h.attackTarget == hall && h.keepOnHorse && h.AttackOnSight));
+		CrimeScene.End();
+	}
+
+	// The hall's tree asks for a bandit camp (HallCampSpawner): when the town's camp event has come
+	// a camp of its tents is set up on a ring around its fire, away from the town, and the event's
+	// cooldown starts; a tent that is hit calls the camp's defenders out, one at each tent, no more
+	// than the event's number.
+	[Fact]
+	public void ACampOfBanditsSetsUpNearTheTownAndItsDefendersComeOutWhenATentIsHit()
+	{
+		CrimeScene.Start("42", CrimeScene.BanditCamps);
+		CrimeScene.BanditCampTypes();
+		Hall hall = CrimeScene.Hall(CrimeScene.Ground());
+		CrimeScene.Tree(hall, new HallCampSpawner { buildingObject = CrimeScene.Variable<SharedObject>("building") }).RestartWhenComplete = true;
+		for (int i = 0; i < 10 && hall.banditCampsNearby == 0; i++)
+		{
+			Engine.RunFrame();
+		}
+		BanditCampfire camp = Assert.Single(GameObjects.Objects.Values.OfType<BanditCampfire>());
+		Assert.Equal(hall.EntityId, camp.hallEntityId);
+		Assert.Equal(1, hall.banditCampsNearby);
+		Assert.Equal(600f, hall.banditCampCooldown);
+		Bandittent[] tents = GameBuildings.Buildings.OfType<Bandittent>().ToArray();
+		Assert.Equal(2, tents.Length);
+		Assert.All(tents, t => Assert.Equal(6f, Vector3.Distance(t.CachedTransform.position, camp.CachedTransform.position), 3));
+		Assert.Contains(GameMessages.messages, m => m.icon == "icon_bandit");
+
+		Human settler = CrimeScene.Settler(hall);
+		tents[0].Hit(settler, 5);
+		tents[1].Hit(settler, 5);
+		Human[] defenders = GameCreatures.Humans.Where(h => h.banditCampEntityId == camp.EntityId).ToArray();
+		Assert.Equal(2, defenders.Length);
+		Assert.Equal(2, camp.defendersSpawned);
+		Assert.Same(defenders[0], defenders[1].banditLeader);
 		CrimeScene.End();
 	}
 }

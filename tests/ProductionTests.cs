@@ -64,22 +64,25 @@ public class ProductionTests
 		Program.Quit();
 	}
 
-	// A settler takes the sawmill's free job and becomes its sawyer; his cycle (the job tree's
-	// tasks) takes a place at the saw with his axe and two of the delivered logs, makes a plank that
-	// goes to the sawmill's store, then leaves the saw; the plank counts as produced and raises the
-	// sawmill's effectivity, and about a minute later the sawmill asks for it to be carried off.
+	// A settler (in his live tick) takes the sawmill's free job and becomes its sawyer, the others
+	// stay laborers; his cycle (the job tree's tasks) takes a place at the saw with his axe and two
+	// of the delivered logs, makes a plank that goes to the sawmill's store, then leaves the saw; the
+	// plank counts as produced and raises the sawmill's effectivity, and about a minute later the
+	// sawmill asks for it to be carried off.
 	[Fact]
 	public void ASettlerTakesTheSawmillsJobAndTurnsLogsIntoAPlank()
 	{
 		Start("5");
 		Hall hall = Settle();
 		Building sawmill = Spawn<Building>(SawmillType, hall, new Vector3(12f, 0f, 0f));
-		Human worker = GameCreatures.Humans[0];
-		Assert.True(worker.FindAJob());
+		for (int i = 0; i < 60 && sawmill.jobs[0].employeeId == 0; i++)
+		{
+			Engine.RunFrame();
+		}
+		Human worker = GameCreatures.Humans.Single(h => h.jobBuilding == sawmill);
 		Assert.Equal(Sawyer, worker.Job);
-		Assert.Same(sawmill, worker.jobBuilding);
 		Assert.Equal(worker.EntityId, sawmill.jobs[0].employeeId);
-		Assert.False(GameCreatures.Humans[1].FindAJob());
+		Assert.Equal(2, GameCreatures.Humans.Count(h => h.Job == JobType.Laborer && h.jobBuilding == null));
 		Assert.True(sawmill.AddResource(null, EntityType.Log, 3f, SlotType.ForConsumption));
 
 		Assert.Equal(TaskStatus.Success, Run(worker, sawmill,

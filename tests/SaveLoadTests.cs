@@ -135,23 +135,32 @@ public class SaveLoadTests
 		}
 	}
 
-	// Autosave counts fifteen minutes of play from the game's start, not the time spent in the
-	// menu before it, and writes "Autosave N"; with ten of them it rewrites the oldest.
+	// Autosave, set to every minute on the gameplay tab, counts a minute of play from the game's
+	// start, not the time spent in the menu before it, and writes "Autosave N"; with ten of them it
+	// rewrites the oldest.
 	[Fact]
-	public void AutosaveComesAfterFifteenMinutesOfPlayAndReplacesTheOldestOfTen()
+	public void AutosaveComesAfterTheSetMinutesOfPlayAndReplacesTheOldestOfTen()
 	{
 		using (GameDataScope scope = new GameDataScope())
 		{
 			Program.Start("1234");
-			Engine.FrameStep = 10f;
+			SettingsManager.Instance.SettingsGameplay();
+			for (int i = 0; i < 14; i++)
+			{
+				SettingsManager.Instance.PreviousQS();
+			}
+			SettingsManager.Instance.AcceptGameplaySettings();
 			MenuManager.Instance.QuitGame();
-			GameDataScope.RunFrames(120);
-			UIInput seed = GameObject.Find("SeedInput").GetComponent<UIInput>();
-			GUIManager.Instance.GenerateNewMap(seed);
+			// Two minutes in the main menu, ten seconds a frame; then a new game.
+			Engine.FrameStep = 10f;
+			GameDataScope.RunFrames(12);
+			Engine.FrameStep = 1f / 30f;
+			GUIManager.Instance.GenerateNewMap(GameObject.Find("SeedInput").GetComponent<UIInput>());
 			GameDataScope.RunUntilStarted();
-			GameDataScope.RunFrames(88);
+			Engine.FrameStep = 10f;
+			GameDataScope.RunFrames(5);
 			Assert.False(File.Exists(GameDataScope.SaveFile("Autosave 1")));
-			GameDataScope.RunFrames(4);
+			GameDataScope.RunFrames(3);
 			Assert.True(File.Exists(GameDataScope.SaveFile("Autosave 1")));
 			Assert.False(LoadSaveManager.mgr.savingGameInfo.activeSelf);
 
