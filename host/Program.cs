@@ -84,7 +84,7 @@ public static class Program
 	}
 
 	// A placeholder for a UI widget or object that the scene holds: a plain object with the component.
-	static T Ui<T>(Transform parent, string name) where T : Component
+	public static T Ui<T>(Transform parent, string name) where T : Component
 	{
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent;
@@ -103,7 +103,7 @@ public static class Program
 		}
 	}
 
-	static GameObject Child(Transform parent, string name)
+	public static GameObject Child(Transform parent, string name)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent;
@@ -114,15 +114,23 @@ public static class Program
 	// that the code reads by name.
 	static AdvancedBehaviorTree BlankTree(GameObject go, params SharedVariable[] variables)
 	{
+		ExternalBehaviorTree tree = TreeAsset(null, variables);
+		AdvancedBehaviorTree behavior = go.AddComponent<AdvancedBehaviorTree>();
+		behavior.ExternalBehavior = tree;
+		return behavior;
+	}
+
+	// A behaviour tree asset as the designer draws one: its root task and the tree's variables.
+	public static ExternalBehaviorTree TreeAsset(BehaviorDesigner.Runtime.Tasks.Task root, params SharedVariable[] variables)
+	{
 		ExternalBehaviorTree tree = ScriptableObject.CreateInstance<ExternalBehaviorTree>();
+		tree.BehaviorSource.RootTask = root;
 		foreach (SharedVariable variable in variables)
 		{
 			variable.IsShared = true;
 			tree.BehaviorSource.Variables.Add(variable);
 		}
-		AdvancedBehaviorTree behavior = go.AddComponent<AdvancedBehaviorTree>();
-		behavior.ExternalBehavior = tree;
-		return behavior;
+		return tree;
 	}
 
 	// A wooden slot prefab (the pickers' and the trade slots' tile): background, icon, the amount
@@ -242,16 +250,26 @@ public static class Program
 		return item.gameObject;
 	}
 
-	// The settler wagon prefab: the wagon, its axis that the path agent moves, the horses and the
-	// driver, as the Wagon code reaches them; the art is not there.
+	// The settler wagon prefab: a wagon that drops its people where it founds a town.
 	static GameObject SettlerWagon(Transform prefabs)
 	{
-		GameObject go = Child(prefabs, "SettlerWagon");
-		BlankTree(go, new SharedVector3 { Name = "targetPosition" }, new SharedGameObject { Name = "wagonGameObject" },
+		SettlerWagon wagon = WagonPrefab<SettlerWagon>(prefabs, "SettlerWagon", EntityType.SettlerWagon);
+		wagon.BorderPoints = new Vector2[0];
+		wagon.peopleDropTransform = Child(wagon.transform, "PeopleDrop").transform;
+		return wagon.gameObject;
+	}
+
+	// A wagon prefab: its tree (blank) with the wagon's variables and those given, the wagon, its axis
+	// that the path agent moves, the horses and the driver, as the Wagon code reaches them; the art is
+	// not there.
+	public static T WagonPrefab<T>(Transform prefabs, string name, EntityType entityType, params SharedVariable[] variables) where T : Wagon
+	{
+		GameObject go = Child(prefabs, name);
+		BlankTree(go, new SharedVariable[] { new SharedVector3 { Name = "targetPosition" }, new SharedGameObject { Name = "wagonGameObject" },
 			new SharedGameObject { Name = "horse1GameObject" }, new SharedGameObject { Name = "horse2GameObject" },
-			new SharedBool { Name = "startPathfinding" }, new SharedTransform { Name = "moveTargetTransform" });
-		SettlerWagon wagon = go.AddComponent<SettlerWagon>();
-		wagon.entityType = EntityType.SettlerWagon;
+			new SharedBool { Name = "startPathfinding" }, new SharedTransform { Name = "moveTargetTransform" } }.Concat(variables).ToArray());
+		T wagon = go.AddComponent<T>();
+		wagon.entityType = entityType;
 		wagon.selectCircle = Child(go.transform, "SelectCircle");
 		wagon.axisTransform = Child(go.transform, "Axis").transform;
 		wagon.axisTransform.gameObject.AddComponent<Seeker>();
@@ -264,9 +282,7 @@ public static class Program
 		wagon.wagonAnimations = new Animation[0];
 		// The prefab's serialized arrays, empty.
 		wagon.occupiePositions = new OccupiePosition[0];
-		wagon.BorderPoints = new Vector2[0];
-		wagon.peopleDropTransform = Child(go.transform, "PeopleDrop").transform;
-		return go;
+		return wagon;
 	}
 
 	// The hall that the settler wagon founds and its ghost that the settle button shows, each with
@@ -302,10 +318,7 @@ public static class Program
 		hall.minuteClockHand = Child(hall.transform, "MinuteHand").transform;
 		hall.wagonSpawn = Child(hall.transform, "WagonSpawn").transform;
 		hall.doorPosition = Child(hall.transform, "Door").transform;
-		BuildingAreaResizer area = Child(hall.transform, "BuildingArea").AddComponent<BuildingAreaResizer>();
-		area.buildingAreaCollider = area.gameObject.AddComponent<BoxCollider>();
-		area.buildingAreaCollider.size = new Vector3(8f, 1f, 8f);
-		area.stripeTransform = Child(area.transform, "Stripes").transform;
+		BuildingArea(hall.transform, new Vector3(8f, 1f, 8f));
 		GhostHall ghost = Child(prefabs, "GhostHall").AddComponent<GhostHall>();
 		ghost.entityType = EntityType.Hall;
 		ghost.gameObject.AddComponent<BoxCollider>().size = new Vector3(8f, 1f, 8f);
@@ -320,6 +333,16 @@ public static class Program
 		type.onWorkerInsideSounds = new SoundItem[0];
 		type.templates = new GameEntityTypeTemplate[] { new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = hall.gameObject, GhostPrefabPoolName = "Ghosts", GhostPrefab = ghost.gameObject, showInBuildMenu = false, bakeResults = new TemplateBakeResult[0] } };
 		return type;
+	}
+
+	// A building's area (its collider, of the given size) and the stripes that show it.
+	public static BuildingAreaResizer BuildingArea(Transform building, Vector3 size)
+	{
+		BuildingAreaResizer area = Ui<BuildingAreaResizer>(building, "BuildingArea");
+		area.buildingAreaCollider = area.gameObject.AddComponent<BoxCollider>();
+		area.buildingAreaCollider.size = size;
+		area.stripeTransform = Child(area.transform, "Stripes").transform;
+		return area;
 	}
 
 	// The dust over a demolished building: a particle system that the smoke shapes to the building.
@@ -424,6 +447,17 @@ public static class Program
 		GameObject steam = root("SteamManager");
 		steam.AddComponent<SteamManager>();
 		steam.AddComponent<StatsAndAchievements>();
+
+		// The reporters: the machine's specs once, and bug reports from the report window and from
+		// every error logged (sent where GAME_WEB_SERVER points: this machine unless set).
+		GameObject reports = root("Reports");
+		reports.AddComponent<SpecReporter>();
+		BugReporter bugReporter = reports.AddComponent<BugReporter>();
+		bugReporter.reporterUIRoot = Child(reports.transform, "ReportWindow");
+		bugReporter.reporterUIRoot.SetActive(false);
+		bugReporter.titleInput = Ui<UIInput>(bugReporter.reporterUIRoot.transform, "Title");
+		bugReporter.emailInput = Ui<UIInput>(bugReporter.reporterUIRoot.transform, "Email");
+		bugReporter.reportInput = Ui<UIInput>(bugReporter.reporterUIRoot.transform, "Report");
 
 		GameManager gm = root("GameManager").AddComponent<GameManager>();
 		// The save format's version: saves written now carry every field that LoadAll reads (its

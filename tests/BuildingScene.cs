@@ -1,9 +1,7 @@
 // The game data that the building tests give the scene, plainest working form: a sawmill type with
 // its prefab and ghost, and the planks it is built of; and what the player does to place one.
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 public static class BuildingScene
@@ -16,31 +14,11 @@ public static class BuildingScene
 		get { return WorldEventHandler.Instance; }
 	}
 
-	// What the game logged as errors or exceptions since the last start.
-	public static readonly List<string> Errors = new List<string>();
-
 	// A new game on the seed, with the sawmill and the planks in the scene's data, and the town
 	// founded where the settler wagon stands; returns the town's hall.
 	public static Hall Start(string seed)
 	{
-		// A test that failed before quitting left its game running: quit it first.
-		if (GameManager.GameStarted)
-		{
-			Program.Quit();
-		}
-		Errors.Clear();
-		Application.logMessageReceived -= Collect;
-		Application.logMessageReceived += Collect;
-		Program.SceneData = AddData;
-		Engine.Reset();
-		try
-		{
-			Program.Start(seed);
-		}
-		finally
-		{
-			Program.SceneData = null;
-		}
+		TestGame.Start(seed, AddData);
 		// The player selects the wagon, presses its settle button and places the hall's ghost where
 		// the wagon stands; the wagon's tree settles when it arrives there (no tree asset: called).
 		SettlerWagon wagon = (SettlerWagon)Events.Units.Get()[0];
@@ -48,18 +26,10 @@ public static class BuildingScene
 		InputController.SelectedEntities.Add(wagon);
 		UnitProfile.Instance.Settle();
 		PointAt(wagon.CachedTransform.position);
-		Click();
+		TestGame.Click();
 		wagon.Settle();
-		Frames(1);
+		TestGame.Frames(1);
 		return GameBuildings.halls[0];
-	}
-
-	static void Collect(string message, string stackTrace, LogType type)
-	{
-		if (type == LogType.Error || type == LogType.Exception)
-		{
-			Errors.Add(message + "\n" + stackTrace);
-		}
 	}
 
 	// The pointer over a spot: the camera centred on it (CameraController.GoTo), the pointer resting
@@ -69,16 +39,7 @@ public static class BuildingScene
 	{
 		CameraController.GoTo(position);
 		UICamera.hoveredObject = Terrain.activeTerrain.gameObject;
-		Frames(3);
-	}
-
-	// A left click on the world as InputController.InputLeftClick handles it: the press records the
-	// pointer (InputRotateTriggerVector), the release tries the delete tool and the build.
-	public static void Click()
-	{
-		Events.InputRotateTriggerVector.Set(Events.InputScreenVector.Get());
-		Events.DeleteBuilding.TryStart();
-		Events.Build.TryStart();
+		TestGame.Frames(3);
 	}
 
 	// A right click as InputController.InputRightClick handles it: the press records the pointer
@@ -94,7 +55,7 @@ public static class BuildingScene
 	public static void ChooseInMenu(BuildingType type)
 	{
 		GUIManager.GetBuildingItemSlot(type).gameObject.SendMessage("OnClick");
-		Frames(1);
+		TestGame.Frames(1);
 	}
 
 	// A building site placed as the player places one: picked in the menu, pointed at, clicked, and
@@ -103,16 +64,9 @@ public static class BuildingScene
 	{
 		ChooseInMenu(type);
 		PointAt(position);
-		Click();
+		TestGame.Click();
 		RightClick();
 		return (Building)Events.LastEntityBuilt.Get();
-	}
-
-	// A finished building of the town, spawned as the game spawns finished ones (GameBuildings.
-	// SpawnBuilding, as upgrades and settling do).
-	public static Building Finished(Vector3 position)
-	{
-		return GameBuildings.SpawnBuilding(Sawmill, 0, position, Quaternion.identity, 100, GameBuildings.halls[0].EntityId);
 	}
 
 	// The fast-forward button, and frames of a third of a second: a second of game time each.
@@ -132,31 +86,23 @@ public static class BuildingScene
 		}
 	}
 
-	public static void Frames(int count)
-	{
-		for (int i = 0; i < count; i++)
-		{
-			Engine.RunFrame();
-		}
-	}
-
 	static void AddData(List<GameObject> roots, Transform prefabs)
 	{
 		GameObject gm = roots.First(r => r.name == "GameManager");
-		Plank = Serialized(new ResourceType { entityType = EntityType.WoodenPlank, StackAmount = 10, defaultSlotType = SlotType.ForStorage });
+		Plank = TestGame.Serialized(new ResourceType { entityType = EntityType.WoodenPlank, StackAmount = 10, defaultSlotType = SlotType.ForStorage });
 		Plank.icon = ScriptableObject.CreateInstance<GameSprite>();
 		Plank.icon.spriteName = "icon_plank";
 		GameResources gr = gm.GetComponent<GameResources>();
 		gr.resourceTypes = gr.resourceTypes.Concat(new[] { Plank }).ToArray();
 
 		// Costs 250 and two planks over four build ticks, so each plank lasts two ticks.
-		Sawmill = Serialized(new BuildingType { entityType = EntityType.Sawmill, costsforBuildUp = 250, buildTicks = 4, hitPoints = 300 });
+		Sawmill = TestGame.Serialized(new BuildingType { entityType = EntityType.Sawmill, costsforBuildUp = 250, buildTicks = 4, hitPoints = 300 });
 		Sawmill.titleLocFile = ScriptableObject.CreateInstance<GameLocalisation>();
 		Sawmill.titleLocFile.I18n = "buildings/sawmill";
 		Sawmill.buildResources = new GameResource[] { new GameResource { ResourceType = Plank, Amount = 2 } };
 		Sawmill.requiredPopulation = new BuildingPopulation { population = gm.GetComponent<GameCreatures>().populations[0] };
 		Sawmill.Tab = roots.First(r => r.name == "GUI").GetComponent<GameBuildingTabs>().buildingTabs[0];
-		Sawmill.templates = new GameEntityTypeTemplate[] { Serialized(new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = SawmillPrefab(prefabs), GhostPrefabPoolName = "Ghosts", GhostPrefab = GhostPrefab(prefabs) }) };
+		Sawmill.templates = new GameEntityTypeTemplate[] { TestGame.Serialized(new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = SawmillPrefab(prefabs), GhostPrefabPoolName = "Ghosts", GhostPrefab = GhostPrefab(prefabs) }) };
 		GameBuildings gb = gm.GetComponent<GameBuildings>();
 		gb.buildingTypes = gb.buildingTypes.Concat(new[] { Sawmill }).ToArray();
 	}
@@ -166,50 +112,27 @@ public static class BuildingScene
 	// switches; the art is not there.
 	static GameObject SawmillPrefab(Transform prefabs)
 	{
-		GameObject go = Child(prefabs, "Sawmill");
+		GameObject go = Program.Child(prefabs, "Sawmill");
 		go.layer = 10;
 		go.AddComponent<BoxCollider>().size = new Vector3(6f, 4f, 6f);
-		Sawmill building = Serialized(go.AddComponent<Sawmill>());
+		Sawmill building = TestGame.Serialized(go.AddComponent<Sawmill>());
 		building.entityType = EntityType.Sawmill;
-		building.slotPositions = new StorageSlotPosition[] { new StorageSlotPosition { positionTransform = Child(go.transform, "BuildUpSlot").transform, slotType = SlotType.ForBuildUp, showStorage = false } };
-		building.placeWarningBgRenderer = Child(go.transform, "WarningBackground").AddComponent<MeshRenderer>();
+		building.slotPositions = new StorageSlotPosition[] { new StorageSlotPosition { positionTransform = Program.Child(go.transform, "BuildUpSlot").transform, slotType = SlotType.ForBuildUp, showStorage = false } };
+		building.placeWarningBgRenderer = Program.Child(go.transform, "WarningBackground").AddComponent<MeshRenderer>();
 		building.placeWarningBgRenderer.sharedMaterial = new Material((Shader)null);
-		building.placeWarningStripesRenderer = Child(go.transform, "WarningStripes").AddComponent<MeshRenderer>();
+		building.placeWarningStripesRenderer = Program.Child(go.transform, "WarningStripes").AddComponent<MeshRenderer>();
 		building.placeWarningStripesRenderer.sharedMaterial = new Material((Shader)null);
-		Serialized(go.AddComponent<BakerLOD>()).forResult = ScriptableObject.CreateInstance<MB2_TextureBakeResults>();
-		BuildingAreaResizer area = Child(go.transform, "Area").AddComponent<BuildingAreaResizer>();
-		area.buildingAreaCollider = area.gameObject.AddComponent<BoxCollider>();
-		area.buildingAreaCollider.size = new Vector3(8f, 1f, 8f);
-		area.stripeTransform = Child(area.transform, "Stripes").transform;
+		TestGame.Serialized(go.AddComponent<BakerLOD>()).forResult = ScriptableObject.CreateInstance<MB2_TextureBakeResults>();
+		Program.BuildingArea(go.transform, new Vector3(8f, 1f, 8f));
 		return go;
 	}
 
 	// The sawmill's ghost: its build area.
 	static GameObject GhostPrefab(Transform prefabs)
 	{
-		GameObject go = Child(prefabs, "GhostSawmill");
+		GameObject go = Program.Child(prefabs, "GhostSawmill");
 		go.AddComponent<BoxCollider>().size = new Vector3(8f, 1f, 8f);
-		Serialized(go.AddComponent<GhostSawmill>()).entityType = EntityType.Sawmill;
+		TestGame.Serialized(go.AddComponent<GhostSawmill>()).entityType = EntityType.Sawmill;
 		return go;
-	}
-
-	static GameObject Child(Transform parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		return go;
-	}
-
-	// As the scene's serializer leaves an object: every array that the data does not fill is empty.
-	static T Serialized<T>(T o)
-	{
-		foreach (FieldInfo field in o.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-		{
-			if (field.FieldType.IsArray && field.GetValue(o) == null)
-			{
-				field.SetValue(o, Array.CreateInstance(field.FieldType.GetElementType(), 0));
-			}
-		}
-		return o;
 	}
 }

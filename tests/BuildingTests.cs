@@ -14,7 +14,7 @@ public class BuildingTests
 		Hall hall = BuildingScene.Start("1234");
 		Vector3 spot = hall.CachedTransform.position + new Vector3(14f, 0f, 0f);
 		// Its slot is open (nothing required is missing) and, after the second's check, glows as new.
-		BuildingScene.Frames(30);
+		TestGame.Frames(30);
 		BuildBuildingItem slot = GUIManager.GetBuildingItemSlot(BuildingScene.Sawmill);
 		Assert.False(slot.slotItem.curtain.activeSelf);
 		Assert.True(slot.IsGlowing);
@@ -22,7 +22,7 @@ public class BuildingTests
 		BuildingScene.PointAt(spot);
 		Assert.InRange(Vector3.Distance(spot, PlaceHelper.ghostBuilding.CachedTransform.position), 0f, 0.1f);
 		int money = GameManager.Money;
-		BuildingScene.Click();
+		TestGame.Click();
 
 		Sawmill site = Assert.Single(GameBuildings.Buildings.OfType<Sawmill>());
 		Assert.Equal(money - 250, GameManager.Money);
@@ -46,8 +46,7 @@ public class BuildingTests
 		Assert.Equal(new[] { 25, 50, 75, 100 }, progress);
 		Assert.Empty(site.storage);
 		Assert.True(GameBuildings.BuildingAlreadyBuilt(BuildingScene.Sawmill));
-		Assert.Empty(BuildingScene.Errors);
-		Program.Quit();
+		TestGame.End();
 	}
 
 	// The ghost may only be placed with all four corners inside the town's border, and only while
@@ -65,19 +64,18 @@ public class BuildingTests
 		{
 			BuildingScene.PointAt(new Vector3(x, 10f, center.z));
 			Assert.False(ghost.IsBuildable);
-			BuildingScene.Click();
+			TestGame.Click();
 		}
 		BuildingScene.PointAt(new Vector3(east - 6f, 10f, center.z));
 		Assert.True(ghost.IsBuildable);
 		GameManager.Money = GameManager.Instance.gameOverMoney + 249;
 		Assert.False(ghost.IsBuildable);
-		BuildingScene.Click();
+		TestGame.Click();
 		Assert.Empty(GameBuildings.Buildings.OfType<Sawmill>());
 		Assert.Equal(GameManager.Instance.gameOverMoney + 249, GameManager.Money);
 		GameManager.Money = GameManager.Instance.gameOverMoney + 250;
 		Assert.True(ghost.IsBuildable);
-		Assert.Empty(BuildingScene.Errors);
-		Program.Quit();
+		TestGame.End();
 	}
 
 	// The delete tool removes the building under the pointer on a click, and a demolished building
@@ -99,13 +97,13 @@ public class BuildingTests
 		// The delete tool (nothing in the game's code starts it: started as its button would).
 		Assert.True(WorldEventHandler.Instance.ChooseDeleteBuilding.TryStart());
 		BuildingScene.PointAt(first);
-		BuildingScene.Click();
+		TestGame.Click();
 		BuildingScene.RightClick();
 		// The building profile's destroy button (BuildingProfileUI.DestroyBuilding).
 		demolished.DestroyBuilding(false);
 		Assert.True(demolished.IsDestroyed);
 		Assert.Contains(demolished, GameBuildings.Buildings);
-		BuildingScene.Frames(70);
+		TestGame.Frames(70);
 
 		Assert.True(deleted.IsDespawned && demolished.IsDespawned);
 		Assert.DoesNotContain(deleted, hall.townBuildings);
@@ -117,8 +115,7 @@ public class BuildingTests
 			Assert.DoesNotContain(ClusterManager2.Instance.GetCellContaining(first).cellObjects.Concat(ClusterManager2.Instance.GetCellContaining(second).cellObjects), c => c.GameEntityId == id);
 		}
 		Assert.Equal(money, GameManager.Money);
-		Assert.Empty(BuildingScene.Errors);
-		Program.Quit();
+		TestGame.End();
 	}
 
 	// A finished building set on fire burns harder every second and loses hit points the faster
@@ -127,8 +124,8 @@ public class BuildingTests
 	public void AFireGrowsSpreadsToTheNeighbourAndBurnsTheBuildingDown()
 	{
 		Hall hall = BuildingScene.Start("1234");
-		Building burning = BuildingScene.Finished(hall.CachedTransform.position + new Vector3(14f, 0f, 0f));
-		Building neighbour = BuildingScene.Finished(hall.CachedTransform.position + new Vector3(14f, 0f, 7f));
+		Building burning = TestGame.Spawn<Building>(BuildingScene.Sawmill, hall, new Vector3(14f, 0f, 0f));
+		Building neighbour = TestGame.Spawn<Building>(BuildingScene.Sawmill, hall, new Vector3(14f, 0f, 7f));
 		burning.SetOnFire();
 		Assert.Equal(0.01f, burning.FireLevel);
 		BuildingScene.Fast();
@@ -156,11 +153,10 @@ public class BuildingTests
 		Assert.InRange(caughtAt, 0.705f, 1f);
 		Assert.Equal(0, burning.HitPoints);
 		Assert.False(burning.IsOnFire);
-		BuildingScene.Frames(3);
+		TestGame.Frames(3);
 		Assert.True(burning.IsDespawned);
 		Assert.DoesNotContain(burning, GameBuildings.Buildings);
-		Assert.Empty(BuildingScene.Errors);
-		Program.Quit();
+		TestGame.End();
 	}
 
 	// Water thrown on the fire (a fire fighter's FireWaterFromHuman) lowers it by 0.15; at nothing
@@ -169,27 +165,26 @@ public class BuildingTests
 	public void WaterPutsTheFireOutAndABuildingSiteDoesNotCatchFire()
 	{
 		Hall hall = BuildingScene.Start("1234");
-		Building building = BuildingScene.Finished(hall.CachedTransform.position + new Vector3(14f, 0f, 0f));
+		Building building = TestGame.Spawn<Building>(BuildingScene.Sawmill, hall, new Vector3(14f, 0f, 0f));
 		Building site = BuildingScene.Place(BuildingScene.Sawmill, hall.CachedTransform.position + new Vector3(-14f, 0f, 0f));
 		site.SetOnFire();
 		Assert.False(site.IsOnFire);
 
 		building.SetOnFire();
 		BuildingScene.Fast();
-		BuildingScene.Frames(20);
+		TestGame.Frames(20);
 		float level = building.FireLevel;
 		building.FireWaterFromHuman(null);
 		Assert.Equal(level - 0.15f, building.FireLevel, 4);
 		building.FireWaterFromHuman(null);
 		Assert.False(building.IsOnFire);
-		BuildingScene.Frames(2);
+		TestGame.Frames(2);
 		Assert.Equal(0f, building.FireLevel);
 		Assert.False(building.wasOnFire);
 		int hitPoints = building.HitPoints;
 		Assert.True(hitPoints < BuildingScene.Sawmill.hitPoints);
-		BuildingScene.Frames(5);
+		TestGame.Frames(5);
 		Assert.Equal(hitPoints, building.HitPoints);
-		Assert.Empty(BuildingScene.Errors);
-		Program.Quit();
+		TestGame.End();
 	}
 }

@@ -13,96 +13,18 @@ public static class CrimeScene
 {
 	static Transform prefabs;
 
-	// The errors and exceptions that the game logged since the start.
-	public static readonly List<string> Errors = new List<string>();
-
-	// The quit button ends the game; the game logged no error or exception.
-	public static void End()
-	{
-		Program.Quit();
-		Xunit.Assert.True(Errors.Count == 0, string.Join("\n", Errors.Distinct().Take(3)));
-	}
-
-	static void Collect(string message, string stackTrace, LogType type)
-	{
-		if (type == LogType.Error || type == LogType.Exception)
-		{
-			Errors.Add(message + "\n" + stackTrace);
-		}
-	}
-
 	// A new game as the host starts it; data is the scene data of a test, given the scene's root
 	// objects before they are switched on.
 	public static void Start(string seed, Action<List<GameObject>> data = null)
 	{
-		// A game left running (by a test that failed) is quit first, as the quit button does.
-		if (GameManager.GameStarted)
-		{
-			Program.Quit();
-		}
-		Application.logMessageReceived -= Collect;
-		Application.logMessageReceived += Collect;
-		Errors.Clear();
-		Engine.Reset();
-		Program.SceneData = (roots, scenePrefabs) =>
+		TestGame.Start(seed, (roots, scenePrefabs) =>
 		{
 			prefabs = scenePrefabs;
 			if (data != null)
 			{
 				data(roots);
 			}
-		};
-		try
-		{
-			Program.Start(seed);
-		}
-		finally
-		{
-			Program.SceneData = null;
-		}
-	}
-
-	// Unity leaves no serialized array or list null: an empty one where the scene sets none.
-	public static T Serialized<T>(T component) where T : Component
-	{
-		for (Type type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
-		{
-			Fill(component, type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly));
-		}
-		return component;
-	}
-
-	// The same for a plain data class (a type, a template).
-	public static T Serialized2<T>(T data)
-	{
-		Fill(data, data.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public));
-		return data;
-	}
-
-	static void Fill(object target, FieldInfo[] fields)
-	{
-		foreach (FieldInfo f in fields)
-		{
-			if (f.GetValue(target) != null || f.IsInitOnly)
-			{
-				continue;
-			}
-			if (f.FieldType.IsArray)
-			{
-				f.SetValue(target, Array.CreateInstance(f.FieldType.GetElementType(), 0));
-			}
-			else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
-			{
-				f.SetValue(target, Activator.CreateInstance(f.FieldType));
-			}
-		}
-	}
-
-	public static GameObject Child(Transform parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		return go;
+		});
 	}
 
 	// A building type with one placeholder prefab that holds the building's component.
@@ -113,24 +35,21 @@ public static class CrimeScene
 		{
 			return type;
 		}
-		GameObject go = Child(prefabs, entityType.ToString());
+		GameObject go = Program.Child(prefabs, entityType.ToString());
 		T building = go.AddComponent<T>();
 		building.entityType = entityType;
 		// Its body, on the buildings' layer (where a body stands is no water).
 		go.layer = 10;
 		go.AddComponent<BoxCollider>().size = new Vector3(6f, 4f, 6f);
-		BuildingAreaResizer area = Child(go.transform, "Area").AddComponent<BuildingAreaResizer>();
-		area.buildingAreaCollider = area.gameObject.AddComponent<BoxCollider>();
-		area.buildingAreaCollider.size = new Vector3(8f, 1f, 8f);
-		area.stripeTransform = Child(area.transform, "Stripes").transform;
-		Serialized(building);
+		Program.BuildingArea(go.transform, new Vector3(8f, 1f, 8f));
+		TestGame.Serialized(building);
 		if (set != null)
 		{
 			set(building);
 		}
 		type = new BuildingType { entityType = entityType, buildTicks = 10 };
-		Serialized2(type);
-		type.templates = new GameEntityTypeTemplate[] { Serialized2(new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = go }) };
+		TestGame.Serialized(type);
+		type.templates = new GameEntityTypeTemplate[] { TestGame.Serialized(new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = go }) };
 		GameBuildings.gb.buildingTypes = GameBuildings.gb.buildingTypes.Concat(new[] { type }).ToArray();
 		GameManager.entityTypeToGameEntityType[entityType] = type;
 		return type;
@@ -145,29 +64,29 @@ public static class CrimeScene
 		{
 			return type;
 		}
-		GameObject go = Child(prefabs, entityType.ToString());
+		GameObject go = Program.Child(prefabs, entityType.ToString());
 		go.layer = 9;
 		go.AddComponent<Seeker>();
 		go.AddComponent<AIPathAgent>();
 		go.AddComponent<Animator>();
-		T human = Serialized(go.AddComponent<T>());
+		T human = TestGame.Serialized(go.AddComponent<T>());
 		human.entityType = entityType;
-		GameObject trigger = Child(go.transform, "Trigger");
+		GameObject trigger = Program.Child(go.transform, "Trigger");
 		trigger.layer = 14;
 		trigger.AddComponent<SphereCollider>().radius = 1f;
 		trigger.AddComponent<CreatureTrigger>().creature = human;
 		foreach (string part in new string[] { "hatBone", "spineItemBone", "rightHandBone", "leftHandBone" })
 		{
-			typeof(Human).GetField(part).SetValue(human, Child(go.transform, part).transform);
+			typeof(Human).GetField(part).SetValue(human, Program.Child(go.transform, part).transform);
 		}
 		foreach (string part in new string[] { "coltGO", "rifleGO", "selectCircle", "lawmanCircle", "gunslingerCircle", "banditCircle", "soldierCircle", "shineParticle", "flies" })
 		{
-			GameObject partGo = Child(go.transform, part);
+			GameObject partGo = Program.Child(go.transform, part);
 			partGo.SetActive(false);
 			typeof(Human).GetField(part).SetValue(human, partGo);
 		}
-		HumanTemplate template = Serialized2(new HumanTemplate { PrefabPoolName = "Humans", Prefab = go, materials = new Material[] { new Material((Shader)null) } });
-		type = Serialized2(new HumanType { entityType = entityType, jobType = job, templates = new GameEntityTypeTemplate[] { template } });
+		HumanTemplate template = TestGame.Serialized(new HumanTemplate { PrefabPoolName = "Humans", Prefab = go, materials = new Material[] { new Material((Shader)null) } });
+		type = TestGame.Serialized(new HumanType { entityType = entityType, jobType = job, templates = new GameEntityTypeTemplate[] { template } });
 		if (set != null)
 		{
 			set(type);
@@ -207,11 +126,11 @@ public static class CrimeScene
 	{
 		BuildingType type = AddBuildingType<Sheriff>(EntityType.Sheriff, b =>
 		{
-			b.doorPosition = Child(b.transform, "Door").transform;
+			b.doorPosition = Program.Child(b.transform, "Door").transform;
 			b.doorPosition.localPosition = new Vector3(0f, 0f, 3f);
-			b.workPositions = new BuildingWorkPosition[] { Serialized2(new BuildingWorkPosition(b, Child(b.transform, "Cell").transform)) };
+			b.workPositions = new BuildingWorkPosition[] { TestGame.Serialized(new BuildingWorkPosition(b, Program.Child(b.transform, "Cell").transform)) };
 		});
-		return (Sheriff)GameBuildings.SpawnBuilding(type, 0, hall.CachedTransform.position + offset, Quaternion.identity, buildProgress, hall.EntityId);
+		return TestGame.Spawn<Sheriff>(type, hall, offset, buildProgress);
 	}
 
 	// The town's gibbet: the rope (its open and its ready loop, the beam's bone and the rope's end)
@@ -220,14 +139,14 @@ public static class CrimeScene
 	{
 		BuildingType type = AddBuildingType<Gibbet>(EntityType.Gibbet, g =>
 		{
-			g.workPositions = new BuildingWorkPosition[] { Serialized2(new BuildingWorkPosition(g, Child(g.transform, "Stairs").transform)), Serialized2(new BuildingWorkPosition(g, Child(g.transform, "Rope").transform)) };
-			g.openloop = Child(g.transform, "OpenLoop").transform;
-			g.rdyloop = Child(g.transform, "ReadyLoop").transform;
-			g.bone1 = Child(g.transform, "Beam").transform;
-			g.bone2 = Child(g.bone1, "RopeEnd").transform;
+			g.workPositions = new BuildingWorkPosition[] { TestGame.Serialized(new BuildingWorkPosition(g, Program.Child(g.transform, "Stairs").transform)), TestGame.Serialized(new BuildingWorkPosition(g, Program.Child(g.transform, "Rope").transform)) };
+			g.openloop = Program.Child(g.transform, "OpenLoop").transform;
+			g.rdyloop = Program.Child(g.transform, "ReadyLoop").transform;
+			g.bone1 = Program.Child(g.transform, "Beam").transform;
+			g.bone2 = Program.Child(g.bone1, "RopeEnd").transform;
 			g.buildingAnimations = new BuildingAnimation[] { new BuildingAnimation { animation = g.gameObject.AddComponent<Animation>(), animationClip = "gibbet__door_fall" } };
 		});
-		return (Gibbet)GameBuildings.SpawnBuilding(type, 0, hall.CachedTransform.position + offset, Quaternion.identity, 100, hall.EntityId);
+		return TestGame.Spawn<Gibbet>(type, hall, offset);
 	}
 
 	// A settler of the town (a laborer), beside its hall.
@@ -242,10 +161,7 @@ public static class CrimeScene
 	public static AdvancedBehaviorTree Tree(GameEntity entity, Task root, params SharedVariable[] variables)
 	{
 		string name = entity is Human ? "human" : "building";
-		ExternalBehaviorTree tree = ScriptableObject.CreateInstance<ExternalBehaviorTree>();
-		tree.BehaviorSource.RootTask = root;
-		tree.BehaviorSource.Variables.Add(new SharedObject { Name = name, IsShared = true });
-		tree.BehaviorSource.Variables.AddRange(variables);
+		ExternalBehaviorTree tree = Program.TreeAsset(root, new SharedVariable[] { new SharedObject { Name = name } }.Concat(variables).ToArray());
 		GameObject go = new GameObject("Tree");
 		go.SetActive(false);
 		AdvancedBehaviorTree behavior = go.AddComponent<AdvancedBehaviorTree>();
@@ -256,15 +172,9 @@ public static class CrimeScene
 		return behavior;
 	}
 
-	// A tree's shared variable, for a task's field.
-	public static T Variable<T>(string name) where T : SharedVariable, new()
-	{
-		return new T { Name = name, IsShared = true };
-	}
-
 	public static SharedObject HumanVariable()
 	{
-		return Variable<SharedObject>("human");
+		return TestGame.Variable<SharedObject>("human");
 	}
 
 	// The parties' data on the scene's GameParties (before its Awake sorts the events): the gang
@@ -290,23 +200,23 @@ public static class CrimeScene
 	// to at the start) with members.
 	public static void AddCampType<T>(EntityType entityType, int members) where T : Campfire
 	{
-		GameObject go = Child(prefabs, entityType.ToString());
-		T camp = Serialized(go.AddComponent<T>());
+		GameObject go = Program.Child(prefabs, entityType.ToString());
+		T camp = TestGame.Serialized(go.AddComponent<T>());
 		camp.entityType = entityType;
 		camp.borderTool = go.AddComponent<BorderTool>();
 		camp.cut = go.AddComponent<NMeshCut>();
-		camp.fireLight = Child(go.transform, "FireLight");
+		camp.fireLight = Program.Child(go.transform, "FireLight");
 		go.layer = 28;
 		go.AddComponent<SphereCollider>().radius = 1f;
-		OccupiePosition place = Serialized2(new OccupiePosition { type = OccupiedType.Chilling, PositionTransform = Child(go.transform, "Place").transform });
+		OccupiePosition place = TestGame.Serialized(new OccupiePosition { type = OccupiedType.Chilling, PositionTransform = Program.Child(go.transform, "Place").transform });
 		place.PositionTransform.localPosition = new Vector3(2f, 0f, 0f);
 		camp.occupiePositions = new OccupiePosition[] { place };
 		FieldInfo levels = typeof(T).GetField("levels");
 		if (levels != null)
 		{
-			levels.SetValue(camp, new IndianCampLevel[] { Serialized2(new IndianCampLevel()), Serialized2(new IndianCampLevel { maxTribeMembers = members }) });
+			levels.SetValue(camp, new IndianCampLevel[] { TestGame.Serialized(new IndianCampLevel()), TestGame.Serialized(new IndianCampLevel { maxTribeMembers = members }) });
 		}
-		ObjectType type = new ObjectType { entityType = entityType, templates = new GameEntityTypeTemplate[] { Serialized2(new GameEntityTypeTemplate { PrefabPoolName = "Objects", Prefab = go }) } };
+		ObjectType type = new ObjectType { entityType = entityType, templates = new GameEntityTypeTemplate[] { TestGame.Serialized(new GameEntityTypeTemplate { PrefabPoolName = "Objects", Prefab = go }) } };
 		GameObjects.Instance.objectTypes = GameObjects.Instance.objectTypes.Concat(new[] { type }).ToArray();
 		GameManager.entityTypeToGameEntityType[entityType] = type;
 	}
@@ -356,10 +266,7 @@ public static class CrimeScene
 	public static void RunUntilParties(int count)
 	{
 		Engine.FrameStep = 20f;
-		for (int i = 0; i < 2000 && GameParties.Parties.Count < count; i++)
-		{
-			Engine.RunFrame();
-		}
+		TestGame.FramesWhile(2000, () => GameParties.Parties.Count < count);
 	}
 
 	// The point of the grassland cell nearest the map's centre, on the ground.
@@ -370,11 +277,5 @@ public static class CrimeScene
 		Vector3 point = new Vector3(p.x, 0f, p.y);
 		point.y = Terrain.activeTerrain.SampleHeight(point);
 		return point;
-	}
-
-	// The town hall (the scene's hall type), spawned as the settler wagon's Settle spawns it.
-	public static Hall Hall(Vector3 at)
-	{
-		return (Hall)GameBuildings.SpawnBuilding(GameBuildings.GetBuildingTypeByEntityType(EntityType.Hall), 0, at, Quaternion.identity);
 	}
 }

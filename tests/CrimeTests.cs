@@ -20,21 +20,18 @@ public class CrimeTests
 		greed.dTickValue.normal = 0.5f;
 		Population pioneer = GameCreatures.GetPopulation(PopulationType.Pioneer);
 		pioneer.attributes = pioneer.attributes.Concat(new[] { greed }).ToArray();
-		Hall hall = CrimeScene.Hall(CrimeScene.Ground());
+		Hall hall = TestGame.Hall(CrimeScene.Ground());
 		Human settler = CrimeScene.Settler(hall);
 		CrimeScene.Tree(settler, new HumanCheckCriminalActivity { humanObject = CrimeScene.HumanVariable(), tick = 1f });
 		Engine.FrameStep = 0.25f;
-		for (int i = 0; i < 60 && settler.criminalActivity == CriminalActivity.None; i++)
-		{
-			Engine.RunFrame();
-		}
+		TestGame.FramesWhile(60, () => settler.criminalActivity == CriminalActivity.None);
 		Assert.Equal(CriminalActivity.Robbery, settler.criminalActivity);
 		Assert.Same(settler.attributes["greed"], settler.criminalValue);
 		Assert.True(settler.criminalValue.BufferTime >= 3f);
 
 		settler.SetCrimeDone(true);
 		Assert.Equal(0.05f, hall.Crime, 4);
-		CrimeScene.End();
+		TestGame.End();
 	}
 
 	// A bandit's wanted level rises with each crime (HumanIncrementWantedLevel, run by his tree)
@@ -45,7 +42,7 @@ public class CrimeTests
 	public void AnArrestedBanditServesHisWantedLevelsJailTimeAndHisBountyIsPaid()
 	{
 		CrimeScene.Start("1234", CrimeScene.WantedLevels);
-		Hall hall = CrimeScene.Hall(CrimeScene.Ground());
+		Hall hall = TestGame.Hall(CrimeScene.Ground());
 		Sheriff sheriff = CrimeScene.Sheriff(hall, new Vector3(0f, 0f, 20f));
 		CrimeScene.AddHumanType<Bandit>(EntityType.BanditNew, JobType.Bandit, t => { t.isNPC = true; t.hireAtStart = false; });
 		Bandit bandit = CrimeScene.Human<Bandit>(EntityType.BanditNew, sheriff.CachedTransform.position + new Vector3(3f, 0f, 6f), 0);
@@ -61,24 +58,18 @@ public class CrimeTests
 		Assert.Equal(2, bandit.wantedLevel);
 		int money = GameManager.Money;
 		Engine.FrameStep = 0.25f;
-		for (int i = 0; i < 200 && !bandit.inPrison; i++)
-		{
-			Engine.RunFrame();
-		}
+		TestGame.FramesWhile(200, () => !bandit.inPrison);
 		Assert.True(bandit.inPrison);
 		Assert.Equal(money + 500, GameManager.Money);
 		bandit.CollectBounty();
 		Assert.Equal(money + 500, GameManager.Money);
 
 		Time.timeScale = 10f;
-		for (int i = 0; i < 100 && bandit.inPrison; i++)
-		{
-			Engine.RunFrame();
-		}
+		TestGame.FramesWhile(100, () => bandit.inPrison);
 		Assert.False(bandit.inPrison);
 		Assert.InRange(bandit.statusTime, 120f, 200f);
 		Assert.True(bandit.leavesTown);
-		CrimeScene.End();
+		TestGame.End();
 	}
 
 	// A criminal held in the sheriff's cell is sentenced: his tree finds the town's free gibbet
@@ -89,7 +80,7 @@ public class CrimeTests
 	public void TheGibbetHangsTheJailedCriminalAndTheTownsCrimeFalls()
 	{
 		CrimeScene.Start("1234");
-		Hall hall = CrimeScene.Hall(CrimeScene.Ground());
+		Hall hall = TestGame.Hall(CrimeScene.Ground());
 		Sheriff sheriff = CrimeScene.Sheriff(hall, new Vector3(0f, 0f, 20f));
 		Gibbet gibbet = CrimeScene.Gibbet(hall, new Vector3(20f, 0f, 0f));
 		Human criminal = CrimeScene.Settler(hall);
@@ -101,9 +92,9 @@ public class CrimeTests
 		Assert.Contains(WarningItemManager.warningItems, w => w is CrimeWarningItem && ((CrimeWarningItem)w).halls.Contains(hall));
 
 		Sequence sentence = new Sequence();
-		sentence.AddChild(new GibbetFindFreeGibbet { humanObject = CrimeScene.HumanVariable(), buildingResult = CrimeScene.Variable<SharedObject>("gibbet") });
-		sentence.AddChild(new GibbetSetExecution { gibbetObject = CrimeScene.Variable<SharedObject>("gibbet"), executionPlaned = true, executionInProgress = false, executionDone = false, hungHuman = new SharedObject() });
-		CrimeScene.Tree(criminal, sentence, CrimeScene.Variable<SharedObject>("gibbet"));
+		sentence.AddChild(new GibbetFindFreeGibbet { humanObject = CrimeScene.HumanVariable(), buildingResult = TestGame.Variable<SharedObject>("gibbet") });
+		sentence.AddChild(new GibbetSetExecution { gibbetObject = TestGame.Variable<SharedObject>("gibbet"), executionPlaned = true, executionInProgress = false, executionDone = false, hungHuman = new SharedObject() });
+		CrimeScene.Tree(criminal, sentence, TestGame.Variable<SharedObject>("gibbet"));
 		Engine.RunFrame();
 		Assert.True(gibbet.executionPlanned);
 
@@ -114,14 +105,11 @@ public class CrimeTests
 		Assert.Null(sheriff.workPositions[0].occupiedBy);
 		Assert.Equal(0.3f, hall.Crime, 4);
 		Engine.FrameStep = 1f / 3f;
-		for (int i = 0; i < 20; i++)
-		{
-			Engine.RunFrame();
-		}
+		TestGame.Frames(20);
 		Assert.False(gibbet.executionPlanned);
 		Assert.Same(criminal, gibbet.HungHuman);
 		Assert.DoesNotContain(WarningItemManager.warningItems, w => w is CrimeWarningItem);
-		CrimeScene.End();
+		TestGame.End();
 	}
 
 	// Once a minute the GameParties check the gang events: the one that has come camps a gang of
@@ -132,7 +120,7 @@ public class CrimeTests
 	{
 		CrimeScene.Start("1234", roots => CrimeScene.Parties(roots, new GangEvent { cooldown = 60f, maxGangs = 1, maxMembers = 5 }, null));
 		CrimeScene.Gangs();
-		Hall hall = CrimeScene.Hall(CrimeScene.Ground());
+		Hall hall = TestGame.Hall(CrimeScene.Ground());
 		CrimeScene.RunUntilParties(1);
 		GameParty gang = Assert.Single(GameParties.Parties);
 		Assert.Equal("Dalton Gang", gang.partyName);
@@ -151,12 +139,9 @@ public class CrimeTests
 		Assert.Same(members[0], gang.Leader);
 		Assert.Contains(GameMessages.messages, m => m.icon == "icon_bandit");
 
-		for (int i = 0; i < 7; i++)
-		{
-			Engine.RunFrame();
-		}
+		TestGame.Frames(7);
 		Assert.Single(GameParties.Parties);
-		CrimeScene.End();
+		TestGame.End();
 	}
 
 	// The tribes' events, checked every minute too, camp a tribe on a ring just inside the map's
@@ -185,7 +170,7 @@ public class CrimeTests
 			Human[] members = GameCreatures.Humans.Where(h => h.partyId == tribe.id).ToArray();
 			Assert.Equal(new[] { "Chief Red", "Morning", "Morning" }, members.Select(h => h.humanName).OrderBy(n => n));
 		}
-		CrimeScene.End();
+		TestGame.End();
 	}
 
 	// A tribe whose camp has died out (its people dead, the camp decomposes, the minute check
@@ -204,10 +189,7 @@ public class CrimeTests
 			member.Die();
 		}
 		Time.timeScale = 3f;
-		for (int i = 0; i < 100 && GameParties.Parties.Count > 0; i++)
-		{
-			Engine.RunFrame();
-		}
+		TestGame.FramesWhile(100, () => GameParties.Parties.Count > 0);
 		Assert.Empty(GameParties.Parties);
 		Assert.True(tribe.mainEntity.IsDespawned);
 		Assert.Equal(GameParties.Instance.partyDiedSpawnPause, GameParties.indianEventCooldown);
@@ -217,7 +199,7 @@ public class CrimeTests
 		CrimeScene.Tribes();
 		CrimeScene.RunUntilParties(1);
 		Assert.Single(GameParties.Parties);
-		CrimeScene.End();
+		TestGame.End();
 	}
 
 	// The player widens the town's territory (the expand button): the tribes take it badly, their
@@ -229,7 +211,7 @@ public class CrimeTests
 	{
 		CrimeScene.Start("1234", roots => { CrimeScene.Territories(roots); CrimeScene.Parties(roots, null, new IndianEvent { maxTribes = 1, startMood = 0.5f }); });
 		CrimeScene.Tribes();
-		Hall hall = CrimeScene.Hall(CrimeScene.Ground());
+		Hall hall = TestGame.Hall(CrimeScene.Ground());
 		CrimeScene.RunUntilParties(1);
 		GameParty tribe = GameParties.Parties[0];
 		float mood = tribe.Mood;
@@ -249,16 +231,13 @@ public class CrimeTests
 		Assert.Same(request, Assert.Single(GameRequestsUI.requestItems).request);
 
 		Time.timeScale = 3f;
-		for (int i = 0; i < 200 && GameParties.Requests.Count > 0; i++)
-		{
-			Engine.RunFrame();
-		}
+		TestGame.FramesWhile(200, () => GameParties.Requests.Count > 0);
 		Assert.Empty(GameParties.Requests);
 		Assert.InRange(tribe.lastRequestTime, request.requestedAtTime + GameParties.Instance.requestDuration, GameManager.InGameTimeGone);
 		Assert.False(GUIWindows.Instance.requestUiGO.activeSelf);
 		Engine.RunFrame();
 		Assert.Empty(GameRequestsUI.requestItems);
-		CrimeScene.End();
+		TestGame.End();
 	}
 
 	// The player opens the diplomacy window (its toggle): a card for each party; the card's tribute
@@ -269,7 +248,7 @@ public class CrimeTests
 	{
 		CrimeScene.Start("1234", roots => CrimeScene.Parties(roots, new GangEvent { maxGangs = 1, maxMembers = 5 }, null));
 		CrimeScene.Gangs();
-		CrimeScene.Hall(CrimeScene.Ground());
+		TestGame.Hall(CrimeScene.Ground());
 		CrimeScene.RunUntilParties(1);
 		GameParty gang = GameParties.Parties[0];
 		GUIWindows.Instance.diplomacyToggleComp.SendMessage("OnClick");
@@ -286,7 +265,7 @@ public class CrimeTests
 		Engine.RunFrame();
 		Assert.Equal(gang.Mood, card.moodScrollbar.value);
 		Assert.True(card.messageLabel.gameObject.activeSelf);
-		CrimeScene.End();
+		TestGame.End();
 	}
 
 	// A gang in a bad mood whose camp is an hour old raids the nearest town by day: its camp sends
@@ -297,7 +276,7 @@ public class CrimeTests
 	{
 		CrimeScene.Start("1234", roots => CrimeScene.Parties(roots, new GangEvent { maxGangs = 1, maxMembers = 5 }, null));
 		CrimeScene.Gangs();
-		Hall hall = CrimeScene.Hall(CrimeScene.Ground());
+		Hall hall = TestGame.Hall(CrimeScene.Ground());
 		CrimeScene.Sheriff(hall, new Vector3(0f, 0f, 20f), 0);
 		CrimeScene.RunUntilParties(1);
 		GameParty gang = GameParties.Parties[0];
@@ -308,15 +287,12 @@ public class CrimeTests
 		// hour later would set it: running it frame by frame would take minutes).
 		gang.Mood = 0.1f;
 		GameManager.InGameTimeGone += 3600f;
-		for (int i = 0; i < 10 && camp.lastTribeAttackTime == 0f; i++)
-		{
-			Engine.RunFrame();
-		}
+		TestGame.FramesWhile(10, () => camp.lastTribeAttackTime == 0f);
 		Assert.InRange(camp.lastTribeAttackTime, GameManager.InGameTimeGone + 3599f, GameManager.InGameTimeGone + 5800f);
 		Human[] raiders = GameCreatures.Humans.Where(h => h.partyId == gang.id && h.attackTarget != null).ToArray();
 		Assert.InRange(raiders.Length, 2, 3);
 		Assert.All(raiders, h => Assert.True(h.attackTarget == hall && h.keepOnHorse && h.AttackOnSight));
-		CrimeScene.End();
+		TestGame.End();
 	}
 
 	// The hall's tree asks for a bandit camp (HallCampSpawner): when the town's camp event has come
@@ -328,12 +304,9 @@ public class CrimeTests
 	{
 		CrimeScene.Start("42", CrimeScene.BanditCamps);
 		CrimeScene.BanditCampTypes();
-		Hall hall = CrimeScene.Hall(CrimeScene.Ground());
-		CrimeScene.Tree(hall, new HallCampSpawner { buildingObject = CrimeScene.Variable<SharedObject>("building") }).RestartWhenComplete = true;
-		for (int i = 0; i < 10 && hall.banditCampsNearby == 0; i++)
-		{
-			Engine.RunFrame();
-		}
+		Hall hall = TestGame.Hall(CrimeScene.Ground());
+		CrimeScene.Tree(hall, new HallCampSpawner { buildingObject = TestGame.Variable<SharedObject>("building") }).RestartWhenComplete = true;
+		TestGame.FramesWhile(10, () => hall.banditCampsNearby == 0);
 		BanditCampfire camp = Assert.Single(GameObjects.Objects.Values.OfType<BanditCampfire>());
 		Assert.Equal(hall.EntityId, camp.hallEntityId);
 		Assert.Equal(1, hall.banditCampsNearby);
@@ -350,6 +323,6 @@ public class CrimeTests
 		Assert.Equal(2, defenders.Length);
 		Assert.Equal(2, camp.defendersSpawned);
 		Assert.Same(defenders[0], defenders[1].banditLeader);
-		CrimeScene.End();
+		TestGame.End();
 	}
 }

@@ -1,11 +1,8 @@
 // Test data for the farm, animal and nature tests: the types and placeholder prefabs that the
 // scene's data would hold (no art), in their plainest working form, given to the scene before it
 // is switched on (Program.SceneData); and the game's tasks run as small trees.
-using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
@@ -20,21 +17,12 @@ public static class FarmScene
 	// Starts the game as the host does, with the data that give adds to the scene.
 	public static void Start(System.Action give)
 	{
-		Program.SceneData = (r, p) =>
+		TestGame.NewGame("1234", (r, p) =>
 		{
 			roots = r;
 			prefabs = p;
 			give();
-		};
-		Engine.Reset();
-		try
-		{
-			Program.Start("1234");
-		}
-		finally
-		{
-			Program.SceneData = null;
-		}
+		});
 	}
 
 	public static T Scene<T>(string root) where T : Component
@@ -49,33 +37,14 @@ public static class FarmScene
 
 	static GameObject Prefab(string name, Transform parent = null)
 	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent != null ? parent : prefabs;
-		return go;
-	}
-
-	// Data as Unity loads it: its serialized arrays and lists empty, not null.
-	static T Serialized<T>(T data)
-	{
-		foreach (FieldInfo field in data.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-		{
-			if (field.GetValue(data) == null && field.FieldType.IsArray)
-			{
-				field.SetValue(data, Array.CreateInstance(field.FieldType.GetElementType(), 0));
-			}
-			else if (field.GetValue(data) == null && typeof(IList).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
-			{
-				field.SetValue(data, Activator.CreateInstance(field.FieldType));
-			}
-		}
-		return data;
+		return Program.Child(parent != null ? parent : prefabs, name);
 	}
 
 	static GameEntityTypeTemplate[] Templates(GameEntityTypeTemplate template, GameObject prefab)
 	{
 		template.PrefabPoolName = "Objects";
 		template.Prefab = prefab;
-		return new GameEntityTypeTemplate[] { Serialized(template) };
+		return new GameEntityTypeTemplate[] { TestGame.Serialized(template) };
 	}
 
 	// A tree: its trunk collider, the top that falls (a rigidbody) and the top's sound trigger, as
@@ -97,6 +66,22 @@ public static class FarmScene
 		NatureType type = new NatureType { entityType = EntityType.Tree };
 		type.templates = Templates(new NatureTemplate { fillAmounts = 1, placeWhenActive = true }, go);
 		Scene<GameNatures>("GameManager").natureTypes = new NatureType[] { type };
+		return type;
+	}
+
+	// The map's forest cells planted with trees, as its nature entry places them.
+	public static NatureType Forest()
+	{
+		NatureType type = Tree();
+		Biom(Biome.Forest).nature = new NatureMapEntry[] { new NatureMapEntry { type = type, minSpread = 0.01f, maxSpread = 0.01f, templates = new TemplateMapEntry[] { new TemplateMapEntry { ratio = 1f, sSize = 1f } } } };
+		return type;
+	}
+
+	// A herd of stags in every grassland cell of the map, each stag with three meat and two leather.
+	public static AnimalType Stags()
+	{
+		AnimalType type = Animal<Animal>(EntityType.Stag);
+		Biom(Biome.Grassland).animals = new AnimalMapEntry[] { new AnimalMapEntry { type = type, herdSpawnchance = 100, maxHerdAmount = 1, amountOfMeat = 3, amountOfLeather = 2, templates = new AnimalTemplateMapEntry[] { new AnimalTemplateMapEntry { ratio = 1f } } } };
 		return type;
 	}
 
@@ -136,29 +121,37 @@ public static class FarmScene
 	public static BuildingType Building<T>(EntityType entityType, out T building, Task tree = null, params SharedVariable[] variables) where T : Building
 	{
 		GameObject go = Prefab(entityType.ToString());
-		building = Serialized(go.AddComponent<T>());
+		building = TestGame.Serialized(go.AddComponent<T>());
 		building.entityType = entityType;
 		Prefab("ExplodeAreas", go.transform);
-		BuildingAreaResizer area = Prefab("BuildingArea", go.transform).AddComponent<BuildingAreaResizer>();
-		area.buildingAreaCollider = area.gameObject.AddComponent<BoxCollider>();
-		area.buildingAreaCollider.size = new Vector3(10f, 1f, 10f);
-		area.stripeTransform = Prefab("Stripes", area.transform).transform;
+		Program.BuildingArea(go.transform, new Vector3(10f, 1f, 10f));
 		if (tree != null)
 		{
-			ExternalBehaviorTree external = ScriptableObject.CreateInstance<ExternalBehaviorTree>();
-			external.BehaviorSource.RootTask = tree;
-			external.BehaviorSource.Variables.Add(new SharedObject { Name = "building", IsShared = true });
-			external.BehaviorSource.Variables.AddRange(variables);
+			ExternalBehaviorTree external = Program.TreeAsset(tree, new SharedVariable[] { new SharedObject { Name = "building" } }.Concat(variables).ToArray());
 			AdvancedBehaviorTree behavior = go.AddComponent<AdvancedBehaviorTree>();
 			behavior.ExternalBehavior = external;
 			behavior.RestartWhenComplete = true;
 		}
 		// Built at once, of no population, and not in the build menu.
-		BuildingType type = Serialized(new BuildingType { entityType = entityType, buildTicks = 1 });
+		BuildingType type = TestGame.Serialized(new BuildingType { entityType = entityType, buildTicks = 1 });
 		type.requiredPopulation = new BuildingPopulation { population = ScriptableObject.CreateInstance<Population>() };
 		type.templates = Templates(new BuildingTemplate { showInBuildMenu = false }, go);
 		GameBuildings buildings = Scene<GameBuildings>("GameManager");
 		buildings.buildingTypes = buildings.buildingTypes.Concat(new BuildingType[] { type }).ToArray();
+		return type;
+	}
+
+	// A cattle farm of at most the given cattle in its 10 x 10 pen, kept by its tree: breeds unless
+	// the limit is reached (AnimalFarmAnimalLimitReached, else AnimalFarmSpawnAnimal).
+	public static BuildingType CattleFarm(int maxAnimals, out Cattlefarm prefab)
+	{
+		Selector keep = TestGame.Parent<Selector>(new AnimalFarmAnimalLimitReached { buildingObject = TestGame.Variable<SharedObject>("building") },
+			new AnimalFarmSpawnAnimal { buildingObject = TestGame.Variable<SharedObject>("building") });
+		BuildingType type = Building<Cattlefarm>(EntityType.Cattlefarm, out prefab, keep);
+		prefab.animalAreas = new BuildingArea[] { new BuildingArea(new Vector2(10f, 10f), Vector3.zero) };
+		prefab.farmAnimalType = Animal<FarmAnimal>(EntityType.Cattle);
+		prefab.farmAnimalTemplateIndex = new int[] { 0 };
+		prefab.maxAnimals = maxAnimals;
 		return type;
 	}
 
@@ -167,7 +160,7 @@ public static class FarmScene
 	// tile that the field lays: its border models and the five growth models of each crop.
 	public static BuildingType CropField(int w, int h, out CropField field, Task tree)
 	{
-		BuildingType type = Building<CropField>(EntityType.CropField, out field, tree, Shared<SharedSystemObject>("tile"));
+		BuildingType type = Building<CropField>(EntityType.CropField, out field, tree, TestGame.Variable<SharedSystemObject>("tile"));
 		field.fieldWidth = w;
 		field.fieldHeight = h;
 		BuildingAreaLineRenderer area = Prefab("Area", field.transform).AddComponent<BuildingAreaLineRenderer>();
@@ -210,43 +203,14 @@ public static class FarmScene
 		return building;
 	}
 
-	// A task's shared field, bound to the tree's variable of that name.
-	public static V Shared<V>(string name) where V : SharedVariable, new()
-	{
-		return new V { Name = name, IsShared = true };
-	}
-
 	// The game's tasks as a tree on an object of their own, started; the tree's variables are given
 	// here and read back by name.
 	public static AdvancedBehaviorTree Tree(Task root, params SharedVariable[] variables)
 	{
-		ExternalBehaviorTree external = ScriptableObject.CreateInstance<ExternalBehaviorTree>();
-		external.BehaviorSource.RootTask = root;
-		foreach (SharedVariable variable in variables)
-		{
-			variable.IsShared = true;
-			external.BehaviorSource.Variables.Add(variable);
-		}
 		AdvancedBehaviorTree behavior = new GameObject("Tree").AddComponent<AdvancedBehaviorTree>();
-		behavior.ExternalBehavior = external;
+		behavior.ExternalBehavior = Program.TreeAsset(root, variables);
 		behavior.EnableBehavior();
 		return behavior;
-	}
-
-	// The tasks ticked once as a tree, as the AITickManager ticks it; returns how the tree ended.
-	public static TaskStatus Run(Task root, params SharedVariable[] variables)
-	{
-		AdvancedBehaviorTree tree = Tree(root, variables);
-		AITickManager.Tick(tree);
-		return tree.ExecutionStatus;
-	}
-
-	public static void Frames(int n)
-	{
-		for (int i = 0; i < n; i++)
-		{
-			Engine.RunFrame();
-		}
 	}
 
 	// Game time passes at speed times the speed (a hundred by default); the physics step is widened
@@ -256,10 +220,7 @@ public static class FarmScene
 		float end = GameManager.InGameTimeGone + seconds;
 		Time.timeScale = speed;
 		Time.fixedDeltaTime = 1f;
-		for (int i = 0; i < 100000 && GameManager.InGameTimeGone < end; i++)
-		{
-			Engine.RunFrame();
-		}
+		TestGame.FramesWhile(100000, () => GameManager.InGameTimeGone < end);
 		Assert.True(GameManager.InGameTimeGone >= end, "game time stood still at " + GameManager.InGameTimeGone + ", time scale " + Time.timeScale + ", money " + GameManager.Money + ", wagons " + GameUnits.UnitAmountByEntityType(EntityType.SettlerWagon) + ", city " + GameBuildings.CityLeft());
 		Time.timeScale = 1f;
 		Time.fixedDeltaTime = 0.02f;

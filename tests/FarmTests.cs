@@ -18,8 +18,7 @@ public class FarmTests
 		NatureType type = null;
 		FarmScene.Start(() =>
 		{
-			type = FarmScene.Tree();
-			FarmScene.Biom(Biome.Forest).nature = new NatureMapEntry[] { new NatureMapEntry { type = type, minSpread = 0.01f, maxSpread = 0.01f, templates = new TemplateMapEntry[] { new TemplateMapEntry { ratio = 1f, sSize = 1f } } } };
+			type = FarmScene.Forest();
 		});
 		List<CellObject2> trees = ClusterManager2.cachedCellObjects.Where(c => c.gameType == type).ToList();
 		Assert.NotEmpty(trees);
@@ -38,7 +37,7 @@ public class FarmTests
 		tree.Remove();
 
 		Vector3 clearing = trees[0].SpawnPosition;
-		FarmScene.Run(new HumanPlantTree { position = FarmScene.Shared<SharedVector3>("position") }, new SharedVector3 { Name = "position", Value = clearing });
+		TestGame.Run(new HumanPlantTree { position = TestGame.Variable<SharedVector3>("position") }, new SharedVector3 { Name = "position", Value = clearing });
 		Assert.Null(ClusterManager2.Instance.GetNearestCellObjectByEntityType(EntityType.Tree, clearing, 0.5f));
 		FarmScene.FastForward(GameManager.Instance.defaultTreeGrowTime);
 		Assert.DoesNotContain(co, ClusterManager2.cachedCellObjects);
@@ -60,13 +59,12 @@ public class FarmTests
 		AnimalType type = null;
 		FarmScene.Start(() =>
 		{
-			type = FarmScene.Animal<Animal>(EntityType.Stag);
-			FarmScene.Biom(Biome.Grassland).animals = new AnimalMapEntry[] { new AnimalMapEntry { type = type, herdSpawnchance = 100, maxHerdAmount = 1, amountOfMeat = 3, amountOfLeather = 2, templates = new AnimalTemplateMapEntry[] { new AnimalTemplateMapEntry { ratio = 1f } } } };
+			type = FarmScene.Stags();
 		});
 		List<CellObject2> herds = ClusterManager2.cachedCellObjects.Where(c => c.gameType == type).ToList();
 		Assert.NotEmpty(herds);
 		Assert.All(herds, c => Assert.Equal(Biome.Grassland, c.biom));
-		FarmScene.Frames(30);
+		TestGame.Frames(30);
 		List<Animal> animals = WorldEventHandler.Instance.Animals.Get();
 		Assert.NotEmpty(animals);
 		Animal deer = animals[0];
@@ -74,15 +72,15 @@ public class FarmTests
 		Assert.Equal(1f, deer.Health);
 
 		Sequence hunt = new Sequence();
-		hunt.AddChild(new AnimalSetDead { animalObject = FarmScene.Shared<SharedObject>("animal") });
+		hunt.AddChild(new AnimalSetDead { animalObject = TestGame.Variable<SharedObject>("animal") });
 		for (int i = 0; i < 3; i++)
 		{
-			hunt.AddChild(new AnimalTakeMeat { animalObject = FarmScene.Shared<SharedObject>("animal") });
+			hunt.AddChild(new AnimalTakeMeat { animalObject = TestGame.Variable<SharedObject>("animal") });
 		}
-		hunt.AddChild(new AnimalTakeLeather { animalObject = FarmScene.Shared<SharedObject>("animal") });
-		hunt.AddChild(new SkinAnimal { animalObject = FarmScene.Shared<SharedObject>("animal") });
-		hunt.AddChild(new AnimalHasMeat { animalObject = FarmScene.Shared<SharedObject>("animal") });
-		Assert.Equal(TaskStatus.Failure, FarmScene.Run(hunt, new SharedObject { Name = "animal", Value = deer }));
+		hunt.AddChild(new AnimalTakeLeather { animalObject = TestGame.Variable<SharedObject>("animal") });
+		hunt.AddChild(new SkinAnimal { animalObject = TestGame.Variable<SharedObject>("animal") });
+		hunt.AddChild(new AnimalHasMeat { animalObject = TestGame.Variable<SharedObject>("animal") });
+		Assert.Equal(TaskStatus.Failure, TestGame.Run(hunt, new SharedObject { Name = "animal", Value = deer }));
 		Assert.True(deer.IsDead && deer.skinned && deer.used);
 		Assert.Equal(new int[] { 0, 1 }, new int[] { deer.MeatAmount, deer.LeatherAmount });
 		CellObject2 carcass = deer.cellObject2;
@@ -104,20 +102,13 @@ public class FarmTests
 		BuildingType type = null;
 		FarmScene.Start(() =>
 		{
-			Selector keep = new Selector();
-			keep.AddChild(new AnimalFarmAnimalLimitReached { buildingObject = FarmScene.Shared<SharedObject>("building") });
-			keep.AddChild(new AnimalFarmSpawnAnimal { buildingObject = FarmScene.Shared<SharedObject>("building") });
 			Cattlefarm prefab;
-			type = FarmScene.Building<Cattlefarm>(EntityType.Cattlefarm, out prefab, keep);
-			prefab.animalAreas = new BuildingArea[] { new BuildingArea(new Vector2(10f, 10f), Vector3.zero) };
-			prefab.farmAnimalType = FarmScene.Animal<FarmAnimal>(EntityType.Cattle);
-			prefab.farmAnimalTemplateIndex = new int[] { 0 };
-			prefab.maxAnimals = 4;
+			type = FarmScene.CattleFarm(4, out prefab);
 			prefab.groundQuality = 7;
 		});
 		Vector3 site = LevelController.Instance.cameraMover.position;
 		Cattlefarm farm = FarmScene.Place<Cattlefarm>(type, site);
-		FarmScene.Frames(10);
+		TestGame.Frames(10);
 		Assert.Equal(4, farm.farmAnimals.Count);
 		Assert.Equal(4, farm.currentAnimals);
 		Assert.All(farm.farmAnimals, a => Assert.Same(farm, a.homeBuilding));
@@ -130,16 +121,16 @@ public class FarmTests
 
 		FarmAnimal first = farm.farmAnimals[0];
 		Sequence die = new Sequence();
-		die.AddChild(new AnimalFarmRandomDie { buildingObject = FarmScene.Shared<SharedObject>("building") });
-		die.AddChild(new AnimalFarmAnimalMinReached { buildingObject = FarmScene.Shared<SharedObject>("building") });
-		Assert.Equal(TaskStatus.Success, FarmScene.Run(die, new SharedObject { Name = "building", Value = farm }));
+		die.AddChild(new AnimalFarmRandomDie { buildingObject = TestGame.Variable<SharedObject>("building") });
+		die.AddChild(new AnimalFarmAnimalMinReached { buildingObject = TestGame.Variable<SharedObject>("building") });
+		Assert.Equal(TaskStatus.Success, TestGame.Run(die, new SharedObject { Name = "building", Value = farm }));
 		Assert.True(first.IsDead);
 		Assert.DoesNotContain(first, farm.farmAnimals);
 		Assert.Equal(3, farm.currentAnimals);
 
 		GameWeather.Instance.monthCounter = 4;
-		FarmScene.Frames(1);
-		AdvancedBehaviorTree feed = FarmScene.Tree(new FarmRequiredFood { buildingObject = FarmScene.Shared<SharedObject>("building"), food = FarmScene.Shared<SharedInt>("food") }, new SharedObject { Name = "building", Value = farm }, new SharedInt { Name = "food" });
+		TestGame.Frames(1);
+		AdvancedBehaviorTree feed = FarmScene.Tree(new FarmRequiredFood { buildingObject = TestGame.Variable<SharedObject>("building"), food = TestGame.Variable<SharedInt>("food") }, new SharedObject { Name = "building", Value = farm }, new SharedInt { Name = "food" });
 		AITickManager.Tick(feed);
 		Assert.Equal(10, farm.RequiredFoodAmount);
 		Assert.Equal(5, feed.GetVariable("food").GetValue());
@@ -157,9 +148,9 @@ public class FarmTests
 		FarmScene.Start(() =>
 		{
 			Sequence work = new Sequence();
-			work.AddChild(new CropFieldCheck { buildingObject = FarmScene.Shared<SharedObject>("building") });
-			work.AddChild(new CropFieldFindEmptyField { buildingObject = FarmScene.Shared<SharedObject>("building"), resultPosition = FarmScene.Shared<SharedSystemObject>("tile") });
-			work.AddChild(new CropFieldPlantTile { buildingObject = FarmScene.Shared<SharedObject>("building"), workPosition = FarmScene.Shared<SharedSystemObject>("tile") });
+			work.AddChild(new CropFieldCheck { buildingObject = TestGame.Variable<SharedObject>("building") });
+			work.AddChild(new CropFieldFindEmptyField { buildingObject = TestGame.Variable<SharedObject>("building"), resultPosition = TestGame.Variable<SharedSystemObject>("tile") });
+			work.AddChild(new CropFieldPlantTile { buildingObject = TestGame.Variable<SharedObject>("building"), workPosition = TestGame.Variable<SharedSystemObject>("tile") });
 			CropField prefab;
 			type = FarmScene.CropField(3, 2, out prefab, work);
 			prefab.cropType = CropType.Corn;
@@ -171,16 +162,16 @@ public class FarmTests
 		Vector3[] tiles = field.workPositions.Select(wp => wp.positionTransform.position - site).ToArray();
 		Assert.True(tiles[0] == new Vector3(-3f, 0.01f, -1.5f) && tiles[1] == new Vector3(-3f, 0.01f, 1.5f) && tiles[5] == new Vector3(3f, 0.01f, 1.5f));
 
-		FarmScene.Frames(7);
+		TestGame.Frames(7);
 		Assert.All(field.workPositions, wp => Assert.Equal(1, wp.loadStep));
 		Assert.All(field.cropTiles.Values, t => Assert.Equal(CropType.Corn, t.cropType));
 		Assert.True(field.cropTiles.Values.First().cropLevels[1].cropLevel[0].gameObject.activeSelf);
-		FarmScene.Frames(5 * 3600 / 10);
+		TestGame.Frames(5 * 3600 / 10);
 		Assert.All(field.workPositions, wp => Assert.Equal(6, wp.loadStep));
 		Assert.True(field.cropTiles.Values.First().cropLevels[1].cropLevel[4].gameObject.activeSelf);
 
 		GameWeather.Instance.monthCounter = 4;
-		FarmScene.Frames(10);
+		TestGame.Frames(10);
 		Assert.Equal(GameWeather.Season.Winter, GameWeather.Instance.season);
 		Assert.All(field.workPositions, wp => Assert.Equal(0, wp.loadStep));
 		Assert.DoesNotContain(field.cropTiles.Values, t => t.cropLevels[1].cropLevel.Any(l => l.gameObject.activeSelf));
@@ -198,8 +189,7 @@ public class FarmTests
 		AnimalType type = null;
 		FarmScene.Start(() =>
 		{
-			type = FarmScene.Animal<Animal>(EntityType.Stag);
-			FarmScene.Biom(Biome.Grassland).animals = new AnimalMapEntry[] { new AnimalMapEntry { type = type, herdSpawnchance = 100, maxHerdAmount = 1, amountOfMeat = 3, amountOfLeather = 2, templates = new AnimalTemplateMapEntry[] { new AnimalTemplateMapEntry { ratio = 1f } } } };
+			type = FarmScene.Stags();
 		});
 		UIToggle toggle = new GameObject("WildBreedToggle").AddComponent<UIToggle>();
 		toggle.value = breed;
@@ -241,10 +231,10 @@ public class FarmTests
 		toggle.value = aggressive;
 		MenuManager.Instance.ToggleAggrAnimals(toggle);
 		Vector3 site = LevelController.Instance.cameraMover.position;
-		Building hall = GameBuildings.SpawnBuilding(GameBuildings.GetBuildingTypeByEntityType(EntityType.Hall), 0, site, Quaternion.identity);
+		Building hall = TestGame.Hall(site);
 		for (int i = 0; i < 2; i++)
 		{
-			FarmScene.Run(new HallAnimalSpawner { buildingObject = FarmScene.Shared<SharedObject>("building") }, new SharedObject { Name = "building", Value = hall });
+			TestGame.Run(new HallAnimalSpawner { buildingObject = TestGame.Variable<SharedObject>("building") }, new SharedObject { Name = "building", Value = hall });
 		}
 		List<Animal> wolves = WorldEventHandler.Instance.Animals.Get();
 		Assert.Equal(aggressive ? 2 : 0, wolves.Count);

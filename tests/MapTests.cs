@@ -10,8 +10,7 @@ public class MapTests
 	[Fact]
 	public void TheNewGamesMapCoversTheSquareAndPaintsEachCellInItsBiome()
 	{
-		Engine.Reset();
-		Program.Start("77");
+		TestGame.NewGame("77");
 		Center[] cells = ProceduralMap.MapCenters;
 		Texture2D texture = ProceduralMap.Instance.mapTexture;
 		Assert.All(cells, c => Assert.True(c.PointInside(c.point.x, c.point.y), "cell " + c.index));
@@ -22,8 +21,7 @@ public class MapTests
 		string first = string.Join(" ", cells.Select(c => c.point));
 		Program.Quit();
 
-		Engine.Reset();
-		Program.Start("78");
+		TestGame.NewGame("78");
 		Assert.NotEqual(first, string.Join(" ", ProceduralMap.MapCenters.Select(c => c.point)));
 		Program.Quit();
 	}

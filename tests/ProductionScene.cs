@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
@@ -13,26 +12,11 @@ public static class ProductionScene
 	public static ResourceType Log, Plank;
 	public static BuildingType WarehouseType, SawmillType, TradingpostType;
 	public const JobType Sawyer = JobType.Woodcutter;
-	// Errors and exceptions that the game logged since Start.
-	public static readonly List<string> Errors = new List<string>();
-
-	static ProductionScene()
-	{
-		Application.logMessageReceived += (message, stackTrace, type) =>
-		{
-			if (type == LogType.Error || type == LogType.Exception)
-			{
-				Errors.Add(message);
-			}
-		};
-	}
 
 	// A new game started as the host starts it, with this data in the scene.
 	public static void Start(string seed)
 	{
-		Engine.Reset();
-		Errors.Clear();
-		Program.SceneData = (roots, prefabs) =>
+		TestGame.Start(seed, (roots, prefabs) =>
 		{
 			GameManager gm = roots.First(r => r.name == "GameManager").GetComponent<GameManager>();
 			Log = Resource(prefabs, EntityType.Log);
@@ -52,7 +36,7 @@ public static class ProductionScene
 			SawmillType = Building<Building>(prefabs, tab, EntityType.Sawmill, SlotType.ForConsumption, SlotType.ForStorage);
 			Building sawmill = SawmillType.Template.Prefab.GetComponent<Building>();
 			sawmill.jobs = new HumanJob[] { new HumanJob { type = Sawyer, employeeId = 0 } };
-			sawmill.workPositions = new BuildingWorkPosition[] { new BuildingWorkPosition(null, Child(sawmill.transform, "Saw").transform) };
+			sawmill.workPositions = new BuildingWorkPosition[] { new BuildingWorkPosition(null, Program.Child(sawmill.transform, "Saw").transform) };
 			SawmillType.consumptionGoods = new ConsumptionResource[] { new ConsumptionResource { resource = new GameResource(Log) { Amount = 4f } } };
 			SawmillType.productionIngredients = new BuildingProduction[] { Production(EntityType.Log, 2f) };
 			SawmillType.productionResults = new BuildingProduction[] { Production(EntityType.WoodenPlank, 1f) };
@@ -60,7 +44,7 @@ public static class ProductionScene
 			// for its load and the variables of its tree that the code reads, the art not there.
 			TradingpostType = Building<Tradingpost>(prefabs, tab, EntityType.Tradingpost);
 			Tradingpost post = TradingpostType.Template.Prefab.GetComponent<Tradingpost>();
-			post.hookupPoint = Child(post.transform, "HookupPoint").transform;
+			post.hookupPoint = Program.Child(post.transform, "HookupPoint").transform;
 			post.hookupPoint.localPosition = new Vector3(0f, 0f, 4f);
 			GameBuildings gb = gm.GetComponent<GameBuildings>();
 			gb.buildingTypes = gb.buildingTypes.Concat(new[] { WarehouseType, SawmillType, TradingpostType }).ToArray();
@@ -84,15 +68,7 @@ public static class ProductionScene
 			sawyer.resourceTemplates = new HumanResourceTemplate[0];
 			sawyer.jobItems = new HumanJobItemTemplate[0];
 			gc.humanTypes = gc.humanTypes.Concat(new[] { sawyer }).ToArray();
-		};
-		try
-		{
-			Program.Start(seed);
-		}
-		finally
-		{
-			Program.SceneData = null;
-		}
+		});
 	}
 
 	// The settler wagon founds its town where it stands (as its settle order ends there); returns
@@ -101,48 +77,18 @@ public static class ProductionScene
 	{
 		SettlerWagon wagon = (SettlerWagon)WorldEventHandler.Instance.Units.Get()[0];
 		Vector3 p = wagon.CachedTransform.position;
-		wagon.SettleHere(p, Quaternion.identity, new Vector2[] { new Vector2(p.x - 4f, p.z - 4f), new Vector2(p.x + 4f, p.z - 4f), new Vector2(p.x + 4f, p.z + 4f), new Vector2(p.x - 4f, p.z + 4f) });
+		wagon.SettleHere(p, Quaternion.identity, TestGame.Corners(p, 8f));
 		wagon.Settle();
 		Engine.RunFrame();
 		return GameBuildings.halls[0];
-	}
-
-	// A finished building of the town, spawned as the game spawns buildings, at the offset from
-	// the hall.
-	public static T Spawn<T>(BuildingType type, Hall town, Vector3 offset) where T : Building
-	{
-		return (T)GameBuildings.SpawnBuilding(type, 0, town.CachedTransform.position + offset, Quaternion.identity, 100, town.EntityId);
 	}
 
 	// Runs the game's tasks in a sequence, as a job tree runs them, with the human, the building (or
 	// wagon) and the human's transport in the tree's variables; returns how the sequence ended.
 	public static TaskStatus Run(Human human, GameEntity building, params Task[] tasks)
 	{
-		ExternalBehaviorTree tree = ScriptableObject.CreateInstance<ExternalBehaviorTree>();
-		tree.BehaviorSource.Variables.Add(new SharedObject { Name = "human", IsShared = true, Value = human });
-		tree.BehaviorSource.Variables.Add(new SharedObject { Name = "building", IsShared = true, Value = building });
-		tree.BehaviorSource.Variables.Add(new SharedSystemObject { Name = "transport", IsShared = true });
-		tree.BehaviorSource.Variables.Add(new SharedSystemObject { Name = "workPosition", IsShared = true });
-		Sequence root = new Sequence();
-		foreach (Task task in tasks)
-		{
-			root.AddChild(task);
-		}
-		tree.BehaviorSource.RootTask = root;
-		AdvancedBehaviorTree behavior = new GameObject("JobTree").AddComponent<AdvancedBehaviorTree>();
-		behavior.StartWhenEnabled = false;
-		behavior.ExternalBehavior = tree;
-		behavior.EnableBehavior();
-		AITickManager.Tick(behavior);
-		TaskStatus status = behavior.ExecutionStatus;
-		Object.Destroy(behavior.gameObject);
-		return status;
-	}
-
-	// The tree's variable of that name, for a task's field.
-	public static T Var<T>(string name) where T : SharedVariable, new()
-	{
-		return new T { Name = name, IsShared = true };
+		return TestGame.Run(TestGame.Parent<Sequence>(tasks), new SharedObject { Name = "human", Value = human }, new SharedObject { Name = "building", Value = building },
+			new SharedSystemObject { Name = "transport" }, new SharedSystemObject { Name = "workPosition" });
 	}
 
 	// The pieces that a stack shows: its combined mesh's quads.
@@ -160,7 +106,7 @@ public static class ProductionScene
 		type.icon.spriteName = "icon_" + entityType;
 		ResourceTemplate template = new ResourceTemplate { PrefabPoolName = "ResourceStacks" };
 		template.bakeResults = new TemplateBakeResult[] { new TemplateBakeResult(ScriptableObject.CreateInstance<MB2_TextureBakeResults>(), false) };
-		GameObject piece = Child(prefabs, entityType + "Piece");
+		GameObject piece = Program.Child(prefabs, entityType + "Piece");
 		BakerLOD lod = piece.AddComponent<BakerLOD>();
 		lod.lodLevels = new BakerLODLevel[] { new BakerLODLevel { renderer = Prop(piece.transform, "LOD0").GetComponent<Renderer>(), blendItems = new GameWeather.BlendItem[0] } };
 		template.Prefab = piece;
@@ -176,7 +122,7 @@ public static class ProductionScene
 
 	static GameObject Stack(Transform prefabs, ResourceType type, bool storage)
 	{
-		GameObject go = Child(prefabs, type.entityType + (storage ? "StorageStack" : "WorkStack"));
+		GameObject go = Program.Child(prefabs, type.entityType + (storage ? "StorageStack" : "WorkStack"));
 		go.AddComponent<MB3_MeshBaker>();
 		ResourceStackBaker baker = go.AddComponent<ResourceStackBaker>();
 		baker.type = type;
@@ -184,33 +130,13 @@ public static class ProductionScene
 		return go;
 	}
 
+	// The transport wagon: a wagon with two places for its load, whose tree also reads its route's
+	// stops.
 	static GameObject TransportWagon(Transform prefabs)
 	{
-		GameObject go = Child(prefabs, "TransportWagon");
-		ExternalBehaviorTree tree = ScriptableObject.CreateInstance<ExternalBehaviorTree>();
-		foreach (SharedVariable variable in new SharedVariable[] { new SharedVector3 { Name = "targetPosition" }, new SharedGameObject { Name = "wagonGameObject" },
-			new SharedGameObject { Name = "horse1GameObject" }, new SharedGameObject { Name = "horse2GameObject" }, new SharedBool { Name = "startPathfinding" },
-			new SharedTransform { Name = "moveTargetTransform" }, new SharedBool { Name = "stopRoute" }, new SharedBool { Name = "stopAndGoRoute" } })
-		{
-			variable.IsShared = true;
-			tree.BehaviorSource.Variables.Add(variable);
-		}
-		go.AddComponent<AdvancedBehaviorTree>().ExternalBehavior = tree;
-		TransportWagon wagon = go.AddComponent<TransportWagon>();
-		wagon.entityType = EntityType.TransportWagon;
-		wagon.selectCircle = Child(go.transform, "SelectCircle");
-		wagon.axisTransform = Child(go.transform, "Axis").transform;
-		wagon.axisTransform.gameObject.AddComponent<Seeker>();
-		wagon.axisTransform.gameObject.AddComponent<AIPathAgent>();
-		wagon.wagonTransform = Child(go.transform, "Wagon").transform;
-		wagon.wagonGameObject = wagon.wagonTransform.gameObject;
-		wagon.horse1GameObject = Child(go.transform, "Horse1");
-		wagon.horse2GameObject = Child(go.transform, "Horse2");
-		wagon.humanAnimator = Child(go.transform, "Driver").AddComponent<Animator>();
-		wagon.wagonAnimations = new Animation[0];
-		wagon.occupiePositions = new OccupiePosition[0];
-		wagon.slotPositions = new Transform[] { Child(wagon.wagonTransform, "Load0").transform, Child(wagon.wagonTransform, "Load1").transform };
-		return go;
+		TransportWagon wagon = Program.WagonPrefab<TransportWagon>(prefabs, "TransportWagon", EntityType.TransportWagon, new SharedBool { Name = "stopRoute" }, new SharedBool { Name = "stopAndGoRoute" });
+		wagon.slotPositions = new Transform[] { Program.Child(wagon.wagonTransform, "Load0").transform, Program.Child(wagon.wagonTransform, "Load1").transform };
+		return wagon.gameObject;
 	}
 
 	static HumanResourceTemplate Carried(Transform prefabs, EntityType type)
@@ -226,50 +152,19 @@ public static class ProductionScene
 	// as in a store once finished), its area, nothing drawn.
 	static BuildingType Building<T>(Transform prefabs, BuildingTab tab, EntityType entityType, params SlotType[] places) where T : Building
 	{
-		BuildingType type = new BuildingType { entityType = entityType, name = entityType.ToString(), buildTicks = 10, Tab = tab };
+		BuildingType type = TestGame.Serialized(new BuildingType { entityType = entityType, name = entityType.ToString(), buildTicks = 10, Tab = tab });
 		type.requiredPopulation = new BuildingPopulation { population = ScriptableObject.CreateInstance<Population>() };
-		type.buildResources = new GameResource[0];
-		type.onPlaceResources = new OnPlaceResource[0];
-		type.onSecondPlaceResources = new OnPlaceResource[0];
-		type.onBuildingFinishedTransports = new SlotTypeResource[0];
-		type.productionIngredients = new BuildingProduction[0];
-		type.productionResults = new BuildingProduction[0];
-		type.storageSlotMaximum = new GameResource[0];
-		type.consumptionGoods = new ConsumptionResource[0];
-		type.occupieRestrictions = new OccupieRestriction[0];
-		type.requiredBuildings = new BuildingType[0];
-		type.consumeAttributes = new GameAttribute[0];
-		type.consumeNeeds = new GameType[0];
-		GameObject go = Child(prefabs, entityType.ToString());
-		T b = go.AddComponent<T>();
+		GameObject go = Program.Child(prefabs, entityType.ToString());
+		T b = TestGame.Serialized(go.AddComponent<T>());
 		b.entityType = entityType;
 		b.workStorageSlots = places.Length;
-		b.slotPositions = places.Select((slotType, i) => new StorageSlotPosition { positionTransform = Child(go.transform, "Place" + i).transform, slotType = slotType, stackTypeFinished = SlotPositionStackType.StorageStack }).ToArray();
+		b.slotPositions = places.Select((slotType, i) => new StorageSlotPosition { positionTransform = Program.Child(go.transform, "Place" + i).transform, slotType = slotType, stackTypeFinished = SlotPositionStackType.StorageStack }).ToArray();
 		for (int i = 0; i < places.Length; i++)
 		{
 			b.slotPositions[i].positionTransform.localPosition = new Vector3(2f * i, 0f, 2f);
 		}
-		BuildingAreaResizer area = Child(go.transform, "BuildingArea").AddComponent<BuildingAreaResizer>();
-		area.buildingAreaCollider = area.gameObject.AddComponent<BoxCollider>();
-		area.buildingAreaCollider.size = new Vector3(6f, 1f, 6f);
-		area.stripeTransform = Child(area.transform, "Stripes").transform;
-		b.jobs = new HumanJob[0];
-		b.inhabitants = new HomeSlot[0];
-		b.workPositions = new BuildingWorkPosition[0];
-		b.HalloweenGos = new GameObject[0];
-		b.onPlaceSpawnObjects = new BuildingSpawnObject[0];
-		b.overloadStoragePositions = new Transform[0];
-		b.resourceTakePositions = new Transform[0];
-		b.resourceDropPositions = new Transform[0];
-		b.fireLights = new GameObject[0];
-		b.fireTop = new ParticleSystem[0];
-		b.fireSmoke = new ParticleSystem[0];
-		b.smokeParticles = new ParticleSystem[0];
-		b.buildProgressViews = new BuildProgressView[0];
-		b.occupiePositions = new OccupiePosition[0];
-		b.buildingAnimations = new BuildingAnimation[0];
-		b.buildingAnimators = new Animator[0];
-		type.templates = new GameEntityTypeTemplate[] { new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = go, bakeResults = new TemplateBakeResult[0] } };
+		Program.BuildingArea(go.transform, new Vector3(6f, 1f, 6f));
+		type.templates = new GameEntityTypeTemplate[] { TestGame.Serialized(new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = go }) };
 		return type;
 	}
 
@@ -281,19 +176,12 @@ public static class ProductionScene
 	// A visible thing: a quad with its renderer.
 	static GameObject Prop(Transform parent, string name)
 	{
-		GameObject go = Child(parent, name);
+		GameObject go = Program.Child(parent, name);
 		Mesh quad = new Mesh();
 		quad.vertices = new Vector3[] { Vector3.zero, Vector3.right, Vector3.forward, Vector3.one };
 		quad.triangles = new int[] { 0, 2, 1, 1, 2, 3 };
 		go.AddComponent<MeshFilter>().sharedMesh = quad;
 		go.AddComponent<MeshRenderer>();
-		return go;
-	}
-
-	static GameObject Child(Transform parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
 		return go;
 	}
 }

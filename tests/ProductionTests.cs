@@ -4,6 +4,7 @@ using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
 using Xunit;
 using static ProductionScene;
+using static TestGame;
 
 // Storage, production and transport in a town founded from the start's settler wagon: a warehouse
 // and a sawmill (two logs make a plank), its settlers as worker and carriers, run through the
@@ -60,8 +61,7 @@ public class ProductionTests
 		// More asked than there is: all goes, the rest is owed.
 		Assert.Equal(12f, warehouse.TakeResource(EntityType.Log, 30f, SlotType.ForStorage));
 		Assert.Empty(warehouse.storage);
-		Assert.Empty(Errors);
-		Program.Quit();
+		TestGame.End();
 	}
 
 	// A settler (in his live tick) takes the sawmill's free job and becomes its sawyer, the others
@@ -75,10 +75,7 @@ public class ProductionTests
 		Start("5");
 		Hall hall = Settle();
 		Building sawmill = Spawn<Building>(SawmillType, hall, new Vector3(12f, 0f, 0f));
-		for (int i = 0; i < 60 && sawmill.jobs[0].employeeId == 0; i++)
-		{
-			Engine.RunFrame();
-		}
+		TestGame.FramesWhile(60, () => sawmill.jobs[0].employeeId == 0);
 		Human worker = GameCreatures.Humans.Single(h => h.jobBuilding == sawmill);
 		Assert.Equal(Sawyer, worker.Job);
 		Assert.Equal(worker.EntityId, sawmill.jobs[0].employeeId);
@@ -86,20 +83,20 @@ public class ProductionTests
 		Assert.True(sawmill.AddResource(null, EntityType.Log, 3f, SlotType.ForConsumption));
 
 		Assert.Equal(TaskStatus.Success, Run(worker, sawmill,
-			new BuildingCanProduce { buildingObject = Var<SharedObject>("building") },
-			new BuildingGetFreeWorkposition { buildingObject = Var<SharedObject>("building"), resultPosition = Var<SharedSystemObject>("workPosition") },
-			new HumanOccupieWorkposition { humanObject = Var<SharedObject>("human"), workPositionObject = Var<SharedSystemObject>("workPosition"), value = true },
-			new HumanSetJobItem { humanObject = Var<SharedObject>("human"), jobItem = JobItem.Axe },
-			new HumanTakeResourceFromBuildingByTransport { humanObject = Var<SharedObject>("human"), buildingObject = Var<SharedObject>("building"), getResource = new GameResource(Log) { Amount = 2f }, getSlotType = SlotType.ForConsumption, dontShowCarrying = true }));
+			new BuildingCanProduce { buildingObject = Variable<SharedObject>("building") },
+			new BuildingGetFreeWorkposition { buildingObject = Variable<SharedObject>("building"), resultPosition = Variable<SharedSystemObject>("workPosition") },
+			new HumanOccupieWorkposition { humanObject = Variable<SharedObject>("human"), workPositionObject = Variable<SharedSystemObject>("workPosition"), value = true },
+			new HumanSetJobItem { humanObject = Variable<SharedObject>("human"), jobItem = JobItem.Axe },
+			new HumanTakeResourceFromBuildingByTransport { humanObject = Variable<SharedObject>("human"), buildingObject = Variable<SharedObject>("building"), getResource = new GameResource(Log) { Amount = 2f }, getSlotType = SlotType.ForConsumption, dontShowCarrying = true }));
 		Assert.Same(worker, sawmill.workPositions[0].occupiedBy);
 		Assert.True(worker.jobItems[JobItem.Axe].go.activeSelf);
 		Assert.Equal(new[] { "Log 1 at 0" }, Slots(sawmill));
 
 		Assert.Equal(TaskStatus.Success, Run(worker, sawmill,
-			new HumanSetCarrying { humanObject = Var<SharedObject>("human"), setResource = new GameResource(Plank) { Amount = 1f }, produced = true },
-			new HumanAddResourceToBuildingTask { humanObject = Var<SharedObject>("human"), buildingObject = Var<SharedObject>("building"), setSlotType = SlotType.ForStorage },
-			new HumanUnsetJobItem { humanObject = Var<SharedObject>("human") },
-			new HumanOccupieWorkposition { humanObject = Var<SharedObject>("human"), value = false }));
+			new HumanSetCarrying { humanObject = Variable<SharedObject>("human"), setResource = new GameResource(Plank) { Amount = 1f }, produced = true },
+			new HumanAddResourceToBuildingTask { humanObject = Variable<SharedObject>("human"), buildingObject = Variable<SharedObject>("building"), setSlotType = SlotType.ForStorage },
+			new HumanUnsetJobItem { humanObject = Variable<SharedObject>("human") },
+			new HumanOccupieWorkposition { humanObject = Variable<SharedObject>("human"), value = false }));
 		Assert.Equal(new[] { "Log 1 at 0", "WoodenPlank 1 at 1" }, Slots(sawmill));
 		Assert.True(GameResources.ResourceAlreadyProduced(Plank));
 		Assert.Equal(SawmillType.productionEffectivity, sawmill.ProductionEffectivity);
@@ -108,13 +105,9 @@ public class ProductionTests
 		Assert.False(sawmill.workPositions[0].occupied);
 
 		Time.timeScale = 10f;
-		for (int i = 0; i < 300 && Transports(EntityType.WoodenPlank, sawmill.EntityId, 0) == 0; i++)
-		{
-			Engine.RunFrame();
-		}
+		TestGame.FramesWhile(300, () => Transports(EntityType.WoodenPlank, sawmill.EntityId, 0) == 0);
 		Assert.Equal(1, Transports(EntityType.WoodenPlank, sawmill.EntityId, 0));
-		Assert.Empty(Errors);
-		Program.Quit();
+		TestGame.End();
 	}
 
 	// A laborer looking for work takes the plank waiting at the sawmill to the nearest warehouse
@@ -135,33 +128,32 @@ public class ProductionTests
 		Human carrier = GameCreatures.Humans[1];
 
 		Assert.Equal(TaskStatus.Success, Run(carrier, sawmill,
-			new LaborerFindTransport { humanObject = Var<SharedObject>("human") },
-			new HumanHasTransport { humanObject = Var<SharedObject>("human"), transportObject = Var<SharedSystemObject>("transport") },
-			new HumanTakeResourceFromBuildingByTransport { humanObject = Var<SharedObject>("human"), buildingObject = Var<SharedObject>("building"), transportObject = Var<SharedSystemObject>("transport") }));
+			new LaborerFindTransport { humanObject = Variable<SharedObject>("human") },
+			new HumanHasTransport { humanObject = Variable<SharedObject>("human"), transportObject = Variable<SharedSystemObject>("transport") },
+			new HumanTakeResourceFromBuildingByTransport { humanObject = Variable<SharedObject>("human"), buildingObject = Variable<SharedObject>("building"), transportObject = Variable<SharedSystemObject>("transport") }));
 		Assert.Equal(far.EntityId, carrier.currentTransport.ToEntityId);
 		Assert.Equal(EntityType.WoodenPlank, carrier.carryResource.ResourceType.entityType);
 		Assert.True(carrier.resourceItems[EntityType.WoodenPlank].activeSelf);
 		Assert.Equal(new[] { "WoodenPlank 1 at 1" }, Slots(sawmill));
 
 		Assert.Equal(TaskStatus.Success, Run(carrier, far,
-			new HumanHasTransport { humanObject = Var<SharedObject>("human"), transportObject = Var<SharedSystemObject>("transport") },
-			new HumanAddResourceToBuildingTask { humanObject = Var<SharedObject>("human"), buildingObject = Var<SharedObject>("building"), transportObject = Var<SharedSystemObject>("transport") }));
+			new HumanHasTransport { humanObject = Variable<SharedObject>("human"), transportObject = Variable<SharedSystemObject>("transport") },
+			new HumanAddResourceToBuildingTask { humanObject = Variable<SharedObject>("human"), buildingObject = Variable<SharedObject>("building"), transportObject = Variable<SharedSystemObject>("transport") }));
 		Assert.Equal(new[] { "WoodenPlank 1 at 0" }, Slots(far));
 		Assert.Empty(GameTransports.TransportList);
 		Assert.False(carrier.HasCarryResource);
 		Assert.False(carrier.resourceItems[EntityType.WoodenPlank].activeSelf);
 
 		GameTransports.AddTransports("plank", hall.EntityId, sawmill.EntityId, 0, EntityType.WoodenPlank, 1);
-		Assert.Equal(TaskStatus.Success, Run(carrier, sawmill, new LaborerFindTransport { humanObject = Var<SharedObject>("human") }));
+		Assert.Equal(TaskStatus.Success, Run(carrier, sawmill, new LaborerFindTransport { humanObject = Variable<SharedObject>("human") }));
 		sawmill.TakeResource(EntityType.WoodenPlank, 1f, SlotType.ForStorage);
 		Assert.Equal(TaskStatus.Failure, Run(carrier, sawmill,
-			new HumanHasTransport { humanObject = Var<SharedObject>("human"), transportObject = Var<SharedSystemObject>("transport") },
-			new HumanTakeResourceFromBuildingByTransport { humanObject = Var<SharedObject>("human"), buildingObject = Var<SharedObject>("building"), transportObject = Var<SharedSystemObject>("transport") }));
+			new HumanHasTransport { humanObject = Variable<SharedObject>("human"), transportObject = Variable<SharedSystemObject>("transport") },
+			new HumanTakeResourceFromBuildingByTransport { humanObject = Variable<SharedObject>("human"), buildingObject = Variable<SharedObject>("building"), transportObject = Variable<SharedSystemObject>("transport") }));
 		Assert.Empty(GameTransports.TransportList);
 		Assert.False(carrier.HasTransport);
 		Assert.False(carrier.HasCarryResource);
-		Assert.Empty(Errors);
-		Program.Quit();
+		TestGame.End();
 	}
 
 	// Logs dropped by a settler lie in a pile with a pickup for each; the sawmill's tree orders the
@@ -175,8 +167,8 @@ public class ProductionTests
 		Building sawmill = Spawn<Building>(SawmillType, hall, new Vector3(12f, 0f, 0f));
 		Human settler = GameCreatures.Humans[0];
 		Assert.Equal(TaskStatus.Success, Run(settler, null,
-			new HumanSetCarrying { humanObject = Var<SharedObject>("human"), setResource = new GameResource(Log) { Amount = 2f } },
-			new HumanDropCarry { humanObject = Var<SharedObject>("human") }));
+			new HumanSetCarrying { humanObject = Variable<SharedObject>("human"), setResource = new GameResource(Log) { Amount = 2f } },
+			new HumanDropCarry { humanObject = Variable<SharedObject>("human") }));
 		GroundResource pile = GroundResources.ResourcesList.Single();
 		ResourceStackBaker stack = pile.stackBaker;
 		Assert.Equal(hall.EntityId, pile.townId);
@@ -184,15 +176,15 @@ public class ProductionTests
 		Assert.Equal(2, GameTransports.GetUnOccupiedTransportsByGroundId(pile.groundId));
 		Assert.False(settler.HasCarryResource);
 
-		Assert.Equal(TaskStatus.Success, Run(null, sawmill, new CreateTransportsForCGoods { buildingObject = Var<SharedObject>("building") }));
+		Assert.Equal(TaskStatus.Success, Run(null, sawmill, new CreateTransportsForCGoods { buildingObject = Variable<SharedObject>("building") }));
 		Assert.Equal(4, Transports(EntityType.Log, 0, sawmill.EntityId));
 		for (int i = 1; i <= 2; i++)
 		{
 			Human carrier = GameCreatures.Humans[i];
 			Assert.Equal(TaskStatus.Success, Run(carrier, null,
-				new LaborerFindTransport { humanObject = Var<SharedObject>("human"), mode = SlotType.ForStorage | SlotType.ForConsumption },
-				new HumanHasTransport { humanObject = Var<SharedObject>("human"), transportObject = Var<SharedSystemObject>("transport") },
-				new HumanTakeResourceFromGround { humanObject = Var<SharedObject>("human"), transportObject = Var<SharedSystemObject>("transport") }));
+				new LaborerFindTransport { humanObject = Variable<SharedObject>("human"), mode = SlotType.ForStorage | SlotType.ForConsumption },
+				new HumanHasTransport { humanObject = Variable<SharedObject>("human"), transportObject = Variable<SharedSystemObject>("transport") },
+				new HumanTakeResourceFromGround { humanObject = Variable<SharedObject>("human"), transportObject = Variable<SharedSystemObject>("transport") }));
 			Assert.Equal(sawmill.EntityId, carrier.currentTransport.ToEntityId);
 			Assert.True(carrier.resourceItems[EntityType.Log].activeSelf);
 			Assert.Equal(2 - i, GroundResources.GetAmountByTown(EntityType.Log, hall.EntityId));
@@ -204,13 +196,12 @@ public class ProductionTests
 		for (int i = 1; i <= 2; i++)
 		{
 			Assert.Equal(TaskStatus.Success, Run(GameCreatures.Humans[i], sawmill,
-				new HumanHasTransport { humanObject = Var<SharedObject>("human"), transportObject = Var<SharedSystemObject>("transport") },
-				new HumanAddResourceToBuildingTask { humanObject = Var<SharedObject>("human"), buildingObject = Var<SharedObject>("building"), transportObject = Var<SharedSystemObject>("transport") }));
+				new HumanHasTransport { humanObject = Variable<SharedObject>("human"), transportObject = Variable<SharedSystemObject>("transport") },
+				new HumanAddResourceToBuildingTask { humanObject = Variable<SharedObject>("human"), buildingObject = Variable<SharedObject>("building"), transportObject = Variable<SharedSystemObject>("transport") }));
 		}
 		Assert.Equal(new[] { "Log 2 at 0" }, Slots(sawmill));
 		Assert.Equal(2, GameTransports.TransportList.Count);
-		Assert.Empty(Errors);
-		Program.Quit();
+		TestGame.End();
 	}
 
 	// The sawmill's tree orders logs up to the four it keeps, less those on their way, once its stock
@@ -224,7 +215,7 @@ public class ProductionTests
 		sawmill.AddResource(null, EntityType.Log, 3f, SlotType.ForConsumption);
 		System.Func<float, int> order = threshold =>
 		{
-			Run(null, sawmill, new CreateTransportsForCGoods { buildingObject = Var<SharedObject>("building"), amountBelow = threshold });
+			Run(null, sawmill, new CreateTransportsForCGoods { buildingObject = Variable<SharedObject>("building"), amountBelow = threshold });
 			return Transports(EntityType.Log, 0, sawmill.EntityId);
 		};
 		Assert.Equal(0, order(0.5f));
@@ -233,8 +224,7 @@ public class ProductionTests
 		sawmill.TakeResource(EntityType.Log, 2f, SlotType.ForConsumption);
 		Assert.Equal(3, order(0.5f));
 		Assert.All(GameTransports.TransportList, t => Assert.Equal(SlotType.ForConsumption, t.transportType));
-		Assert.Empty(Errors);
-		Program.Quit();
+		TestGame.End();
 	}
 
 	// The sawmill produces only in service, not burning, above half its hit points, and while the
@@ -261,8 +251,7 @@ public class ProductionTests
 		Assert.False(sawmill.CanProduce);
 		hall.SetMaxProductionAmount(EntityType.WoodenPlank, 3);
 		Assert.True(sawmill.CanProduce);
-		Assert.Empty(Errors);
-		Program.Quit();
+		TestGame.End();
 	}
 
 	// A transport wagon bought at the trading post (its price paid) runs a route between two
@@ -277,7 +266,7 @@ public class ProductionTests
 	{
 		Start("5");
 		Hall a = Settle();
-		Hall b = (Hall)GameBuildings.SpawnBuilding(GameBuildings.GetBuildingTypeByEntityType(EntityType.Hall), 0, a.CachedTransform.position + new Vector3(-150f, 0f, 0f), Quaternion.identity);
+		Hall b = TestGame.Hall(a.CachedTransform.position + new Vector3(-150f, 0f, 0f));
 		Warehouse fromWarehouse = Spawn<Warehouse>(WarehouseType, a, new Vector3(-12f, 0f, 0f));
 		Warehouse toWarehouse = Spawn<Warehouse>(WarehouseType, b, new Vector3(-12f, 0f, 0f));
 		Tradingpost from = Spawn<Tradingpost>(TradingpostType, a, new Vector3(0f, 0f, 12f));
@@ -297,14 +286,14 @@ public class ProductionTests
 		wagon.StartRoute();
 		Assert.Same(route, wagon.Route);
 		a.RefreshResourceAmountInCity();
-		Assert.Equal(TaskStatus.Success, Run(null, wagon, new TransporterDoTransport { transporterObject = Var<SharedObject>("building") }, new TransporterSetNextPost { transporterObject = Var<SharedObject>("building") }));
+		Assert.Equal(TaskStatus.Success, Run(null, wagon, new TransporterDoTransport { transporterObject = Variable<SharedObject>("building") }, new TransporterSetNextPost { transporterObject = Variable<SharedObject>("building") }));
 		Assert.Equal(new[] { "WoodenPlank 10 at 0", "WoodenPlank 10 at 1" }, wagon.storage.Select(s => s.ResourceType + " " + s.Amount + " at " + s.PositionIndex));
 		Assert.Equal(10, Pieces(wagon.storage[1].stackBaker));
 		Assert.Equal(new[] { "WoodenPlank 10 at 0" }, Slots(fromWarehouse));
 		Assert.Same(to, wagon.currentRoutePost.tradingPost);
 
 		b.RefreshResourceAmountInCity();
-		Assert.Equal(TaskStatus.Success, Run(null, wagon, new TransporterDoTransport { transporterObject = Var<SharedObject>("building") }, new TransporterSetNextPost { transporterObject = Var<SharedObject>("building") }));
+		Assert.Equal(TaskStatus.Success, Run(null, wagon, new TransporterDoTransport { transporterObject = Variable<SharedObject>("building") }, new TransporterSetNextPost { transporterObject = Variable<SharedObject>("building") }));
 		Assert.Empty(wagon.storage);
 		Assert.Equal(new[] { "WoodenPlank 10 at 0", "WoodenPlank 10 at 1" }, Slots(toWarehouse));
 		Assert.Same(from, wagon.currentRoutePost.tradingPost);
@@ -315,7 +304,6 @@ public class ProductionTests
 		Assert.Single(route.posts);
 		Assert.False(wagon.routeStarted);
 		Assert.Null(wagon.currentRoutePost);
-		Assert.Empty(Errors);
-		Program.Quit();
+		TestGame.End();
 	}
 }

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
-using BehaviorDesigner.Runtime;
-using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -44,23 +42,15 @@ public class SaveLoadTests
 		return lists.SelectMany(l => l.Cast<GameEntity>()).OrderBy(e => e.EntityId).Select(e => e.CachedTransform.position + " " + Written(e)).ToArray();
 	}
 
-	// A prefab's entity as Unity loads it: its serialized arrays empty, not null.
-	static void Serialized(GameObject prefab)
-	{
-		GameEntity entity = prefab.GetComponent<GameEntity>();
-		entity.occupiePositions = entity.occupiePositions ?? new OccupiePosition[0];
-		entity.BorderPoints = entity.BorderPoints ?? new Vector2[0];
-	}
-
 	// A started game saved with the pause menu's save button, a new game on another map, and the
 	// save loaded from the list: the map, clock, money, river, track, units and records are back.
 	[Fact]
 	public void SavedGameLoadsBackFromTheListOverAnotherGame()
 	{
-		using (GameDataScope scope = new GameDataScope())
+		using (new GameDataScope())
 		{
-			Program.Start("1234");
-			GameDataScope.RunFrames(150);
+			TestGame.NewGame("1234");
+			TestGame.Frames(150);
 			GameManager.Money = 12345;
 			GameManager.Instance.tradePrice[EntityType.Log] = 3.5f;
 			// A contract, a transport with one merged into it, a route with a stop.
@@ -75,8 +65,7 @@ public class SaveLoadTests
 			LoadSaveManager.mgr.CanSaveSelectedGame();
 			Program.Quit();
 
-			Engine.Reset();
-			Program.Start("999");
+			TestGame.NewGame("999");
 			Assert.NotEqual(saved, State());
 			MenuManager.Instance.EscLoadGame();
 			LoadSaveSlotItem row = Assert.Single(LoadSaveManager.slotItems);
@@ -84,8 +73,8 @@ public class SaveLoadTests
 			LoadSaveManager.mgr.LoadSelectedGame();
 			GameDataScope.RunUntilStarted();
 			Assert.Equal(saved, State());
-			GameDataScope.RunFrames(100);
-			Assert.True(scope.Errors.Count == 0, string.Join("\n", scope.Errors));
+			TestGame.Frames(100);
+			Assert.True(TestGame.Errors.Count == 0, string.Join("\n", TestGame.Errors));
 		}
 	}
 
@@ -95,29 +84,21 @@ public class SaveLoadTests
 	[Fact]
 	public void TreesAFarmAndItsCattleLoadBackIntoTheRunningGame()
 	{
-		using (GameDataScope scope = new GameDataScope())
+		using (new GameDataScope())
 		{
 			BuildingType type = null;
 			FarmScene.Start(() =>
 			{
-				NatureType tree = FarmScene.Tree();
-				Serialized(tree.templates[0].Prefab);
-				FarmScene.Biom(Biome.Forest).nature = new NatureMapEntry[] { new NatureMapEntry { type = tree, minSpread = 0.01f, maxSpread = 0.01f, templates = new TemplateMapEntry[] { new TemplateMapEntry { ratio = 1f, sSize = 1f } } } };
-				Selector keep = new Selector();
-				keep.AddChild(new AnimalFarmAnimalLimitReached { buildingObject = FarmScene.Shared<SharedObject>("building") });
-				keep.AddChild(new AnimalFarmSpawnAnimal { buildingObject = FarmScene.Shared<SharedObject>("building") });
+				NatureType tree = FarmScene.Forest();
+				TestGame.Serialized(tree.templates[0].Prefab.GetComponent<GameEntity>());
 				Cattlefarm prefab;
-				type = FarmScene.Building<Cattlefarm>(EntityType.Cattlefarm, out prefab, keep);
-				prefab.animalAreas = new BuildingArea[] { new BuildingArea(new Vector2(10f, 10f), Vector3.zero) };
-				prefab.farmAnimalType = FarmScene.Animal<FarmAnimal>(EntityType.Cattle);
-				prefab.farmAnimalTemplateIndex = new int[] { 0 };
-				prefab.maxAnimals = 3;
-				Serialized(prefab.farmAnimalType.templates[0].Prefab);
+				type = FarmScene.CattleFarm(3, out prefab);
+				TestGame.Serialized(prefab.farmAnimalType.templates[0].Prefab.GetComponent<GameEntity>());
 			});
 			// The game's attributes, by which a saved creature's attributes are found again.
 			GameManager.Instance.gameAttributes = GameCreatures.gc.animalTypes[0].attributes;
 			FarmScene.Place<Cattlefarm>(type, LevelController.Instance.cameraMover.position);
-			GameDataScope.RunFrames(30);
+			TestGame.Frames(30);
 			string[] saved = Entities();
 			Assert.NotEmpty(WorldEventHandler.Instance.NatureEntities.Get());
 			Assert.Equal(3, WorldEventHandler.Instance.Animals.Get().Count);
@@ -127,11 +108,11 @@ public class SaveLoadTests
 			LoadSaveManager.mgr.LoadSelectedGame();
 			GameDataScope.RunUntilStarted();
 			Assert.Equal(saved, Entities());
-			GameDataScope.RunFrames(30);
+			TestGame.Frames(30);
 			Cattlefarm farm = (Cattlefarm)WorldEventHandler.Instance.Buildings.Get()[0];
 			Assert.Equal(WorldEventHandler.Instance.Animals.Get(), farm.farmAnimals);
 			Assert.Equal(3, farm.farmAnimals.Count);
-			Assert.True(scope.Errors.Count == 0, string.Join("\n", scope.Errors));
+			Assert.True(TestGame.Errors.Count == 0, string.Join("\n", TestGame.Errors));
 		}
 	}
 
@@ -141,9 +122,9 @@ public class SaveLoadTests
 	[Fact]
 	public void AutosaveComesAfterTheSetMinutesOfPlayAndReplacesTheOldestOfTen()
 	{
-		using (GameDataScope scope = new GameDataScope())
+		using (new GameDataScope())
 		{
-			Program.Start("1234");
+			TestGame.NewGame("1234");
 			SettingsManager.Instance.SettingsGameplay();
 			for (int i = 0; i < 14; i++)
 			{
@@ -153,14 +134,14 @@ public class SaveLoadTests
 			MenuManager.Instance.QuitGame();
 			// Two minutes in the main menu, ten seconds a frame; then a new game.
 			Engine.FrameStep = 10f;
-			GameDataScope.RunFrames(12);
+			TestGame.Frames(12);
 			Engine.FrameStep = 1f / 30f;
 			GUIManager.Instance.GenerateNewMap(GameObject.Find("SeedInput").GetComponent<UIInput>());
 			GameDataScope.RunUntilStarted();
 			Engine.FrameStep = 10f;
-			GameDataScope.RunFrames(5);
+			TestGame.Frames(5);
 			Assert.False(File.Exists(GameDataScope.SaveFile("Autosave 1")));
-			GameDataScope.RunFrames(3);
+			TestGame.Frames(3);
 			Assert.True(File.Exists(GameDataScope.SaveFile("Autosave 1")));
 			Assert.False(LoadSaveManager.mgr.savingGameInfo.activeSelf);
 
@@ -173,7 +154,7 @@ public class SaveLoadTests
 			LoadSaveManager.Autosave();
 			Assert.False(File.Exists(GameDataScope.SaveFile("Autosave 11")));
 			Assert.True(File.GetLastWriteTime(GameDataScope.SaveFile("Autosave 4")) > start.AddHours(0.5));
-			Assert.True(scope.Errors.Count == 0, string.Join("\n", scope.Errors));
+			Assert.True(TestGame.Errors.Count == 0, string.Join("\n", TestGame.Errors));
 		}
 	}
 
@@ -184,16 +165,16 @@ public class SaveLoadTests
 	[InlineData(false)]
 	public void DamagedSaveIsRefusedWithTheLoadFailure(bool cutShort)
 	{
-		using (GameDataScope scope = new GameDataScope())
+		using (new GameDataScope())
 		{
-			Program.Start("1234");
+			TestGame.NewGame("1234");
 			LoadSaveManager.SaveGame("Damaged");
 			byte[] bytes = File.ReadAllBytes(GameDataScope.SaveFile("Damaged"));
 			File.WriteAllBytes(GameDataScope.SaveFile("Damaged"), cutShort ? bytes.Take(bytes.Length / 2).ToArray() : GameUtils.CompressionUtils.CompressGzip(bytes));
 			MenuManager.Instance.EscLoadGame();
 			LoadSaveManager.slotItems[0].SelectSaveGame(LoadSaveManager.slotItems[0].nameLabel);
 			LoadSaveManager.mgr.LoadSelectedGame();
-			GameDataScope.RunFrames(60);
+			TestGame.Frames(60);
 			Assert.False(GameManager.GameStarted);
 			Assert.True(LoadSaveManager.mgr.errorWindow.activeInHierarchy);
 			Assert.Equal("menu/load_failure", LoadSaveManager.mgr.errorWindowLabel.text);
@@ -201,7 +182,7 @@ public class SaveLoadTests
 			Assert.False(LoadSaveManager.mgr.saveBtnRoot.activeSelf);
 			Assert.Equal("Damaged", Assert.Single(LoadSaveManager.slotItems).nameLabel.text);
 			Assert.Empty(WorldEventHandler.Instance.Units.Get());
-			Assert.Single(scope.Errors);
+			Assert.Single(TestGame.Errors);
 		}
 	}
 
@@ -211,9 +192,9 @@ public class SaveLoadTests
 	[Fact]
 	public void SaveListShowsSavesNewestFirstAndAsksBeforeOverwriting()
 	{
-		using (GameDataScope scope = new GameDataScope())
+		using (new GameDataScope())
 		{
-			Program.Start("1234");
+			TestGame.NewGame("1234");
 			LoadSaveManager.SaveGame("Old");
 			LoadSaveManager.SaveGame("New");
 			DateTime old = DateTime.Now.AddDays(-1);
@@ -239,7 +220,7 @@ public class SaveLoadTests
 			mgr.RemoveSelectedGame();
 			Assert.False(File.Exists(GameDataScope.SaveFile("Old")));
 			Assert.Equal("New", Assert.Single(LoadSaveManager.slotItems).nameLabel.text);
-			Assert.Empty(scope.Errors);
+			Assert.Empty(TestGame.Errors);
 		}
 	}
 }

@@ -20,10 +20,9 @@ public class SettingsTests
 	{
 		using (new GameDataScope())
 		{
-			Program.SceneData = German;
 			try
 			{
-				Program.Start("1234");
+				TestGame.NewGame("1234", German);
 				SettingsManager settings = SettingsManager.Instance;
 				MenuManager.Instance.GoToSettingsEscMenu();
 				settings.PreviousResolution();
@@ -42,7 +41,7 @@ public class SettingsTests
 				Assert.Equal(ShadowQuality.HardOnly, QualitySettings.shadows);
 
 				settings.SettingsAudio();
-				GameDataScope.RunFrames(5);
+				TestGame.Frames(5);
 				settings.audioTotalBar.value = 0.5f;
 				settings.audioMusicBar.value = 0.25f;
 				settings.audioFXBar.value = 0.75f;
@@ -57,7 +56,7 @@ public class SettingsTests
 				settings.AcceptGameplaySettings();
 
 				settings.SettingsControls();
-				GameDataScope.RunFrames(1);
+				TestGame.Frames(1);
 				settings.controlsKeyboardMove.value = 0.75f;
 				settings.controlsEdgeScrollToggle.value = true;
 				Assert.Equal("German", LocalizationManager.CurrentLanguage);
@@ -66,10 +65,9 @@ public class SettingsTests
 				// A new process: the mixer at its own levels again.
 				MasterAudio.MasterVolumeLevel = 1f;
 				MasterAudio.GrabBusByName("Effect").volume = 1f;
-				Engine.Reset();
-				Program.Start("1234");
+				TestGame.NewGame("1234", German);
 				settings = SettingsManager.Instance;
-				GameDataScope.RunFrames(1);
+				TestGame.Frames(1);
 				Assert.Equal(ShadowQuality.HardOnly, QualitySettings.shadows);
 				Assert.Equal(8, QualitySettings.antiAliasing);
 				Assert.Equal(1, QualitySettings.vSyncCount);
@@ -90,7 +88,6 @@ public class SettingsTests
 			finally
 			{
 				// The stand-ins' mixer and screen as a new process has them, for the tests after.
-				Program.SceneData = null;
 				MasterAudio.MasterVolumeLevel = MasterAudio.PlaylistMasterVolume = MasterAudio.GrabBusByName("Effect").volume = 1f;
 				Screen.SetResolution(1920, 1080, true, 60);
 			}

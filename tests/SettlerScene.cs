@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
@@ -9,45 +8,19 @@ using UnityEngine;
 // would run them, and frames that give every settler its live ticks.
 public static class SettlerScene
 {
-	// What the game logged as errors or exceptions since the last start.
-	public static readonly List<string> Errors = new List<string>();
-
 	// A new game on the seed, as the host starts it; the populations given are the scene's.
 	public static void Start(string seed, params Population[] populations)
 	{
-		// A game that a failed test left running is quit first, as the player quits it.
-		if (GameManager.GameStarted && GameManager.Instance != null)
+		if (populations.Length == 0)
 		{
-			Program.Quit();
+			TestGame.Start(seed);
+			return;
 		}
-		Application.logMessageReceived -= Collect;
-		Application.logMessageReceived += Collect;
-		Errors.Clear();
-		Engine.Reset();
-		if (populations.Length > 0)
+		TestGame.Start(seed, (roots, prefabs) =>
 		{
-			Program.SceneData = (roots, prefabs) =>
-			{
-				GameCreatures gc = roots.Find(r => r.name == "GameManager").GetComponent<GameCreatures>();
-				gc.populations = gc.populations.Concat(populations).ToArray();
-			};
-		}
-		try
-		{
-			Program.Start(seed);
-		}
-		finally
-		{
-			Program.SceneData = null;
-		}
-	}
-
-	static void Collect(string message, string stackTrace, LogType type)
-	{
-		if (type == LogType.Error || type == LogType.Exception)
-		{
-			Errors.Add(message);
-		}
+			GameCreatures gc = roots.Find(r => r.name == "GameManager").GetComponent<GameCreatures>();
+			gc.populations = gc.populations.Concat(populations).ToArray();
+		});
 	}
 
 	// Starts a new game on the seed and founds the hall with the start's wagon.
@@ -65,7 +38,7 @@ public static class SettlerScene
 	{
 		SettlerWagon wagon = (SettlerWagon)WorldEventHandler.Instance.Units.Get()[0];
 		SettleTree(wagon);
-		Frames(10);
+		TestGame.Frames(10);
 		InputController.SelectedEntities.Clear();
 		InputController.SelectedEntities.Add(wagon);
 		UnitProfile.Instance.Settle();
@@ -79,7 +52,7 @@ public static class SettlerScene
 	public static void LiveTicks(int count)
 	{
 		Engine.FrameStep = 1f;
-		Frames(count);
+		TestGame.Frames(count);
 	}
 
 	// A resource type with its name.
@@ -109,42 +82,21 @@ public static class SettlerScene
 	{
 		GameObject go = new GameObject(entityType.ToString());
 		go.SetActive(false);
-		T building = go.AddComponent<T>();
+		T building = TestGame.Serialized(go.AddComponent<T>());
 		building.entityType = entityType;
-		building.fireLights = new GameObject[0];
-		building.fireTop = new ParticleSystem[0];
-		building.fireSmoke = new ParticleSystem[0];
-		building.slotPositions = new StorageSlotPosition[0];
-		building.workPositions = new BuildingWorkPosition[0];
-		building.jobs = new HumanJob[0];
 		building.inhabitants = new HomeSlot[homes];
 		for (int i = 0; i < homes; i++)
 		{
 			building.inhabitants[i] = new HomeSlot();
 		}
-		building.HalloweenGos = new GameObject[0];
-		building.buildProgressViews = new BuildProgressView[0];
-		building.smokeParticles = new ParticleSystem[0];
-		building.occupiePositions = new OccupiePosition[0];
-		building.onPlaceSpawnObjects = new BuildingSpawnObject[0];
-		building.buildingObjects = new GameObject[0];
-		building.placeWarningBgRenderer = Part<MeshRenderer>(go, "PlaceWarningBg");
+		building.placeWarningBgRenderer = Program.Ui<MeshRenderer>(go.transform, "PlaceWarningBg");
 		building.placeWarningBgRenderer.sharedMaterial = new Material((Shader)null);
-		building.placeWarningStripesRenderer = Part<MeshRenderer>(go, "PlaceWarningStripes");
+		building.placeWarningStripesRenderer = Program.Ui<MeshRenderer>(go.transform, "PlaceWarningStripes");
 		building.placeWarningStripesRenderer.sharedMaterial = new Material((Shader)null);
-		BuildingAreaResizer area = Part<BuildingAreaResizer>(go, "BuildingArea");
-		area.buildingAreaCollider = area.gameObject.AddComponent<BoxCollider>();
-		area.stripeTransform = Part<Transform>(area.gameObject, "Stripes");
-		BuildingType type = new BuildingType { entityType = entityType, buildTicks = 1, buildResources = new GameResource[0], onPlaceResources = new OnPlaceResource[0], onSecondPlaceResources = new OnPlaceResource[0], onBuildingFinishedTransports = new SlotTypeResource[0], onWorkerInsideSounds = new SoundItem[0] };
-		type.templates = new GameEntityTypeTemplate[] { new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = go, showInBuildMenu = false, bakeResults = new TemplateBakeResult[0] } };
+		Program.BuildingArea(go.transform, Vector3.one);
+		BuildingType type = TestGame.Serialized(new BuildingType { entityType = entityType, buildTicks = 1 });
+		type.templates = new GameEntityTypeTemplate[] { TestGame.Serialized(new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = go, showInBuildMenu = false }) };
 		return type;
-	}
-
-	static T Part<T>(GameObject parent, string name) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.GetComponent<T>() ?? go.AddComponent<T>();
 	}
 
 	// The types into the game's list (GameBuildings looks buildings' types up there).
@@ -159,30 +111,13 @@ public static class SettlerScene
 		return new DifficultyFloat { easy = value, normal = value, hard = value };
 	}
 
-	public static void Frames(int count)
-	{
-		for (int i = 0; i < count; i++)
-		{
-			Engine.RunFrame();
-		}
-	}
-
 	// A left click on the ground at the cursor as InputController takes it: the cursor over the
-	// terrain, the press keeps its screen point, the release tries to build.
+	// terrain for a frame, then the press and the release (TestGame.Click).
 	public static void Click()
 	{
 		UICamera.hoveredObject = Terrain.activeTerrain.gameObject;
 		Engine.RunFrame();
-		WorldEventHandler w = WorldEventHandler.Instance;
-		w.InputRotateTriggerVector.Set(w.InputScreenVector.Get());
-		w.Build.TryStart();
-	}
-
-	// The corners of a square site of the given side around the point, as the ghost hands them on.
-	public static Vector2[] Corners(Vector3 center, float side)
-	{
-		float h = side / 2f;
-		return new Vector2[] { new Vector2(center.x - h, center.z - h), new Vector2(center.x + h, center.z - h), new Vector2(center.x + h, center.z + h), new Vector2(center.x - h, center.z + h) };
+		TestGame.Click();
 	}
 
 	// The wagon's part of its tree: settle once SettleHere has marked it.
@@ -196,22 +131,11 @@ public static class SettlerScene
 	// restarts runs again whenever it ends.
 	public static AdvancedBehaviorTree Tree(GameObject go, bool restart, params Task[] tasks)
 	{
-		ExternalBehaviorTree external = ScriptableObject.CreateInstance<ExternalBehaviorTree>();
-		external.BehaviorSource.RootTask = Parent<Sequence>(tasks);
+		ExternalBehaviorTree external = Program.TreeAsset(TestGame.Parent<Sequence>(tasks));
 		AdvancedBehaviorTree tree = go.AddComponent<AdvancedBehaviorTree>();
 		tree.RestartWhenComplete = restart;
 		tree.ExternalBehavior = external;
 		AITickManager.AddTree(tree);
 		return tree;
-	}
-
-	public static T Parent<T>(params Task[] tasks) where T : ParentTask, new()
-	{
-		T parent = new T();
-		foreach (Task task in tasks)
-		{
-			parent.AddChild(task);
-		}
-		return parent;
 	}
 }

@@ -18,7 +18,7 @@ public class SettlerTests
 		SettlerWagon wagon = (SettlerWagon)WorldEventHandler.Instance.Units.Get()[0];
 		Vector3 site = wagon.CachedTransform.position;
 		SettlerScene.SettleTree(wagon);
-		SettlerScene.Frames(10);
+		TestGame.Frames(10);
 		// Not told to settle: the wagon's tree does nothing.
 		Assert.Empty(GameBuildings.halls);
 
@@ -48,11 +48,10 @@ public class SettlerTests
 		}
 		Assert.Empty(WorldEventHandler.Instance.Units.Get());
 		Assert.Empty(InputController.SelectedEntities);
-		SettlerScene.Frames(30);
+		TestGame.Frames(30);
 		// Not over: a town is left though no wagon is.
 		Assert.Equal(1f, Time.timeScale);
-		Assert.Empty(SettlerScene.Errors);
-		Program.Quit();
+		TestGame.End();
 	}
 
 	// A wagon bought at the hall settles only outside every territory: inside, nothing is built and
@@ -70,7 +69,7 @@ public class SettlerTests
 		Engine.RunFrame();
 
 		Vector3 inside = first.CachedTransform.position + new Vector3(12f, 0f, 0f);
-		wagon.SettleHere(inside, Quaternion.identity, SettlerScene.Corners(inside, 8f));
+		wagon.SettleHere(inside, Quaternion.identity, TestGame.Corners(inside, 8f));
 		Engine.RunFrame();
 		Engine.RunFrame();
 		Assert.Single(GameBuildings.halls);
@@ -78,7 +77,7 @@ public class SettlerTests
 		Assert.Equal(settlers, WorldEventHandler.Instance.Humans.Get().Count);
 
 		Vector3 outside = first.CachedTransform.position + new Vector3(120f, 0f, 0f);
-		wagon.SettleHere(outside, Quaternion.identity, SettlerScene.Corners(outside, 8f));
+		wagon.SettleHere(outside, Quaternion.identity, TestGame.Corners(outside, 8f));
 		Engine.RunFrame();
 		Engine.RunFrame();
 		Assert.Equal(2, GameBuildings.halls.Count);
@@ -87,8 +86,7 @@ public class SettlerTests
 		List<Human> later = WorldEventHandler.Instance.Humans.Get().Where(h => h.homeTownEntityId == second.EntityId).ToList();
 		Assert.Equal(GameCreatures.gc.humanTypes[0].spawnAfterStart, later.Count);
 		Assert.Equal(settlers + later.Count, WorldEventHandler.Instance.Humans.Get().Count);
-		Assert.Empty(SettlerScene.Errors);
-		Program.Quit();
+		TestGame.End();
 	}
 
 	// Every live tick (once a second of real time) a hired settler's attributes move by their
@@ -131,8 +129,7 @@ public class SettlerTests
 		Assert.Equal(1f - 4 * 2 * 0.0625f, human.Mood);
 		Assert.Equal(human.Hunger, settlers[1].Hunger);
 		Assert.Equal(1f, fired.Hunger);
-		Assert.Empty(SettlerScene.Errors);
-		Program.Quit();
+		TestGame.End();
 	}
 
 	// A settler's needs (the resources of its population) tick like its attributes: water falls
@@ -175,8 +172,7 @@ public class SettlerTests
 		Assert.False(human.HasCarryResource);
 		Assert.Equal(1f, human.GetNeed("Water").Value);
 		Assert.Equal(1f, human.Thirst);
-		Assert.Empty(SettlerScene.Errors);
-		Program.Quit();
+		TestGame.End();
 	}
 
 	// A settler whose hunger has stayed at zero long enough dies of hunger (the HumanIsLiveDeath and
@@ -190,14 +186,14 @@ public class SettlerTests
 		GameManager.Instance.humanRotAfter = 6f;
 		Population pioneers = GameCreatures.gc.populations[0];
 		// A second of game time: the settlers are counted.
-		SettlerScene.Frames(31);
+		TestGame.Frames(31);
 		Assert.Equal(3, pioneers.populationAmount);
 		pioneers.attributes.First(a => a.key == "hunger").dTickValue = SettlerScene.Value(0.5f);
 		Human human = WorldEventHandler.Instance.Humans.Get()[0];
 		SharedObject self = new SharedObject { Value = human };
 		HumanDie die = new HumanDie { humanObject = self, goDie = new SharedBool(), withBlood = new SharedBool(), goDieBlood = new SharedBool() };
-		SettlerScene.Tree(human.gameObject, true, SettlerScene.Parent<Selector>(new HumanIsDead { humanObject = self },
-			SettlerScene.Parent<Sequence>(new HumanIsLiveDeath { humanObject = self, bufferTime = 2f }, die)));
+		SettlerScene.Tree(human.gameObject, true, TestGame.Parent<Selector>(new HumanIsDead { humanObject = self },
+			TestGame.Parent<Sequence>(new HumanIsLiveDeath { humanObject = self, bufferTime = 2f }, die)));
 		SettlerScene.LiveTicks(2);
 		Assert.False(human.IsDead);
 		SettlerScene.LiveTicks(1);
@@ -214,8 +210,7 @@ public class SettlerTests
 		SettlerScene.LiveTicks(4);
 		Assert.DoesNotContain(human, WorldEventHandler.Instance.Humans.Get());
 		Assert.Null(GameCreatures.gc.NearestDeadHuman(hall.CachedTransform.position, 0f, hall.EntityId));
-		Assert.Empty(SettlerScene.Errors);
-		Program.Quit();
+		TestGame.End();
 	}
 
 	// A settler's population level is its home's: homeless or in a tent a pioneer, in a finished
@@ -240,7 +235,7 @@ public class SettlerTests
 		List<Human> humans = WorldEventHandler.Instance.Humans.Get();
 		Assert.All(humans, h => Assert.Equal(2f, h.Accommodation));
 
-		Building tentInTown = GameBuildings.SpawnBuilding(tent, 0, hall.CachedTransform.position + new Vector3(20f, 0f, 0f), Quaternion.identity, 100, hall.EntityId);
+		Building tentInTown = TestGame.Spawn<Building>(tent, hall, new Vector3(20f, 0f, 0f));
 		foreach (Human h in humans)
 		{
 			SettlerScene.Tree(h.gameObject, false, new HumanSetHomeBuilding { humanObject = new SharedObject { Value = h }, withHotels = false });
@@ -272,8 +267,7 @@ public class SettlerTests
 		Assert.True(GameCreatures.IsPopulationLocked(settlers));
 		GameResources.AddProducedResourceType(water);
 		Assert.False(GameCreatures.IsPopulationLocked(settlers));
-		Assert.Empty(SettlerScene.Errors);
-		Program.Quit();
+		TestGame.End();
 	}
 
 	// Newcomers come to a town (the hall's HallHumanSpawner task) only while nobody in it is
@@ -289,24 +283,23 @@ public class SettlerTests
 		Hall hall = SettlerScene.Settle();
 		List<Human> humans = WorldEventHandler.Instance.Humans.Get();
 		List<Human> settlers = humans.ToList();
-		GameBuildings.SpawnBuilding(tent, 0, hall.CachedTransform.position + new Vector3(20f, 0f, 0f), Quaternion.identity, 100, hall.EntityId);
+		TestGame.Spawn<Building>(tent, hall, new Vector3(20f, 0f, 0f));
 		SettlerScene.Tree(hall.gameObject, true, new HallHumanSpawner { buildingObject = new SharedObject { Value = hall }, spawnRadius = 10f, maxHumanSpawn = 3 });
-		SettlerScene.Frames(2);
+		TestGame.Frames(2);
 		Assert.Equal(settlers.Count, humans.Count);
 
 		foreach (Human h in settlers)
 		{
 			SettlerScene.Tree(h.gameObject, false, new HumanSetHomeBuilding { humanObject = new SharedObject { Value = h }, withHotels = false });
 		}
-		SettlerScene.Frames(2);
+		TestGame.Frames(2);
 		Human newcomer = Assert.Single(humans.Except(settlers));
 		Assert.Equal(hall.EntityId, newcomer.homeTownEntityId);
 		Assert.True(newcomer.hired && newcomer.entersTown && newcomer.IsHomeless);
 		Assert.True(Vector3.Distance(hall.doorPosition.position, newcomer.CachedTransform.position) < 10f);
-		SettlerScene.Frames(2);
+		TestGame.Frames(2);
 		Assert.Equal(settlers.Count + 1, humans.Count);
-		Assert.Empty(SettlerScene.Errors);
-		Program.Quit();
+		TestGame.End();
 	}
 
 	// A settler catches the flu at the rate of the season and its lodging (the HumanDiseases
@@ -327,10 +320,7 @@ public class SettlerTests
 		Human healthy = humans[1];
 		SharedObject patient = new SharedObject { Value = sick };
 		SettlerScene.Tree(sick.gameObject, false, new HumanDiseases { humanObject = patient, tick = 0f });
-		for (int i = 0; i < 100 && sick.disease == HumanDiseaseType.None; i++)
-		{
-			Engine.RunFrame();
-		}
+		TestGame.FramesWhile(100, () => sick.disease == HumanDiseaseType.None);
 		// The season is over: nobody else falls ill by chance.
 		flu.summerInfectionRate = flu.fallInfectionRate = flu.winterInfectionRate = 0;
 		Assert.Equal(HumanDiseaseType.Flu, sick.disease);
@@ -346,7 +336,7 @@ public class SettlerTests
 
 		BuildingType doctorType = SettlerScene.Building<Doctor>(EntityType.DoctorBuilding, 0);
 		SettlerScene.AddBuildingTypes(doctorType);
-		Building doctor = GameBuildings.SpawnBuilding(doctorType, 0, hall.CachedTransform.position + new Vector3(20f, 0f, 0f), Quaternion.identity, 100, hall.EntityId);
+		Building doctor = TestGame.Spawn<Building>(doctorType, hall, new Vector3(20f, 0f, 0f));
 		healthy.actionToDo = PlayerAction.Move;
 		Assert.False(doctor.HumanCanEnter(healthy));
 		Assert.Equal(PlayerAction.None, healthy.actionToDo);
@@ -361,8 +351,7 @@ public class SettlerTests
 		Assert.Equal(3f, sick.diseaseImmunity);
 		SettlerScene.LiveTicks(3);
 		Assert.Equal(0f, sick.diseaseImmunity);
-		Assert.Empty(SettlerScene.Errors);
-		Program.Quit();
+		TestGame.End();
 	}
 
 	// The HumanLive task, every update of a settler's tree: hunger falls by the type's hunger tick,
@@ -379,14 +368,13 @@ public class SettlerTests
 		human.SetDisease(flu);
 		human.diseaseImmunity = 100f;
 		SettlerScene.Tree(human.gameObject, false, new HumanLive { humanObject = new SharedObject { Value = human } });
-		SettlerScene.Frames(4);
+		TestGame.Frames(4);
 		Assert.Equal(0.5f, human.Hunger);
 		float liveTicks = 100f - human.diseaseImmunity;
 		Assert.Equal(1f - (4 + liveTicks) * 0.0625f, human.Health);
-		SettlerScene.Frames(4);
+		TestGame.Frames(4);
 		Assert.Equal(0f, human.Hunger);
 		Assert.Equal(0f, human.Health);
-		Assert.Empty(SettlerScene.Errors);
-		Program.Quit();
+		TestGame.End();
 	}
 }

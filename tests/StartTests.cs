@@ -1,6 +1,4 @@
-using System.Collections.Generic;
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 // The engine is static: one test at a time.
@@ -12,23 +10,10 @@ public class StartTests
 	[Fact]
 	public void NewGameOnASeedStartsTheSameMapAndRunsTheClock()
 	{
-		List<string> errors = new List<string>();
-		Application.LogCallback collect = (message, stackTrace, type) =>
-		{
-			if (type == LogType.Error || type == LogType.Exception)
-			{
-				errors.Add(message);
-			}
-		};
-		Application.logMessageReceived += collect;
-		Engine.Reset();
-		Program.Start("1234");
+		TestGame.Start("1234");
 		string[] cells = ProceduralMap.MapCenters.Select(c => c.point + " " + c.biome).ToArray();
 		int minutes = GameWeather.Instance.hourCounter * 60 + GameWeather.Instance.minuteCounter;
-		for (int i = 0; i < 300; i++)
-		{
-			Engine.RunFrame();
-		}
+		TestGame.Frames(300);
 		Assert.True(GameManager.InGameTimeGone > 9f);
 		Assert.True(GameWeather.Instance.hourCounter * 60 + GameWeather.Instance.minuteCounter > minutes);
 		Assert.Single(WorldEventHandler.Instance.Units.Get());
@@ -36,13 +21,10 @@ public class StartTests
 		GameManager.Money = 0;
 		Program.Quit();
 
-		Engine.Reset();
-		Program.Start("1234");
+		TestGame.NewGame("1234");
 		Assert.NotEmpty(cells);
 		Assert.Equal(cells, ProceduralMap.MapCenters.Select(c => c.point + " " + c.biome).ToArray());
 		Assert.Equal(GameManager.Instance.startMoney, GameManager.Money);
-		Program.Quit();
-		Application.logMessageReceived -= collect;
-		Assert.Empty(errors);
+		TestGame.End();
 	}
 }

@@ -1,10 +1,8 @@
 // The game data that the trade tests give the scene: two goods, the trader's wagon, the train
 // station and a locomotive; a hall founded where the start's wagon stands, and the game's behaviour
 // tree tasks assembled into small trees (the designers' tree assets are not there).
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using PathologicalGames;
@@ -19,16 +17,7 @@ public static class TradeScene
 	// scene's data.
 	public static void Start(string seed)
 	{
-		Program.SceneData = AddData;
-		Engine.Reset();
-		try
-		{
-			Program.Start(seed);
-		}
-		finally
-		{
-			Program.SceneData = null;
-		}
+		TestGame.Start(seed, AddData);
 	}
 
 	static void AddData(List<GameObject> roots, Transform prefabs)
@@ -40,7 +29,7 @@ public static class TradeScene
 		GameResources gr = gm.GetComponent<GameResources>();
 		gr.resourceTypes = gr.resourceTypes.Concat(new[] { Wood, Tools }).ToArray();
 		UnitType trader = new UnitType { entityType = EntityType.TraderWagon };
-		trader.templates = new GameEntityTypeTemplate[] { Serialized(new GameEntityTypeTemplate { PrefabPoolName = "Units", Prefab = TraderWagon(prefabs) }) };
+		trader.templates = new GameEntityTypeTemplate[] { TestGame.Serialized(new GameEntityTypeTemplate { PrefabPoolName = "Units", Prefab = TraderWagon(prefabs) }) };
 		GameUnits gu = gm.GetComponent<GameUnits>();
 		gu.unitTypes = gu.unitTypes.Concat(new[] { trader }).ToArray();
 		PoolManager.Pools["Units"].CreatePrefabPool(new PrefabPool(trader.Template.Prefab.transform) { preloadAmount = 0 });
@@ -51,7 +40,7 @@ public static class TradeScene
 
 	static ResourceType Good(EntityType type, string name, int price, int sellPrice)
 	{
-		ResourceType r = Serialized(new ResourceType { entityType = type, name = name, price = price, sellPrice = sellPrice, StackAmount = 100, defaultSlotType = SlotType.ForStorage });
+		ResourceType r = TestGame.Serialized(new ResourceType { entityType = type, name = name, price = price, sellPrice = sellPrice, StackAmount = 100, defaultSlotType = SlotType.ForStorage });
 		r.icon = ScriptableObject.CreateInstance<GameSprite>();
 		r.icon.spriteName = "res_icon_" + name;
 		r.nameLocFile = ScriptableObject.CreateInstance<GameLocalisation>();
@@ -63,38 +52,21 @@ public static class TradeScene
 	// code reaches them and its tree with the wagon's variables, blank; the art is not there.
 	static GameObject TraderWagon(Transform prefabs)
 	{
-		GameObject go = Child(prefabs, "Trader");
-		go.AddComponent<AdvancedBehaviorTree>().ExternalBehavior = Tree(null, new SharedVector3 { Name = "targetPosition" },
-			new SharedGameObject { Name = "wagonGameObject" }, new SharedGameObject { Name = "horse1GameObject" }, new SharedGameObject { Name = "horse2GameObject" },
-			new SharedBool { Name = "startPathfinding" }, new SharedTransform { Name = "moveTargetTransform" });
-		TraderWagon wagon = Serialized(go.AddComponent<TraderWagon>());
-		wagon.entityType = EntityType.TraderWagon;
-		wagon.axisTransform = Child(go.transform, "Axis").transform;
-		wagon.axisTransform.gameObject.AddComponent<Seeker>();
-		wagon.axisTransform.gameObject.AddComponent<AIPathAgent>();
-		wagon.wagonTransform = Child(go.transform, "Wagon").transform;
-		wagon.wagonGameObject = wagon.wagonTransform.gameObject;
-		wagon.horse1GameObject = Child(go.transform, "Horse1");
-		wagon.horse2GameObject = Child(go.transform, "Horse2");
-		wagon.humanAnimator = Child(go.transform, "Driver").AddComponent<Animator>();
-		return go;
+		return TestGame.Serialized(Program.WagonPrefab<TraderWagon>(prefabs, "Trader", EntityType.TraderWagon)).gameObject;
 	}
 
 	// The train station, built on two pieces of the track; the art is not there.
 	static BuildingType TrainStationType(Transform prefabs)
 	{
-		GameObject go = Child(prefabs, "TrainStation");
-		TrainStation station = Serialized(go.AddComponent<TrainStation>());
+		GameObject go = Program.Child(prefabs, "TrainStation");
+		TrainStation station = TestGame.Serialized(go.AddComponent<TrainStation>());
 		station.entityType = EntityType.TrainStation;
-		station.doorPosition = Child(go.transform, "Door").transform;
-		station.visitorDropPosition = Child(go.transform, "VisitorDrop").transform;
-		BuildingAreaResizer area = Child(go.transform, "BuildingArea").AddComponent<BuildingAreaResizer>();
-		area.buildingAreaCollider = area.gameObject.AddComponent<BoxCollider>();
-		area.buildingAreaCollider.size = new Vector3(8f, 1f, 20f);
-		area.stripeTransform = Child(area.transform, "Stripes").transform;
-		BuildingType type = Serialized(new BuildingType { entityType = EntityType.TrainStation, buildTicks = 1 });
+		station.doorPosition = Program.Child(go.transform, "Door").transform;
+		station.visitorDropPosition = Program.Child(go.transform, "VisitorDrop").transform;
+		Program.BuildingArea(go.transform, new Vector3(8f, 1f, 20f));
+		BuildingType type = TestGame.Serialized(new BuildingType { entityType = EntityType.TrainStation, buildTicks = 1 });
 		type.requiredPopulation = new BuildingPopulation { population = ScriptableObject.CreateInstance<Population>() };
-		type.templates = new GameEntityTypeTemplate[] { Serialized(new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = go, showInBuildMenu = false }) };
+		type.templates = new GameEntityTypeTemplate[] { TestGame.Serialized(new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = go, showInBuildMenu = false }) };
 		return type;
 	}
 
@@ -102,13 +74,13 @@ public static class TradeScene
 	// the game spawns one (its spawner is not there), so it is test data.
 	static GameObject Locomotive(Transform prefabs)
 	{
-		GameObject go = Child(prefabs, "Locomotive");
+		GameObject go = Program.Child(prefabs, "Locomotive");
 		Locomotive locomotive = go.AddComponent<Locomotive>();
 		locomotive.cartTransform = go.transform;
 		locomotive.speed = 20f;
 		locomotive.haltTime = 2f;
 		locomotive.wheelAnimation = go.AddComponent<Animation>();
-		locomotive.smoke = Child(go.transform, "Smoke").AddComponent<ParticleSystem>();
+		locomotive.smoke = Program.Child(go.transform, "Smoke").AddComponent<ParticleSystem>();
 		return go;
 	}
 
@@ -135,7 +107,7 @@ public static class TradeScene
 		go.transform.position = at;
 		go.AddComponent<Seeker>();
 		AdvancedBehaviorTree tree = go.AddComponent<AdvancedBehaviorTree>();
-		tree.ExternalBehavior = Tree(root, variables);
+		tree.ExternalBehavior = Program.TreeAsset(root, variables);
 		TrainController train = go.AddComponent<TrainController>();
 		train.speed = 5f;
 		List<GameObject> wagons = new List<GameObject>();
@@ -156,11 +128,11 @@ public static class TradeScene
 			{
 				front.backWagon = wagon;
 			}
-			GameObject body = Child(w.transform, "WoodWagon");
-			GameObject stack = Child(body.transform, "WoodStack");
+			GameObject body = Program.Child(w.transform, "WoodWagon");
+			GameObject stack = Program.Child(body.transform, "WoodStack");
 			for (int i = 0; i < 4; i++)
 			{
-				Child(stack.transform, "Plank" + i);
+				Program.Child(stack.transform, "Plank" + i);
 			}
 			WagonResourceInfo planks = new WagonResourceInfo { Resource = EntityType.WoodenPlank, StackRoot = stack, StackItems = new GameObject[0] };
 			wagon.wagonInfos = new WagonTypeInfo[] { new WagonTypeInfo { type = WagonType.Wood, gameobject = body, wagonLength = 6f, resourceInfos = new WagonResourceInfo[] { planks } } };
@@ -192,8 +164,8 @@ public static class TradeScene
 
 	public static Hall FoundHall(Vector3 at)
 	{
-		Hall hall = (Hall)GameBuildings.SpawnBuilding(GameBuildings.GetBuildingTypeByEntityType(EntityType.Hall), 0, at, Quaternion.identity);
-		Frames(2);
+		Hall hall = TestGame.Hall(at);
+		TestGame.Frames(2);
 		return hall;
 	}
 
@@ -201,9 +173,9 @@ public static class TradeScene
 	public static void HallTask(Hall hall, Task task)
 	{
 		AdvancedBehaviorTree hallTree = hall.GetComponent<AdvancedBehaviorTree>();
-		hallTree.ExternalBehavior = Tree(task, new SharedObject { Name = "buildingObject", Value = hall });
+		hallTree.ExternalBehavior = Program.TreeAsset(task, new SharedObject { Name = "buildingObject", Value = hall });
 		hallTree.EnableBehavior();
-		Frames(1);
+		TestGame.Frames(1);
 	}
 
 	// The hall's tree sends a trader (HallTraderSpawner), and the trader's tree trades at the hall
@@ -211,10 +183,10 @@ public static class TradeScene
 	// wagon as the asset binds it to the prefab's own.
 	public static TraderWagon Trader(Hall hall)
 	{
-		HallTask(hall, new HallTraderSpawner { buildingObject = Shared<SharedObject>("buildingObject"), spawnRadius = 20f });
+		HallTask(hall, new HallTraderSpawner { buildingObject = TestGame.Variable<SharedObject>("buildingObject"), spawnRadius = 20f });
 		TraderWagon trader = WorldEventHandler.Instance.Units.Get().OfType<TraderWagon>().Last();
 		AdvancedBehaviorTree tree = trader.GetComponent<AdvancedBehaviorTree>();
-		tree.ExternalBehavior = Tree(new TraderDoTrades { traderObject = Shared<SharedObject>("traderObject") },
+		tree.ExternalBehavior = Program.TreeAsset(new TraderDoTrades { traderObject = TestGame.Variable<SharedObject>("traderObject") },
 			new SharedObject { Name = "traderObject", Value = trader });
 		tree.EnableBehavior();
 		return trader;
@@ -241,73 +213,4 @@ public static class TradeScene
 		return building.storage.Where(s => s.ResourceType == good).Sum(s => s.Amount);
 	}
 
-	public static void Frames(int n)
-	{
-		for (int i = 0; i < n; i++)
-		{
-			Engine.RunFrame();
-		}
-	}
-
-	// A sequence of the game's tasks.
-	public static Sequence Sequence(params Task[] tasks)
-	{
-		Sequence sequence = new Sequence();
-		foreach (Task task in tasks)
-		{
-			sequence.AddChild(task);
-		}
-		return sequence;
-	}
-
-	// A tree of the game's tasks, as the designer draws one: the root and the tree's variables.
-	public static ExternalBehaviorTree Tree(Task root, params SharedVariable[] variables)
-	{
-		ExternalBehaviorTree tree = ScriptableObject.CreateInstance<ExternalBehaviorTree>();
-		tree.BehaviorSource.RootTask = root;
-		foreach (SharedVariable variable in variables)
-		{
-			variable.IsShared = true;
-			tree.BehaviorSource.Variables.Add(variable);
-		}
-		return tree;
-	}
-
-	// A task's field that the designer binds to the tree's variable of that name.
-	public static T Shared<T>(string name) where T : SharedVariable, new()
-	{
-		return new T { Name = name, IsShared = true };
-	}
-
-	static GameObject Child(Transform parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		return go;
-	}
-
-	// As the scene's serializer leaves an object: every array and list that the data does not fill
-	// is empty.
-	static T Serialized<T>(T o)
-	{
-		for (Type t = o.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
-		{
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-			{
-				if (f.IsInitOnly || f.GetValue(o) != null)
-				{
-					continue;
-				}
-				if (f.FieldType.IsArray)
-				{
-					f.SetValue(o, Array.CreateInstance(f.FieldType.GetElementType(), 0));
-				}
-				else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
-				{
-					f.SetValue(o, Activator.CreateInstance(f.FieldType));
-				}
-			}
-		}
-		return o;
-	}
 }

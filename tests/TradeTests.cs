@@ -10,28 +10,16 @@ using ZenFulcrum.Track;
 
 public class TradeTests : IDisposable
 {
-	readonly List<string> errors = new List<string>();
-
 	// The game's errors and exceptions, which the player loop logs and goes on.
 	public TradeTests()
 	{
-		Application.logMessageReceived += Collect;
-	}
-
-	void Collect(string message, string stackTrace, LogType type)
-	{
-		if (type == LogType.Error || type == LogType.Exception)
-		{
-			errors.Add(message);
-		}
+		TestGame.CollectErrors();
 	}
 
 	// Each test's game ends with the quit button, passed or failed; none may have logged an error.
 	public void Dispose()
 	{
-		Program.Quit();
-		Application.logMessageReceived -= Collect;
-		Assert.Empty(errors);
+		TestGame.End();
 	}
 
 	// The hall's trade: the player sells wood in one trade slot and buys tools in another (the
@@ -50,10 +38,10 @@ public class TradeTests : IDisposable
 		Assert.Equal("40", Pick(panel.slotItems[2], true, TradeScene.Tools));
 		Assert.Equal(2, hall.sendResources.Count);
 		int money = GameManager.Money;
-		TradeScene.Frames(30);
+		TestGame.Frames(30);
 		TraderWagon trader = TradeScene.Trader(hall);
 		Assert.Same(hall, trader.toHall);
-		TradeScene.Frames(2);
+		TestGame.Frames(2);
 
 		// 10 wood sold at 5, 10 tools bought at 40; both trades done and their slots emptied.
 		Assert.Equal(money + 10 * 5 - 10 * 40, GameManager.Money);
@@ -84,7 +72,7 @@ public class TradeTests : IDisposable
 		panel.SetHall(second);
 		Pick(panel.slotItems[1], true, TradeScene.Tools);
 		TradeScene.Trader(first);
-		TradeScene.Frames(2);
+		TestGame.Frames(2);
 
 		Assert.Equal(10f, TradeScene.Stock(first, TradeScene.Wood));
 		Assert.Empty(first.sendResources);
@@ -116,7 +104,7 @@ public class TradeTests : IDisposable
 		Assert.Equal(new float[] { 4, 195, 1 }, slots.Take(3).Select(s => s.sendResource.SendAmount));
 		Assert.Equal("+195", slots[1].amountLabel.text);
 		// The hall's tree sends out what lies in a place without a trade, and nothing else.
-		TradeScene.HallTask(hall, new HallCheckTrades { buildingObject = TradeScene.Shared<SharedObject>("buildingObject") });
+		TradeScene.HallTask(hall, new HallCheckTrades { buildingObject = TestGame.Variable<SharedObject>("buildingObject") });
 		Assert.Equal(2, GameTransports.TransportList.Count(t => t.FromId == hall.EntityId && t.fromSlotIdx == 3));
 		Assert.Equal(0, GameTransports.TransportList.Count(t => t.FromId == hall.EntityId && t.fromSlotIdx == 0));
 
@@ -140,7 +128,7 @@ public class TradeTests : IDisposable
 		Pick(HallUI.Instance.slotItems[0], true, TradeScene.Tools);
 		GameManager.Money = GameManager.Instance.gameOverMoney + 100;
 		TradeScene.Trader(hall);
-		TradeScene.Frames(2);
+		TestGame.Frames(2);
 
 		// 1100 buys two tools at 40: a third would leave 980.
 		Assert.Equal(GameManager.Instance.gameOverMoney + 20, GameManager.Money);
@@ -152,7 +140,7 @@ public class TradeTests : IDisposable
 		GameManager.Money = GameManager.Instance.startMoney;
 		TopOverview.Instance.SpeedFaster();
 		List<float> changes = new List<float>();
-		for (float price = 0.4f; changes.Count < 2 && GameManager.InGameTimeGone < 200f; TradeScene.Frames(1))
+		for (float price = 0.4f; changes.Count < 2 && GameManager.InGameTimeGone < 200f; TestGame.Frames(1))
 		{
 			if (GameManager.Instance.tradePrice[EntityType.Hammer] != price)
 			{
@@ -174,7 +162,7 @@ public class TradeTests : IDisposable
 		TradeScene.Start("1234");
 		Hall hall = TradeScene.FoundHall();
 		hall.AddResource(null, EntityType.WoodenPlank, 30f, SlotType.ForStorage, 0);
-		TradeScene.Frames(30);
+		TestGame.Frames(30);
 		Contract contract = TradeScene.Contract(hall, ContractType.Item, 15, 0);
 		ContractsUI.CityId = hall.EntityId;
 		GUIWindows.Instance.ToggleContracts();
@@ -190,7 +178,7 @@ public class TradeTests : IDisposable
 		Assert.Equal(10, contract.amountDelivered);
 		Assert.Equal("10", order.goodAmountDeliveredLabel.text);
 		Assert.Equal(money, GameManager.Money);
-		TradeScene.Frames(30);
+		TestGame.Frames(30);
 		order.Deliver100();
 		Assert.Equal(15, contract.amountDelivered);
 		Assert.Equal(15f, TradeScene.Stock(hall, TradeScene.Wood));
@@ -207,7 +195,7 @@ public class TradeTests : IDisposable
 		TradeScene.Start("1234");
 		Hall hall = TradeScene.FoundHall();
 		hall.AddResource(null, EntityType.WoodenPlank, 4f, SlotType.ForStorage, 0);
-		TradeScene.Frames(30);
+		TestGame.Frames(30);
 		int hour = GameWeather.Instance.HoursInGame;
 		Contract wood = TradeScene.Contract(hall, ContractType.Item, 10, hour);
 		Contract horses = TradeScene.Contract(hall, ContractType.Horse, 2, hour);
@@ -300,23 +288,23 @@ public class TradeTests : IDisposable
 		Hall hall = TradeScene.FoundHall();
 		List<Track> pieces = TradeScene.Track();
 		TrainStation station = TradeScene.Station(hall, pieces[10], 0.3f, pieces[11], 0.6f);
-		SharedObject train = TradeScene.Shared<SharedObject>("train");
-		SharedInt wagon = TradeScene.Shared<SharedInt>("wagonPosition");
-		SharedInt next = TradeScene.Shared<SharedInt>("nextStationId");
-		TrainController controller = TradeScene.Train(station.transform.position + new Vector3(20f, 0f, -30f), TradeScene.Sequence(
+		SharedObject train = TestGame.Variable<SharedObject>("train");
+		SharedInt wagon = TestGame.Variable<SharedInt>("wagonPosition");
+		SharedInt next = TestGame.Variable<SharedInt>("nextStationId");
+		TrainController controller = TradeScene.Train(station.transform.position + new Vector3(20f, 0f, -30f), TestGame.Parent<Sequence>(
 			new SetupTrain { train = train },
 			new HideTrain(),
-			new GetNextStationHaltId { currentStationId = TradeScene.Shared<SharedInt>("currentStationId"), nextStationId = next },
+			new GetNextStationHaltId { currentStationId = TestGame.Variable<SharedInt>("currentStationId"), nextStationId = next },
 			new RenderWagon { train = train, wagonPosition = wagon },
 			new MoveTrain(),
-			new PrepareStationHalt { train = train, trainResourceContent = TradeScene.Shared<SharedSystemObjectList>("cargo"), stationId = next, station = TradeScene.Shared<SharedObject>("station") },
+			new PrepareStationHalt { train = train, trainResourceContent = TestGame.Variable<SharedSystemObjectList>("cargo"), stationId = next, station = TestGame.Variable<SharedObject>("station") },
 			new HideWagon { train = train, wagonPosition = wagon }),
 			new SharedObject { Name = "train" }, new SharedInt { Name = "wagonPosition", Value = 1 }, new SharedInt { Name = "currentStationId" },
 			new SharedInt { Name = "nextStationId" }, new SharedSystemObjectList { Name = "cargo" }, new SharedObject { Name = "station" });
 		GameResource wood = new GameResource(TradeScene.Wood) { Amount = 3f };
 		controller.Cargo.Add(wood);
 		controller.MoveTo(station.transform.position);
-		TradeScene.Frames(2);
+		TestGame.Frames(2);
 		WagonController second = controller.GetWagonByPosition(2);
 		GameObject[] planks = second.wagonInfos[0].resourceInfos[0].StackItems;
 		Assert.True(second.wagonInfos[0].gameobject.activeSelf);
@@ -338,7 +326,7 @@ public class TradeTests : IDisposable
 	// Frames until the game comes to the condition (at most a minute of game time).
 	static void Frames(Func<bool> until)
 	{
-		for (float end = GameManager.InGameTimeGone + 60f; !until(); TradeScene.Frames(1))
+		for (float end = GameManager.InGameTimeGone + 60f; !until(); TestGame.Frames(1))
 		{
 			Assert.True(GameManager.InGameTimeGone < end, "timed out");
 		}

@@ -10,40 +10,16 @@ using Xunit;
 public class WeatherTests : System.IDisposable
 {
 	// The errors and exceptions that the game logs (the player loop logs what its scripts throw).
-	readonly List<string> errors = new List<string>();
-
 	public WeatherTests()
 	{
-		Application.logMessageReceived += Collect;
-	}
-
-	void Collect(string message, string stackTrace, LogType type)
-	{
-		if (type == LogType.Error || type == LogType.Exception)
-		{
-			errors.Add(message);
-		}
+		TestGame.CollectErrors();
 	}
 
 	// Each test ends as the host ends (the quit button), also when it fails, so that the next starts
 	// a new game; the game has logged no error.
 	public void Dispose()
 	{
-		Program.SceneData = null;
-		if (GameManager.Instance != null)
-		{
-			Program.Quit();
-		}
-		Application.logMessageReceived -= Collect;
-		Assert.Empty(errors);
-	}
-
-	static void Run(int frames)
-	{
-		for (int i = 0; i < frames; i++)
-		{
-			Engine.RunFrame();
-		}
+		TestGame.End();
 	}
 
 	// The clock as a saved game sets it (LoadSaveManager.LoadAll): day, month and hour, the season
@@ -71,13 +47,29 @@ public class WeatherTests : System.IDisposable
 
 	// Frames of a third of a second: at the fast-forward speed (3) a frame is a second of game time;
 	// a fixed (physics) step a second, as nothing here moves, to keep the long runs short.
-	static void Start(string seed)
+	static void Start(string seed, System.Action<List<GameObject>, Transform> data = null)
 	{
-		Engine.Reset();
-		Program.Start(seed);
+		TestGame.Start(seed, data);
 		Engine.FrameStep = 1f / 3f;
 		Time.fixedDeltaTime = 1f;
 		Engine.RunFrame();
+	}
+
+	// The scene as the player loads it anew, with the scene data, and its first frame (the main
+	// menu): no game started.
+	static void Menu(System.Action<List<GameObject>, Transform> data = null)
+	{
+		Program.SceneData = data;
+		Engine.Reset();
+		try
+		{
+			Program.BuildScene();
+			Engine.RunFrame();
+		}
+		finally
+		{
+			Program.SceneData = null;
+		}
 	}
 
 	// Job 1: the speed buttons set the time scale that the game's time and clock run on; paused,
@@ -105,7 +97,7 @@ public class WeatherTests : System.IDisposable
 			Assert.Equal(new[] { b.toggle }, new[] { top.pauseToggle, top.playToggle, top.forwardToggle, top.fastforwardToggle }.Where(t => t.value));
 			float inGame = GameManager.InGameTimeGone, played = GameManager.GameTimeGone;
 			float clock = Clock;
-			Run(30);
+			TestGame.Frames(30);
 			Assert.Equal(b.speed == GameSpeed.Paused ? 0f : 10f * b.scale, GameManager.InGameTimeGone - inGame, 2);
 			Assert.Equal(b.speed == GameSpeed.Paused ? 0f : 10f, GameManager.GameTimeGone - played, 2);
 			Assert.Equal(b.minutes, Clock - clock, 0.2f);
@@ -137,7 +129,7 @@ public class WeatherTests : System.IDisposable
 			Assert.True(effects.isPaused);
 			float inGame = GameManager.InGameTimeGone;
 			float clock = Clock;
-			Run(10);
+			TestGame.Frames(10);
 			Assert.Equal(inGame, GameManager.InGameTimeGone);
 			Assert.Equal(clock, Clock, 0.01f);
 
@@ -173,24 +165,21 @@ public class WeatherTests : System.IDisposable
 		})
 		{
 			SetClock(2, 1, c.hour);
-			Run(c.seconds);
+			TestGame.Frames(c.seconds);
 			Assert.InRange(Minutes, c.minutes - 1, c.minutes + 1);
 			Assert.Equal(c.dayTime, w.dayTime);
 		}
 		SetClock(29, 4, 23.9f);
-		Run(10);
+		TestGame.Frames(10);
 		Assert.Equal((0, 1, 1, 2, GameWeather.Season.Spring), (w.hourCounter, w.dayCounter, w.monthCounter, w.yearCounter, w.season));
 	}
 
 	// A prop of the scene shown only in the given seasons: its SeasonFade and the object it shows.
 	static GameObject SeasonProp(List<GameObject> roots, params GameWeather.Season[] seasons)
 	{
-		GameObject go = new GameObject("SeasonProp");
-		go.transform.parent = roots.First(r => r.name == "Level").transform;
-		SeasonFade fade = go.AddComponent<SeasonFade>();
+		SeasonFade fade = Program.Ui<SeasonFade>(roots.First(r => r.name == "Level").transform, "SeasonProp");
 		fade.seasons = seasons;
-		fade.objects = new GameObject[] { new GameObject("Shown") };
-		fade.objects[0].transform.parent = go.transform;
+		fade.objects = new GameObject[] { Program.Child(fade.transform, "Shown") };
 		return fade.objects[0];
 	}
 
@@ -202,12 +191,11 @@ public class WeatherTests : System.IDisposable
 	public void WinterBlendsInTheMorningAfterTheMonthTurns()
 	{
 		GameObject snowman = null, flowers = null;
-		Program.SceneData = (roots, prefabs) =>
+		Start("4321", (roots, prefabs) =>
 		{
 			snowman = SeasonProp(roots, GameWeather.Season.Winter);
 			flowers = SeasonProp(roots, GameWeather.Season.Spring, GameWeather.Season.Summer, GameWeather.Season.Fall);
-		};
-		Start("4321");
+		});
 		Assert.True(flowers.activeSelf);
 		Assert.False(snowman.activeSelf);
 		GameWeather w = GameWeather.Instance;
@@ -222,15 +210,15 @@ public class WeatherTests : System.IDisposable
 		w.AddBlendItem(item);
 		TopOverview.Instance.SpeedFaster();
 		SetClock(29, 3, 23.95f);
-		Run(10);
+		TestGame.Frames(10);
 		Assert.Equal((1, 4, GameWeather.Season.Winter, GameWeather.Season.Fall), (w.dayCounter, w.monthCounter, w.season, w.lastSeason));
 		for (int i = 0; i < 600 && w.hourCounter < 7; i++)
 		{
 			Assert.True(flowers.activeSelf);
 			Assert.Equal(GameWeather.Season.Fall, w.lastSeason);
-			Run(1);
+			TestGame.Frames(1);
 		}
-		Run(5);
+		TestGame.Frames(5);
 		float blend = item.material.GetFloat("_valLerp");
 		float[] snow = w.TerrainWeather.globalSettingsHolder._snow_strength_per_layer;
 		Assert.InRange(blend, 0.1f, 0.9f);
@@ -239,7 +227,7 @@ public class WeatherTests : System.IDisposable
 		Assert.False(flowers.activeSelf);
 		Assert.Same(textures[2], item.material.GetTexture("_MainTex"));
 		Assert.Same(textures[3], item.material.GetTexture("_BlendTex"));
-		Run(20);
+		TestGame.Frames(20);
 		Assert.Equal(GameWeather.Season.Winter, w.lastSeason);
 		Assert.Equal(1f, item.material.GetFloat("_valLerp"));
 		Assert.Equal(new float[] { 1, 1, 1, 1, 1, 1, 1, 0 }, snow.Take(8));
@@ -271,13 +259,10 @@ public class WeatherTests : System.IDisposable
 		for (int s = 0; s < 4; s++)
 		{
 			SetClock(10, s + 1, 12f);
-			for (int i = 0; i < 200 && w.weather == GameWeather.WeatherType.Clear; i++)
-			{
-				Run(1);
-			}
+			TestGame.FramesWhile(200, () => w.weather == GameWeather.WeatherType.Clear);
 			Assert.Equal((GameWeather.WeatherType)(5 - s), w.weather);
 			Assert.Equal(61 + s, w.currentWeatherLength);
-			Run(20);
+			TestGame.Frames(20);
 			Assert.Equal(GameWeather.WeatherType.Clear, w.weather);
 		}
 	}
@@ -296,33 +281,33 @@ public class WeatherTests : System.IDisposable
 		w.weather = GameWeather.WeatherType.StormRain;
 		w.lastWeatherChange = GameManager.InGameTimeGone;
 		w.currentWeatherLength = 60;
-		Run(10);
+		TestGame.Frames(10);
 		Assert.True(w.IsRaining);
 		Assert.Equal((20, 20, 0), (w.rain.main.maxParticles, w.dropletImpacts.main.maxParticles, w.flurries.main.maxParticles));
 		Color ambient = RenderSettings.ambientLight;
 		w.DoThunder();
-		Run(2);
+		TestGame.Frames(2);
 		Assert.NotEqual(ambient, RenderSettings.ambientLight);
-		Run(20);
+		TestGame.Frames(20);
 		Assert.Equal(ambient, RenderSettings.ambientLight);
 		w.DoLightning();
 		GameObject bolt = GameObject.Find("Lightning(Clone)");
 		Assert.NotNull(bolt);
-		Run(31);
+		TestGame.Frames(31);
 		Assert.True(bolt == null);
 
 		int rain = w.rain.main.maxParticles;
 		SetClock(10, 4, 12f);
-		Run(10);
+		TestGame.Frames(10);
 		Assert.Equal((rain - 20, 20, 20), (w.rain.main.maxParticles, w.flurries.main.maxParticles, w.flurriesFast.main.maxParticles));
 		w.DoLightning();
-		Run(2);
+		TestGame.Frames(2);
 		Assert.Equal(ambient, RenderSettings.ambientLight);
 		Assert.Null(GameObject.Find("Lightning(Clone)"));
 
 		Engine.FrameStep = 1f / 3f;
 		TopOverview.Instance.SpeedFaster();
-		Run(60);
+		TestGame.Frames(60);
 		Assert.Equal(GameWeather.WeatherType.Clear, w.weather);
 		Assert.False(w.IsRaining);
 	}
@@ -333,9 +318,7 @@ public class WeatherTests : System.IDisposable
 	[Fact]
 	public void DiseaseRatesFollowTheSeasonAndTheRain()
 	{
-		Engine.Reset();
-		Program.BuildScene();
-		Engine.RunFrame();
+		Menu();
 		HumanDisease d = new HumanDisease
 		{
 			summerInfectionRate = 10, fallInfectionRate = 20, winterInfectionRate = 30,
@@ -360,8 +343,7 @@ public class WeatherTests : System.IDisposable
 	{
 		Start("4321");
 		TopOverview.Instance.SpeedFaster();
-		ExternalBehaviorTree source = ScriptableObject.CreateInstance<ExternalBehaviorTree>();
-		source.BehaviorSource.RootTask = new AddGameMessage
+		ExternalBehaviorTree source = Program.TreeAsset(new AddGameMessage
 		{
 			message = new SharedString { Value = "events/test" },
 			icon = new SharedString { Value = "icon_fire" },
@@ -369,7 +351,7 @@ public class WeatherTests : System.IDisposable
 			entityObject = new SharedObject(),
 			position = new SharedVector3 { Value = Vector3.one },
 			coolDownTime = new SharedFloat { Value = 30f }
-		};
+		});
 		BehaviorTree tree = new GameObject("MessageTree").AddComponent<BehaviorTree>();
 		tree.RestartWhenComplete = true;
 		tree.ExternalBehavior = source;
@@ -377,7 +359,7 @@ public class WeatherTests : System.IDisposable
 		List<string> added = new List<string>();
 		foreach (int seconds in new[] { 0, 59, 2, 29, 2, 59, 2 })
 		{
-			Run(seconds);
+			TestGame.Frames(seconds);
 			int before = GameMessages.messages.Count;
 			tree.Tick();
 			added.Add(string.Join(",", GameMessages.messages.Skip(before).Select(m => m.message)));
@@ -389,14 +371,14 @@ public class WeatherTests : System.IDisposable
 		{
 			GameMessages.AddMessage("message " + i, Vector3.one);
 		}
-		Run(1);
+		TestGame.Frames(1);
 		MessageItem[] popUps = GameMessages.messages.Take(3).Select(m => m.item).ToArray();
 		Assert.Equal(new[] { "message 1", "message 2", "message 3" }, popUps.Select(p => p.message.text));
 		Assert.Equal(new[] { null, popUps[0], popUps[1] }, popUps.Select(p => p.nextItem));
 		Assert.Same(popUps[2], GameMessages.lastMessageItem);
 		Assert.Null(GameMessages.messages[3].item);
 		Assert.Equal(3, GameMessages.Instance.messageListGrid.transform.childCount);
-		Run(33);
+		TestGame.Frames(33);
 		MessageItem last = GameMessages.messages.Single().item;
 		Assert.Equal("message 4", last.message.text);
 		Assert.Same(last, GameMessages.lastMessageItem);
@@ -449,23 +431,19 @@ public class WeatherTests : System.IDisposable
 			PinTip tip = GamePinTip.Instance.pintips.Single();
 			Assert.Equal("armed_resident_btn", tip.id);
 			top.armedResidentsBtn.transform.position = new Vector3(1f, 2f, 0f);
-			Run(1);
+			TestGame.Frames(1);
 			Assert.Equal(new Vector3(1f, 1.98f, 0f), tip.transform.position);
 			top.armedResidentsBtn.SetActive(false);
-			Run(1);
+			TestGame.Frames(1);
 			Assert.False(GamePinTip.IsOpen("armed_resident_btn"));
 			Assert.False(tip.gameObject.activeSelf);
 
 			// The next time the game runs, the tip is back; the toggle takes it away for good.
-			Engine.Reset();
-			Program.BuildScene();
-			Engine.RunFrame();
+			Menu();
 			Assert.True(GamePinTip.IsOpen("armed_resident_btn"));
 			TopOverview.Instance.ShowArmedHumans(true);
 			Assert.False(GamePinTip.IsOpen("armed_resident_btn"));
-			Engine.Reset();
-			Program.BuildScene();
-			Engine.RunFrame();
+			Menu();
 			Assert.False(GamePinTip.IsOpen("armed_resident_btn"));
 		}
 		finally
@@ -485,7 +463,7 @@ public class WeatherTests : System.IDisposable
 		Assert.Same(Object.FindObjectOfType<StatsAndAchievements>(), stats);
 		TopOverview.Instance.SpeedFaster();
 		SetClock(29, 4, 23.99f);
-		Run(5);
+		TestGame.Frames(5);
 		Assert.Equal(2, GameWeather.Instance.yearCounter);
 		stats.AddStat(SteamStat.stat_cities_built, 1);
 		stats.UnlockAchievement(SteamAchievement.ACH_HOWDY);
@@ -497,10 +475,7 @@ public class WeatherTests : System.IDisposable
 		Assert.All(stats.m_Achievements, a => Assert.False(a.m_bAchieved));
 
 		Program.Quit();
-		Engine.Reset();
-		Program.SceneData = (roots, prefabs) => roots.First(r => r.name == "SteamManager").GetComponent<SteamManager>().IsSteamVersion = true;
-		Program.BuildScene();
-		Engine.RunFrame();
+		Menu((roots, prefabs) => roots.First(r => r.name == "SteamManager").GetComponent<SteamManager>().IsSteamVersion = true);
 		Assert.False(SteamManager.Initialized);
 		Assert.False(Engine.QuitRequested);
 	}

@@ -88,7 +88,7 @@ namespace UnityEngine
 			s_Behaviours.RemoveAll(b => b.m_Destroyed);
 		}
 
-		// Destroys every object and starts time from zero.
+		// Destroys every object, with the log callbacks that they registered, and starts time from zero.
 		public static void Reset()
 		{
 			foreach (GameObject go in s_Objects.ToArray())
@@ -99,6 +99,7 @@ namespace UnityEngine
 				}
 			}
 			s_Objects.Clear();
+			Application.DropCallbacksOfDestroyedObjects();
 			s_Behaviours.Clear();
 			s_PendingStart.Clear();
 			s_Coroutines.Clear();

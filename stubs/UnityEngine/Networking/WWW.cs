@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): WWW and WWWForm, real requests made in the background through .NET's HttpClient, and file reads for file:// addresses.
+// Stand-in for the Unity engine (UnityEngine): WWW and WWWForm, real requests made in the background through .NET's HttpClient to the server that a setting names, and file reads for file:// addresses.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -98,6 +98,7 @@ namespace UnityEngine
 				{
 					return Tuple.Create(File.ReadAllBytes(FilePath(url)), (string)null);
 				}
+				url = Server(url);
 				HttpContent content = form != null ? form.ToContent() : null;
 				using (HttpResponseMessage response = content != null ? await s_Client.PostAsync(url, content) : await s_Client.GetAsync(url))
 				{
@@ -111,6 +112,14 @@ namespace UnityEngine
 				Exception inner = e.InnerException ?? e;
 				return Tuple.Create(new byte[0], inner.Message);
 			}
+		}
+
+		// The game's web addresses are fixed in its code: its requests go to the server that the
+		// setting GAME_WEB_SERVER names instead (this machine unless set), path and query kept.
+		static string Server(string url)
+		{
+			string server = Environment.GetEnvironmentVariable("GAME_WEB_SERVER") ?? "http://127.0.0.1:8080";
+			return server.TrimEnd('/') + new Uri(url).PathAndQuery;
 		}
 
 		// "file:///" + path: the slashes after "file:" are one, a relative path ("/./x") loses its
