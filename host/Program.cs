@@ -12,10 +12,6 @@ using UnityEngine;
 
 public static class Program
 {
-	// Null in the player: a test's scene data, given the scene's root objects (inactive) and the
-	// prefab root, before BuildScene switches them on.
-	public static Action<List<GameObject>, Transform> SceneData;
-
 	// dotnet run --project host -- SEED FRAMES
 	public static int Main(string[] args)
 	{
@@ -31,17 +27,18 @@ public static class Program
 		return 0;
 	}
 
-	// The player loads the scene and runs its first frame (the main menu); then the player does what
-	// the New Game button ends in: the map's seed in the input field (the game's own pick when none
-	// is given) and GUIManager.GenerateNewMap; frames run until the game has started. Returns the seed.
-	public static int Start(string seed)
+	// The player loads the scene (with a test's scene data, see BuildScene) and runs its first frame
+	// (the main menu); then the player does what the New Game button ends in: the map's seed in the
+	// input field (the game's own pick when none is given) and GUIManager.GenerateNewMap; frames run
+	// until the game has started. Returns the seed.
+	public static int Start(string seed, Action<List<GameObject>, Transform> sceneData = null)
 	{
 		// The player keeps its data folders beside it (see Application.dataPath).
 		if (Environment.GetEnvironmentVariable("GAME_DATA_DIR") == null)
 		{
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(AppContext.BaseDirectory, "GameData"));
 		}
-		UIInput input = BuildScene();
+		UIInput input = BuildScene(sceneData);
 		Engine.RunFrame();
 		if (seed == null)
 		{
@@ -52,6 +49,13 @@ public static class Program
 			input.value = seed;
 		}
 		GUIManager.Instance.GenerateNewMap(input);
+		RunUntilStarted();
+		return int.Parse(input.value);
+	}
+
+	// Frames until the game has started (a new map or a loaded save).
+	public static void RunUntilStarted()
+	{
 		for (int i = 0; i < 10000 && !GameManager.GameStarted; i++)
 		{
 			Engine.RunFrame();
@@ -60,7 +64,6 @@ public static class Program
 		{
 			throw new InvalidOperationException("The game did not start.");
 		}
-		return int.Parse(input.value);
 	}
 
 	// The quit button: Application.Quit, and the last frame that sends OnApplicationQuit.
@@ -86,9 +89,7 @@ public static class Program
 	// A placeholder for a UI widget or object that the scene holds: a plain object with the component.
 	public static T Ui<T>(Transform parent, string name) where T : Component
 	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		return go.AddComponent<T>();
+		return Child(parent, name).AddComponent<T>();
 	}
 
 	// A pool of the scene, with the prefabs that are spawned from it by name.
@@ -110,13 +111,13 @@ public static class Program
 		return go;
 	}
 
-	// The blank placeholder for a behaviour tree asset that is missing: no tasks, only the variables
-	// that the code reads by name.
-	static AdvancedBehaviorTree BlankTree(GameObject go, params SharedVariable[] variables)
+	// A behaviour tree on the object, running the tree asset of the root task and the variables. The
+	// scene's are blank placeholders for the tree assets that are missing: no tasks, only the
+	// variables that the code reads by name.
+	public static AdvancedBehaviorTree Tree(GameObject go, BehaviorDesigner.Runtime.Tasks.Task root, params SharedVariable[] variables)
 	{
-		ExternalBehaviorTree tree = TreeAsset(null, variables);
 		AdvancedBehaviorTree behavior = go.AddComponent<AdvancedBehaviorTree>();
-		behavior.ExternalBehavior = tree;
+		behavior.ExternalBehavior = TreeAsset(root, variables);
 		return behavior;
 	}
 
@@ -265,7 +266,7 @@ public static class Program
 	public static T WagonPrefab<T>(Transform prefabs, string name, EntityType entityType, params SharedVariable[] variables) where T : Wagon
 	{
 		GameObject go = Child(prefabs, name);
-		BlankTree(go, new SharedVariable[] { new SharedVector3 { Name = "targetPosition" }, new SharedGameObject { Name = "wagonGameObject" },
+		Tree(go, null, new SharedVariable[] { new SharedVector3 { Name = "targetPosition" }, new SharedGameObject { Name = "wagonGameObject" },
 			new SharedGameObject { Name = "horse1GameObject" }, new SharedGameObject { Name = "horse2GameObject" },
 			new SharedBool { Name = "startPathfinding" }, new SharedTransform { Name = "moveTargetTransform" } }.Concat(variables).ToArray());
 		T wagon = go.AddComponent<T>();
@@ -304,7 +305,7 @@ public static class Program
 		// Where traders wait (HallGetTraderPosition); the hall's tree (traders, newcomers, trades
 		// ...), blank; no building objects to switch.
 		hall.traderPosition = Child(hall.transform, "TraderPosition").transform;
-		BlankTree(hall.gameObject);
+		Tree(hall.gameObject, null);
 		hall.buildingObjects = new GameObject[0];
 		hall.workPositions = new BuildingWorkPosition[0];
 		hall.jobs = new HumanJob[0];
@@ -420,15 +421,17 @@ public static class Program
 	static GameObject HumanTree(Transform prefabs)
 	{
 		GameObject go = Child(prefabs, "TreeHuman");
-		BlankTree(go, new SharedObject { Name = "human" }, new SharedBool { Name = "isPlayerControlled" },
+		Tree(go, null, new SharedObject { Name = "human" }, new SharedBool { Name = "isPlayerControlled" },
 			new SharedVector3 { Name = "targetPositionPC" }, new SharedFloat { Name = "attackCooldown" });
 		return go;
 	}
 
 	// The scene: its objects are made inactive, set as the scene file sets them, then switched on
 	// in order, so that Awake and OnEnable see their fields as in the player. Prefabs are kept under
-	// an object that stays inactive, as assets that are never woken. Returns the map's seed field.
-	public static UIInput BuildScene()
+	// an object that stays inactive, as assets that are never woken. sceneData, null in the player,
+	// is a test's scene data (types, prefabs), given the scene's root objects and the prefab root
+	// before they are switched on. Returns the map's seed field.
+	public static UIInput BuildScene(Action<List<GameObject>, Transform> sceneData = null)
 	{
 		List<GameObject> roots = new List<GameObject>();
 		Func<string, GameObject> root = name =>
@@ -878,10 +881,9 @@ public static class Program
 		AstarPath astar = root("A*").AddComponent<AstarPath>();
 		astar.graphs = new Pathfinding.NavGraph[] { new Pathfinding.NavGraph(), new Pathfinding.NavGraph() };
 
-		// Game data that a test gives the scene (types, prefabs), set before the scene is switched on.
-		if (SceneData != null)
+		if (sceneData != null)
 		{
-			SceneData(roots, prefabs);
+			sceneData(roots, prefabs);
 		}
 		foreach (GameObject go in roots)
 		{

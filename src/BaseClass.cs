@@ -19,11 +19,7 @@ public class BaseClass : MonoBehaviour
     {
         get
         {
-            if (m_Transform == null)
-            {
-                m_Transform = transform;
-            }
-            return m_Transform;
+            return RawCachedTransform;
         }
     }
 

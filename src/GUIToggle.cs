@@ -2,18 +2,12 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A toggle button of the in-game bar (buildings, city overview, map, routes ...): it shows whether
-/// its window is open and tells onChange when it is clicked, and once when it starts, an event the
-/// windows expect and skip. The windows set value themselves when they open or close, which tells
-/// nobody.
+/// A toggle button of the in-game bar (buildings, city overview, map, routes ...): it tells
+/// onChange whenever its value changes, by a click or by a window that sets it as it opens or
+/// closes, and once when it starts, an event the windows expect and skip.
 /// </summary>
 public class GUIToggle : MonoBehaviour
 {
-	/// <summary>
-	/// Shown while the toggle is on.
-	/// </summary>
-	public UIWidget activeSprite;
-
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	bool mValue;
@@ -23,27 +17,24 @@ public class GUIToggle : MonoBehaviour
 		get { return mValue; }
 		set
 		{
-			mValue = value;
-			if (activeSprite != null)
+			if (mValue != value)
 			{
-				activeSprite.alpha = value ? 1f : 0f;
+				mValue = value;
+				EventDelegate.Execute(onChange);
 			}
 		}
 	}
 
 	void Start()
 	{
-		value = mValue;
 		EventDelegate.Execute(onChange);
 	}
 
 	void OnClick()
 	{
-		if (!enabled)
+		if (enabled)
 		{
-			return;
+			value = !mValue;
 		}
-		value = !mValue;
-		EventDelegate.Execute(onChange);
 	}
 }

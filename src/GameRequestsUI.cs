@@ -89,7 +89,7 @@ public class GameRequestsUI : MonoBehaviour
                 continue;
             }
             Transform trans;
-            // Area parties use the gang icon prefab; all others use the other prefab.
+            // Gang parties use the gang icon prefab; all others use the other prefab.
             if ( r.fromParty.type == GamePartyType.Gang )
             {
                 trans = PoolManager.Pools["Gui"].Spawn ( "GangRequest" , requestGrid.transform );

@@ -12,11 +12,6 @@ public class GameTileHandlerHelper : MonoBehaviour
 {
 	public float updateInterval = 0.5f;
 
-	/// <summary>
-	/// How many cuts had changed at the last update.
-	/// </summary>
-	public int updatedCuts;
-
 	static readonly List<GameTileHandlerHelper> helpers = new List<GameTileHandlerHelper>();
 
 	float nextUpdate;
@@ -38,14 +33,9 @@ public class GameTileHandlerHelper : MonoBehaviour
 			return;
 		}
 		nextUpdate = Time.time + updateInterval;
-		updatedCuts = 0;
-		NavmeshCut[] cuts = FindObjectsOfType<NavmeshCut>();
-		for (int i = 0; i < cuts.Length; i++)
+		foreach (NavmeshCut cut in FindObjectsOfType<NavmeshCut>())
 		{
-			if (cuts[i].RequiresUpdate())
-			{
-				updatedCuts++;
-			}
+			cut.RequiresUpdate();
 		}
 	}
 
@@ -54,7 +44,6 @@ public class GameTileHandlerHelper : MonoBehaviour
 		for (int i = 0; i < helpers.Count; i++)
 		{
 			helpers[i].nextUpdate = 0f;
-			helpers[i].updatedCuts = 0;
 		}
 	}
 }

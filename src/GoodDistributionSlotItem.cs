@@ -66,20 +66,4 @@ public class GoodDistributionSlotItem : MonoBehaviour
 		slotsLabel.text = amount.ToString();
 		warehouse.SetSlotAmount(resType.entityType, amount);
 	}
-
-	private void OnTooltip(bool show)
-	{
-		if (resType == null)
-		{
-			return;
-		}
-		if (show)
-		{
-			GameTooltip.Show(gameObject, resType.TranslatedName, string.Empty);
-		}
-		else
-		{
-			GameTooltip.Hide(false);
-		}
-	}
 }

@@ -29,10 +29,10 @@ public class GroundStackItem : WoodenSlotItem
 	}
 
 	/// <summary>
-	/// Takes only units that no carrier has claimed yet, at most what the wagon has room for, and
-	/// drops their pickup jobs. A pile taken whole leaves the ground and its row.
+	/// A click takes only units that no carrier has claimed yet, at most what the wagon has room
+	/// for, and drops their pickup jobs. A pile taken whole leaves the ground and its row.
 	/// </summary>
-	public void LoadOnWagon()
+	void OnClick()
 	{
 		if (stack == null || wagon == null)
 		{
@@ -44,36 +44,15 @@ public class GroundStackItem : WoodenSlotItem
 			return;
 		}
 		EntityType type = ground.ResourceType.entityType;
-		int amount = Mathf.Min(GameTransports.GetUnOccupiedTransportsByGroundId(ground.groundId), (int)wagon.ResourceAmountCanBeStored(type));
+		int groundId = ground.groundId;
+		int amount = Mathf.Min(GameTransports.GetUnOccupiedTransportsByGroundId(groundId), (int)wagon.ResourceAmountCanBeStored(type));
 		if (amount <= 0)
 		{
 			return;
 		}
-		int groundId = ground.groundId;
 		wagon.AddResource(type, amount);
 		GroundResources.Instance.TakeResource(groundId, amount);
 		GameTransports.RemoveTransportsByGroundId(groundId, amount);
 		UnitProfile.Instance.CheckGroundStacks(true);
-	}
-
-	void OnClick()
-	{
-		LoadOnWagon();
-	}
-
-	private void OnTooltip(bool show)
-	{
-		if (stack == null || stack.type == null)
-		{
-			return;
-		}
-		if (show)
-		{
-			GameTooltip.Show(gameObject, stack.type.TranslatedName, string.Empty);
-		}
-		else
-		{
-			GameTooltip.Hide(false);
-		}
 	}
 }

@@ -45,7 +45,7 @@ public class ResourcePicker : MonoBehaviour
         }
         else
         {
-            // Any type other than Transport or StorageManager counts as trade. Such a picker's
+            // Any type other than Transport or Storage counts as trade. Such a picker's
             // slot must be a SalePickerItem, or the cast gives null.
             CheckSaleStatus();
         }

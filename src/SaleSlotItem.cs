@@ -209,23 +209,6 @@ public class SaleSlotItem : WoodenSlotItem
 		}
 	}
 
-	private void OnTooltip(bool show)
-	{
-		if (sendResource == null || sendResource.ResourceType == null)
-		{
-			return;
-		}
-		if (show)
-		{
-			int price = sendResource.BuyResource ? GameManager.GetBuyTradePrice(sendResource.ResourceType) : GameManager.GetSellTradePrice(sendResource.ResourceType);
-			GameTooltip.Show(gameObject, sendResource.ResourceType.TranslatedName, "$" + price.ToString());
-		}
-		else
-		{
-			GameTooltip.Hide(false);
-		}
-	}
-
 	public void Hide(bool hide = true)
 	{
 		gameObject.SetActive(!hide);

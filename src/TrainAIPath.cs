@@ -15,10 +15,6 @@ public class TrainAIPath : MonoBehaviour
 
 	public Transform target;
 
-	public bool canSearch = true;
-
-	public bool canMove = true;
-
 	public float speed = 3f;
 
 	/// <summary>
@@ -79,10 +75,6 @@ public class TrainAIPath : MonoBehaviour
 	public virtual void Update()
 	{
 		TrySearchPath();
-		if (!canMove)
-		{
-			return;
-		}
 		Vector3 velocity = CalculateVelocity(tr.position);
 		RotateTowards(targetDirection);
 		tr.position += velocity * Time.deltaTime;
@@ -93,7 +85,7 @@ public class TrainAIPath : MonoBehaviour
 	/// </summary>
 	protected void TrySearchPath()
 	{
-		if (canSearch && canSearchAgain && target != null && Time.time - lastRepath >= repathRate)
+		if (canSearchAgain && target != null && Time.time - lastRepath >= repathRate)
 		{
 			SearchPath();
 		}

@@ -1,5 +1,5 @@
-// The game data that the building tests give the scene, plainest working form: a sawmill type with
-// its prefab and ghost, and the planks it is built of; and what the player does to place one.
+// The game data that the building tests give the scene: a sawmill type with its prefab and ghost,
+// and the planks it is built of; and what the player does to place one.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -19,17 +19,7 @@ public static class BuildingScene
 	public static Hall Start(string seed)
 	{
 		TestGame.Start(seed, AddData);
-		// The player selects the wagon, presses its settle button and places the hall's ghost where
-		// the wagon stands; the wagon's tree settles when it arrives there (no tree asset: called).
-		SettlerWagon wagon = (SettlerWagon)Events.Units.Get()[0];
-		InputController.SelectedEntities.Clear();
-		InputController.SelectedEntities.Add(wagon);
-		UnitProfile.Instance.Settle();
-		PointAt(wagon.CachedTransform.position);
-		TestGame.Click();
-		wagon.Settle();
-		TestGame.Frames(1);
-		return GameBuildings.halls[0];
+		return TestGame.Settle();
 	}
 
 	// The pointer over a spot: the camera centred on it (CameraController.GoTo), the pointer resting
@@ -88,11 +78,10 @@ public static class BuildingScene
 
 	static void AddData(List<GameObject> roots, Transform prefabs)
 	{
-		GameObject gm = roots.First(r => r.name == "GameManager");
 		Plank = TestGame.Serialized(new ResourceType { entityType = EntityType.WoodenPlank, StackAmount = 10, defaultSlotType = SlotType.ForStorage });
 		Plank.icon = ScriptableObject.CreateInstance<GameSprite>();
 		Plank.icon.spriteName = "icon_plank";
-		GameResources gr = gm.GetComponent<GameResources>();
+		GameResources gr = TestGame.Scene<GameResources>(roots);
 		gr.resourceTypes = gr.resourceTypes.Concat(new[] { Plank }).ToArray();
 
 		// Costs 250 and two planks over four build ticks, so each plank lasts two ticks.
@@ -100,10 +89,10 @@ public static class BuildingScene
 		Sawmill.titleLocFile = ScriptableObject.CreateInstance<GameLocalisation>();
 		Sawmill.titleLocFile.I18n = "buildings/sawmill";
 		Sawmill.buildResources = new GameResource[] { new GameResource { ResourceType = Plank, Amount = 2 } };
-		Sawmill.requiredPopulation = new BuildingPopulation { population = gm.GetComponent<GameCreatures>().populations[0] };
-		Sawmill.Tab = roots.First(r => r.name == "GUI").GetComponent<GameBuildingTabs>().buildingTabs[0];
+		Sawmill.requiredPopulation = new BuildingPopulation { population = TestGame.Scene<GameCreatures>(roots).populations[0] };
+		Sawmill.Tab = TestGame.Scene<GameBuildingTabs>(roots).buildingTabs[0];
 		Sawmill.templates = new GameEntityTypeTemplate[] { TestGame.Serialized(new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = SawmillPrefab(prefabs), GhostPrefabPoolName = "Ghosts", GhostPrefab = GhostPrefab(prefabs) }) };
-		GameBuildings gb = gm.GetComponent<GameBuildings>();
+		GameBuildings gb = TestGame.Scene<GameBuildings>(roots);
 		gb.buildingTypes = gb.buildingTypes.Concat(new[] { Sawmill }).ToArray();
 	}
 

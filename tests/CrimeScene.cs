@@ -8,7 +8,7 @@ using Pathfinding;
 using UnityEngine;
 
 // The game data that the crime and party tests need, built as the scene's data would be: types
-// with placeholder prefabs, in their plainest working form.
+// with placeholder prefabs.
 public static class CrimeScene
 {
 	static Transform prefabs;
@@ -92,7 +92,7 @@ public static class CrimeScene
 			set(type);
 		}
 		GameCreatures.gc.humanTypes = GameCreatures.gc.humanTypes.Concat(new[] { type }).ToArray();
-		GameCreatures.gc.humanTemplates = (GameCreatures.gc.humanTemplates ?? new HumanTemplate[0]).Concat(new[] { template }).ToArray();
+		GameCreatures.gc.humanTemplates = GameCreatures.gc.humanTemplates.Concat(new[] { template }).ToArray();
 		GameManager.entityTypeToGameEntityType[entityType] = type;
 		return type;
 	}
@@ -112,7 +112,7 @@ public static class CrimeScene
 	// The wanted levels (the scene's data): no bounty first, then 100 for a minute and 500 for two.
 	public static void WantedLevels(List<GameObject> roots)
 	{
-		roots.Select(r => r.GetComponent<GameManager>()).First(c => c != null).wantedLevels = new WantedLevel[]
+		TestGame.Scene<GameManager>(roots).wantedLevels = new WantedLevel[]
 		{
 			new WantedLevel { bounty = 0, jailTime = 30f },
 			new WantedLevel { bounty = 100, jailTime = 60f },
@@ -161,11 +161,9 @@ public static class CrimeScene
 	public static AdvancedBehaviorTree Tree(GameEntity entity, Task root, params SharedVariable[] variables)
 	{
 		string name = entity is Human ? "human" : "building";
-		ExternalBehaviorTree tree = Program.TreeAsset(root, new SharedVariable[] { new SharedObject { Name = name } }.Concat(variables).ToArray());
 		GameObject go = new GameObject("Tree");
 		go.SetActive(false);
-		AdvancedBehaviorTree behavior = go.AddComponent<AdvancedBehaviorTree>();
-		behavior.ExternalBehavior = tree;
+		AdvancedBehaviorTree behavior = Program.Tree(go, root, new SharedVariable[] { new SharedObject { Name = name } }.Concat(variables).ToArray());
 		behavior.SetVariableValue(name, entity);
 		go.SetActive(true);
 		AITickManager.AddTree(behavior);
@@ -182,7 +180,7 @@ public static class CrimeScene
 	// request.
 	public static void Parties(List<GameObject> roots, GangEvent gang, IndianEvent tribe)
 	{
-		GameParties parties = roots.Select(r => r.GetComponent<GameParties>()).First(c => c != null);
+		GameParties parties = TestGame.Scene<GameParties>(roots);
 		parties.requestDuration = 60f;
 		parties.gangEvents = gang == null ? new GangEvent[0] : new GangEvent[] { gang };
 		parties.indianEvents = tribe == null ? new IndianEvent[0] : new IndianEvent[] { tribe };
@@ -224,7 +222,7 @@ public static class CrimeScene
 	// A town's territory sizes and their prices (the scene's data): a first and two larger ones.
 	public static void Territories(List<GameObject> roots)
 	{
-		GameManager gm = roots.Select(r => r.GetComponent<GameManager>()).First(c => c != null);
+		GameManager gm = TestGame.Scene<GameManager>(roots);
 		gm.territorySizes = new int[] { 40, 50, 60 };
 		gm.territoryPrices = new int[] { 0, 500, 1000 };
 	}
@@ -233,7 +231,7 @@ public static class CrimeScene
 	// once, two tents and two defenders, its tent and camp types and its bandits.
 	public static void BanditCamps(List<GameObject> roots)
 	{
-		GameManager gm = roots.Select(r => r.GetComponent<GameManager>()).First(c => c != null);
+		GameManager gm = TestGame.Scene<GameManager>(roots);
 		gm.banditCampEvents = new BanditCampEvent[] { new BanditCampEvent { cooldown = 600f, maxCamps = 1, minBuildings = 2, maxBuildings = 2, maxDefenders = 2, defenderCooldown = 60f } };
 		gm.banditEvents = new BanditEvent[0];
 	}

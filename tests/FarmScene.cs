@@ -1,6 +1,6 @@
 // Test data for the farm, animal and nature tests: the types and placeholder prefabs that the
-// scene's data would hold (no art), in their plainest working form, given to the scene before it
-// is switched on (Program.SceneData); and the game's tasks run as small trees.
+// scene's data would hold (no art), given to the scene before it is switched on
+// (Program.BuildScene); and the game's tasks run as small trees.
 using System.Collections.Generic;
 using System.Linq;
 using BehaviorDesigner.Runtime;
@@ -17,7 +17,7 @@ public static class FarmScene
 	// Starts the game as the host does, with the data that give adds to the scene.
 	public static void Start(System.Action give)
 	{
-		TestGame.NewGame("1234", (r, p) =>
+		TestGame.Start("1234", (r, p) =>
 		{
 			roots = r;
 			prefabs = p;
@@ -25,14 +25,14 @@ public static class FarmScene
 		});
 	}
 
-	public static T Scene<T>(string root) where T : Component
+	public static T Scene<T>() where T : Component
 	{
-		return roots.First(r => r.name == root).GetComponent<T>();
+		return TestGame.Scene<T>(roots);
 	}
 
 	public static Biom Biom(Biome biome)
 	{
-		return Scene<ProceduralMap>("Level").bioms.First(b => b.biom == biome);
+		return Scene<ProceduralMap>().bioms.First(b => b.biom == biome);
 	}
 
 	static GameObject Prefab(string name, Transform parent = null)
@@ -65,7 +65,7 @@ public static class FarmScene
 		sound.AddComponent<GameTreeFallSoundTrigger>().tree = tree;
 		NatureType type = new NatureType { entityType = EntityType.Tree };
 		type.templates = Templates(new NatureTemplate { fillAmounts = 1, placeWhenActive = true }, go);
-		Scene<GameNatures>("GameManager").natureTypes = new NatureType[] { type };
+		Scene<GameNatures>().natureTypes = new NatureType[] { type };
 		return type;
 	}
 
@@ -105,9 +105,9 @@ public static class FarmScene
 		AnimalType type = new AnimalType { entityType = entityType, minHerdSize = 2, maxHerdSize = 4, roamingArea = new Vector3(10f, 0f, 10f) };
 		type.attributes = new GameAttribute[] { new GameAttribute { key = "a_health", startValue = 1f } };
 		type.templates = Templates(new AnimalTemplate { defaultScale = Vector3.one, placeWhenActive = true }, go);
-		GameCreatures creatures = Scene<GameCreatures>("GameManager");
+		GameCreatures creatures = Scene<GameCreatures>();
 		creatures.animalTypes = creatures.animalTypes.Concat(new AnimalType[] { type }).ToArray();
-		GameResources resources = Scene<GameResources>("GameManager");
+		GameResources resources = Scene<GameResources>();
 		if (resources.resourceTypes.Length == 0)
 		{
 			resources.resourceTypes = new ResourceType[] { new ResourceType { entityType = EntityType.Meat, showInPicker = false }, new ResourceType { entityType = EntityType.Leather, showInPicker = false } };
@@ -127,16 +127,13 @@ public static class FarmScene
 		Program.BuildingArea(go.transform, new Vector3(10f, 1f, 10f));
 		if (tree != null)
 		{
-			ExternalBehaviorTree external = Program.TreeAsset(tree, new SharedVariable[] { new SharedObject { Name = "building" } }.Concat(variables).ToArray());
-			AdvancedBehaviorTree behavior = go.AddComponent<AdvancedBehaviorTree>();
-			behavior.ExternalBehavior = external;
-			behavior.RestartWhenComplete = true;
+			Program.Tree(go, tree, new SharedVariable[] { new SharedObject { Name = "building" } }.Concat(variables).ToArray()).RestartWhenComplete = true;
 		}
 		// Built at once, of no population, and not in the build menu.
 		BuildingType type = TestGame.Serialized(new BuildingType { entityType = entityType, buildTicks = 1 });
 		type.requiredPopulation = new BuildingPopulation { population = ScriptableObject.CreateInstance<Population>() };
 		type.templates = Templates(new BuildingTemplate { showInBuildMenu = false }, go);
-		GameBuildings buildings = Scene<GameBuildings>("GameManager");
+		GameBuildings buildings = Scene<GameBuildings>();
 		buildings.buildingTypes = buildings.buildingTypes.Concat(new BuildingType[] { type }).ToArray();
 		return type;
 	}
@@ -207,8 +204,7 @@ public static class FarmScene
 	// here and read back by name.
 	public static AdvancedBehaviorTree Tree(Task root, params SharedVariable[] variables)
 	{
-		AdvancedBehaviorTree behavior = new GameObject("Tree").AddComponent<AdvancedBehaviorTree>();
-		behavior.ExternalBehavior = Program.TreeAsset(root, variables);
+		AdvancedBehaviorTree behavior = Program.Tree(new GameObject("Tree"), root, variables);
 		behavior.EnableBehavior();
 		return behavior;
 	}

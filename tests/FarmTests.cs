@@ -45,7 +45,7 @@ public class FarmTests
 		CellObject2 sapling = ClusterManager2.Instance.GetNearestCellObjectByEntityType(EntityType.Tree, clearing, 0.5f);
 		Assert.NotNull(sapling);
 		Assert.Equal(GameManager.Instance.defaultTreeGrowTime, sapling.growTime);
-		Program.Quit();
+		TestGame.End();
 	}
 
 	// Wild animals as the map places them and the hunter uses them: herds in the grassland cells,
@@ -89,7 +89,7 @@ public class FarmTests
 		FarmScene.FastForward(type.despawnDelay - type.choleraDelay);
 		Assert.DoesNotContain(deer, WorldEventHandler.Instance.Animals.Get());
 		Assert.DoesNotContain(carcass, ClusterManager2.cachedCellObjects);
-		Program.Quit();
+		TestGame.End();
 	}
 
 	// An animal farm as its tree keeps it (AnimalFarmAnimalLimitReached, else AnimalFarmSpawnAnimal):
@@ -134,7 +134,7 @@ public class FarmTests
 		AITickManager.Tick(feed);
 		Assert.Equal(10, farm.RequiredFoodAmount);
 		Assert.Equal(5, feed.GetVariable("food").GetValue());
-		Program.Quit();
+		TestGame.End();
 	}
 
 	// A crop field as its tree works it (CropFieldCheck, then CropFieldFindEmptyField and
@@ -175,7 +175,7 @@ public class FarmTests
 		Assert.Equal(GameWeather.Season.Winter, GameWeather.Instance.season);
 		Assert.All(field.workPositions, wp => Assert.Equal(0, wp.loadStep));
 		Assert.DoesNotContain(field.cropTiles.Values, t => t.cropLevels[1].cropLevel.Any(l => l.gameObject.activeSelf));
-		Program.Quit();
+		TestGame.End();
 	}
 
 	// Wild herds breed as the map options allow (MenuManager.ToggleWildBreed): with breeding on, a
@@ -209,7 +209,7 @@ public class FarmTests
 		}
 		FarmScene.FastForward(GameManager.Instance.defaultAnimalGrowTime / 2f);
 		Assert.All(calves, c => Assert.Equal(Vector3.one, c.transform.localScale));
-		Program.Quit();
+		TestGame.End();
 	}
 
 	// Aggressive animals as the map options allow them (MenuManager.ToggleAggrAnimals): the hall's
@@ -225,7 +225,7 @@ public class FarmTests
 		{
 			wolf = FarmScene.Animal<Animal>(EntityType.Wolf);
 			wolf.aggressive = true;
-			FarmScene.Scene<GameManager>("GameManager").animalEvents = new AnimalEvent[] { new AnimalEvent { type = wolf, percentChance = 100, cooldownAfter = 600f, spawnMin = 2, spawnMax = 2 } };
+			FarmScene.Scene<GameManager>().animalEvents = new AnimalEvent[] { new AnimalEvent { type = wolf, percentChance = 100, cooldownAfter = 600f, spawnMin = 2, spawnMax = 2 } };
 		});
 		UIToggle toggle = new GameObject("AggrAnimalsToggle").AddComponent<UIToggle>();
 		toggle.value = aggressive;
@@ -244,6 +244,6 @@ public class FarmTests
 			Assert.True(a.CachedAIPathAgent.target.position == site);
 			Assert.InRange(Vector3.Distance(a.CachedTransform.position, site), 1f, 102f);
 		}
-		Program.Quit();
+		TestGame.End();
 	}
 }

@@ -10,7 +10,7 @@ public class MapTests
 	[Fact]
 	public void TheNewGamesMapCoversTheSquareAndPaintsEachCellInItsBiome()
 	{
-		TestGame.NewGame("77");
+		TestGame.Start("77");
 		Center[] cells = ProceduralMap.MapCenters;
 		Texture2D texture = ProceduralMap.Instance.mapTexture;
 		Assert.All(cells, c => Assert.True(c.PointInside(c.point.x, c.point.y), "cell " + c.index));
@@ -23,6 +23,6 @@ public class MapTests
 
 		TestGame.NewGame("78");
 		Assert.NotEqual(first, string.Join(" ", ProceduralMap.MapCenters.Select(c => c.point)));
-		Program.Quit();
+		TestGame.End();
 	}
 }

@@ -3,7 +3,7 @@ using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
 
-// The game data that the production tests give the scene, plainest working form: logs and planks
+// The game data that the production tests give the scene: logs and planks
 // with their stack prefabs, a warehouse, a sawmill and a trading post with their building prefabs,
 // the transport wagon, the sawmill's worker type, and the props that settlers carry and work with.
 // Also the game's tasks run as a job tree would run them.
@@ -18,13 +18,12 @@ public static class ProductionScene
 	{
 		TestGame.Start(seed, (roots, prefabs) =>
 		{
-			GameManager gm = roots.First(r => r.name == "GameManager").GetComponent<GameManager>();
 			Log = Resource(prefabs, EntityType.Log);
 			Plank = Resource(prefabs, EntityType.WoodenPlank);
-			GameResources gr = gm.GetComponent<GameResources>();
+			GameResources gr = TestGame.Scene<GameResources>(roots);
 			gr.resourceTypes = gr.resourceTypes.Concat(new[] { Log, Plank }).ToArray();
 
-			BuildingTab tab = roots.First(r => r.name == "GUI").GetComponent<GameBuildingTabs>().buildingTabs[0];
+			BuildingTab tab = TestGame.Scene<GameBuildingTabs>(roots).buildingTabs[0];
 			// A warehouse with three places; its goods are all its own, none cleared as build-up
 			// leftovers.
 			WarehouseType = Building<Warehouse>(prefabs, tab, EntityType.Storage, SlotType.ForStorage, SlotType.ForStorage, SlotType.ForStorage);
@@ -46,16 +45,16 @@ public static class ProductionScene
 			Tradingpost post = TradingpostType.Template.Prefab.GetComponent<Tradingpost>();
 			post.hookupPoint = Program.Child(post.transform, "HookupPoint").transform;
 			post.hookupPoint.localPosition = new Vector3(0f, 0f, 4f);
-			GameBuildings gb = gm.GetComponent<GameBuildings>();
+			GameBuildings gb = TestGame.Scene<GameBuildings>(roots);
 			gb.buildingTypes = gb.buildingTypes.Concat(new[] { WarehouseType, SawmillType, TradingpostType }).ToArray();
-			GameUnits gu = gm.GetComponent<GameUnits>();
+			GameUnits gu = TestGame.Scene<GameUnits>(roots);
 			UnitType wagonType = new UnitType { entityType = EntityType.TransportWagon };
 			wagonType.templates = new GameEntityTypeTemplate[] { new GameEntityTypeTemplate { PrefabPoolName = "Units", Prefab = TransportWagon(prefabs) } };
 			gu.unitTypes = gu.unitTypes.Concat(new[] { wagonType }).ToArray();
 
 			// The settlers carry logs and planks on their back and work with an axe; the sawyer is
 			// a settler type of the pioneers that a settler becomes by taking the job.
-			GameCreatures gc = gm.GetComponent<GameCreatures>();
+			GameCreatures gc = TestGame.Scene<GameCreatures>(roots);
 			HumanType laborer = gc.humanTypes[0];
 			laborer.resourceTemplates = laborer.resourceTemplates.Concat(new[] { Carried(prefabs, EntityType.Log), Carried(prefabs, EntityType.WoodenPlank) }).ToArray();
 			HumanJobItemTemplate axe = ScriptableObject.CreateInstance<HumanJobItemTemplate>();
@@ -69,18 +68,6 @@ public static class ProductionScene
 			sawyer.jobItems = new HumanJobItemTemplate[0];
 			gc.humanTypes = gc.humanTypes.Concat(new[] { sawyer }).ToArray();
 		});
-	}
-
-	// The settler wagon founds its town where it stands (as its settle order ends there); returns
-	// the hall, with the settlers beside it.
-	public static Hall Settle()
-	{
-		SettlerWagon wagon = (SettlerWagon)WorldEventHandler.Instance.Units.Get()[0];
-		Vector3 p = wagon.CachedTransform.position;
-		wagon.SettleHere(p, Quaternion.identity, TestGame.Corners(p, 8f));
-		wagon.Settle();
-		Engine.RunFrame();
-		return GameBuildings.halls[0];
 	}
 
 	// Runs the game's tasks in a sequence, as a job tree runs them, with the human, the building (or

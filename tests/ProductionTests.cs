@@ -22,10 +22,9 @@ public class ProductionTests
 	}
 
 	// A warehouse fills its places a stack at a time, each place showing its stack; full, it refuses
-	// more and keeps what it has (a full building cleared its "leftovers" each time, here all its
-	// goods); goods go out from the newest stack first, an emptied place gives its stack back; goods
-	// promised to transports are not available; a good held to fewer places or blacklisted finds
-	// less or no space.
+	// more and keeps what it has; goods go out from the newest stack first, an emptied place gives
+	// its stack back; goods promised to transports are not available; a good held to fewer places
+	// or blacklisted finds less or no space.
 	[Fact]
 	public void AWarehouseKeepsGoodsInStacksOnItsPlacesAndHandsThemOut()
 	{
@@ -205,7 +204,7 @@ public class ProductionTests
 	}
 
 	// The sawmill's tree orders logs up to the four it keeps, less those on their way, once its stock
-	// has fallen to the tree's threshold (the threshold set in the tree was ignored: always a half).
+	// has fallen to the tree's threshold.
 	[Fact]
 	public void TheSawmillOrdersLogsUpToWhatItKeepsOnceItsStockFallsToTheThreshold()
 	{
@@ -256,10 +255,9 @@ public class ProductionTests
 
 	// A transport wagon bought at the trading post (its price paid) runs a route between two
 	// towns' trading posts: at the first it loads what it can hold of the planks the route takes
-	// there from the town's warehouse (it took more, counting 50 to a free place, and lost the
-	// rest), showing them on its load, at the second it unloads them into that town's warehouse,
-	// each time going on to the next post; a post torn down leaves the route too short, and the
-	// wagon stops. The route is made as the routes window makes it (its route, post and wagon items,
+	// there from the town's warehouse, showing them on its load, at the second it unloads them into
+	// that town's warehouse, each time going on to the next post; a post torn down leaves the route
+	// too short, and the wagon stops. The route is made as the routes window makes it (its route, post and wagon items,
 	// UI, are not there); the towns' stock as their overview counts it.
 	[Fact]
 	public void ATransportWagonCarriesPlanksBetweenTheTradingPostsOfItsRoute()

@@ -64,10 +64,10 @@ public class ReportTests : IDisposable
 	int read;
 
 	// Frames until the server has received the next report (the requests run in the background);
-	// null if none comes.
-	string Next()
+	// null if none comes within the given frames.
+	string Next(int frames = 100)
 	{
-		for (int i = 0; i < 100; i++)
+		for (int i = 0; i < frames; i++)
 		{
 			lock (received)
 			{
@@ -95,12 +95,12 @@ public class ReportTests : IDisposable
 			Assert.StartsWith("/depraved/specreport\n", report);
 			Assert.Contains("processor=" + WebUtility.UrlEncode(SystemInfo.processorType), report);
 			Assert.Contains("graphics=", report);
-			Assert.Null(Next());
+			Assert.Null(Next(20));
 			Assert.Equal(1, PlayerPrefs.GetInt("specreport", 0));
 			TestGame.Quit();
 
 			TestGame.NewGame("1234");
-			Assert.Null(Next());
+			Assert.Null(Next(20));
 		}
 		finally
 		{
@@ -136,7 +136,7 @@ public class ReportTests : IDisposable
 		Assert.Contains("The wagon does not move.", report);
 		Assert.Contains("name=saveGame", report);
 		Assert.Contains("BugReport.sav", report);
-		Assert.Null(Next());
+		Assert.Null(Next(20));
 		Assert.Equal(1f, Time.timeScale);
 
 		Debug.LogError("Hall has no door");

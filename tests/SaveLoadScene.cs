@@ -21,12 +21,6 @@ public sealed class GameDataScope : IDisposable
 		return Path.Combine(Application.persistentDataPath, "SaveGames", name + ".sav");
 	}
 
-	// Frames until the game has started (a new map or a loaded save), as the host waits for it.
-	public static void RunUntilStarted()
-	{
-		TestGame.FramesWhile(10000, () => !GameManager.GameStarted);
-	}
-
 	public void Dispose()
 	{
 		TestGame.Quit();

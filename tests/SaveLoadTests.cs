@@ -71,10 +71,10 @@ public class SaveLoadTests
 			LoadSaveSlotItem row = Assert.Single(LoadSaveManager.slotItems);
 			row.SelectSaveGame(row.nameLabel);
 			LoadSaveManager.mgr.LoadSelectedGame();
-			GameDataScope.RunUntilStarted();
+			Program.RunUntilStarted();
 			Assert.Equal(saved, State());
 			TestGame.Frames(100);
-			Assert.True(TestGame.Errors.Count == 0, string.Join("\n", TestGame.Errors));
+			TestGame.NoErrors();
 		}
 	}
 
@@ -106,13 +106,13 @@ public class SaveLoadTests
 			MenuManager.Instance.EscLoadGame();
 			LoadSaveManager.SelectSaveGame("Ranch");
 			LoadSaveManager.mgr.LoadSelectedGame();
-			GameDataScope.RunUntilStarted();
+			Program.RunUntilStarted();
 			Assert.Equal(saved, Entities());
 			TestGame.Frames(30);
 			Cattlefarm farm = (Cattlefarm)WorldEventHandler.Instance.Buildings.Get()[0];
 			Assert.Equal(WorldEventHandler.Instance.Animals.Get(), farm.farmAnimals);
 			Assert.Equal(3, farm.farmAnimals.Count);
-			Assert.True(TestGame.Errors.Count == 0, string.Join("\n", TestGame.Errors));
+			TestGame.NoErrors();
 		}
 	}
 
@@ -137,7 +137,7 @@ public class SaveLoadTests
 			TestGame.Frames(12);
 			Engine.FrameStep = 1f / 30f;
 			GUIManager.Instance.GenerateNewMap(GameObject.Find("SeedInput").GetComponent<UIInput>());
-			GameDataScope.RunUntilStarted();
+			Program.RunUntilStarted();
 			Engine.FrameStep = 10f;
 			TestGame.Frames(5);
 			Assert.False(File.Exists(GameDataScope.SaveFile("Autosave 1")));
@@ -154,7 +154,7 @@ public class SaveLoadTests
 			LoadSaveManager.Autosave();
 			Assert.False(File.Exists(GameDataScope.SaveFile("Autosave 11")));
 			Assert.True(File.GetLastWriteTime(GameDataScope.SaveFile("Autosave 4")) > start.AddHours(0.5));
-			Assert.True(TestGame.Errors.Count == 0, string.Join("\n", TestGame.Errors));
+			TestGame.NoErrors();
 		}
 	}
 
@@ -220,7 +220,7 @@ public class SaveLoadTests
 			mgr.RemoveSelectedGame();
 			Assert.False(File.Exists(GameDataScope.SaveFile("Old")));
 			Assert.Equal("New", Assert.Single(LoadSaveManager.slotItems).nameLabel.text);
-			Assert.Empty(TestGame.Errors);
+			TestGame.NoErrors();
 		}
 	}
 }

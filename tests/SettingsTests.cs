@@ -10,7 +10,7 @@ public class SettingsTests
 	// The game's languages: English and German (the host's scene has English only).
 	static void German(List<GameObject> roots, Transform prefabs)
 	{
-		roots.Select(r => r.GetComponent<LanguageSource>()).First(s => s != null).mLanguages.Add(new LanguageData { Name = "German", Code = "de" });
+		TestGame.Scene<LanguageSource>(roots).mLanguages.Add(new LanguageData { Name = "German", Code = "de" });
 	}
 
 	// Video, audio, gameplay and controls chosen on the pause menu's settings tabs and accepted are
@@ -84,6 +84,7 @@ public class SettingsTests
 				settings.SettingsControls();
 				Assert.Equal(0.75f, settings.controlsKeyboardMove.value);
 				Assert.True(settings.controlsEdgeScrollToggle.value);
+				TestGame.NoErrors();
 			}
 			finally
 			{

@@ -18,7 +18,7 @@ public static class SettlerScene
 		}
 		TestGame.Start(seed, (roots, prefabs) =>
 		{
-			GameCreatures gc = roots.Find(r => r.name == "GameManager").GetComponent<GameCreatures>();
+			GameCreatures gc = TestGame.Scene<GameCreatures>(roots);
 			gc.populations = gc.populations.Concat(populations).ToArray();
 		});
 	}
@@ -61,6 +61,15 @@ public static class SettlerScene
 		GameLocalisation name = ScriptableObject.CreateInstance<GameLocalisation>();
 		name.I18n = "resources/" + entityType.ToString().ToLower();
 		return new ResourceType { entityType = entityType, name = entityType.ToString(), nameLocFile = name };
+	}
+
+	// The game's resource types from now on, each with the trade price entry that
+	// GameManager.Start gives the types it finds.
+	public static void Resources(params ResourceType[] types)
+	{
+		GameResources.gr.resourceTypes = types;
+		foreach (ResourceType type in types)
+			GameManager.Instance.tradePrice[type.entityType] = 0f;
 	}
 
 	// A population level with the given needs, locked until they have been produced; its homes
@@ -131,10 +140,8 @@ public static class SettlerScene
 	// restarts runs again whenever it ends.
 	public static AdvancedBehaviorTree Tree(GameObject go, bool restart, params Task[] tasks)
 	{
-		ExternalBehaviorTree external = Program.TreeAsset(TestGame.Parent<Sequence>(tasks));
-		AdvancedBehaviorTree tree = go.AddComponent<AdvancedBehaviorTree>();
+		AdvancedBehaviorTree tree = Program.Tree(go, TestGame.Parent<Sequence>(tasks));
 		tree.RestartWhenComplete = restart;
-		tree.ExternalBehavior = external;
 		AITickManager.AddTree(tree);
 		return tree;
 	}

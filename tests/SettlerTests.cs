@@ -154,7 +154,7 @@ public class SettlerTests
 		drink.dTickValue = SettlerScene.Value(0.5f);
 		drink.criticalAfter = 1f;
 		pioneers.needs = new GameType[] { water, drink };
-		GameResources.gr.resourceTypes = new ResourceType[] { water, drink };
+		SettlerScene.Resources(water, drink);
 		GameResources.gr.food = new ResourceType[0];
 		SettlerScene.Settle();
 		Human human = WorldEventHandler.Instance.Humans.Get()[0];
@@ -230,7 +230,7 @@ public class SettlerTests
 		SettlerScene.AddBuildingTypes(tent, house);
 		pioneers.homeBuildings = new BuildingType[] { tent };
 		settlers.homeBuildings = new BuildingType[] { house };
-		GameResources.gr.resourceTypes = new ResourceType[] { water };
+		SettlerScene.Resources(water);
 		Hall hall = SettlerScene.Settle();
 		List<Human> humans = WorldEventHandler.Instance.Humans.Get();
 		Assert.All(humans, h => Assert.Equal(2f, h.Accommodation));

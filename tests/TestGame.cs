@@ -27,6 +27,12 @@ public static class TestGame
 		NewGame(seed, data);
 	}
 
+	// The scene's component of the type, on one of its root objects (given to a test's scene data).
+	public static T Scene<T>(List<GameObject> roots) where T : Component
+	{
+		return roots.Select(r => r.GetComponent<T>()).First(c => c != null);
+	}
+
 	// The errors and exceptions that the game logs from now on, none so far.
 	public static void CollectErrors()
 	{
@@ -47,16 +53,8 @@ public static class TestGame
 	// starts it; the errors collected so far are kept.
 	public static void NewGame(string seed, Action<List<GameObject>, Transform> data = null)
 	{
-		Program.SceneData = data;
 		Engine.Reset();
-		try
-		{
-			Program.Start(seed);
-		}
-		finally
-		{
-			Program.SceneData = null;
-		}
+		Program.Start(seed, data);
 	}
 
 	// The quit button ends the game (if there is one); the errors are no longer collected.
@@ -73,6 +71,11 @@ public static class TestGame
 	public static void End()
 	{
 		Quit();
+		NoErrors();
+	}
+
+	public static void NoErrors()
+	{
 		Xunit.Assert.True(Errors.Count == 0, string.Join("\n", Errors.Distinct().Take(3)));
 	}
 
@@ -108,6 +111,18 @@ public static class TestGame
 	{
 		float h = side / 2f;
 		return new Vector2[] { new Vector2(center.x - h, center.z - h), new Vector2(center.x + h, center.z - h), new Vector2(center.x + h, center.z + h), new Vector2(center.x - h, center.z + h) };
+	}
+
+	// The start's settler wagon founds its town where it stands (as its settle order ends there);
+	// returns the hall, with the settlers beside it.
+	public static Hall Settle()
+	{
+		SettlerWagon wagon = (SettlerWagon)WorldEventHandler.Instance.Units.Get()[0];
+		Vector3 p = wagon.CachedTransform.position;
+		wagon.SettleHere(p, Quaternion.identity, Corners(p, 8f));
+		wagon.Settle();
+		Engine.RunFrame();
+		return GameBuildings.halls[0];
 	}
 
 	// A town hall (the scene's hall type), spawned as the settler wagon's Settle spawns it.
@@ -170,9 +185,8 @@ public static class TestGame
 	// tree, with the tree's variables given; returns how the tree ended.
 	public static TaskStatus Run(Task root, params SharedVariable[] variables)
 	{
-		AdvancedBehaviorTree behavior = new GameObject("JobTree").AddComponent<AdvancedBehaviorTree>();
+		AdvancedBehaviorTree behavior = Program.Tree(new GameObject("JobTree"), root, variables);
 		behavior.StartWhenEnabled = false;
-		behavior.ExternalBehavior = Program.TreeAsset(root, variables);
 		behavior.EnableBehavior();
 		AITickManager.Tick(behavior);
 		TaskStatus status = behavior.ExecutionStatus;

@@ -22,18 +22,17 @@ public static class TradeScene
 
 	static void AddData(List<GameObject> roots, Transform prefabs)
 	{
-		GameObject gm = roots.First(r => r.name == "GameManager");
 		// Wood buys at 10 and sells at 5, tools at 40 and 20.
 		Wood = Good(EntityType.WoodenPlank, "wood", 10, 5);
 		Tools = Good(EntityType.Hammer, "tools", 40, 20);
-		GameResources gr = gm.GetComponent<GameResources>();
+		GameResources gr = TestGame.Scene<GameResources>(roots);
 		gr.resourceTypes = gr.resourceTypes.Concat(new[] { Wood, Tools }).ToArray();
 		UnitType trader = new UnitType { entityType = EntityType.TraderWagon };
 		trader.templates = new GameEntityTypeTemplate[] { TestGame.Serialized(new GameEntityTypeTemplate { PrefabPoolName = "Units", Prefab = TraderWagon(prefabs) }) };
-		GameUnits gu = gm.GetComponent<GameUnits>();
+		GameUnits gu = TestGame.Scene<GameUnits>(roots);
 		gu.unitTypes = gu.unitTypes.Concat(new[] { trader }).ToArray();
 		PoolManager.Pools["Units"].CreatePrefabPool(new PrefabPool(trader.Template.Prefab.transform) { preloadAmount = 0 });
-		GameBuildings gb = gm.GetComponent<GameBuildings>();
+		GameBuildings gb = TestGame.Scene<GameBuildings>(roots);
 		gb.buildingTypes = gb.buildingTypes.Concat(new[] { TrainStationType(prefabs) }).ToArray();
 		PoolManager.Pools["Trains"].CreatePrefabPool(new PrefabPool(Locomotive(prefabs).transform) { preloadAmount = 0 });
 	}
@@ -106,8 +105,7 @@ public static class TradeScene
 		go.SetActive(false);
 		go.transform.position = at;
 		go.AddComponent<Seeker>();
-		AdvancedBehaviorTree tree = go.AddComponent<AdvancedBehaviorTree>();
-		tree.ExternalBehavior = Program.TreeAsset(root, variables);
+		AdvancedBehaviorTree tree = Program.Tree(go, root, variables);
 		TrainController train = go.AddComponent<TrainController>();
 		train.speed = 5f;
 		List<GameObject> wagons = new List<GameObject>();

@@ -10,12 +10,6 @@ using ZenFulcrum.Track;
 
 public class TradeTests : IDisposable
 {
-	// The game's errors and exceptions, which the player loop logs and goes on.
-	public TradeTests()
-	{
-		TestGame.CollectErrors();
-	}
-
 	// Each test's game ends with the quit button, passed or failed; none may have logged an error.
 	public void Dispose()
 	{

@@ -59,20 +59,12 @@ public class WeatherTests : System.IDisposable
 	// menu): no game started.
 	static void Menu(System.Action<List<GameObject>, Transform> data = null)
 	{
-		Program.SceneData = data;
 		Engine.Reset();
-		try
-		{
-			Program.BuildScene();
-			Engine.RunFrame();
-		}
-		finally
-		{
-			Program.SceneData = null;
-		}
+		Program.BuildScene(data);
+		Engine.RunFrame();
 	}
 
-	// Job 1: the speed buttons set the time scale that the game's time and clock run on; paused,
+	// the speed buttons set the time scale that the game's time and clock run on; paused,
 	// both stand still.
 	[Fact]
 	public void SpeedButtonsSetTheTimeScaleThatTheClockRunsOn()
@@ -104,7 +96,7 @@ public class WeatherTests : System.IDisposable
 		}
 	}
 
-	// Job 1: Esc pauses through the WorldEventHandler (MenuManager's CanStart_ and OnStart_PauseGame):
+	// Esc pauses through the WorldEventHandler (MenuManager's CanStart_ and OnStart_PauseGame):
 	// the time stops and the pause menu shows; Continue resumes at the speed before, or at play speed
 	// when the pause button had paused it. The old in-game menu open, or no game, refuses a pause.
 	[Fact]
@@ -149,7 +141,7 @@ public class WeatherTests : System.IDisposable
 		Assert.False(pause.TryStart());
 	}
 
-	// Job 1: the clock runs an hour in 100 s by day and in 75 s by night, on through the evening and
+	// the clock runs an hour in 100 s by day and in 75 s by night, on through the evening and
 	// the morning (whole hours between the day and night ranges), and from the last day of the
 	// fourth month into the next year's spring.
 	[Fact]
@@ -183,7 +175,7 @@ public class WeatherTests : System.IDisposable
 		return fade.objects[0];
 	}
 
-	// Job 2: the new game shows the season's props; when the fall's last night turns the month to
+	// the new game shows the season's props; when the fall's last night turns the month to
 	// winter, winter blends in only from 7 in the morning: the props switch, the materials fade from
 	// the fall's texture to the winter's over seasonBlendTime, the terrain gets snow on every layer
 	// but the eighth, and the clear weather turns to snowfall.
@@ -236,7 +228,7 @@ public class WeatherTests : System.IDisposable
 		Assert.Equal(0, w.rain.main.maxParticles);
 	}
 
-	// Job 2: every 600 s of game time the weather is rolled from the season's chances, the storm
+	// every 600 s of game time the weather is rolled from the season's chances, the storm
 	// first, for a length between the type's least and most seconds; each season here rains the
 	// heaviest type that it gives a chance, for a length of its own.
 	[Fact]
@@ -267,7 +259,7 @@ public class WeatherTests : System.IDisposable
 		}
 	}
 
-	// Job 2: a storm as a saved game holds it: the rain's particles grow by 2 a frame toward the
+	// a storm as a saved game holds it: the rain's particles grow by 2 a frame toward the
 	// storm's intensity, and in winter the same weather falls as snow; thunder flashes the ambient
 	// light and lightning strikes a point in view, neither in winter; after its length the weather
 	// clears.
@@ -312,7 +304,7 @@ public class WeatherTests : System.IDisposable
 		Assert.False(w.IsRaining);
 	}
 
-	// Job 2: the weather's effect on the settlers' health: a disease's infection rate follows the
+	// the weather's effect on the settlers' health: a disease's infection rate follows the
 	// season (spring takes the summer's), and sleeping outside infects more in the rain, at most
 	// 100 %, and in winter on the snowy ground (terrain texture 7).
 	[Fact]
@@ -334,7 +326,7 @@ public class WeatherTests : System.IDisposable
 		Assert.Equal(new[] { (10, 40, 60, 60), (10, 40, 60, 60), (20, 50, 75, 75), (30, 90, 90, 100) }, rates);
 	}
 
-	// Job 3: a message that a game's task adds (AddGameMessage, in a tree of its own here) shows on
+	// a message that a game's task adds (AddGameMessage, in a tree of its own here) shows on
 	// every second trigger, 60 s after the first (its afterTimes), then waits out its cooldown;
 	// messages pop up at most maxMessages at a time, newest first and each kept in the history, and
 	// go after messageDuration, when the next waiting one pops up.
@@ -386,7 +378,7 @@ public class WeatherTests : System.IDisposable
 		Assert.Equal(4, GameMessages.Instance.messageListGrid.transform.childCount);
 	}
 
-	// Job 3: the new game shows the camera tutorial in its frame; closing a page opens the next
+	// the new game shows the camera tutorial in its frame; closing a page opens the next
 	// (settler, buildings, character movement) until the last closes the frame. Switched off, a page
 	// shows only when forced (the transport wagon's, which has no frame).
 	[Fact]
@@ -418,7 +410,7 @@ public class WeatherTests : System.IDisposable
 		}
 	}
 
-	// Job 3: the armed residents button's pin tip shows when the scene starts and follows the button;
+	// the armed residents button's pin tip shows when the scene starts and follows the button;
 	// hidden with its button it goes for this time, but used once (the toggle) it never shows again.
 	[Fact]
 	public void ArmedResidentsPinTipShowsUntilTheButtonIsUsed()
@@ -452,7 +444,7 @@ public class WeatherTests : System.IDisposable
 		}
 	}
 
-	// Job 4: no Steam client: SteamAPI.Init fails, so the Steam manager stays off and, in the Steam
+	// no Steam client: SteamAPI.Init fails, so the Steam manager stays off and, in the Steam
 	// build too, the licence check is never passed; the game runs on without quitting, and the stats
 	// and achievements stay off: a year gone, a city built, an achievement are not counted.
 	[Fact]
@@ -475,7 +467,7 @@ public class WeatherTests : System.IDisposable
 		Assert.All(stats.m_Achievements, a => Assert.False(a.m_bAchieved));
 
 		Program.Quit();
-		Menu((roots, prefabs) => roots.First(r => r.name == "SteamManager").GetComponent<SteamManager>().IsSteamVersion = true);
+		Menu((roots, prefabs) => TestGame.Scene<SteamManager>(roots).IsSteamVersion = true);
 		Assert.False(SteamManager.Initialized);
 		Assert.False(Engine.QuitRequested);
 	}

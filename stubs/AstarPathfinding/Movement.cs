@@ -265,10 +265,6 @@ namespace Pathfinding
 		{
 			tr = transform;
 			seeker = GetComponent<Seeker>();
-			if (seeker == null)
-			{
-				seeker = gameObject.AddComponent<Seeker>();
-			}
 			seeker.pathCallback += OnPathComplete;
 			rvoController = GetComponent<RVOController>();
 		}
@@ -431,27 +427,23 @@ namespace Pathfinding
 	}
 
 	/// <summary>
-	/// Follows a path to its target. Paths are searched again every repathRate seconds while
-	/// searching is on; the object moves on the player loop straight toward the end of its path at
-	/// maxSpeed, turns at rotationSpeed degrees a second, and stops within endReachedDistance (on
-	/// the XZ plane), where OnTargetReached is called once per path.
+	/// Follows a path to its target. Paths are searched again every RepathRate seconds; the object
+	/// moves on the player loop straight toward the end of its path at maxSpeed, turns at
+	/// rotationSpeed degrees a second, and stops within endReachedDistance (on the XZ plane), where
+	/// OnTargetReached is called once per path.
 	/// </summary>
 	[RequireComponent(typeof(Seeker))]
 	public class RichAI : MonoBehaviour
 	{
+		private const float RepathRate = 0.5f;
+
 		public Transform target;
-
-		public bool canSearch = true;
-
-		public bool canMove = true;
 
 		public float maxSpeed = 1f;
 
 		public float rotationSpeed = 360f;
 
 		public float endReachedDistance = 0.01f;
-
-		public float repathRate = 0.5f;
 
 		protected Seeker seeker;
 
@@ -469,10 +461,6 @@ namespace Pathfinding
 		{
 			tr = transform;
 			seeker = GetComponent<Seeker>();
-			if (seeker == null)
-			{
-				seeker = gameObject.AddComponent<Seeker>();
-			}
 		}
 
 		protected virtual void OnEnable()
@@ -510,11 +498,11 @@ namespace Pathfinding
 
 		protected virtual void Update()
 		{
-			if (canSearch && target != null && !waitingForPathCalc && Time.time - lastRepath >= repathRate)
+			if (target != null && !waitingForPathCalc && Time.time - lastRepath >= RepathRate)
 			{
 				UpdatePath();
 			}
-			if (!canMove || path == null || path.vectorPath.Count == 0)
+			if (path == null || path.vectorPath.Count == 0)
 			{
 				return;
 			}

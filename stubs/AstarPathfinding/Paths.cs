@@ -21,27 +21,24 @@ namespace Pathfinding
 	/// </summary>
 	public class ABPath : Path
 	{
-		public Vector3 originalStartPoint;
-
 		public Vector3 originalEndPoint;
-
-		public Vector3 startPoint;
 
 		public Vector3 endPoint;
 
+		private Vector3 start;
+
 		internal ABPath(Vector3 start, Vector3 end, OnPathDelegate callback)
 		{
-			originalStartPoint = start;
+			this.start = start;
 			originalEndPoint = end;
 			this.callback = callback;
 		}
 
 		internal override void Calculate()
 		{
-			startPoint = originalStartPoint;
 			endPoint = originalEndPoint;
 			vectorPath.Clear();
-			vectorPath.Add(startPoint);
+			vectorPath.Add(start);
 			vectorPath.Add(endPoint);
 		}
 	}

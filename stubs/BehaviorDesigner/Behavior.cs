@@ -136,6 +136,14 @@ namespace BehaviorDesigner.Runtime
 			}
 		}
 
+		/// <summary>
+		/// This component's own copy of the tree while it runs, else null (without loading a copy).
+		/// </summary>
+		private TreeRuntime RunningTree
+		{
+			get { return runtime != null && ReferenceEquals(runtime.owner, this) && runtime.running ? runtime : null; }
+		}
+
 		public void Start()
 		{
 			Tree.unityStarted = true;
@@ -207,11 +215,11 @@ namespace BehaviorDesigner.Runtime
 		/// </summary>
 		public void DisableBehavior()
 		{
-			if (runtime == null || !ReferenceEquals(runtime.owner, this) || !runtime.running)
+			TreeRuntime rt = RunningTree;
+			if (rt == null)
 			{
 				return;
 			}
-			TreeRuntime rt = runtime;
 			rt.running = false;
 			rt.generation++;
 			rt.root.Stop();
@@ -228,8 +236,8 @@ namespace BehaviorDesigner.Runtime
 		/// </summary>
 		public void Tick()
 		{
-			TreeRuntime rt = runtime;
-			if (rt == null || !ReferenceEquals(rt.owner, this) || !rt.running || rt.ticking)
+			TreeRuntime rt = RunningTree;
+			if (rt == null || rt.ticking)
 			{
 				return;
 			}
@@ -325,15 +333,8 @@ namespace BehaviorDesigner.Runtime
 		/// </summary>
 		public T FindTask<T>() where T : Task
 		{
-			List<Task> tasks = Tree.AllTasks();
-			for (int i = 0; i < tasks.Count; i++)
-			{
-				if (tasks[i] is T)
-				{
-					return (T)tasks[i];
-				}
-			}
-			return null;
+			List<T> found = FindTasks<T>();
+			return found.Count > 0 ? found[0] : null;
 		}
 
 		public List<T> FindTasks<T>() where T : Task
@@ -355,11 +356,12 @@ namespace BehaviorDesigner.Runtime
 		/// </summary>
 		public List<Task> GetActiveTasks()
 		{
-			if (runtime == null || !ReferenceEquals(runtime.owner, this) || !runtime.running)
+			TreeRuntime rt = RunningTree;
+			if (rt == null)
 			{
 				return null;
 			}
-			List<Task> active = runtime.AllTasks();
+			List<Task> active = rt.AllTasks();
 			active.RemoveAll(t => t.Status != TaskStatus.Running);
 			return active;
 		}

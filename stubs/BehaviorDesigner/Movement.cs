@@ -2,8 +2,9 @@
 namespace BehaviorDesigner.Runtime.Tasks.Movement.AstarPathfindingProject.AIPath
 {
 	/// <summary>
-	/// Moves the agent to targetPosition. The game's seek tasks override OnStart and TaskUpdate, set
-	/// aiPathAgent and read the speeds and the target position.
+	/// Moves the agent to targetPosition. The game's seek tasks, the only ones that run, do the
+	/// moving in their own OnStart and TaskUpdate: they set aiPathAgent and read the speeds and the
+	/// target position held here.
 	/// </summary>
 	[TaskCategory("Movement/A* Pathfinding Project/AIPath")]
 	[TaskDescription("Seek the target specified using the A* Pathfinding Project.")]
@@ -17,32 +18,6 @@ namespace BehaviorDesigner.Runtime.Tasks.Movement.AstarPathfindingProject.AIPath
 		public SharedVector3 targetPosition;
 
 		protected AIPathAgent aiPathAgent;
-
-		public override void OnAwake()
-		{
-			aiPathAgent = gameObject.GetComponent<AIPathAgent>();
-		}
-
-		public override void OnStart()
-		{
-			aiPathAgent.speed = speed.Value;
-			aiPathAgent.rotationSpeed = turningSpeed.Value;
-			aiPathAgent.target.position = targetPosition.Value;
-			aiPathAgent.canMove = true;
-			aiPathAgent.canSearch = true;
-			aiPathAgent.enabled = true;
-		}
-
-		public override TaskStatus TaskUpdate()
-		{
-			aiPathAgent.target.position = targetPosition.Value;
-			return aiPathAgent.TargetReached ? TaskStatus.Success : TaskStatus.Running;
-		}
-
-		public override void OnEnd()
-		{
-			aiPathAgent.canMove = false;
-		}
 	}
 
 	/// <summary>

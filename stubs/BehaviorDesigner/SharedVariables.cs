@@ -114,19 +114,16 @@ namespace BehaviorDesigner.Runtime
 	[Serializable]
 	public class SharedQuaternion : SharedVariable<Quaternion>
 	{
-		public static implicit operator SharedQuaternion(Quaternion value) { return new SharedQuaternion { mValue = value }; }
 	}
 
 	[Serializable]
 	public class SharedGameObject : SharedVariable<GameObject>
 	{
-		public static implicit operator SharedGameObject(GameObject value) { return new SharedGameObject { mValue = value }; }
 	}
 
 	[Serializable]
 	public class SharedTransform : SharedVariable<Transform>
 	{
-		public static implicit operator SharedTransform(Transform value) { return new SharedTransform { mValue = value }; }
 	}
 
 	/// <summary>
@@ -135,7 +132,6 @@ namespace BehaviorDesigner.Runtime
 	[Serializable]
 	public class SharedObject : SharedVariable<UnityEngine.Object>
 	{
-		public static implicit operator SharedObject(UnityEngine.Object value) { return new SharedObject { mValue = value }; }
 	}
 
 	/// <summary>

@@ -226,49 +226,6 @@ namespace BehaviorDesigner.Runtime.Tasks
 	}
 
 	/// <summary>
-	/// Runs all its children each tick: fails as soon as one fails (the others are stopped),
-	/// succeeds when all have succeeded.
-	/// </summary>
-	public class Parallel : ParentTask
-	{
-		private readonly List<Task> finished = new List<Task>();
-
-		public override void OnStart()
-		{
-			finished.Clear();
-		}
-
-		public override TaskStatus OnUpdate()
-		{
-			for (int i = 0; i < children.Count; i++)
-			{
-				if (finished.Contains(children[i]))
-				{
-					continue;
-				}
-				TaskStatus result = children[i].Step();
-				if (Status != TaskStatus.Running)
-				{
-					return TaskStatus.Running;
-				}
-				if (result == TaskStatus.Failure)
-				{
-					for (int j = 0; j < children.Count; j++)
-					{
-						children[j].Stop();
-					}
-					return TaskStatus.Failure;
-				}
-				if (result != TaskStatus.Running)
-				{
-					finished.Add(children[i]);
-				}
-			}
-			return finished.Count == children.Count ? TaskStatus.Success : TaskStatus.Running;
-		}
-	}
-
-	/// <summary>
 	/// Runs the trees of GetExternalBehaviors in order, as a Sequence of them: each time its tree is
 	/// enabled it loads new copies of them, whose variables join the tree's (same name, same variable).
 	/// </summary>

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 public class ES2Settings
@@ -13,11 +12,8 @@ public class ES2Settings
         Memory
     }
 
-    public SaveLocation saveLocation;
-
     public ES2Settings(SaveLocation location)
     {
-        saveLocation = location;
     }
 }
 
@@ -76,18 +72,23 @@ public abstract class ES2Type
 /// </summary>
 public static class ES2TypeManager
 {
-    private static Dictionary<Type, ES2Type> types;
-    private static Dictionary<string, ES2Type> byName;
+    /// <summary>
+    /// The classes whose name is not ES2UserType_ and the name of the type they save.
+    /// </summary>
+    private static readonly Dictionary<string, Type> renamed = new Dictionary<string, Type>
+    {
+        { "ES2UserType_CountryHouse", typeof(Cottage) },
+        { "ES2UserType_LargeWarehouse", typeof(WarehouseBig) },
+        { "ES2UserType_TradingPost", typeof(Tradingpost) },
+    };
+    private static readonly Dictionary<Type, ES2Type> types = Registered();
+    private static readonly Dictionary<string, ES2Type> byName = types.Values.ToDictionary(x => x.type.FullName);
 
     /// <summary>
     /// The ES2Type of the type or of its nearest base type that has one; null if none has.
     /// </summary>
     public static ES2Type GetES2Type(Type t)
     {
-        if (types == null)
-        {
-            Init();
-        }
         for (Type b = t; b != null; b = b.BaseType)
         {
             ES2Type es2;
@@ -105,10 +106,6 @@ public static class ES2TypeManager
 
     internal static ES2Type GetByName(string name)
     {
-        if (types == null)
-        {
-            Init();
-        }
         ES2Type es2;
         if (!byName.TryGetValue(name, out es2))
         {
@@ -118,15 +115,14 @@ public static class ES2TypeManager
     }
 
     /// <summary>
-    /// Each class ES2UserType_X saves the type named X; failing that, the type its Read creates
-    /// with GetOrCreate; failing that, the type its constructor names.
+    /// Each class ES2UserType_X saves the type named X, or the one listed for it in renamed;
+    /// failing both, the type its constructor names.
     /// </summary>
-    private static void Init()
+    private static Dictionary<Type, ES2Type> Registered()
     {
         Type[] all = typeof(ES2Type).Assembly.GetTypes();
-        ILookup<string, Type> named = all.ToLookup(x => x.Name, StringComparer.OrdinalIgnoreCase);
+        ILookup<string, Type> named = all.ToLookup(x => x.Name);
         Dictionary<Type, ES2Type> found = new Dictionary<Type, ES2Type>();
-        List<ES2Type> declaredOnly = new List<ES2Type>();
         foreach (Type c in all)
         {
             if (!typeof(ES2Type).IsAssignableFrom(c) || c.IsAbstract || c.GetConstructor(Type.EmptyTypes) == null)
@@ -134,54 +130,16 @@ public static class ES2TypeManager
                 continue;
             }
             ES2Type es2 = (ES2Type)Activator.CreateInstance(c);
-            string suffix = c.Name.StartsWith("ES2UserType_") ? c.Name.Substring(12) : c.Name;
-            Type target = named[suffix].OrderBy(x => es2.type != null && es2.type.IsAssignableFrom(x) ? 0 : x.Namespace == null ? 1 : 2).FirstOrDefault() ?? CreatedType(c);
-            if (target == null)
+            Type target;
+            if (!renamed.TryGetValue(c.Name, out target))
             {
-                declaredOnly.Add(es2);
-                continue;
+                string suffix = c.Name.StartsWith("ES2UserType_") ? c.Name.Substring(12) : c.Name;
+                target = named[suffix].SingleOrDefault() ?? es2.type;
             }
             es2.type = target;
-            found[target] = es2;
+            found.Add(target, es2);
         }
-        foreach (ES2Type es2 in declaredOnly)
-        {
-            if (es2.type != null && !found.ContainsKey(es2.type))
-            {
-                found[es2.type] = es2;
-            }
-        }
-        byName = found.Values.ToDictionary(x => x.type.FullName);
-        types = found;
-    }
-
-    /// <summary>
-    /// The T of a call to ES2Type.GetOrCreate&lt;T&gt; in the class's own Read(ES2Reader).
-    /// </summary>
-    private static Type CreatedType(Type c)
-    {
-        MethodInfo read = c.GetMethod("Read", BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly, null, new Type[] { typeof(ES2Reader) }, null);
-        byte[] il = read == null ? null : read.GetMethodBody().GetILAsByteArray();
-        for (int i = 0; il != null && i + 4 < il.Length; i++)
-        {
-            // 0x28 is the IL call instruction, followed by a method token.
-            if (il[i] != 0x28)
-            {
-                continue;
-            }
-            try
-            {
-                MethodBase m = c.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1));
-                if (m.Name == "GetOrCreate" && m.DeclaringType == typeof(ES2Type) && m.IsGenericMethod)
-                {
-                    return m.GetGenericArguments()[0];
-                }
-            }
-            catch (Exception)
-            {
-            }
-        }
-        return null;
+        return found;
     }
 }
 
@@ -395,11 +353,12 @@ public class ES2Reader : IDisposable
 
     private object ReadValue(Type t)
     {
-        if (Expect(ES2Tag.Of(t), t) == ES2Tag.Null)
+        byte tag = ES2Tag.Of(t);
+        if (Expect(tag, t) == ES2Tag.Null)
         {
             return null;
         }
-        switch (ES2Tag.Of(t))
+        switch (tag)
         {
             case ES2Tag.Int: return r.ReadInt32();
             case ES2Tag.Float: return r.ReadSingle();

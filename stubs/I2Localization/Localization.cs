@@ -146,7 +146,6 @@ namespace I2.Loc
 	public class Localize : MonoBehaviour
 	{
 		public string mTerm = string.Empty;
-		public string mTermSecondary = string.Empty;
 
 		private void OnEnable()
 		{
@@ -159,9 +158,9 @@ namespace I2.Loc
 			OnLocalize();
 		}
 
+		// The secondary term (the font's in I2) changes nothing here.
 		public void SetTerm(string primary, string secondary)
 		{
-			mTermSecondary = secondary;
 			SetTerm(primary);
 		}
 

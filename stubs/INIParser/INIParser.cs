@@ -8,7 +8,8 @@ public class INIParser
 {
 	string m_Path;
 	bool m_Dirty;
-	readonly List<KeyValuePair<string, List<KeyValuePair<string, string>>>> m_Sections = new List<KeyValuePair<string, List<KeyValuePair<string, string>>>>();
+	// The sections by name, each with its keys and values.
+	readonly Dictionary<string, Dictionary<string, string>> m_Sections = new Dictionary<string, Dictionary<string, string>>();
 
 	// A relative path is taken from the game's folder, the parent of Application.dataPath, as the
 	// player's working folder is.
@@ -21,7 +22,7 @@ public class INIParser
 		{
 			return;
 		}
-		List<KeyValuePair<string, string>> keys = null;
+		Dictionary<string, string> keys = null;
 		foreach (string raw in File.ReadAllLines(m_Path))
 		{
 			string line = raw.Trim();
@@ -31,13 +32,13 @@ public class INIParser
 			}
 			if (line[0] == '[' && line.EndsWith("]"))
 			{
-				keys = Section(line.Substring(1, line.Length - 2).Trim(), true);
+				keys = Section(line.Substring(1, line.Length - 2).Trim());
 				continue;
 			}
 			int eq = line.IndexOf('=');
 			if (keys != null && eq > 0)
 			{
-				Set(keys, line.Substring(0, eq).Trim(), line.Substring(eq + 1).Trim());
+				keys[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
 			}
 		}
 	}
@@ -48,7 +49,7 @@ public class INIParser
 		if (m_Dirty && m_Path != null)
 		{
 			StringBuilder sb = new StringBuilder();
-			foreach (KeyValuePair<string, List<KeyValuePair<string, string>>> s in m_Sections)
+			foreach (KeyValuePair<string, Dictionary<string, string>> s in m_Sections)
 			{
 				sb.Append('[').Append(s.Key).Append("]\n");
 				foreach (KeyValuePair<string, string> kv in s.Value)
@@ -66,55 +67,30 @@ public class INIParser
 
 	public string ReadValue(string SectionName, string Key, string DefaultValue)
 	{
-		List<KeyValuePair<string, string>> keys = Section(SectionName, false);
-		if (keys != null)
+		Dictionary<string, string> keys;
+		string value;
+		if (m_Sections.TryGetValue(SectionName, out keys) && keys.TryGetValue(Key, out value))
 		{
-			foreach (KeyValuePair<string, string> kv in keys)
-			{
-				if (kv.Key == Key)
-				{
-					return kv.Value;
-				}
-			}
+			return value;
 		}
 		return DefaultValue;
 	}
 
 	public void WriteValue(string SectionName, string Key, string Value)
 	{
-		Set(Section(SectionName, true), Key, Value);
+		Section(SectionName)[Key] = Value;
 		m_Dirty = true;
 	}
 
-	List<KeyValuePair<string, string>> Section(string name, bool create)
+	Dictionary<string, string> Section(string name)
 	{
-		foreach (KeyValuePair<string, List<KeyValuePair<string, string>>> s in m_Sections)
+		Dictionary<string, string> keys;
+		if (!m_Sections.TryGetValue(name, out keys))
 		{
-			if (s.Key == name)
-			{
-				return s.Value;
-			}
+			keys = new Dictionary<string, string>();
+			m_Sections.Add(name, keys);
 		}
-		if (!create)
-		{
-			return null;
-		}
-		List<KeyValuePair<string, string>> keys = new List<KeyValuePair<string, string>>();
-		m_Sections.Add(new KeyValuePair<string, List<KeyValuePair<string, string>>>(name, keys));
 		return keys;
-	}
-
-	static void Set(List<KeyValuePair<string, string>> keys, string key, string value)
-	{
-		int i = keys.FindIndex(kv => kv.Key == key);
-		if (i >= 0)
-		{
-			keys[i] = new KeyValuePair<string, string>(key, value);
-		}
-		else
-		{
-			keys.Add(new KeyValuePair<string, string>(key, value));
-		}
 	}
 }
 

@@ -1,27 +1,16 @@
-// Stand-in for MadGoat SSAA (MadGoat_SSAA): the render-scale settings are held; rays come from the camera at screen scale, as nothing is rendered larger.
+// Stand-in for MadGoat SSAA (MadGoat_SSAA): the render-scale settings are accepted; rays come from the camera at screen scale, as nothing is rendered larger.
 using UnityEngine;
 
 namespace MadGoat_SSAA
 {
 	public class MadGoatSSAA : MonoBehaviour
 	{
-		public SSAAMode ssaaMode = SSAAMode.SSAA_OFF;
-		public bool ssaaUltra;
-
 		public static void SetAllAsSSAA(SSAAMode mode)
 		{
-			foreach (MadGoatSSAA s in FindObjectsOfType<MadGoatSSAA>())
-			{
-				s.ssaaMode = mode;
-			}
 		}
 
 		public static void SetAllUltra(bool enabled)
 		{
-			foreach (MadGoatSSAA s in FindObjectsOfType<MadGoatSSAA>())
-			{
-				s.ssaaUltra = enabled;
-			}
 		}
 
 		// The ray of the camera on this object through a point on the screen.

@@ -1,4 +1,4 @@
-// Stand-in for DarkTonic Master Audio (DarkTonic.MasterAudio): no audio device, so nothing plays; volumes, buses and playlists are held.
+// Stand-in for DarkTonic Master Audio (DarkTonic.MasterAudio): no audio device, so nothing plays; volumes and bus settings are held.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -13,7 +13,6 @@ namespace DarkTonic.MasterAudio
 	// for the sound, whose settings the callers adjust.
 	public class PlaySoundResult
 	{
-		public bool SoundPlayed;
 		public SoundGroupVariation ActingVariation;
 	}
 
@@ -37,10 +36,8 @@ namespace DarkTonic.MasterAudio
 
 	public class GroupBus
 	{
-		public string busName;
 		public float volume = 1f;
 		public float pitch = 1f;
-		public bool isMuted;
 		public bool isPaused;
 	}
 
@@ -60,9 +57,6 @@ namespace DarkTonic.MasterAudio
 		public static float MasterVolumeLevel = 1f;
 		public static float PlaylistMasterVolume = 1f;
 		static readonly Dictionary<string, GroupBus> s_Buses = new Dictionary<string, GroupBus>();
-		// Controller name to the playlist it was told to play, and whether it is paused.
-		static readonly Dictionary<string, string> s_Playlists = new Dictionary<string, string>();
-		static readonly HashSet<string> s_PausedPlaylists = new HashSet<string>();
 
 		static SoundGroupVariation s_Silent;
 
@@ -147,7 +141,6 @@ namespace DarkTonic.MasterAudio
 			if (!s_Buses.TryGetValue(busName, out bus))
 			{
 				bus = new GroupBus();
-				bus.busName = busName;
 				s_Buses.Add(busName, bus);
 			}
 			return bus;
@@ -155,12 +148,10 @@ namespace DarkTonic.MasterAudio
 
 		public static void MuteBus(string busName)
 		{
-			GrabBusByName(busName).isMuted = true;
 		}
 
 		public static void UnmuteBus(string busName, bool startPlaylistIfMatch = false)
 		{
-			GrabBusByName(busName).isMuted = false;
 		}
 
 		public static void PauseBus(string busName)
@@ -180,24 +171,18 @@ namespace DarkTonic.MasterAudio
 
 		public static void StartPlaylist(string playlistControllerName, string playlistName)
 		{
-			s_Playlists[playlistControllerName] = playlistName;
-			s_PausedPlaylists.Remove(playlistControllerName);
 		}
 
 		public static void StopPlaylist(string playlistControllerName)
 		{
-			s_Playlists.Remove(playlistControllerName);
-			s_PausedPlaylists.Remove(playlistControllerName);
 		}
 
 		public static void PausePlaylist(string playlistControllerName)
 		{
-			s_PausedPlaylists.Add(playlistControllerName);
 		}
 
 		public static void UnpausePlaylist(string playlistControllerName)
 		{
-			s_PausedPlaylists.Remove(playlistControllerName);
 		}
 	}
 }

@@ -55,7 +55,6 @@ public class MB2_LOD : MonoBehaviour
 	public enum SwitchDistanceSetup
 	{
 		notSetup = 0,
-		error = 1,
 		setup = 2
 	}
 

@@ -111,20 +111,13 @@ namespace DigitalOpus.MB.Core
 		// Builds the combined mesh, and on the first call the result object with its renderer.
 		public override void Apply()
 		{
-			int count = 0;
+			List<Vector3> verts = new List<Vector3>();
 			foreach (MB_DynamicGameObject o in m_Objects)
 			{
-				count += o.vertices.Length;
-			}
-			Vector3[] verts = new Vector3[count];
-			int at = 0;
-			foreach (MB_DynamicGameObject o in m_Objects)
-			{
-				o.vertices.CopyTo(verts, at);
-				at += o.vertices.Length;
+				verts.AddRange(o.vertices);
 			}
 			m_Mesh.triangles = new int[0];
-			m_Mesh.vertices = verts;
+			m_Mesh.vertices = verts.ToArray();
 			ApplyShowHide();
 			if (resultSceneObject == null)
 			{

@@ -9,12 +9,10 @@ public class UIButtonColor : MonoBehaviour
 	public enum State
 	{
 		Normal,
-		Hover,
-		Pressed,
 		Disabled,
 	}
 
-	protected State mState = State.Normal;
+	State mState = State.Normal;
 
 	public State state
 	{
@@ -30,11 +28,6 @@ public class UIButtonColor : MonoBehaviour
 
 public class UIButton : UIButtonColor
 {
-	/// <summary>
-	/// The object whose sprite shows the button's state; the button's own when not set.
-	/// </summary>
-	public GameObject tweenTarget;
-	public List<EventDelegate> onClick = new List<EventDelegate>();
 	[System.NonSerialized]
 	string mNormalSprite;
 	bool mIsEnabled = true;
@@ -54,11 +47,11 @@ public class UIButton : UIButtonColor
 
 	UISprite targetSprite
 	{
-		get { return (tweenTarget != null ? tweenTarget : gameObject).GetComponent<UISprite>(); }
+		get { return GetComponent<UISprite>(); }
 	}
 
 	/// <summary>
-	/// The sprite shown in every state (no other state has a sprite of its own here); at first the target sprite's.
+	/// The sprite shown in every state (no other state has a sprite of its own here); at first the button's sprite's.
 	/// </summary>
 	public string normalSprite
 	{
@@ -91,31 +84,21 @@ public class UIButton : UIButtonColor
 			sprite.spriteName = mNormalSprite;
 		}
 	}
-
-	void OnClick()
-	{
-		if (isEnabled)
-		{
-			EventDelegate.Execute(onClick);
-		}
-	}
 }
 
 public class UIToggle : MonoBehaviour
 {
 	static readonly List<UIToggle> list = new List<UIToggle>();
-
-	public static UIToggle current;
+	static UIToggle current;
 
 	/// <summary>
 	/// Toggles with the same non-zero group are radio buttons: one on switches the others off.
 	/// </summary>
 	public int group;
-	public bool startsActive;
-	public bool optionCanBeNone;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
+	bool startsActive;
 	[System.NonSerialized]
-	bool mIsActive = true;
+	bool mIsActive;
 	[System.NonSerialized]
 	bool mStarted;
 
@@ -128,7 +111,7 @@ public class UIToggle : MonoBehaviour
 			{
 				startsActive = value;
 			}
-			else if (group == 0 || value || optionCanBeNone)
+			else if (group == 0 || value)
 			{
 				Set(value, true);
 			}
@@ -150,10 +133,6 @@ public class UIToggle : MonoBehaviour
 	/// </summary>
 	void Start()
 	{
-		if (mStarted)
-		{
-			return;
-		}
 		mIsActive = !startsActive;
 		mStarted = true;
 		Set(startsActive, true);
@@ -174,7 +153,6 @@ public class UIToggle : MonoBehaviour
 	{
 		if (!mStarted)
 		{
-			mIsActive = state;
 			startsActive = state;
 			return;
 		}
@@ -262,6 +240,9 @@ public class UIInput : MonoBehaviour
 {
 	public delegate char OnValidate(string text, int charIndex, char addedChar);
 
+	/// <summary>
+	/// The input whose onChange runs; nothing listens for an input's changes here, so it stays null.
+	/// </summary>
 	public static UIInput current;
 
 	/// <summary>
@@ -270,34 +251,15 @@ public class UIInput : MonoBehaviour
 	public static UIInput selection;
 
 	public OnValidate onValidate;
-	public List<EventDelegate> onChange = new List<EventDelegate>();
 	string mValue = string.Empty;
 
 	/// <summary>
-	/// The text, each character passed through onValidate (a 0 it returns drops the character); a change runs onChange with UIInput.current set.
+	/// The text, each character passed through onValidate (a 0 it returns drops the character).
 	/// </summary>
 	public string value
 	{
 		get { return mValue; }
-		set
-		{
-			string v = Validate(value ?? string.Empty);
-			if (v == mValue)
-			{
-				return;
-			}
-			mValue = v;
-			UIInput before = current;
-			current = this;
-			try
-			{
-				EventDelegate.Execute(onChange);
-			}
-			finally
-			{
-				current = before;
-			}
-		}
+		set { mValue = Validate(value ?? string.Empty); }
 	}
 
 	public bool isSelected
@@ -337,51 +299,27 @@ public class UIInput : MonoBehaviour
 
 public class UIPopupList : MonoBehaviour
 {
+	/// <summary>
+	/// The list whose onChange runs; nothing listens for a list's changes here, so it stays null.
+	/// </summary>
 	public static UIPopupList current;
 
-	public List<string> items = new List<string>();
 	public int fontSize = 16;
-	public List<EventDelegate> onChange = new List<EventDelegate>();
-	string mSelectedItem;
+	readonly List<string> mItems = new List<string>();
 
 	/// <summary>
-	/// The chosen item; a change runs onChange with UIPopupList.current set.
+	/// The chosen item.
 	/// </summary>
-	public string value
-	{
-		get { return mSelectedItem; }
-		set
-		{
-			if (mSelectedItem == value)
-			{
-				return;
-			}
-			mSelectedItem = value;
-			if (value == null)
-			{
-				return;
-			}
-			UIPopupList before = current;
-			current = this;
-			try
-			{
-				EventDelegate.Execute(onChange);
-			}
-			finally
-			{
-				current = before;
-			}
-		}
-	}
+	public string value { get; set; }
 
 	public void AddItem(string text)
 	{
-		items.Add(text);
+		mItems.Add(text);
 	}
 
 	public void Clear()
 	{
-		items.Clear();
+		mItems.Clear();
 	}
 }
 
@@ -396,24 +334,18 @@ public class UIEventTrigger : MonoBehaviour
 }
 
 /// <summary>
-/// Plays a window's clip on click. Nothing plays here, so the clip ends at once: the target is
+/// Plays a window's clip forward on click. Nothing plays here, so the clip ends at once: the target is
 /// switched off if disableWhenFinished says so, and onFinished runs.
 /// </summary>
 public class UIPlayAnimation : MonoBehaviour
 {
 	public Animation target;
 	public string clipName;
-	public Direction playDirection = Direction.Forward;
 	public EnableCondition ifDisabledOnPlay = EnableCondition.DoNothing;
 	public DisableCondition disableWhenFinished = DisableCondition.DoNotDisable;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
 	void OnClick()
-	{
-		Play(true);
-	}
-
-	void Play(bool forward)
 	{
 		if (target == null)
 		{
@@ -432,8 +364,7 @@ public class UIPlayAnimation : MonoBehaviour
 			}
 			go.SetActive(true);
 		}
-		bool ahead = (playDirection != Direction.Reverse) == forward;
-		if ((ahead && disableWhenFinished == DisableCondition.DisableAfterForward) || (!ahead && disableWhenFinished == DisableCondition.DisableAfterReverse))
+		if (disableWhenFinished == DisableCondition.DisableAfterForward)
 		{
 			go.SetActive(false);
 		}

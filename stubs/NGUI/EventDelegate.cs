@@ -11,44 +11,19 @@ public class EventDelegate
 	public delegate void Callback();
 
 	/// <summary>
-	/// One argument of a method called by name: a value given, or a field or property of an object, or the object.
+	/// One argument of a method called by name: a value given, else the object.
 	/// </summary>
 	[Serializable]
 	public class Parameter
 	{
 		public UnityEngine.Object obj;
-		public string field;
 		[NonSerialized]
 		object mValue;
 
 		public object value
 		{
-			get
-			{
-				if (mValue != null || obj == null)
-				{
-					return mValue;
-				}
-				if (!string.IsNullOrEmpty(this.field))
-				{
-					const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-					FieldInfo fi = obj.GetType().GetField(this.field, flags);
-					if (fi != null)
-					{
-						return fi.GetValue(obj);
-					}
-					PropertyInfo pi = obj.GetType().GetProperty(this.field, flags);
-					if (pi != null)
-					{
-						return pi.GetValue(obj, null);
-					}
-				}
-				return obj;
-			}
-			set
-			{
-				mValue = value;
-			}
+			get { return mValue ?? obj; }
+			set { mValue = value; }
 		}
 	}
 
@@ -65,9 +40,17 @@ public class EventDelegate
 	{
 	}
 
-	public EventDelegate(Callback call)
+	EventDelegate(Callback call)
 	{
-		Set(call);
+		mTarget = call.Target as MonoBehaviour;
+		if (mTarget == null)
+		{
+			mCallback = call;
+			return;
+		}
+		mMethod = call.Method;
+		mMethodName = mMethod.Name;
+		mParameters = new Parameter[0];
 	}
 
 	/// <summary>
@@ -82,39 +65,14 @@ public class EventDelegate
 		}
 	}
 
-	public void Set(Callback call)
-	{
-		Clear();
-		if (call == null)
-		{
-			return;
-		}
-		mTarget = call.Target as MonoBehaviour;
-		if (mTarget == null)
-		{
-			mCallback = call;
-			return;
-		}
-		mMethod = call.Method;
-		mMethodName = mMethod.Name;
-		mParameters = new Parameter[0];
-	}
-
 	public void Set(MonoBehaviour target, string methodName)
 	{
-		Clear();
+		mCallback = null;
 		mTarget = target;
 		mMethodName = methodName;
-		Cache();
-	}
-
-	void Clear()
-	{
-		mCallback = null;
-		mTarget = null;
-		mMethodName = null;
 		mMethod = null;
 		mParameters = null;
+		Cache();
 	}
 
 	void Cache()

@@ -2,29 +2,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+// The scene's layout settings are not set here, so grids and tables keep NGUI's defaults.
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement
-	{
-		Horizontal,
-		Vertical,
-		CellSnap,
-	}
-
-	public enum Sorting
-	{
-		None,
-		Alphabetic,
-		Horizontal,
-		Vertical,
-	}
-
-	public Arrangement arrangement = Arrangement.Horizontal;
-	public Sorting sorting = Sorting.None;
-	public int maxPerLine;
-	public float cellWidth = 200f;
-	public float cellHeight = 200f;
-	public bool hideInactive;
+	const float CellWidth = 200f;
 
 	/// <summary>
 	/// Set to lay the children out again on the next Update.
@@ -45,11 +26,11 @@ public class UIGrid : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The children in layout order, inactive ones left out when hideInactive is set.
+	/// The children in layout order.
 	/// </summary>
 	public List<Transform> GetChildList()
 	{
-		return NGUIMath.SortedChildren(transform, hideInactive, (int)sorting);
+		return NGUIMath.Children(transform, false);
 	}
 
 	public void AddChild(Transform t)
@@ -62,71 +43,21 @@ public class UIGrid : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Puts the children in cells of cellWidth by cellHeight from the grid's origin, right and down,
-	/// maxPerLine to a line (0: one line); Vertical fills columns first; CellSnap rounds each child to its nearest cell.
+	/// Puts the children in one line of cells CellWidth wide, from the grid's origin to the right.
 	/// </summary>
 	public void Reposition()
 	{
 		repositionNow = false;
-		int x = 0;
-		int y = 0;
-		foreach (Transform child in GetChildList())
+		List<Transform> children = GetChildList();
+		for (int i = 0; i < children.Count; i++)
 		{
-			Vector3 pos = child.localPosition;
-			if (arrangement == Arrangement.CellSnap)
-			{
-				if (cellWidth > 0f)
-				{
-					pos.x = Mathf.Round(pos.x / cellWidth) * cellWidth;
-				}
-				if (cellHeight > 0f)
-				{
-					pos.y = Mathf.Round(pos.y / cellHeight) * cellHeight;
-				}
-			}
-			else if (arrangement == Arrangement.Horizontal)
-			{
-				pos = new Vector3(cellWidth * x, -cellHeight * y, pos.z);
-			}
-			else
-			{
-				pos = new Vector3(cellWidth * y, -cellHeight * x, pos.z);
-			}
-			child.localPosition = pos;
-			if (maxPerLine > 0 && ++x >= maxPerLine)
-			{
-				x = 0;
-				y++;
-			}
+			children[i].localPosition = new Vector3(CellWidth * i, 0f, children[i].localPosition.z);
 		}
 	}
 }
 
 public class UITable : MonoBehaviour
 {
-	public enum Direction
-	{
-		Down,
-		Up,
-	}
-
-	public enum Sorting
-	{
-		None,
-		Alphabetic,
-		Horizontal,
-		Vertical,
-	}
-
-	/// <summary>
-	/// Children to a row; 0 puts them all in one row.
-	/// </summary>
-	public int columns;
-	public Direction direction = Direction.Down;
-	public Sorting sorting = Sorting.None;
-	public bool hideInactive = true;
-	public Vector2 padding = Vector2.zero;
-
 	/// <summary>
 	/// Set to lay the children out again on the next Update.
 	/// </summary>
@@ -146,41 +77,22 @@ public class UITable : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Each child gets a cell as big as its widgets plus padding on each side; a column is as wide as its widest cell
-	/// and a row as tall as its tallest. Rows go down from the origin (up for Direction.Up), each child's widgets put at
-	/// its cell's top-left corner (bottom-left going up).
+	/// The active children in one row, each in a cell as wide as its widgets, left to right from the origin; each
+	/// child's widgets are put at its cell's top-left corner.
 	/// </summary>
 	public void Reposition()
 	{
 		repositionNow = false;
-		List<Transform> children = NGUIMath.SortedChildren(transform, hideInactive, (int)sorting);
-		int n = children.Count;
-		int cols = columns > 0 ? columns : Mathf.Max(n, 1);
-		Bounds[] bounds = new Bounds[n];
-		float[] colWidth = new float[cols];
-		float[] rowHeight = new float[(n + cols - 1) / cols];
-		for (int i = 0; i < n; i++)
+		float x = 0f;
+		foreach (Transform child in NGUIMath.Children(transform, true))
 		{
-			Bounds b = NGUIMath.WidgetBounds(transform, children[i]);
-			b.center -= children[i].localPosition;
-			bounds[i] = b;
-			colWidth[i % cols] = Mathf.Max(colWidth[i % cols], b.size.x + padding.x * 2f);
-			rowHeight[i / cols] = Mathf.Max(rowHeight[i / cols], b.size.y + padding.y * 2f);
-		}
-		float y = 0f;
-		for (int r = 0; r < rowHeight.Length; r++)
-		{
-			float x = 0f;
-			for (int c = 0; c < cols && r * cols + c < n; c++)
-			{
-				int i = r * cols + c;
-				Vector3 pos = children[i].localPosition;
-				pos.x = x + padding.x - bounds[i].min.x;
-				pos.y = direction == Direction.Down ? -(y + padding.y) - bounds[i].max.y : y + padding.y - bounds[i].min.y;
-				children[i].localPosition = pos;
-				x += colWidth[c];
-			}
-			y += rowHeight[r];
+			Bounds b = NGUIMath.WidgetBounds(transform, child);
+			b.center -= child.localPosition;
+			Vector3 pos = child.localPosition;
+			pos.x = x - b.min.x;
+			pos.y = -b.max.y;
+			child.localPosition = pos;
+			x += b.size.x;
 		}
 	}
 }

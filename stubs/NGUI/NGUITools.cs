@@ -1,7 +1,5 @@
 // Stand-in for NGUI (NGUITools, NGUIMath): children, pixel rounding and widget bounds, computed for real.
-using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 public static class NGUITools
@@ -101,10 +99,9 @@ public static class NGUIMath
 	}
 
 	/// <summary>
-	/// The children of a grid or table, inactive ones left out if asked, in the order of the layout's Sorting
-	/// (1 by name, 2 left to right, 3 top to bottom; otherwise as they stand).
+	/// The children of a grid or table as they stand, inactive ones left out if asked.
 	/// </summary>
-	internal static List<Transform> SortedChildren(Transform parent, bool hideInactive, int sorting)
+	internal static List<Transform> Children(Transform parent, bool hideInactive)
 	{
 		List<Transform> list = new List<Transform>();
 		for (int i = 0; i < parent.childCount; i++)
@@ -115,16 +112,6 @@ public static class NGUIMath
 				list.Add(child);
 			}
 		}
-		switch (sorting)
-		{
-			case 1:
-				return list.OrderBy(c => c.name, StringComparer.Ordinal).ToList();
-			case 2:
-				return list.OrderBy(c => c.localPosition.x).ToList();
-			case 3:
-				return list.OrderByDescending(c => c.localPosition.y).ToList();
-			default:
-				return list;
-		}
+		return list;
 	}
 }

@@ -38,22 +38,20 @@ public class UICamera : MonoBehaviour
 			{
 				return;
 			}
-			if (mHover != null)
-			{
-				Notify(mHover, "OnHover", false);
-				if (onHover != null)
-				{
-					onHover(mHover, false);
-				}
-			}
+			SendHover(false);
 			mHover = value;
-			if (mHover != null)
+			SendHover(true);
+		}
+	}
+
+	static void SendHover(bool state)
+	{
+		if (mHover != null)
+		{
+			Notify(mHover, "OnHover", state);
+			if (onHover != null)
 			{
-				Notify(mHover, "OnHover", true);
-				if (onHover != null)
-				{
-					onHover(mHover, true);
-				}
+				onHover(mHover, state);
 			}
 		}
 	}
@@ -110,13 +108,13 @@ public class UITooltip : MonoBehaviour
 
 	protected Transform mTrans;
 	protected float mTarget;
-	protected float mCurrent;
 	protected Vector3 mPos;
 	protected Vector3 mSize = Vector3.zero;
 	protected GameObject mTooltip;
-	protected UIWidget[] mWidgets;
+	float mCurrent;
+	UIWidget[] mWidgets;
 
-	protected virtual void Start()
+	void Start()
 	{
 		mTrans = transform;
 		mWidgets = GetComponentsInChildren<UIWidget>();

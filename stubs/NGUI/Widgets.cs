@@ -15,11 +15,6 @@ public abstract class UIRect : MonoBehaviour
 		public float relative;
 		public int absolute;
 
-		public AnchorPoint(float relative)
-		{
-			this.relative = relative;
-		}
-
 		public void Set(Transform target, float relative, float absolute)
 		{
 			this.target = target;
@@ -28,10 +23,10 @@ public abstract class UIRect : MonoBehaviour
 		}
 	}
 
-	public AnchorPoint leftAnchor = new AnchorPoint(0f);
-	public AnchorPoint rightAnchor = new AnchorPoint(1f);
-	public AnchorPoint bottomAnchor = new AnchorPoint(0f);
-	public AnchorPoint topAnchor = new AnchorPoint(1f);
+	public AnchorPoint leftAnchor = new AnchorPoint();
+	public AnchorPoint rightAnchor = new AnchorPoint();
+	public AnchorPoint bottomAnchor = new AnchorPoint();
+	public AnchorPoint topAnchor = new AnchorPoint();
 
 	public GameObject cachedGameObject
 	{
@@ -50,15 +45,9 @@ public class UIWidget : UIRect
 {
 	public enum Pivot
 	{
-		TopLeft,
-		Top,
-		TopRight,
 		Left,
 		Center,
 		Right,
-		BottomLeft,
-		Bottom,
-		BottomRight,
 	}
 
 	public Color color = Color.white;
@@ -73,7 +62,10 @@ public class UIWidget : UIRect
 		set { color.a = value; }
 	}
 
-	public virtual Vector4 border
+	/// <summary>
+	/// No sprite here has a border.
+	/// </summary>
+	public Vector4 border
 	{
 		get { return Vector4.zero; }
 	}
@@ -84,14 +76,12 @@ public class UIWidget : UIRect
 	}
 
 	/// <summary>
-	/// Bottom-left and top-right corners in the widget's own space, placed by the pivot.
+	/// Bottom-left and top-right corners in the widget's own space, placed by the pivot (each pivot is halfway up).
 	/// </summary>
 	internal void GetLocalCorners(out Vector3 min, out Vector3 max)
 	{
-		int p = (int)pivot;
-		float px = (p % 3) * 0.5f;
-		float py = 1f - (p / 3) * 0.5f;
-		min = new Vector3(-px * width, -py * height, 0f);
+		float px = pivot == Pivot.Left ? 0f : (pivot == Pivot.Right ? 1f : 0.5f);
+		min = new Vector3(-px * width, -0.5f * height, 0f);
 		max = new Vector3(min.x + width, min.y + height, 0f);
 	}
 
@@ -113,8 +103,6 @@ public class UIBasicSprite : UIWidget
 	{
 		Nothing,
 		Horizontally,
-		Vertically,
-		Both,
 	}
 
 	public Flip flip = Flip.Nothing;
@@ -139,27 +127,13 @@ public class UISprite : UIBasicSprite
 	{
 	}
 
-	UISpriteData GetAtlasSprite()
-	{
-		return atlas != null && !string.IsNullOrEmpty(spriteName) ? atlas.GetSprite(spriteName) : null;
-	}
-
-	public override Vector4 border
-	{
-		get
-		{
-			UISpriteData sp = GetAtlasSprite();
-			return sp == null ? Vector4.zero : new Vector4(sp.borderLeft, sp.borderBottom, sp.borderRight, sp.borderTop);
-		}
-	}
-
 	/// <summary>
 	/// Also takes the size of the sprite in the atlas.
 	/// </summary>
 	public override void MakePixelPerfect()
 	{
 		base.MakePixelPerfect();
-		UISpriteData sp = GetAtlasSprite();
+		UISpriteData sp = atlas != null ? atlas.GetSprite(spriteName) : null;
 		if (sp != null)
 		{
 			width = sp.width;
@@ -232,10 +206,6 @@ public class UISpriteData
 	public string name;
 	public int width;
 	public int height;
-	public int borderLeft;
-	public int borderRight;
-	public int borderTop;
-	public int borderBottom;
 }
 
 public class UIAtlas : MonoBehaviour

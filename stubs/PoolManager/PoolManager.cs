@@ -13,7 +13,6 @@ namespace PathologicalGames
 	public class SpawnPoolsDict
 	{
 		readonly Dictionary<string, SpawnPool> m_Pools = new Dictionary<string, SpawnPool>();
-		internal string m_Creating;
 
 		public SpawnPool this[string key]
 		{
@@ -28,7 +27,7 @@ namespace PathologicalGames
 			}
 		}
 
-		// Adds a SpawnPool named poolName to owner; it registers itself here.
+		// Adds a SpawnPool named poolName to owner and registers it.
 		public SpawnPool Create(string poolName, GameObject owner)
 		{
 			if (m_Pools.ContainsKey(poolName))
@@ -36,26 +35,16 @@ namespace PathologicalGames
 				Debug.LogError("A pool with the name '" + poolName + "' already exists");
 				return null;
 			}
-			m_Creating = poolName;
 			SpawnPool pool = owner.AddComponent<SpawnPool>();
-			m_Creating = null;
 			pool.poolName = poolName;
-			Add(pool);
+			m_Pools.Add(poolName, pool);
 			return pool;
-		}
-
-		internal void Add(SpawnPool pool)
-		{
-			if (!m_Pools.ContainsKey(pool.poolName))
-			{
-				m_Pools.Add(pool.poolName, pool);
-			}
 		}
 
 		internal void Remove(SpawnPool pool)
 		{
 			SpawnPool held;
-			if (pool.poolName != null && m_Pools.TryGetValue(pool.poolName, out held) && ReferenceEquals(held, pool))
+			if (m_Pools.TryGetValue(pool.poolName, out held) && ReferenceEquals(held, pool))
 			{
 				m_Pools.Remove(pool.poolName);
 			}
@@ -66,29 +55,11 @@ namespace PathologicalGames
 	public class SpawnPool : MonoBehaviour
 	{
 		public string poolName = "";
-		public bool dontDestroyOnLoad;
 		public readonly Dictionary<string, PrefabPool> prefabPools = new Dictionary<string, PrefabPool>();
 
 		public Transform group
 		{
 			get { return transform; }
-		}
-
-		private void Awake()
-		{
-			if (dontDestroyOnLoad)
-			{
-				DontDestroyOnLoad(gameObject);
-			}
-			if (PoolManager.Pools.m_Creating != null)
-			{
-				poolName = PoolManager.Pools.m_Creating;
-			}
-			if (string.IsNullOrEmpty(poolName))
-			{
-				poolName = gameObject.name.Replace("Pool", "");
-			}
-			PoolManager.Pools.Add(this);
 		}
 
 		private void OnDestroy()
@@ -120,7 +91,7 @@ namespace PathologicalGames
 		{
 			foreach (PrefabPool p in prefabPools.Values)
 			{
-				if (p.prefabGO == prefab)
+				if (p.prefab.gameObject == prefab)
 				{
 					return p;
 				}
@@ -209,16 +180,11 @@ namespace PathologicalGames
 
 		public bool IsSpawned(Transform instance)
 		{
-			return Owner(instance, null) != null;
+			return Owner(instance) != null;
 		}
 
-		PrefabPool Owner(Transform instance, string prefabName)
+		PrefabPool Owner(Transform instance)
 		{
-			PrefabPool p;
-			if (!string.IsNullOrEmpty(prefabName) && prefabPools.TryGetValue(prefabName, out p) && p.m_Spawned.Contains(instance))
-			{
-				return p;
-			}
 			foreach (PrefabPool each in prefabPools.Values)
 			{
 				if (each.m_Spawned.Contains(instance))
@@ -239,8 +205,8 @@ namespace PathologicalGames
 			Despawn(instance, parent, string.Empty, true, true);
 		}
 
-		// prefabName (empty for any) says which prefab's pool holds the instance; sendMessage sends
-		// OnDespawned, deactivate turns the instance off.
+		// sendMessage sends OnDespawned, deactivate turns the instance off; every prefab's pool is
+		// searched for the instance, whatever prefabName says.
 		public void Despawn(Transform instance, string prefabName, bool sendMessage, bool deactivate)
 		{
 			Despawn(instance, group, prefabName, sendMessage, deactivate);
@@ -248,7 +214,7 @@ namespace PathologicalGames
 
 		public void Despawn(Transform instance, Transform parent, string prefabName, bool sendMessage, bool deactivate)
 		{
-			PrefabPool pp = instance == null ? null : Owner(instance, prefabName);
+			PrefabPool pp = instance == null ? null : Owner(instance);
 			if (pp == null)
 			{
 				Debug.LogWarning(poolName + ": " + (instance == null ? "null" : instance.name) + " was not spawned by this pool");
@@ -295,8 +261,7 @@ namespace PathologicalGames
 	public class PrefabPool
 	{
 		public Transform prefab;
-		internal GameObject prefabGO;
-		public SpawnPool spawnPool;
+		internal SpawnPool spawnPool;
 		public int preloadAmount = 1;
 		public bool preloadTime;
 		public int preloadFrames = 2;
@@ -307,7 +272,6 @@ namespace PathologicalGames
 		public PrefabPool(Transform prefab)
 		{
 			this.prefab = prefab;
-			prefabGO = prefab.gameObject;
 		}
 
 		public int totalCount
@@ -341,7 +305,7 @@ namespace PathologicalGames
 		{
 			m_Despawned.RemoveAll(t => t == null);
 			m_Spawned.RemoveWhere(t => t == null);
-			Transform inst = Object.Instantiate(prefabGO, pos, rot).transform;
+			Transform inst = Object.Instantiate(prefab.gameObject, pos, rot).transform;
 			inst.name = prefab.name + (totalCount + 1).ToString("#000");
 			if (spawnPool != null)
 			{

@@ -9,7 +9,7 @@ namespace ProCore
 		Vector2 m_Position;
 		bool m_Set;
 
-		// The one ProMouse, made on first use when the scene has none.
+		// The one ProMouse, made on first use.
 		public static ProMouse Instance
 		{
 			get
@@ -20,11 +20,6 @@ namespace ProCore
 				}
 				return s_Instance;
 			}
-		}
-
-		private void Awake()
-		{
-			s_Instance = this;
 		}
 
 		public void SetCursorPosition(int x, int y)

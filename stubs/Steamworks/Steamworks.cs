@@ -13,7 +13,6 @@ namespace Steamworks
 
 	public enum EBeginAuthSessionResult
 	{
-		k_EBeginAuthSessionResultOK = 0,
 		k_EBeginAuthSessionResultInvalidTicket = 1
 	}
 

@@ -141,7 +141,6 @@ public class vp_Activity : vp_Event
 
     protected object m_Argument;
     private bool m_Active;
-    private float nextAllowedStartTime;
     private int runs;
     private List<object> targets = new List<object>();
     private List<Func<bool>> canStart = new List<Func<bool>>();
@@ -191,24 +190,19 @@ public class vp_Activity : vp_Event
     }
 
     /// <summary>
-    /// Starts without asking the conditions; a duration above 0 stops it after that many seconds.
+    /// Starts without asking the conditions; the callers force no duration.
     /// </summary>
     public void Start(float forcedActiveDuration = 0)
     {
         Active = true;
-        if (m_Active && forcedActiveDuration > 0)
-        {
-            StopAfter(forcedActiveDuration);
-        }
     }
 
     /// <summary>
-    /// Stops without asking the conditions; it can't start again for the given seconds.
+    /// Stops without asking the conditions; the callers set no delay before the next start.
     /// </summary>
     public void Stop(float nextAllowedStartTimeDelay = 0)
     {
         Active = false;
-        nextAllowedStartTime = Time.time + nextAllowedStartTimeDelay;
     }
 
     /// <summary>
@@ -216,7 +210,7 @@ public class vp_Activity : vp_Event
     /// </summary>
     public bool TryStart(bool startIfAllowed = true)
     {
-        if (m_Active || Time.time < nextAllowedStartTime || !Ask(canStart))
+        if (m_Active || !Ask(canStart))
         {
             return false;
         }

@@ -1,4 +1,4 @@
-// Stand-in for Vectrosity (Vectrosity): lines hold their points, width, color and material; nothing is drawn.
+// Stand-in for Vectrosity (Vectrosity): lines hold their points, color and material; nothing is drawn.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -18,41 +18,24 @@ namespace Vectrosity
 
 	public class VectorLine
 	{
-		static Camera s_Camera3D;
-
-		public string name;
-		public float lineWidth;
-		public LineType lineType;
-		public Joins joins;
 		public int layer;
 		public Color color = Color.white;
 		public Material material = new Material(Shader.Find("Unlit/Texture"));
 		public List<Vector3> points3;
 		public List<Vector2> points2;
 
-		public VectorLine(string name, List<Vector3> points, float width, LineType lineType = LineType.Discrete, Joins joins = Joins.None)
+		public VectorLine(string name, List<Vector3> points, float width, LineType lineType)
 		{
-			Init(name, width, lineType, joins);
 			points3 = points;
 		}
 
-		public VectorLine(string name, List<Vector2> points, float width, LineType lineType = LineType.Discrete, Joins joins = Joins.None)
+		public VectorLine(string name, List<Vector2> points, float width, LineType lineType, Joins joins = Joins.None)
 		{
-			Init(name, width, lineType, joins);
 			points2 = points;
-		}
-
-		void Init(string name, float width, LineType lineType, Joins joins)
-		{
-			this.name = name;
-			lineWidth = width;
-			this.lineType = lineType;
-			this.joins = joins;
 		}
 
 		public static void SetCamera3D(Camera camera)
 		{
-			s_Camera3D = camera;
 		}
 
 		public void Draw()

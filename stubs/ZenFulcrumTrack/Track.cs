@@ -43,14 +43,6 @@ namespace ZenFulcrum.Track
         }
 
         /// <summary>
-        /// b expressed in a's space, taken out to the space a is in.
-        /// </summary>
-        public static SimpleTransform operator *(SimpleTransform a, SimpleTransform b)
-        {
-            return new SimpleTransform(a.position + a.rotation * b.position, a.rotation * b.rotation);
-        }
-
-        /// <summary>
         /// b in the transform's local space, taken to world space.
         /// </summary>
         public static SimpleTransform operator *(Transform a, SimpleTransform b)
@@ -185,7 +177,8 @@ namespace ZenFulcrum.Track
         private SimpleTransform trackEnd = new SimpleTransform(new Vector3(0, 0, 10));
         private TrackCurve curve;
         private SimpleTransform curveEnd;
-        private float curveStart, curveEndStrengthUsed;
+        private float curveStartStrengthUsed, curveEndStrengthUsed;
+        // The curve that the collider's strip was built along.
         private TrackCurve stripCurve;
 
         /// <summary>
@@ -194,11 +187,7 @@ namespace ZenFulcrum.Track
         public SimpleTransform TrackEnd
         {
             get { return trackEnd; }
-            set
-            {
-                trackEnd = value;
-                Dirty = true;
-            }
+            set { trackEnd = value; }
         }
 
         /// <summary>
@@ -229,11 +218,11 @@ namespace ZenFulcrum.Track
         {
             get
             {
-                if (curve == null || !ReferenceEquals(curveEnd, trackEnd) || curveStart != curveStartStrength || curveEndStrengthUsed != curveEndStrength)
+                if (curve == null || !ReferenceEquals(curveEnd, trackEnd) || curveStartStrengthUsed != curveStartStrength || curveEndStrengthUsed != curveEndStrength)
                 {
                     curve = new TrackCurve(trackEnd, curveStartStrength, curveEndStrength);
                     curveEnd = trackEnd;
-                    curveStart = curveStartStrength;
+                    curveStartStrengthUsed = curveStartStrength;
                     curveEndStrengthUsed = curveEndStrength;
                 }
                 return curve;
@@ -275,7 +264,8 @@ namespace ZenFulcrum.Track
         }
 
         /// <summary>
-        /// Brings the collider's strip up to the current curve.
+        /// Brings the collider's strip up to the current curve (a new one whenever the end or the
+        /// strengths change), or rebuilds it when Dirty.
         /// </summary>
         public void Update()
         {

@@ -5,23 +5,19 @@ using UnityEngine;
 namespace Assets.Map
 {
 	/// <summary>
-	/// The Voronoi cells of a set of points inside a square from 0 to size, with their corners and
-	/// edges linked both ways.
+	/// The Voronoi cells of a set of points inside a square from 0 to size, with their corners;
+	/// neighbouring cells share the corners of their common side.
 	/// </summary>
 	public class Graph
 	{
 		public List<Center> centers = new List<Center>();
-		public List<Corner> corners = new List<Corner>();
-		public List<Edge> edges = new List<Edge>();
 
 		// Neighbouring cells compute their shared vertices separately, so vertices closer than
-		// Snap (compared in doubles, before the rounding to float) are one corner. The
-		// dictionaries are only looked up, never walked, so the lists above keep the order in
-		// which the cells were built.
+		// Snap (compared in doubles, before the rounding to float) are one corner; exact holds each
+		// corner's vertex by its index.
 		private const double Snap = 1e-6;
 		private List<(double x, double y)> exact = new List<(double x, double y)>();
 		private Dictionary<(int, int), List<Corner>> cornersBySquare = new Dictionary<(int, int), List<Corner>>();
-		private Dictionary<(int, int), Edge> edgesByCorners = new Dictionary<(int, int), Edge>();
 
 		public Graph(List<Vector2> points, float size)
 		{
@@ -38,13 +34,8 @@ namespace Assets.Map
 					if (!center.corners.Contains(corner))
 					{
 						center.corners.Add(corner);
-						corner.touches.Add(center);
 						center.border |= corner.border;
 					}
-				}
-				for (int k = 0; k < center.corners.Count; k++)
-				{
-					AddEdge(center, center.corners[k], center.corners[(k + 1) % center.corners.Count]);
 				}
 			}
 		}
@@ -127,8 +118,7 @@ namespace Assets.Map
 				}
 			}
 			// Clipping puts the vertices on the square's sides exactly on them.
-			Corner corner = new Corner { index = corners.Count, point = new Vector2((float)v.x, (float)v.y), border = v.x <= 0f || v.y <= 0f || v.x >= size || v.y >= size };
-			corners.Add(corner);
+			Corner corner = new Corner { index = exact.Count, point = new Vector2((float)v.x, (float)v.y), border = v.x <= 0f || v.y <= 0f || v.x >= size || v.y >= size };
 			exact.Add(v);
 			if (!cornersBySquare.ContainsKey((x, y)))
 			{
@@ -136,31 +126,6 @@ namespace Assets.Map
 			}
 			cornersBySquare[(x, y)].Add(corner);
 			return corner;
-		}
-
-		// The second cell to name a side makes it their shared edge; a side on the square's
-		// boundary keeps d1 null.
-		private void AddEdge(Center center, Corner a, Corner b)
-		{
-			(int, int) key = a.index < b.index ? (a.index, b.index) : (b.index, a.index);
-			Edge edge;
-			if (edgesByCorners.TryGetValue(key, out edge))
-			{
-				edge.d1 = center;
-				edge.d0.neighbors.Add(center);
-				center.neighbors.Add(edge.d0);
-			}
-			else
-			{
-				edge = new Edge { index = edges.Count, d0 = center, v0 = a, v1 = b, midpoint = (a.point + b.point) / 2f };
-				edges.Add(edge);
-				edgesByCorners[key] = edge;
-				a.protrudes.Add(edge);
-				b.protrudes.Add(edge);
-				a.adjacent.Add(b);
-				b.adjacent.Add(a);
-			}
-			center.borders.Add(edge);
 		}
 	}
 }

@@ -46,25 +46,6 @@ namespace Assets.Map
 				center.water = !center.border && center.elevation < LakeLevel;
 				center.biome = GetBiome(center);
 			}
-			elevation = Ranked(Graph.corners.Select(c => height(c.point)));
-			moisture = Ranked(Graph.corners.Select(c => wetness(c.point)));
-			foreach (Corner corner in Graph.corners)
-			{
-				corner.elevation = elevation[corner.index];
-				corner.moisture = moisture[corner.index];
-				corner.water = corner.touches.All(c => c.water);
-			}
-			foreach (Corner corner in Graph.corners)
-			{
-				corner.downslope = corner;
-				foreach (Corner next in corner.adjacent)
-				{
-					if (next.elevation < corner.downslope.elevation)
-					{
-						corner.downslope = next;
-					}
-				}
-			}
 		}
 
 		/// <summary>

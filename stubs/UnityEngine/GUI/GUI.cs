@@ -13,13 +13,7 @@ namespace UnityEngine
 
 	public class GUIStyle
 	{
-		GUIStyleState m_Normal = new GUIStyleState();
-
-		public GUIStyleState normal
-		{
-			get { return m_Normal; }
-			set { m_Normal = value; }
-		}
+		public GUIStyleState normal { get; } = new GUIStyleState();
 	}
 
 	public sealed class GUILayoutOption

@@ -18,8 +18,12 @@ namespace UnityEngine
 		Depth = 1
 	}
 
+	// A perspective camera with Unity's default field of view and near plane, which nothing changes here.
 	public class Camera : Behaviour
 	{
+		const float FieldOfView = 60f;
+		const float NearClipPlane = 0.3f;
+
 		static readonly List<Camera> s_Cameras = new List<Camera>();
 
 		public Camera()
@@ -44,13 +48,7 @@ namespace UnityEngine
 			}
 		}
 
-		public float fieldOfView { get; set; } = 60f;
-
-		public bool orthographic { get; set; }
-
 		public float orthographicSize { get; set; } = 5f;
-
-		public float nearClipPlane { get; set; } = 0.3f;
 
 		public float farClipPlane { get; set; } = 1000f;
 
@@ -82,7 +80,7 @@ namespace UnityEngine
 		// Half the width and height of the view at a distance in front of the camera.
 		Vector2 HalfExtents(float depth)
 		{
-			float h = orthographic ? orthographicSize : depth * (float)Math.Tan(fieldOfView * 0.5f * Math.PI / 180.0);
+			float h = depth * (float)Math.Tan(FieldOfView * 0.5f * Math.PI / 180.0);
 			return new Vector2(h * aspect, h);
 		}
 
@@ -121,10 +119,9 @@ namespace UnityEngine
 		// From the near plane through the screen point.
 		public Ray ScreenPointToRay(Vector3 position)
 		{
-			Vector3 v = new Vector3(position.x / pixelWidth, position.y / pixelHeight, nearClipPlane);
+			Vector3 v = new Vector3(position.x / pixelWidth, position.y / pixelHeight, NearClipPlane);
 			Vector3 origin = ViewportToWorldPoint(v);
-			Vector3 direction = orthographic ? transform.forward : origin - transform.position;
-			return new Ray(origin, direction);
+			return new Ray(origin, origin - transform.position);
 		}
 	}
 }

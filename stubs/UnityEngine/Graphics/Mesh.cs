@@ -6,21 +6,14 @@ namespace UnityEngine
 	public sealed class Mesh : Object
 	{
 		Vector3[] m_Vertices = new Vector3[0];
-		Vector3[] m_Normals = new Vector3[0];
 		int[] m_Triangles = new int[0];
 		Bounds m_Bounds;
 
-		public Mesh()
-		{
-		}
-
-		// A copy of every array, for MeshFilter.mesh and Instantiate.
+		// A copy of every array, for MeshFilter.mesh.
 		internal Mesh Copy()
 		{
 			Mesh m = new Mesh();
-			m.name = name;
 			m.m_Vertices = (Vector3[])m_Vertices.Clone();
-			m.m_Normals = (Vector3[])m_Normals.Clone();
 			m.m_Triangles = (int[])m_Triangles.Clone();
 			m.m_Bounds = m_Bounds;
 			return m;
@@ -35,11 +28,6 @@ namespace UnityEngine
 				m_Vertices = value != null ? (Vector3[])value.Clone() : new Vector3[0];
 				RecalculateBounds();
 			}
-		}
-
-		public Vector3[] normals
-		{
-			get { return (Vector3[])m_Normals.Clone(); }
 		}
 
 		public int[] triangles
@@ -79,7 +67,6 @@ namespace UnityEngine
 		public void Clear()
 		{
 			m_Vertices = new Vector3[0];
-			m_Normals = new Vector3[0];
 			m_Triangles = new int[0];
 			m_Bounds = new Bounds();
 		}
@@ -99,24 +86,9 @@ namespace UnityEngine
 			m_Bounds = b;
 		}
 
-		// Each vertex gets the sum of the normals of the triangles that use it, weighted by their
-		// area (the cross product's length), then normalized.
+		// Normals only light the mesh, and nothing is lit here, so none are kept.
 		public void RecalculateNormals()
 		{
-			Vector3[] n = new Vector3[m_Vertices.Length];
-			for (int i = 0; i + 2 < m_Triangles.Length; i += 3)
-			{
-				int a = m_Triangles[i], b = m_Triangles[i + 1], c = m_Triangles[i + 2];
-				Vector3 face = Vector3.Cross(m_Vertices[b] - m_Vertices[a], m_Vertices[c] - m_Vertices[a]);
-				n[a] += face;
-				n[b] += face;
-				n[c] += face;
-			}
-			for (int i = 0; i < n.Length; i++)
-			{
-				n[i] = n[i].normalized;
-			}
-			m_Normals = n;
 		}
 	}
 

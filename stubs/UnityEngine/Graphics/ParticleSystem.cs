@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine): ParticleSystem: playing state and module values held, no particles.
-using System;
-
 namespace UnityEngine
 {
 	public class ParticleSystem : Component

@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine): Screen and Cursor: a fixed display of 1920x1080 that SetResolution changes, values held.
-using System;
-
 namespace UnityEngine
 {
 	public struct Resolution

@@ -131,7 +131,8 @@ namespace UnityEngine
 		public void SetPixels32(Color32[] colors)
 		{
 			CheckLength(colors.Length);
-			Array.Copy(colors, Pixels, m_Pixels.Length);
+			Color32[] pixels = Pixels;
+			Array.Copy(colors, pixels, pixels.Length);
 		}
 
 		public void SetPixels(Color[] colors)

@@ -29,12 +29,11 @@ namespace UnityEngine
 			return new Bounds(transform.position, Vector3.zero);
 		}
 
-		// The distance along a unit direction to where the ray enters the shape, and the surface
-		// normal there. A ray that starts inside the shape does not hit it, as in Unity.
-		internal virtual bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, out float distance, out Vector3 normal)
+		// The distance along a unit direction to where the ray enters the shape. A ray that starts
+		// inside the shape does not hit it, as in Unity.
+		internal virtual bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, out float distance)
 		{
 			distance = 0f;
-			normal = Vector3.zero;
 			return false;
 		}
 
@@ -78,9 +77,9 @@ namespace UnityEngine
 			return Geometry.WorldBounds(transform, center, size);
 		}
 
-		internal override bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, out float distance, out Vector3 normal)
+		internal override bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, out float distance)
 		{
-			return Geometry.RaycastBox(transform, center, size, origin, direction, maxDistance, out distance, out normal);
+			return Geometry.RaycastBox(transform, center, size, origin, direction, maxDistance, out distance);
 		}
 
 		internal override bool OverlapsSphere(Vector3 point, float radius)
@@ -89,16 +88,10 @@ namespace UnityEngine
 		}
 	}
 
+	// Centred on its object.
 	public class SphereCollider : Collider
 	{
-		public Vector3 center { get; set; }
-
 		public float radius { get; set; } = 0.5f;
-
-		Vector3 WorldCenter
-		{
-			get { return transform.TransformPoint(center); }
-		}
 
 		float WorldRadius
 		{
@@ -111,44 +104,34 @@ namespace UnityEngine
 
 		internal override Bounds WorldBounds()
 		{
-			return new Bounds(WorldCenter, Vector3.one * (2f * WorldRadius));
+			return new Bounds(transform.position, Vector3.one * (2f * WorldRadius));
 		}
 
-		internal override bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, out float distance, out Vector3 normal)
+		internal override bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, out float distance)
 		{
-			return Geometry.RaycastSphere(WorldCenter, WorldRadius, origin, direction, maxDistance, out distance, out normal);
+			return Geometry.RaycastSphere(transform.position, WorldRadius, origin, direction, maxDistance, out distance);
 		}
 
 		internal override bool OverlapsSphere(Vector3 point, float r)
 		{
 			float reach = WorldRadius + r;
-			return (point - WorldCenter).sqrMagnitude <= reach * reach;
+			return (point - transform.position).sqrMagnitude <= reach * reach;
 		}
 	}
 
+	// Unity's default shape: 2 high along the object's y axis, centred on it.
 	public class CapsuleCollider : Collider
 	{
-		public Vector3 center { get; set; }
-
 		public float radius { get; set; } = 0.5f;
-
-		public float height { get; set; } = 2f;
-
-		// The axis of the capsule in local space: 0 for x, 1 for y, 2 for z.
-		public int direction { get; set; } = 1;
 
 		// The segment between the centres of the two end spheres, and their radius, in world space.
 		void WorldShape(out Vector3 a, out Vector3 b, out float r)
 		{
 			Vector3 s = transform.lossyScale;
-			Vector3 abs = new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z));
-			int i = direction, j = (direction + 1) % 3, k = (direction + 2) % 3;
-			r = radius * Math.Max(abs[j], abs[k]);
-			float half = Math.Max(height * 0.5f * abs[i] - r, 0f);
-			Vector3 axis = Vector3.zero;
-			axis[i] = 1f;
-			axis = transform.rotation * axis;
-			Vector3 c = transform.TransformPoint(center);
+			r = radius * Math.Max(Math.Abs(s.x), Math.Abs(s.z));
+			float half = Math.Max(Math.Abs(s.y) - r, 0f);
+			Vector3 axis = transform.up;
+			Vector3 c = transform.position;
 			a = c - axis * half;
 			b = c + axis * half;
 		}
@@ -164,12 +147,12 @@ namespace UnityEngine
 			return bounds;
 		}
 
-		internal override bool Raycast(Vector3 origin, Vector3 dir, float maxDistance, out float distance, out Vector3 normal)
+		internal override bool Raycast(Vector3 origin, Vector3 dir, float maxDistance, out float distance)
 		{
 			Vector3 a, b;
 			float r;
 			WorldShape(out a, out b, out r);
-			return Geometry.RaycastCapsule(a, b, r, origin, dir, maxDistance, out distance, out normal);
+			return Geometry.RaycastCapsule(a, b, r, origin, dir, maxDistance, out distance);
 		}
 
 		internal override bool OverlapsSphere(Vector3 point, float r)
@@ -210,14 +193,14 @@ namespace UnityEngine
 			return m != null ? Geometry.WorldBounds(transform, m.bounds.center, m.bounds.size) : base.WorldBounds();
 		}
 
-		internal override bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, out float distance, out Vector3 normal)
+		internal override bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, out float distance)
 		{
 			Mesh m = sharedMesh;
 			if (m == null)
 			{
-				return base.Raycast(origin, direction, maxDistance, out distance, out normal);
+				return base.Raycast(origin, direction, maxDistance, out distance);
 			}
-			return Geometry.RaycastBox(transform, m.bounds.center, m.bounds.size, origin, direction, maxDistance, out distance, out normal);
+			return Geometry.RaycastBox(transform, m.bounds.center, m.bounds.size, origin, direction, maxDistance, out distance);
 		}
 
 		internal override bool OverlapsSphere(Vector3 point, float radius)
@@ -251,8 +234,8 @@ namespace UnityEngine
 		// The surface height in world space at a world x and z.
 		float SurfaceY(TerrainData data, Vector3 p)
 		{
-			Vector3 origin = transform.position, size = data.size;
-			return origin.y + data.HeightAt((p.x - origin.x) / size.x, (p.z - origin.z) / size.z);
+			Vector3 origin = transform.position;
+			return origin.y + data.HeightAt(p - origin);
 		}
 
 		internal override Bounds WorldBounds()
@@ -267,10 +250,9 @@ namespace UnityEngine
 			return b;
 		}
 
-		internal override bool Raycast(Vector3 origin, Vector3 dir, float maxDistance, out float distance, out Vector3 normal)
+		internal override bool Raycast(Vector3 origin, Vector3 dir, float maxDistance, out float distance)
 		{
 			distance = 0f;
-			normal = Vector3.zero;
 			TerrainData data = terrainData;
 			if (data == null)
 			{
@@ -278,21 +260,13 @@ namespace UnityEngine
 			}
 			// The part of the ray inside the terrain's box.
 			Bounds box = WorldBounds();
-			float t0 = 0f, t1 = maxDistance;
-			for (int i = 0; i < 3; i++)
+			float t0, t1;
+			if (!Geometry.Slab(origin, dir, box.min, box.max, out t0, out t1))
 			{
-				if (Math.Abs(dir[i]) < 1e-9f)
-				{
-					if (origin[i] < box.min[i] || origin[i] > box.max[i])
-					{
-						return false;
-					}
-					continue;
-				}
-				float a = (box.min[i] - origin[i]) / dir[i], b = (box.max[i] - origin[i]) / dir[i];
-				t0 = Math.Max(t0, Math.Min(a, b));
-				t1 = Math.Min(t1, Math.Max(a, b));
+				return false;
 			}
+			t0 = Math.Max(t0, 0f);
+			t1 = Math.Min(t1, maxDistance);
 			if (t0 > t1)
 			{
 				return false;
@@ -328,7 +302,6 @@ namespace UnityEngine
 						}
 					}
 					distance = below;
-					normal = SurfaceNormal(data, origin + dir * below, step);
 					return true;
 				}
 				above = t;
@@ -337,13 +310,6 @@ namespace UnityEngine
 					return false;
 				}
 			}
-		}
-
-		Vector3 SurfaceNormal(TerrainData data, Vector3 p, float d)
-		{
-			float dx = SurfaceY(data, p + new Vector3(d, 0f, 0f)) - SurfaceY(data, p - new Vector3(d, 0f, 0f));
-			float dz = SurfaceY(data, p + new Vector3(0f, 0f, d)) - SurfaceY(data, p - new Vector3(0f, 0f, d));
-			return new Vector3(-dx, 2f * d, -dz).normalized;
 		}
 
 		// True where any point of the surface within the radius lies at or above the sphere's
@@ -407,43 +373,36 @@ namespace UnityEngine
 			half = new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), Math.Abs(size.z * s.z)) * 0.5f;
 		}
 
-		internal static bool RaycastBox(Transform t, Vector3 center, Vector3 size, Vector3 origin, Vector3 dir, float maxDistance, out float distance, out Vector3 normal)
+		// Where a ray's line enters and leaves an axis-aligned box (tmin and tmax along dir, either
+		// may be behind the origin); false if a direction parallel to an axis misses the box.
+		internal static bool Slab(Vector3 origin, Vector3 dir, Vector3 min, Vector3 max, out float tmin, out float tmax)
 		{
-			distance = 0f;
-			normal = Vector3.zero;
-			Vector3 c, half;
-			Quaternion inverse;
-			BoxFrame(t, center, size, out c, out inverse, out half);
-			Vector3 o = inverse * (origin - c), d = inverse * dir;
-			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-			int axis = -1;
+			tmin = float.NegativeInfinity;
+			tmax = float.PositiveInfinity;
 			for (int i = 0; i < 3; i++)
 			{
-				if (Math.Abs(d[i]) < 1e-9f)
+				if (Math.Abs(dir[i]) < 1e-9f)
 				{
-					if (Math.Abs(o[i]) > half[i])
+					if (origin[i] < min[i] || origin[i] > max[i])
 					{
 						return false;
 					}
 					continue;
 				}
-				float a = (-half[i] - o[i]) / d[i], b = (half[i] - o[i]) / d[i];
-				if (Math.Min(a, b) > tmin)
-				{
-					tmin = Math.Min(a, b);
-					axis = i;
-				}
+				float a = (min[i] - origin[i]) / dir[i], b = (max[i] - origin[i]) / dir[i];
+				tmin = Math.Max(tmin, Math.Min(a, b));
 				tmax = Math.Min(tmax, Math.Max(a, b));
 			}
-			if (axis < 0 || tmin > tmax || tmin < 0f || tmin > maxDistance)
-			{
-				return false;
-			}
-			Vector3 n = Vector3.zero;
-			n[axis] = d[axis] > 0f ? -1f : 1f;
-			distance = tmin;
-			normal = t.rotation * n;
 			return true;
+		}
+
+		internal static bool RaycastBox(Transform t, Vector3 center, Vector3 size, Vector3 origin, Vector3 dir, float maxDistance, out float distance)
+		{
+			Vector3 c, half;
+			Quaternion inverse;
+			BoxFrame(t, center, size, out c, out inverse, out half);
+			float tmax;
+			return Slab(inverse * (origin - c), inverse * dir, -half, half, out distance, out tmax) && distance <= tmax && distance >= 0f && distance <= maxDistance;
 		}
 
 		internal static bool BoxOverlapsSphere(Transform t, Vector3 center, Vector3 size, Vector3 point, float radius)
@@ -456,10 +415,9 @@ namespace UnityEngine
 			return (p - q).sqrMagnitude <= radius * radius;
 		}
 
-		internal static bool RaycastSphere(Vector3 c, float r, Vector3 origin, Vector3 dir, float maxDistance, out float distance, out Vector3 normal)
+		internal static bool RaycastSphere(Vector3 c, float r, Vector3 origin, Vector3 dir, float maxDistance, out float distance)
 		{
 			distance = 0f;
-			normal = Vector3.zero;
 			Vector3 m = origin - c;
 			float b = Vector3.Dot(m, dir), k = m.sqrMagnitude - r * r;
 			if (k <= 0f || b > 0f)
@@ -477,7 +435,6 @@ namespace UnityEngine
 				return false;
 			}
 			distance = t;
-			normal = (origin + dir * t - c).normalized;
 			return true;
 		}
 
@@ -494,10 +451,9 @@ namespace UnityEngine
 		}
 
 		// The side of the cylinder between a and b, then the spheres at both ends.
-		internal static bool RaycastCapsule(Vector3 a, Vector3 b, float r, Vector3 origin, Vector3 dir, float maxDistance, out float distance, out Vector3 normal)
+		internal static bool RaycastCapsule(Vector3 a, Vector3 b, float r, Vector3 origin, Vector3 dir, float maxDistance, out float distance)
 		{
 			distance = 0f;
-			normal = Vector3.zero;
 			if ((origin - ClosestOnSegment(a, b, origin)).sqrMagnitude <= r * r)
 			{
 				return false;
@@ -518,22 +474,18 @@ namespace UnityEngine
 				{
 					hit = true;
 					best = t;
-					normal = (oa + dir * t - ba * (y / baba)) / r;
 				}
 			}
 			float ts;
-			Vector3 ns;
-			if (RaycastSphere(a, r, origin, dir, best, out ts, out ns) && (!hit || ts < best))
+			if (RaycastSphere(a, r, origin, dir, best, out ts))
 			{
 				hit = true;
 				best = ts;
-				normal = ns;
 			}
-			if (RaycastSphere(b, r, origin, dir, best, out ts, out ns) && (!hit || ts < best))
+			if (RaycastSphere(b, r, origin, dir, best, out ts))
 			{
 				hit = true;
 				best = ts;
-				normal = ns;
 			}
 			distance = best;
 			return hit;

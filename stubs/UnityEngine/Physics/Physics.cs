@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine): physics queries against the active colliders' shapes (no simulation), Rigidbody and the collision types.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,8 +6,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point { get; internal set; }
-
-		public Vector3 normal { get; internal set; }
 
 		public float distance { get; internal set; }
 
@@ -110,12 +107,10 @@ namespace UnityEngine
 			foreach (Collider c in Collider.Active(layerMask))
 			{
 				float distance;
-				Vector3 normal;
-				if (c.Raycast(origin, dir, maxDistance, out distance, out normal))
+				if (c.Raycast(origin, dir, maxDistance, out distance))
 				{
 					RaycastHit hit = new RaycastHit();
 					hit.point = origin + dir * distance;
-					hit.normal = normal;
 					hit.distance = distance;
 					hit.collider = c;
 					hits.Add(hit);

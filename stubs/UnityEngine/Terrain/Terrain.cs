@@ -46,9 +46,7 @@ namespace UnityEngine
 			{
 				return 0f;
 			}
-			Vector3 local = worldPosition - transform.position;
-			Vector3 size = terrainData.size;
-			return terrainData.HeightAt(local.x / size.x, local.z / size.z);
+			return terrainData.HeightAt(worldPosition - transform.position);
 		}
 	}
 
@@ -63,7 +61,8 @@ namespace UnityEngine
 		// The size of one heightmap cell in x and z, and the full height in y.
 		Vector3 m_Scale = new Vector3(1f, 600f, 1f);
 		float[,] m_Heights = new float[33, 33];
-		int m_AlphamapResolution = 512;
+		// Unity's default; nothing changes it here.
+		const int AlphamapResolution = 512;
 		SplatPrototype[] m_Splats = new SplatPrototype[0];
 		float[,,] m_Alphamaps;
 
@@ -108,7 +107,7 @@ namespace UnityEngine
 		// Normalized heights in [0, 1], indexed [y, x] with y along the terrain's z.
 		public float[,] GetHeights(int xBase, int yBase, int width, int height)
 		{
-			CheckArea(xBase, yBase, width, height, m_HeightmapResolution, m_HeightmapResolution);
+			CheckArea(xBase, yBase, width, height, m_HeightmapResolution);
 			float[,] result = new float[height, width];
 			for (int y = 0; y < height; y++)
 			{
@@ -124,7 +123,7 @@ namespace UnityEngine
 		{
 			int height = heights.GetLength(0);
 			int width = heights.GetLength(1);
-			CheckArea(xBase, yBase, width, height, m_HeightmapResolution, m_HeightmapResolution);
+			CheckArea(xBase, yBase, width, height, m_HeightmapResolution);
 			for (int y = 0; y < height; y++)
 			{
 				for (int x = 0; x < width; x++)
@@ -134,21 +133,22 @@ namespace UnityEngine
 			}
 		}
 
-		static void CheckArea(int xBase, int yBase, int width, int height, int maxX, int maxY)
+		static void CheckArea(int xBase, int yBase, int width, int height, int resolution)
 		{
-			if (xBase < 0 || yBase < 0 || width < 0 || height < 0 || xBase + width > maxX || yBase + height > maxY)
+			if (xBase < 0 || yBase < 0 || width < 0 || height < 0 || xBase + width > resolution || yBase + height > resolution)
 			{
 				throw new ArgumentException("Trying to access out-of-bounds terrain data.");
 			}
 		}
 
-		// The surface height above the terrain's base at normalized coordinates (clamped into
-		// [0, 1]), bilinear between the four nearest heightmap samples.
-		internal float HeightAt(float nx, float nz)
+		// The surface height above the terrain's base at a point given from the terrain's position
+		// (clamped onto the terrain), bilinear between the four nearest heightmap samples.
+		internal float HeightAt(Vector3 local)
 		{
+			Vector3 size = this.size;
 			int cells = m_HeightmapResolution - 1;
-			float fx = Math.Max(0f, Math.Min(1f, nx)) * cells;
-			float fz = Math.Max(0f, Math.Min(1f, nz)) * cells;
+			float fx = Math.Max(0f, Math.Min(1f, local.x / size.x)) * cells;
+			float fz = Math.Max(0f, Math.Min(1f, local.z / size.z)) * cells;
 			int x0 = Math.Min((int)fx, cells - 1);
 			int z0 = Math.Min((int)fz, cells - 1);
 			float tx = fx - x0;
@@ -167,59 +167,43 @@ namespace UnityEngine
 				m_Splats = value != null ? (SplatPrototype[])value.Clone() : new SplatPrototype[0];
 				m_Alphamaps = null;
 				float[,,] now = Alphamaps;
-				int res = m_AlphamapResolution;
 				int keep = Math.Min(old.GetLength(2), now.GetLength(2));
-				for (int y = 0; y < res; y++)
+				for (int y = 0; y < AlphamapResolution; y++)
 				{
-					for (int x = 0; x < res; x++)
+					for (int x = 0; x < AlphamapResolution; x++)
 					{
 						for (int l = 0; l < keep; l++)
 						{
 							now[y, x, l] = old[y, x, l];
-						}
-						if (keep == 0 && now.GetLength(2) > 0)
-						{
-							now[y, x, 0] = 1f;
 						}
 					}
 				}
 			}
 		}
 
-		// Changing the resolution starts the alphamaps over: all weight on the first layer.
-		public int alphamapResolution
-		{
-			get { return m_AlphamapResolution; }
-			set
-			{
-				m_AlphamapResolution = Math.Max(16, Math.Min(2048, value));
-				m_Alphamaps = null;
-			}
-		}
-
 		public int alphamapWidth
 		{
-			get { return m_AlphamapResolution; }
+			get { return AlphamapResolution; }
 		}
 
 		public int alphamapHeight
 		{
-			get { return m_AlphamapResolution; }
+			get { return AlphamapResolution; }
 		}
 
 		float[,,] Alphamaps
 		{
 			get
 			{
+				// At first all weight is on the first layer.
 				if (m_Alphamaps == null)
 				{
-					int res = m_AlphamapResolution;
-					m_Alphamaps = new float[res, res, m_Splats.Length];
+					m_Alphamaps = new float[AlphamapResolution, AlphamapResolution, m_Splats.Length];
 					if (m_Splats.Length > 0)
 					{
-						for (int y = 0; y < res; y++)
+						for (int y = 0; y < AlphamapResolution; y++)
 						{
-							for (int x = 0; x < res; x++)
+							for (int x = 0; x < AlphamapResolution; x++)
 							{
 								m_Alphamaps[y, x, 0] = 1f;
 							}
@@ -233,7 +217,7 @@ namespace UnityEngine
 		// Splat weights indexed [y, x, layer].
 		public float[,,] GetAlphamaps(int x, int y, int width, int height)
 		{
-			CheckArea(x, y, width, height, m_AlphamapResolution, m_AlphamapResolution);
+			CheckArea(x, y, width, height, AlphamapResolution);
 			float[,,] maps = Alphamaps;
 			int layers = m_Splats.Length;
 			float[,,] result = new float[height, width, layers];
@@ -254,7 +238,7 @@ namespace UnityEngine
 		{
 			int height = map.GetLength(0);
 			int width = map.GetLength(1);
-			CheckArea(x, y, width, height, m_AlphamapResolution, m_AlphamapResolution);
+			CheckArea(x, y, width, height, AlphamapResolution);
 			if (map.GetLength(2) != m_Splats.Length)
 			{
 				throw new ArgumentException("Wrong number of alphamap layers");
