@@ -72,7 +72,7 @@ namespace BehaviorDesigner.Runtime
 		private bool restartWhenComplete;
 		[SerializeField]
 		private ExternalBehavior externalBehavior;
-		// The running copy; a component cloned by Instantiate finds its original's here and makes its own.
+		// The running copy; [NonSerialized], so a component cloned by Instantiate makes its own.
 		[NonSerialized]
 		private TreeRuntime runtime;
 
@@ -128,7 +128,7 @@ namespace BehaviorDesigner.Runtime
 		{
 			get
 			{
-				if (runtime == null || !ReferenceEquals(runtime.owner, this))
+				if (runtime == null)
 				{
 					runtime = new TreeRuntime(this, externalBehavior);
 				}
@@ -141,7 +141,7 @@ namespace BehaviorDesigner.Runtime
 		/// </summary>
 		private TreeRuntime RunningTree
 		{
-			get { return runtime != null && ReferenceEquals(runtime.owner, this) && runtime.running ? runtime : null; }
+			get { return runtime != null && runtime.running ? runtime : null; }
 		}
 
 		public void Start()

@@ -142,7 +142,6 @@ public class vp_Activity : vp_Event
     protected object m_Argument;
     private bool m_Active;
     private int runs;
-    private List<object> targets = new List<object>();
     private List<Func<bool>> canStart = new List<Func<bool>>();
     private List<Func<bool>> canStop = new List<Func<bool>>();
     private List<Action> onStart = new List<Action>();
@@ -275,14 +274,10 @@ public class vp_Activity : vp_Event
         Func<bool> cStop = Find<Func<bool>>(target, "CanStop_" + name);
         Action oStart = Find<Action>(target, "OnStart_" + name);
         Action oStop = Find<Action>(target, "OnStop_" + name);
-        if (cStart != null || cStop != null || oStart != null || oStop != null)
-        {
-            targets.Add(target);
-            Bind(canStart, cStart);
-            Bind(canStop, cStop);
-            Bind(onStart, oStart);
-            Bind(onStop, oStop);
-        }
+        Bind(canStart, cStart);
+        Bind(canStop, cStop);
+        Bind(onStart, oStart);
+        Bind(onStop, oStop);
     }
 
     private static void Bind<D>(List<D> list, D d) where D : Delegate
@@ -295,13 +290,10 @@ public class vp_Activity : vp_Event
 
     internal override void Unregister(object target)
     {
-        if (targets.Remove(target))
-        {
-            canStart.RemoveAll(d => d.Target == target);
-            canStop.RemoveAll(d => d.Target == target);
-            onStart.RemoveAll(d => d.Target == target);
-            onStop.RemoveAll(d => d.Target == target);
-        }
+        canStart.RemoveAll(d => d.Target == target);
+        canStop.RemoveAll(d => d.Target == target);
+        onStart.RemoveAll(d => d.Target == target);
+        onStop.RemoveAll(d => d.Target == target);
     }
 }
 

@@ -55,8 +55,7 @@ namespace UnityEngine
 				t.rotation = src.rotation;
 				if (parent != null)
 				{
-					Vector3 ps = parent.lossyScale, s = src.lossyScale;
-					t.localScale = new Vector3(ps.x != 0f ? s.x / ps.x : 0f, ps.y != 0f ? s.y / ps.y : 0f, ps.z != 0f ? s.z / ps.z : 0f);
+					t.localScale = Transform.Divide(src.lossyScale, parent.lossyScale);
 				}
 			}
 			Engine.RegisterClone(clone);
@@ -104,7 +103,10 @@ namespace UnityEngine
 			catch (MissingMethodException)
 			{
 				o = RuntimeHelpers.GetUninitializedObject(type);
-				((Object)o).m_InstanceID = Object.NewId();
+				if (o is Object)
+				{
+					((Object)o).m_InstanceID = Object.NewId();
+				}
 			}
 			return o;
 		}
@@ -216,15 +218,7 @@ namespace UnityEngine
 			}
 			if (type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly == typeof(Object).Assembly && !(v is Delegate))
 			{
-				object copy;
-				try
-				{
-					copy = Activator.CreateInstance(type, true);
-				}
-				catch (MissingMethodException)
-				{
-					copy = RuntimeHelpers.GetUninitializedObject(type);
-				}
+				object copy = NewInstance(type);
 				map[v] = copy;
 				CopyFields(v, copy, map, depth + 1);
 				return copy;

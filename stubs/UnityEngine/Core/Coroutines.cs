@@ -1,23 +1,16 @@
 // Stand-in for the Unity engine (UnityEngine): coroutines and the instructions they yield, resumed by the player loop (Engine).
-using System;
 using System.Collections;
 
 namespace UnityEngine
 {
 	public class YieldInstruction
 	{
-		// Other engine stand-ins (e.g. an async operation) override this to hold a coroutine back.
-		internal virtual bool IsWaiting
-		{
-			get { return false; }
-		}
 	}
 
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_Owner;
 		internal IEnumerator m_Routine;
-		internal string m_Method;
 		internal object m_Wait;
 		internal double m_ResumeAt;
 		internal int m_YieldFrame;
@@ -37,14 +30,6 @@ namespace UnityEngine
 		{
 			m_Seconds = seconds;
 		}
-	}
-
-	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
 	}
 
 	public abstract class CustomYieldInstruction : IEnumerator
@@ -78,36 +63,6 @@ namespace UnityEngine
 		public override bool keepWaiting
 		{
 			get { return Time.s_Unscaled < m_Until; }
-		}
-	}
-
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> m_Predicate;
-
-		public WaitUntil(Func<bool> predicate)
-		{
-			m_Predicate = predicate;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return !m_Predicate(); }
-		}
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> m_Predicate;
-
-		public WaitWhile(Func<bool> predicate)
-		{
-			m_Predicate = predicate;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return m_Predicate(); }
 		}
 	}
 }

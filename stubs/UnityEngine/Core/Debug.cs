@@ -19,11 +19,6 @@ namespace UnityEngine
 			Write(LogType.Log, message, null);
 		}
 
-		public static void Log(object message, Object context)
-		{
-			Write(LogType.Log, message, null);
-		}
-
 		public static void LogWarning(object message)
 		{
 			Write(LogType.Warning, message, null);

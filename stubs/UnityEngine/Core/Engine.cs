@@ -55,7 +55,7 @@ namespace UnityEngine
 		{
 			Time.s_FrameCount++;
 			Time.s_Unscaled += s_FrameStep;
-			Time.s_DeltaTime = Math.Min(s_FrameStep, Time.s_MaximumDeltaTime) * Time.timeScale;
+			Time.s_DeltaTime = Math.Min(s_FrameStep, Time.MaximumDeltaTime) * Time.timeScale;
 			Time.s_Time += Time.s_DeltaTime;
 
 			RunStarts();
@@ -70,14 +70,12 @@ namespace UnityEngine
 				Time.s_FixedTime += Time.fixedDeltaTime;
 				Time.s_DeltaTime = Time.fixedDeltaTime;
 				RunMessage(m => m.FixedUpdate);
-				RunCoroutines(2);
 			}
 			Time.s_DeltaTime = delta;
 			RunMessage(m => m.Update);
 			RunInvokes();
-			RunCoroutines(1);
+			RunCoroutines();
 			RunMessage(m => m.LateUpdate);
-			RunCoroutines(3);
 			RunDestroys();
 			if (QuitRequested && !s_QuitSent)
 			{
@@ -279,7 +277,7 @@ namespace UnityEngine
 				else
 				{
 					Disable(mb);
-					StopCoroutines(mb, null, null, null);
+					StopCoroutines(mb);
 				}
 			}
 			foreach (Transform t in go.m_Transform.m_Children.ToArray())
@@ -314,7 +312,7 @@ namespace UnityEngine
 					IEnumerator routine = Call(mb, MessagesOf(mb.GetType()).Start, null) as IEnumerator;
 					if (routine != null)
 					{
-						StartCoroutine(mb, routine, "Start");
+						StartCoroutine(mb, routine);
 					}
 				}
 				if (!started)
@@ -442,7 +440,7 @@ namespace UnityEngine
 				{
 					Call(mb, MessagesOf(mb.GetType()).OnDestroy, null);
 				}
-				StopCoroutines(mb, null, null, null);
+				StopCoroutines(mb);
 				CancelInvokes(mb, null);
 			}
 			c.m_Destroyed = true;
@@ -518,17 +516,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static object CallByName(MonoBehaviour mb, string name, object arg, bool withArg)
-		{
-			MethodInfo m = FindMethod(mb.GetType(), name, arg, withArg);
-			if (m == null)
-			{
-				Debug.LogError("Trying to call method " + mb.GetType().Name + "." + name + " that couldn't be found.");
-				return null;
-			}
-			return Call(mb, m, Args(m, arg));
-		}
-
 		static object[] Args(MethodInfo m, object arg)
 		{
 			return m.GetParameters().Length == 1 ? new object[] { arg } : null;
@@ -586,18 +573,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static bool IsInvoking(MonoBehaviour mb, string method)
-		{
-			foreach (InvokeEntry e in s_Invokes)
-			{
-				if (!e.cancelled && ReferenceEquals(e.target, mb) && (method == null || e.method == method))
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
 		static void RunInvokes()
 		{
 			foreach (InvokeEntry e in s_Invokes.ToArray())
@@ -625,7 +600,7 @@ namespace UnityEngine
 
 		// ---- coroutines ----
 
-		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string method)
+		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
 		{
 			if (routine == null)
 			{
@@ -640,17 +615,16 @@ namespace UnityEngine
 			Coroutine co = new Coroutine();
 			co.m_Owner = mb;
 			co.m_Routine = routine;
-			co.m_Method = method;
 			s_Coroutines.Add(co);
 			Step(co);
 			return co;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour mb, Coroutine co, IEnumerator routine, string method)
+		internal static void StopCoroutines(MonoBehaviour mb)
 		{
 			foreach (Coroutine c in s_Coroutines)
 			{
-				if (ReferenceEquals(c.m_Owner, mb) && (co == null || c == co) && (routine == null || c.m_Routine == routine) && (method == null || c.m_Method == method))
+				if (ReferenceEquals(c.m_Owner, mb))
 				{
 					c.m_Done = true;
 				}
@@ -691,7 +665,7 @@ namespace UnityEngine
 				}
 				else if (y is IEnumerator && !(y is CustomYieldInstruction))
 				{
-					co.m_Child = StartCoroutine(co.m_Owner, (IEnumerator)y, null);
+					co.m_Child = StartCoroutine(co.m_Owner, (IEnumerator)y);
 				}
 				if (co.m_Child == null || !co.m_Child.m_Done)
 				{
@@ -712,8 +686,8 @@ namespace UnityEngine
 			}
 		}
 
-		// phase 1: after Update; 2: after FixedUpdate; 3: at the end of the frame.
-		static void RunCoroutines(int phase)
+		// After Update.
+		static void RunCoroutines()
 		{
 			foreach (Coroutine co in s_Coroutines.ToArray())
 			{
@@ -726,7 +700,7 @@ namespace UnityEngine
 					co.m_Done = true;
 					continue;
 				}
-				if (Ready(co, phase))
+				if (Ready(co))
 				{
 					Step(co);
 				}
@@ -734,32 +708,20 @@ namespace UnityEngine
 			s_Coroutines.RemoveAll(c => c.m_Done);
 		}
 
-		static bool Ready(Coroutine co, int phase)
+		static bool Ready(Coroutine co)
 		{
 			object y = co.m_Wait;
 			if (co.m_Child != null)
 			{
 				return co.m_Child.m_Done;
 			}
-			if (y is WaitForFixedUpdate)
-			{
-				return phase == 2;
-			}
-			if (y is WaitForEndOfFrame)
-			{
-				return phase == 3;
-			}
-			if (phase != 1 || co.m_YieldFrame >= Time.s_FrameCount)
+			if (co.m_YieldFrame >= Time.s_FrameCount)
 			{
 				return false;
 			}
 			if (y is WaitForSeconds)
 			{
 				return Time.s_Time >= co.m_ResumeAt;
-			}
-			if (y is YieldInstruction)
-			{
-				return !((YieldInstruction)y).IsWaiting;
 			}
 			CustomYieldInstruction custom = y as CustomYieldInstruction;
 			if (custom != null)

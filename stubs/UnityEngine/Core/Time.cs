@@ -9,7 +9,7 @@ namespace UnityEngine
 		static float s_TimeScale = 1f;
 		static float s_FixedDeltaTime = 0.02f;
 		// The longest unscaled step that one frame may advance the game's time by.
-		internal static float s_MaximumDeltaTime = 1f / 3f;
+		internal const float MaximumDeltaTime = 1f / 3f;
 
 		public static float time
 		{
@@ -50,7 +50,6 @@ namespace UnityEngine
 			s_FrameCount = 0;
 			s_TimeScale = 1f;
 			s_FixedDeltaTime = 0.02f;
-			s_MaximumDeltaTime = 1f / 3f;
 		}
 	}
 }

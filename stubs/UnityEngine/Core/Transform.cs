@@ -18,24 +18,22 @@ namespace UnityEngine
 		Quaternion m_LocalRotation = Quaternion.identity;
 		Vector3 m_LocalScale = Vector3.one;
 
-		public bool hasChanged { get; set; }
-
 		public Vector3 localPosition
 		{
 			get { return m_LocalPosition; }
-			set { m_LocalPosition = value; hasChanged = true; }
+			set { m_LocalPosition = value; }
 		}
 
 		public Quaternion localRotation
 		{
 			get { return m_LocalRotation; }
-			set { m_LocalRotation = value; hasChanged = true; }
+			set { m_LocalRotation = value; }
 		}
 
 		public Vector3 localScale
 		{
 			get { return m_LocalScale; }
-			set { m_LocalScale = value; hasChanged = true; }
+			set { m_LocalScale = value; }
 		}
 
 		public Vector3 position
@@ -111,12 +109,7 @@ namespace UnityEngine
 			return rotation * direction;
 		}
 
-		public Vector3 InverseTransformDirection(Vector3 direction)
-		{
-			return Quaternion.Inverse(rotation) * direction;
-		}
-
-		static Vector3 Divide(Vector3 v, Vector3 s)
+		internal static Vector3 Divide(Vector3 v, Vector3 s)
 		{
 			return new Vector3(s.x != 0f ? v.x / s.x : 0f, s.y != 0f ? v.y / s.y : 0f, s.z != 0f ? v.z / s.z : 0f);
 		}
@@ -187,11 +180,6 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 
-		public void SetParent(Transform p)
-		{
-			SetParent(p, true);
-		}
-
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (p == m_Parent || (p != null && p.IsChildOf(this)))
@@ -217,16 +205,10 @@ namespace UnityEngine
 				rotation = rot;
 				localScale = p != null ? Divide(scale, p.lossyScale) : scale;
 			}
-			hasChanged = true;
 			if (wasActive != m_GameObject.activeInHierarchy)
 			{
 				Engine.ActivationChanged(m_GameObject, !wasActive);
 			}
-		}
-
-		public Transform root
-		{
-			get { return m_Parent != null ? m_Parent.root : this; }
 		}
 
 		public int childCount
@@ -272,39 +254,6 @@ namespace UnityEngine
 				}
 			}
 			return false;
-		}
-
-		public int GetSiblingIndex()
-		{
-			return m_Parent != null ? m_Parent.m_Children.IndexOf(this) : 0;
-		}
-
-		public void SetSiblingIndex(int index)
-		{
-			if (m_Parent != null)
-			{
-				List<Transform> list = m_Parent.m_Children;
-				list.Remove(this);
-				list.Insert(Mathf.Clamp(index, 0, list.Count), this);
-			}
-		}
-
-		public void SetAsFirstSibling()
-		{
-			SetSiblingIndex(0);
-		}
-
-		public void SetAsLastSibling()
-		{
-			SetSiblingIndex(int.MaxValue);
-		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform c in m_Children.ToArray())
-			{
-				c.SetParent(null, true);
-			}
 		}
 
 		public IEnumerator GetEnumerator()
