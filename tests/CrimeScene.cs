@@ -152,7 +152,6 @@ public static class CrimeScene
 	// A settler of the town (a laborer), beside its hall.
 	public static Human Settler(Hall hall)
 	{
-		AddHumanType<Human>(EntityType.Laborer, JobType.Laborer);
 		return Human<Human>(EntityType.Laborer, hall.CachedTransform.position + new Vector3(10f, 0f, 0f), hall.EntityId);
 	}
 

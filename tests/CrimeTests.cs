@@ -49,11 +49,8 @@ public class CrimeTests
 		bandit.GaveUp = true;
 		bandit.inCustody = true;
 		bandit.OccupieWorkPosition(sheriff.workPositions[0]);
-		Sequence crimes = new Sequence();
-		crimes.AddChild(new HumanIncrementWantedLevel { humanObject = CrimeScene.HumanVariable() });
-		crimes.AddChild(new HumanIncrementWantedLevel { humanObject = CrimeScene.HumanVariable() });
-		crimes.AddChild(new HumanIncrementWantedLevel { humanObject = CrimeScene.HumanVariable() });
-		CrimeScene.Tree(bandit, crimes);
+		CrimeScene.Tree(bandit, TestGame.Parent<Sequence>(new HumanIncrementWantedLevel { humanObject = CrimeScene.HumanVariable() },
+			new HumanIncrementWantedLevel { humanObject = CrimeScene.HumanVariable() }, new HumanIncrementWantedLevel { humanObject = CrimeScene.HumanVariable() }));
 		Engine.RunFrame();
 		Assert.Equal(2, bandit.wantedLevel);
 		int money = GameManager.Money;
@@ -91,9 +88,8 @@ public class CrimeTests
 		hall.Crime = 0.8f;
 		Assert.Contains(WarningItemManager.warningItems, w => w is CrimeWarningItem && ((CrimeWarningItem)w).halls.Contains(hall));
 
-		Sequence sentence = new Sequence();
-		sentence.AddChild(new GibbetFindFreeGibbet { humanObject = CrimeScene.HumanVariable(), buildingResult = TestGame.Variable<SharedObject>("gibbet") });
-		sentence.AddChild(new GibbetSetExecution { gibbetObject = TestGame.Variable<SharedObject>("gibbet"), executionPlaned = true, executionInProgress = false, executionDone = false, hungHuman = new SharedObject() });
+		Sequence sentence = TestGame.Parent<Sequence>(new GibbetFindFreeGibbet { humanObject = CrimeScene.HumanVariable(), buildingResult = TestGame.Variable<SharedObject>("gibbet") },
+			new GibbetSetExecution { gibbetObject = TestGame.Variable<SharedObject>("gibbet"), executionPlaned = true, executionInProgress = false, executionDone = false, hungHuman = new SharedObject() });
 		CrimeScene.Tree(criminal, sentence, TestGame.Variable<SharedObject>("gibbet"));
 		Engine.RunFrame();
 		Assert.True(gibbet.executionPlanned);

@@ -120,9 +120,8 @@ public class FarmTests
 		Assert.Contains(farm.farmAnimals, a => a.CachedTransform.position != a.startPosition);
 
 		FarmAnimal first = farm.farmAnimals[0];
-		Sequence die = new Sequence();
-		die.AddChild(new AnimalFarmRandomDie { buildingObject = TestGame.Variable<SharedObject>("building") });
-		die.AddChild(new AnimalFarmAnimalMinReached { buildingObject = TestGame.Variable<SharedObject>("building") });
+		Sequence die = TestGame.Parent<Sequence>(new AnimalFarmRandomDie { buildingObject = TestGame.Variable<SharedObject>("building") },
+			new AnimalFarmAnimalMinReached { buildingObject = TestGame.Variable<SharedObject>("building") });
 		Assert.Equal(TaskStatus.Success, TestGame.Run(die, new SharedObject { Name = "building", Value = farm }));
 		Assert.True(first.IsDead);
 		Assert.DoesNotContain(first, farm.farmAnimals);
@@ -147,10 +146,9 @@ public class FarmTests
 		BuildingType type = null;
 		FarmScene.Start(() =>
 		{
-			Sequence work = new Sequence();
-			work.AddChild(new CropFieldCheck { buildingObject = TestGame.Variable<SharedObject>("building") });
-			work.AddChild(new CropFieldFindEmptyField { buildingObject = TestGame.Variable<SharedObject>("building"), resultPosition = TestGame.Variable<SharedSystemObject>("tile") });
-			work.AddChild(new CropFieldPlantTile { buildingObject = TestGame.Variable<SharedObject>("building"), workPosition = TestGame.Variable<SharedSystemObject>("tile") });
+			Sequence work = TestGame.Parent<Sequence>(new CropFieldCheck { buildingObject = TestGame.Variable<SharedObject>("building") },
+				new CropFieldFindEmptyField { buildingObject = TestGame.Variable<SharedObject>("building"), resultPosition = TestGame.Variable<SharedSystemObject>("tile") },
+				new CropFieldPlantTile { buildingObject = TestGame.Variable<SharedObject>("building"), workPosition = TestGame.Variable<SharedSystemObject>("tile") });
 			CropField prefab;
 			type = FarmScene.CropField(3, 2, out prefab, work);
 			prefab.cropType = CropType.Corn;

@@ -86,9 +86,7 @@ public class ReportTests : IDisposable
 	[Fact]
 	public void SpecsAreSentOnceTheyHaveArrived()
 	{
-		string data = Path.Combine(Path.GetTempPath(), "reports-" + Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", data);
-		try
+		using (new GameDataScope())
 		{
 			TestGame.Start("1234");
 			string report = Next();
@@ -101,11 +99,6 @@ public class ReportTests : IDisposable
 
 			TestGame.NewGame("1234");
 			Assert.Null(Next(20));
-		}
-		finally
-		{
-			Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-			Directory.Delete(data, true);
 		}
 	}
 
