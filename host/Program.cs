@@ -28,9 +28,7 @@ public static class Program
 	}
 
 	// The player loads the scene (with a test's scene data, see BuildScene) and runs its first frame
-	// (the main menu); then the player does what the New Game button ends in: the map's seed in the
-	// input field (the game's own pick when none is given) and GUIManager.GenerateNewMap; frames run
-	// until the game has started. Returns the seed.
+	// (the main menu); then the player starts a new game (NewGame). Returns the seed.
 	public static int Start(string seed, Action<List<GameObject>, Transform> sceneData = null)
 	{
 		// The player keeps its data folders beside it (see Application.dataPath).
@@ -38,16 +36,35 @@ public static class Program
 		{
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(AppContext.BaseDirectory, "GameData"));
 		}
-		UIInput input = BuildScene(sceneData);
+		BuildScene(sceneData);
+		Engine.RunFrame();
+		return NewGame(seed);
+	}
+
+	// The main menu's New Game, then the map options' button to the map's generation, the seed
+	// typed or the random-seed button, and play; frames until the game has started. Returns the seed.
+	public static int NewGame(string seed)
+	{
+		UIInput input = MenuManager.Instance.generateMapRoot.GetComponentInChildren<UIInput>(true);
+		// New Game, then the map options' button to the map's generation.
+		MenuManager.Instance.NewGame();
+		Engine.RunFrame();
+		MenuManager.Instance.GenerateMap();
 		Engine.RunFrame();
 		if (seed == null)
 		{
-			ProceduralMap.Instance.GenerateRandomSeed(input);
+			// The random-seed button, and the preview of its map until the buttons are enabled again.
+			GUIManager.Instance.GenerateRandom(input);
+			for (int i = 0; i < 10000 && !GUIManager.Instance.playGameBtn.isEnabled; i++)
+			{
+				Engine.RunFrame();
+			}
 		}
 		else
 		{
 			input.value = seed;
 		}
+		// The play button.
 		GUIManager.Instance.GenerateNewMap(input);
 		RunUntilStarted();
 		return int.Parse(input.value);
@@ -430,8 +447,8 @@ public static class Program
 	// in order, so that Awake and OnEnable see their fields as in the player. Prefabs are kept under
 	// an object that stays inactive, as assets that are never woken. sceneData, null in the player,
 	// is a test's scene data (types, prefabs), given the scene's root objects and the prefab root
-	// before they are switched on. Returns the map's seed field.
-	public static UIInput BuildScene(Action<List<GameObject>, Transform> sceneData = null)
+	// before they are switched on.
+	public static void BuildScene(Action<List<GameObject>, Transform> sceneData = null)
 	{
 		List<GameObject> roots = new List<GameObject>();
 		Func<string, GameObject> root = name =>
@@ -566,6 +583,10 @@ public static class Program
 		train.tieMesh = new Mesh();
 		train.bridgeRailMesh = new Mesh();
 		train.bridgeTieMesh = new Mesh();
+		// The map's pictures: the minimap, the big map and the transport map.
+		map.ingameTexture = Ui<UITexture>(level.transform, "Minimap");
+		map.bigMapTexture = Ui<UITexture>(level.transform, "BigMap");
+		map.transportMapTexture = Ui<UITexture>(level.transform, "TransportMap");
 		MapController mapController = level.AddComponent<MapController>();
 		mapController.minimapOverlay = Ui<UITexture>(level.transform, "MinimapOverlay");
 		mapController.bigMapOverlay = Ui<UITexture>(level.transform, "BigMapOverlay");
@@ -606,6 +627,8 @@ public static class Program
 		// The sky camera, for which the building areas' lines are drawn (SkyCam).
 		Child(cam.transform, "SkyCamera").AddComponent<Camera>().gameObject.AddComponent<SkyCam>();
 		cameraController.target.gameObject.AddComponent<ClusterCamera>();
+		// The target turns the camera round it (the RotateCamera event and the rotate keys).
+		cameraController.target.gameObject.AddComponent<CameraMover>();
 		levelController.cameraMover = cameraController.target;
 		levelController.cameraController = cameraController;
 
@@ -666,8 +689,31 @@ public static class Program
 		menu.mainEscMenuLabelsRoot = Child(menu.mainRoot.transform, "EscLabels");
 		menu.darkBackground = Child(menu.mainRoot.transform, "DarkBackground");
 		menu.settingsRoot = Child(menu.mainRoot.transform, "Settings");
+		// The map options (shut until New Game): the difficulty and the toggles, which call the menu's
+		// methods; the map's generation (shut): the seed field, the preview and its buttons.
 		menu.mapOptionsRoot = Child(menu.mainRoot.transform, "MapOptions");
+		menu.mapOptionsRoot.SetActive(false);
+		menu.difficultyLabel = Ui<UILabel>(menu.mapOptionsRoot.transform, "Difficulty");
+		UIToggle[] mapToggles = new UIToggle[4];
+		string[] mapOptions = { "AggrAnimals", "Bandits", "Indians", "WildBreed" };
+		for (int i = 0; i < mapToggles.Length; i++)
+		{
+			mapToggles[i] = Ui<UIToggle>(menu.mapOptionsRoot.transform, mapOptions[i]);
+			EventDelegate call = new EventDelegate();
+			call.Set(menu, "Toggle" + mapOptions[i]);
+			call.parameters[0].obj = mapToggles[i];
+			mapToggles[i].onChange.Add(call);
+		}
+		menu.aggrAnimalsToggle = mapToggles[0];
+		menu.banditsToggle = mapToggles[1];
+		menu.indiansToggle = mapToggles[2];
+		menu.wildBreedToggle = mapToggles[3];
 		menu.generateMapRoot = Child(menu.mainRoot.transform, "GenerateMap");
+		menu.generateMapRoot.SetActive(false);
+		Ui<UIInput>(menu.generateMapRoot.transform, "SeedInput");
+		guiManager.generateRandomMapBtn = Ui<UIButton>(menu.generateMapRoot.transform, "RandomSeed");
+		guiManager.playGameBtn = Ui<UIButton>(menu.generateMapRoot.transform, "Play");
+		map.menuTexture = Ui<UITexture>(menu.generateMapRoot.transform, "Preview");
 		menu.loadGameRoot = Child(menu.mainRoot.transform, "LoadGame");
 		menu.quitGameQuestion = Child(menu.mainRoot.transform, "QuitQuestion");
 		menu.newGameToggleComp = Ui<UIToggle>(menu.mainRoot.transform, "NewGameToggle");
@@ -678,7 +724,6 @@ public static class Program
 		guiManager.escIngameMenu.SetActive(false);
 		// The UI's camera.
 		Ui<Camera>(ui, "UICamera").gameObject.AddComponent<UICamera>();
-		UIInput seedInput = Ui<UIInput>(ui, "SeedInput");
 		LoadSaveManager loadSave = gui.AddComponent<LoadSaveManager>();
 		loadSave.entriesScrollView = Ui<UIScrollView>(ui, "SaveEntries");
 		loadSave.entriesScrollView.verticalScrollBar = Ui<UIScrollBar>(ui, "SaveEntriesBar");
@@ -889,6 +934,5 @@ public static class Program
 		{
 			go.SetActive(true);
 		}
-		return seedInput;
 	}
 }

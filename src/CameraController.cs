@@ -622,7 +622,7 @@ public class CameraController : BaseClass
     }
 
     /// <summary>
-    /// x is clamped to 0..terrainSize.x. The city is rechecked immediately instead of waiting for
+    /// x and z are clamped to the terrain's size. The city is rechecked immediately instead of waiting for
     /// the next one-second tick.
     /// </summary>
     public static void GoTo(Vector3 position)
@@ -635,18 +635,18 @@ public class CameraController : BaseClass
             position.x = terrainSize.x;
         }
 
-        if (position.y > terrainSize.y)
+        if (position.z > terrainSize.z)
         {
-            position.y = terrainSize.y;
+            position.z = terrainSize.z;
         }
 
         if (position.x < 0)
         {
             position.x = 0;
         }
-        if (position.y < 0)
+        if (position.z < 0)
         {
-            position.y = 0;
+            position.z = 0;
         }
 
         GetMover().position = position;

@@ -136,8 +136,7 @@ public class SaveLoadTests
 			Engine.FrameStep = 10f;
 			TestGame.Frames(12);
 			Engine.FrameStep = 1f / 30f;
-			GUIManager.Instance.GenerateNewMap(GameObject.Find("SeedInput").GetComponent<UIInput>());
-			Program.RunUntilStarted();
+			Program.NewGame("1234");
 			Engine.FrameStep = 10f;
 			TestGame.Frames(5);
 			Assert.False(File.Exists(GameDataScope.SaveFile("Autosave 1")));

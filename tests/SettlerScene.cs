@@ -48,10 +48,11 @@ public static class SettlerScene
 		return GameBuildings.halls[0];
 	}
 
-	// Frames of a second each: every settler's life ticks once in each (Human.UpdateCall).
+	// Frames of a second each: every settler's life ticks once in each (Human.UpdateCall); a little
+	// more than a second, as the clock's float may round a second's step below the tick's second.
 	public static void LiveTicks(int count)
 	{
-		Engine.FrameStep = 1f;
+		Engine.FrameStep = 1.001f;
 		TestGame.Frames(count);
 	}
 

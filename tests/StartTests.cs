@@ -1,4 +1,5 @@
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 // The engine is static: one test at a time.
@@ -25,6 +26,46 @@ public class StartTests
 		Assert.NotEmpty(cells);
 		Assert.Equal(cells, ProceduralMap.MapCenters.Select(c => c.point + " " + c.biome).ToArray());
 		Assert.Equal(GameManager.Instance.startMoney, GameManager.Money);
+		TestGame.End();
+	}
+
+	// With no seed the random-seed button picks one and previews its map; the map options keep the
+	// game's values; the game is the map of the seed in the field.
+	[Fact]
+	public void TheRandomSeedButtonPreviewsTheMapThatThePlayButtonStarts()
+	{
+		TestGame.Start(null);
+		Assert.Equal(int.Parse(MenuManager.Instance.generateMapRoot.GetComponentInChildren<UIInput>(true).value), ProceduralMap.Seed);
+		Assert.NotNull(ProceduralMap.Instance.menuTexture.mainTexture);
+		Assert.True(GUIManager.Instance.generateRandomMapBtn.isEnabled);
+		Assert.True(GameManager.Instance.Bandits && GameManager.Instance.Indians && GameManager.Instance.AgressiveAnimals);
+		Assert.Equal("menu/difficulty/normal", MenuManager.Instance.difficultyLabel.text);
+		TestGame.End();
+	}
+
+	// The camera turns round its target while the rotate keys hold (the RotateCamera event hides the
+	// cursor meanwhile), and GoTo beyond the terrain's far edge stays on the terrain.
+	[Fact]
+	public void TheCameraTurnsAndGoToStaysOnTheTerrain()
+	{
+		TestGame.Start("1234");
+		WorldEventHandler events = WorldEventHandler.Instance;
+		// The pointer over the world.
+		UICamera.hoveredObject = Terrain.activeTerrain.gameObject;
+		TestGame.Frames(1);
+		Assert.True(events.RotateCamera.TryStart());
+		Assert.False(Cursor.visible);
+		events.RotateCamera.TryStop();
+		Assert.True(Cursor.visible);
+		events.AutoRotate.Set(true);
+		events.AutoRotateVector.Set(new Vector2(-0.2f, 0f));
+		TestGame.Frames(30);
+		float yaw = CameraController.GetMover().eulerAngles.y;
+		Assert.InRange(yaw, 180f, 359f);
+
+		CameraController.GoTo(new Vector3(650f, 10f, 700f));
+		TestGame.Frames(2);
+		Assert.Equal(new Vector3(512f, 10f, 512f), CameraController.GetMover().position);
 		TestGame.End();
 	}
 }
