@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Assets.Map;
 using BehaviorDesigner.Runtime;
 using I2.Loc;
@@ -101,6 +102,71 @@ public static class Program
 			+ "\nBuildings " + WorldEventHandler.Instance.Buildings.Get().Count
 			+ ", humans " + WorldEventHandler.Instance.Humans.Get().Count + ", animals " + WorldEventHandler.Instance.Animals.Get().Count
 			+ ", units " + WorldEventHandler.Instance.Units.Get().Count;
+	}
+
+	// As Unity loads a scene object, a prefab, a type or an asset: every serialized field (public or
+	// marked SerializeField, below the engine's own classes) that is an array or a list and is not
+	// filled is empty, an AnimationCurve is a curve; the serializable classes and the assets that it
+	// holds are loaded alike.
+	public static T Serialized<T>(T o)
+	{
+		Serialized(o, new HashSet<object>(ReferenceEqualityComparer.Instance));
+		return o;
+	}
+
+	static void Serialized(object o, HashSet<object> done)
+	{
+		if (!done.Add(o))
+		{
+			return;
+		}
+		for (Type type = o.GetType(); type != typeof(object) && type.Namespace != "UnityEngine"; type = type.BaseType)
+		{
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+				{
+					continue;
+				}
+				object value = f.GetValue(o);
+				if (value == null)
+				{
+					if (f.FieldType.IsArray)
+					{
+						f.SetValue(o, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+					}
+					else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+					{
+						f.SetValue(o, Activator.CreateInstance(f.FieldType));
+					}
+					else if (f.FieldType == typeof(AnimationCurve))
+					{
+						f.SetValue(o, new AnimationCurve());
+					}
+				}
+				else if (value is System.Collections.IList list && (f.FieldType.IsArray || f.FieldType.IsGenericType))
+				{
+					foreach (object item in list)
+					{
+						if (Loaded(item))
+						{
+							Serialized(item, done);
+						}
+					}
+				}
+				else if (Loaded(value))
+				{
+					Serialized(value, done);
+				}
+			}
+		}
+	}
+
+	// What Unity loads with the object that holds it: an asset, or an object of a serializable class
+	// (a scene object or component is loaded with its own hierarchy).
+	static bool Loaded(object o)
+	{
+		return o is ScriptableObject || o != null && !(o is UnityEngine.Object) && o.GetType().IsClass && o.GetType().IsSerializable && !(o is string);
 	}
 
 	// A placeholder for a UI widget or object that the scene holds: a plain object with the component.
@@ -272,7 +338,6 @@ public static class Program
 	static GameObject SettlerWagon(Transform prefabs)
 	{
 		SettlerWagon wagon = WagonPrefab<SettlerWagon>(prefabs, "SettlerWagon", EntityType.SettlerWagon);
-		wagon.BorderPoints = new Vector2[0];
 		wagon.peopleDropTransform = Child(wagon.transform, "PeopleDrop").transform;
 		return wagon.gameObject;
 	}
@@ -297,9 +362,6 @@ public static class Program
 		wagon.horse1GameObject = Child(go.transform, "Horse1");
 		wagon.horse2GameObject = Child(go.transform, "Horse2");
 		wagon.humanAnimator = Ui<Animator>(go.transform, "Driver");
-		wagon.wagonAnimations = new Animation[0];
-		// The prefab's serialized arrays, empty.
-		wagon.occupiePositions = new OccupiePosition[0];
 		return wagon;
 	}
 
@@ -310,9 +372,6 @@ public static class Program
 		Hall hall = Child(prefabs, "Hall").AddComponent<Hall>();
 		hall.entityType = EntityType.Hall;
 		hall.borderTool = hall.gameObject.AddComponent<BorderTool>();
-		hall.fireLights = new GameObject[0];
-		hall.fireTop = new ParticleSystem[0];
-		hall.fireSmoke = new ParticleSystem[0];
 		// Four storage places, on which the hall panel's trade slots sit (HallUI's storagePositions).
 		hall.slotPositions = new StorageSlotPosition[4];
 		for (int i = 0; i < hall.slotPositions.Length; i++)
@@ -320,18 +379,9 @@ public static class Program
 			hall.slotPositions[i] = new StorageSlotPosition { positionTransform = Child(hall.transform, "Slot" + i).transform, slotType = SlotType.ForStorage, showStorage = false };
 		}
 		// Where traders wait (HallGetTraderPosition); the hall's tree (traders, newcomers, trades
-		// ...), blank; no building objects to switch.
+		// ...), blank.
 		hall.traderPosition = Child(hall.transform, "TraderPosition").transform;
 		Tree(hall.gameObject, null);
-		hall.buildingObjects = new GameObject[0];
-		hall.workPositions = new BuildingWorkPosition[0];
-		hall.jobs = new HumanJob[0];
-		hall.inhabitants = new HomeSlot[0];
-		hall.HalloweenGos = new GameObject[0];
-		hall.buildProgressViews = new BuildProgressView[0];
-		hall.smokeParticles = new ParticleSystem[0];
-		hall.occupiePositions = new OccupiePosition[0];
-		hall.onPlaceSpawnObjects = new BuildingSpawnObject[0];
 		hall.hourClockHand = Child(hall.transform, "HourHand").transform;
 		hall.minuteClockHand = Child(hall.transform, "MinuteHand").transform;
 		hall.wagonSpawn = Child(hall.transform, "WagonSpawn").transform;
@@ -341,15 +391,8 @@ public static class Program
 		ghost.entityType = EntityType.Hall;
 		ghost.gameObject.AddComponent<BoxCollider>().size = new Vector3(8f, 1f, 8f);
 		ghost.borderTool = ghost.gameObject.AddComponent<BorderTool>();
-		BuildingType type = new BuildingType { entityType = EntityType.Hall, buildTicks = 1, requiredPopulation = new BuildingPopulation { population = population }, buildResources = new GameResource[0], onPlaceResources = new OnPlaceResource[0], onSecondPlaceResources = new OnPlaceResource[0], onBuildingFinishedTransports = new SlotTypeResource[0] };
-		// What storing goods in the hall reads: no slot maximums, consumption goods or products.
-		type.storageSlotMaximum = new GameResource[0];
-		type.consumptionGoods = new ConsumptionResource[0];
-		type.productionIngredients = new BuildingProduction[0];
-		type.productionResults = new BuildingProduction[0];
-		// And its despawn (a game given up): no worker sounds to stop.
-		type.onWorkerInsideSounds = new SoundItem[0];
-		type.templates = new GameEntityTypeTemplate[] { new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = hall.gameObject, GhostPrefabPoolName = "Ghosts", GhostPrefab = ghost.gameObject, showInBuildMenu = false, bakeResults = new TemplateBakeResult[0] } };
+		BuildingType type = new BuildingType { entityType = EntityType.Hall, buildTicks = 1, requiredPopulation = new BuildingPopulation { population = population } };
+		type.templates = new GameEntityTypeTemplate[] { new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = hall.gameObject, GhostPrefabPoolName = "Ghosts", GhostPrefab = ghost.gameObject, showInBuildMenu = false } };
 		return type;
 	}
 
@@ -396,9 +439,6 @@ public static class Program
 			new GameAttribute { key = "hunger", startValue = 1f, substractTick = true },
 			new GameAttribute { key = "thirst", startValue = 1f, substractTick = true }
 		};
-		pioneers.needs = new GameType[0];
-		pioneers.homeBuildings = new BuildingType[0];
-		pioneers.religionBuildings = new BuildingType[0];
 		gc.populations = new Population[] { pioneers };
 
 		GameObject go = Child(prefabs, "Human");
@@ -422,12 +462,10 @@ public static class Program
 		CreatureTrigger trigger = Child(go.transform, "Trigger").AddComponent<CreatureTrigger>();
 		trigger.creature = human;
 		trigger.gameObject.AddComponent<SphereCollider>().isTrigger = true;
-		HumanTemplate template = new HumanTemplate { PrefabPoolName = "Humans", Prefab = go, materials = new Material[] { new Material((Shader)null) }, hats = new HumanItemPosition[0], hairs = new HumanItemPosition[0], items = new HumanJobItemPosition[0], bakeResults = new TemplateBakeResult[0] };
+		HumanTemplate template = new HumanTemplate { PrefabPoolName = "Humans", Prefab = go, materials = new Material[] { new Material((Shader)null) } };
 		gc.humanTemplates = new HumanTemplate[] { template };
 		HumanType laborer = new HumanType { entityType = EntityType.Laborer, jobType = JobType.Laborer, population = pioneers, spawnAtStart = 3, spawnAfterStart = 1 };
 		laborer.templates = new GameEntityTypeTemplate[] { template };
-		laborer.resourceTemplates = new HumanResourceTemplate[0];
-		laborer.jobItems = new HumanJobItemTemplate[0];
 		gc.humanTypes = new HumanType[] { laborer };
 		gc.humanNameList = ScriptableObject.CreateInstance<HumanNameList>();
 		gc.humanNameList.maleNames = new HumanName[] { new HumanName("Jim", "Miller") };
@@ -483,11 +521,9 @@ public static class Program
 		// The save format's version: saves written now carry every field that LoadAll reads (its
 		// highest gate is 56).
 		gm.version = 57;
-		GameResources gr = gm.gameObject.AddComponent<GameResources>();
-		gr.resourceTypes = new ResourceType[0];
+		gm.gameObject.AddComponent<GameResources>();
 		// A hall's territory: the border points of its first size; every hall's border is blue.
 		gm.territorySizes = new int[] { 40 };
-		gm.ownTerritoryColors = new Color[0];
 		// What lowers or raises a settler's mood besides its attributes, plain: nothing.
 		gm.dCrimeMoodMalus = new DifficultyFloat(); gm.dHomelessMoodMalus = new DifficultyFloat(); gm.dChurchMoodMalus = new DifficultyFloat();
 		gm.dDiseaseMoodMalus = new DifficultyFloat(); gm.hungerMoodMalus = new DifficultyFloat(); gm.dInjuredMoodMalus = new DifficultyFloat();
@@ -500,9 +536,10 @@ public static class Program
 		gb.cityNameList.cityNames = new CityName[] { new CityName("Dry Creek"), new CityName("Red Rock") };
 		GameCreatures gc = gm.gameObject.AddComponent<GameCreatures>();
 		Settlers(gc, prefabs);
+		// The attributes that the game knows by key (those a save's settlers carry): the pioneers'.
+		gm.gameAttributes = gc.populations[0].attributes;
 		gb.buildingTypes = new BuildingType[] { HallType(prefabs, gc.populations[0]) };
-		gc.animalTypes = new AnimalType[0];
-		gm.gameObject.AddComponent<GameNatures>().natureTypes = new NatureType[0];
+		gm.gameObject.AddComponent<GameNatures>();
 		GameUnits gu = gm.gameObject.AddComponent<GameUnits>();
 		UnitType wagonType = new UnitType { entityType = EntityType.SettlerWagon };
 		wagonType.templates = new GameEntityTypeTemplate[] { new GameEntityTypeTemplate { PrefabPoolName = "Units", Prefab = SettlerWagon(prefabs) } };
@@ -524,13 +561,7 @@ public static class Program
 		// and the world's objects by type (their camps).
 		GameParties parties = gm.gameObject.AddComponent<GameParties>();
 		parties.partyNamesList = ScriptableObject.CreateInstance<PartyNameList>();
-		parties.partyNamesList.names = new PartyName[0];
-		parties.gangEvents = new GangEvent[0];
-		parties.indianEvents = new IndianEvent[0];
-		parties.blacklistedGoods = new EntityType[0];
-		GameObjects objects = gm.gameObject.AddComponent<GameObjects>();
-		objects.objectTypes = new ObjectType[0];
-		objects.groundObjects = new GroundObjectEvent[0];
+		gm.gameObject.AddComponent<GameObjects>();
 
 		GameObject terrainGo = root("Terrain");
 		terrainGo.layer = 8;
@@ -560,12 +591,7 @@ public static class Program
 			{
 				biom = biome,
 				textureColor = BiomeProperties.Colors[biome],
-				canBeStartPoint = biome == Biome.Grassland,
-				splatMaps = new SplatMap[0],
-				mountains = new MountainMapEntry[0],
-				nature = new NatureMapEntry[0],
-				river = new RiverMapEntry[0],
-				animals = new AnimalMapEntry[0]
+				canBeStartPoint = biome == Biome.Grassland
 			});
 		}
 		map.bioms = bioms.ToArray();
@@ -606,8 +632,6 @@ public static class Program
 		weather.dropletImpacts = Ui<ParticleSystem>(level.transform, "DropletImpacts");
 		weather.flurries = Ui<ParticleSystem>(level.transform, "Flurries");
 		weather.flurriesFast = Ui<ParticleSystem>(level.transform, "FlurriesFast");
-		// No biome has its own season blend of the baked buildings' textures.
-		weather.specialBiomBlends = new GameWeather.BiomBlendItem[0];
 		// The strikes' bolt (its art not there: a blank placeholder).
 		level.AddComponent<LightningController>().lightningPrefab = Child(prefabs, "Lightning");
 		// The weather's and the night's ambient sounds.
@@ -746,8 +770,6 @@ public static class Program
 		loadSave.errorWindow.SetActive(false);
 		loadSave.errorWindowLabel = Ui<UILabel>(loadSave.errorWindow.transform, "Text");
 		SettingsManager settings = gui.AddComponent<SettingsManager>();
-		settings.allowedResolutions = new GameResolution[0];
-		settings.Keys = new ControlKey[0];
 		settings.menuAudioController = Ui<DarkTonic.MasterAudio.PlaylistController>(ui, "MenuPlaylist");
 		settings.ingameAudioController = Ui<DarkTonic.MasterAudio.PlaylistController>(ui, "IngamePlaylist");
 		settings.audioAmbientBar = Ui<UIScrollBar>(ui, "AudioAmbientBar");
@@ -756,10 +778,9 @@ public static class Program
 		settings.ambientOcclusionComp = cam.AddComponent<HBAO>();
 		settings.referenceAtlas = atlas;
 		settings.referenceLSAtlas = Ui<UIAtlas>(prefabs, "ReferenceLSAtlas");
-		settings.pixelPerfectObjects = new Transform[0];
 		SettingsScreen(settings, menu);
 		// Before the TopOverview, whose OnEnable adds a pin tip.
-		gui.AddComponent<GamePinTip>().bounceCurve = new AnimationCurve();
+		gui.AddComponent<GamePinTip>();
 		TopOverview top = gui.AddComponent<TopOverview>();
 		top.armedResidentsBtn = Child(ui, "ArmedResidentsButton");
 		top.armedResToggle = Ui<UIToggle>(ui, "ArmedResidentsToggle");
@@ -897,7 +918,6 @@ public static class Program
 		messageItem.gameObject.AddComponent<UIPanel>();
 		messageItem.iconSprite = Ui<UISprite>(messageItem.transform, "Icon");
 		messageItem.message = Ui<UILabel>(messageItem.transform, "Text");
-		messageItem.curve = new AnimationCurve();
 
 		GameObject pools = root("Pools");
 		// With the trade slots and the contract and order slots that the hall and contract panels spawn.
@@ -920,15 +940,29 @@ public static class Program
 		Pool(pools.transform, "ResourceStacks");
 		PoolManagerLoader loader = pools.AddComponent<PoolManagerLoader>();
 		loader.preloadPrefabs = ScriptableObject.CreateInstance<PreloadPrefabs>();
-		loader.preloadPrefabs.prefabs = new PreloadPrefab[0];
 		loader.tipLabel = Ui<UILabel>(pools.transform, "TipLabel");
 
 		AstarPath astar = root("A*").AddComponent<AstarPath>();
 		astar.graphs = new Pathfinding.NavGraph[] { new Pathfinding.NavGraph(), new Pathfinding.NavGraph() };
 
+		// The scene's objects and prefabs as Unity loads them, with their types and assets (and again
+		// with a test's scene data).
+		Action load = () =>
+		{
+			HashSet<object> done = new HashSet<object>(ReferenceEqualityComparer.Instance);
+			foreach (GameObject go in roots.Append(prefabs.gameObject))
+			{
+				foreach (Component component in go.GetComponentsInChildren<Component>(true))
+				{
+					Serialized(component, done);
+				}
+			}
+		};
+		load();
 		if (sceneData != null)
 		{
 			sceneData(roots, prefabs);
+			load();
 		}
 		foreach (GameObject go in roots)
 		{

@@ -78,20 +78,20 @@ public static class BuildingScene
 
 	static void AddData(List<GameObject> roots, Transform prefabs)
 	{
-		Plank = TestGame.Serialized(new ResourceType { entityType = EntityType.WoodenPlank, StackAmount = 10, defaultSlotType = SlotType.ForStorage });
+		Plank = Program.Serialized(new ResourceType { entityType = EntityType.WoodenPlank, StackAmount = 10, defaultSlotType = SlotType.ForStorage });
 		Plank.icon = ScriptableObject.CreateInstance<GameSprite>();
 		Plank.icon.spriteName = "icon_plank";
 		GameResources gr = TestGame.Scene<GameResources>(roots);
 		gr.resourceTypes = gr.resourceTypes.Concat(new[] { Plank }).ToArray();
 
 		// Costs 250 and two planks over four build ticks, so each plank lasts two ticks.
-		Sawmill = TestGame.Serialized(new BuildingType { entityType = EntityType.Sawmill, costsforBuildUp = 250, buildTicks = 4, hitPoints = 300 });
+		Sawmill = Program.Serialized(new BuildingType { entityType = EntityType.Sawmill, costsforBuildUp = 250, buildTicks = 4, hitPoints = 300 });
 		Sawmill.titleLocFile = ScriptableObject.CreateInstance<GameLocalisation>();
 		Sawmill.titleLocFile.I18n = "buildings/sawmill";
 		Sawmill.buildResources = new GameResource[] { new GameResource { ResourceType = Plank, Amount = 2 } };
 		Sawmill.requiredPopulation = new BuildingPopulation { population = TestGame.Scene<GameCreatures>(roots).populations[0] };
 		Sawmill.Tab = TestGame.Scene<GameBuildingTabs>(roots).buildingTabs[0];
-		Sawmill.templates = new GameEntityTypeTemplate[] { TestGame.Serialized(new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = SawmillPrefab(prefabs), GhostPrefabPoolName = "Ghosts", GhostPrefab = GhostPrefab(prefabs) }) };
+		Sawmill.templates = new GameEntityTypeTemplate[] { Program.Serialized(new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = SawmillPrefab(prefabs), GhostPrefabPoolName = "Ghosts", GhostPrefab = GhostPrefab(prefabs) }) };
 		GameBuildings gb = TestGame.Scene<GameBuildings>(roots);
 		gb.buildingTypes = gb.buildingTypes.Concat(new[] { Sawmill }).ToArray();
 	}
@@ -104,14 +104,14 @@ public static class BuildingScene
 		GameObject go = Program.Child(prefabs, "Sawmill");
 		go.layer = 10;
 		go.AddComponent<BoxCollider>().size = new Vector3(6f, 4f, 6f);
-		Sawmill building = TestGame.Serialized(go.AddComponent<Sawmill>());
+		Sawmill building = Program.Serialized(go.AddComponent<Sawmill>());
 		building.entityType = EntityType.Sawmill;
 		building.slotPositions = new StorageSlotPosition[] { new StorageSlotPosition { positionTransform = Program.Child(go.transform, "BuildUpSlot").transform, slotType = SlotType.ForBuildUp, showStorage = false } };
 		building.placeWarningBgRenderer = Program.Child(go.transform, "WarningBackground").AddComponent<MeshRenderer>();
 		building.placeWarningBgRenderer.sharedMaterial = new Material((Shader)null);
 		building.placeWarningStripesRenderer = Program.Child(go.transform, "WarningStripes").AddComponent<MeshRenderer>();
 		building.placeWarningStripesRenderer.sharedMaterial = new Material((Shader)null);
-		TestGame.Serialized(go.AddComponent<BakerLOD>()).forResult = ScriptableObject.CreateInstance<MB2_TextureBakeResults>();
+		Program.Serialized(go.AddComponent<BakerLOD>()).forResult = ScriptableObject.CreateInstance<MB2_TextureBakeResults>();
 		Program.BuildingArea(go.transform, new Vector3(8f, 1f, 8f));
 		return go;
 	}
@@ -121,7 +121,7 @@ public static class BuildingScene
 	{
 		GameObject go = Program.Child(prefabs, "GhostSawmill");
 		go.AddComponent<BoxCollider>().size = new Vector3(8f, 1f, 8f);
-		TestGame.Serialized(go.AddComponent<GhostSawmill>()).entityType = EntityType.Sawmill;
+		Program.Serialized(go.AddComponent<GhostSawmill>()).entityType = EntityType.Sawmill;
 		return go;
 	}
 }

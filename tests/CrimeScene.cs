@@ -42,14 +42,14 @@ public static class CrimeScene
 		go.layer = 10;
 		go.AddComponent<BoxCollider>().size = new Vector3(6f, 4f, 6f);
 		Program.BuildingArea(go.transform, new Vector3(8f, 1f, 8f));
-		TestGame.Serialized(building);
+		Program.Serialized(building);
 		if (set != null)
 		{
 			set(building);
 		}
 		type = new BuildingType { entityType = entityType, buildTicks = 10 };
-		TestGame.Serialized(type);
-		type.templates = new GameEntityTypeTemplate[] { TestGame.Serialized(new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = go }) };
+		Program.Serialized(type);
+		type.templates = new GameEntityTypeTemplate[] { Program.Serialized(new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = go }) };
 		GameBuildings.gb.buildingTypes = GameBuildings.gb.buildingTypes.Concat(new[] { type }).ToArray();
 		GameManager.entityTypeToGameEntityType[entityType] = type;
 		return type;
@@ -69,7 +69,7 @@ public static class CrimeScene
 		go.AddComponent<Seeker>();
 		go.AddComponent<AIPathAgent>();
 		go.AddComponent<Animator>();
-		T human = TestGame.Serialized(go.AddComponent<T>());
+		T human = Program.Serialized(go.AddComponent<T>());
 		human.entityType = entityType;
 		GameObject trigger = Program.Child(go.transform, "Trigger");
 		trigger.layer = 14;
@@ -85,8 +85,8 @@ public static class CrimeScene
 			partGo.SetActive(false);
 			typeof(Human).GetField(part).SetValue(human, partGo);
 		}
-		HumanTemplate template = TestGame.Serialized(new HumanTemplate { PrefabPoolName = "Humans", Prefab = go, materials = new Material[] { new Material((Shader)null) } });
-		type = TestGame.Serialized(new HumanType { entityType = entityType, jobType = job, templates = new GameEntityTypeTemplate[] { template } });
+		HumanTemplate template = Program.Serialized(new HumanTemplate { PrefabPoolName = "Humans", Prefab = go, materials = new Material[] { new Material((Shader)null) } });
+		type = Program.Serialized(new HumanType { entityType = entityType, jobType = job, templates = new GameEntityTypeTemplate[] { template } });
 		if (set != null)
 		{
 			set(type);
@@ -128,7 +128,7 @@ public static class CrimeScene
 		{
 			b.doorPosition = Program.Child(b.transform, "Door").transform;
 			b.doorPosition.localPosition = new Vector3(0f, 0f, 3f);
-			b.workPositions = new BuildingWorkPosition[] { TestGame.Serialized(new BuildingWorkPosition(b, Program.Child(b.transform, "Cell").transform)) };
+			b.workPositions = new BuildingWorkPosition[] { Program.Serialized(new BuildingWorkPosition(b, Program.Child(b.transform, "Cell").transform)) };
 		});
 		return TestGame.Spawn<Sheriff>(type, hall, offset, buildProgress);
 	}
@@ -139,7 +139,7 @@ public static class CrimeScene
 	{
 		BuildingType type = AddBuildingType<Gibbet>(EntityType.Gibbet, g =>
 		{
-			g.workPositions = new BuildingWorkPosition[] { TestGame.Serialized(new BuildingWorkPosition(g, Program.Child(g.transform, "Stairs").transform)), TestGame.Serialized(new BuildingWorkPosition(g, Program.Child(g.transform, "Rope").transform)) };
+			g.workPositions = new BuildingWorkPosition[] { Program.Serialized(new BuildingWorkPosition(g, Program.Child(g.transform, "Stairs").transform)), Program.Serialized(new BuildingWorkPosition(g, Program.Child(g.transform, "Rope").transform)) };
 			g.openloop = Program.Child(g.transform, "OpenLoop").transform;
 			g.rdyloop = Program.Child(g.transform, "ReadyLoop").transform;
 			g.bone1 = Program.Child(g.transform, "Beam").transform;
@@ -198,22 +198,22 @@ public static class CrimeScene
 	public static void AddCampType<T>(EntityType entityType, int members) where T : Campfire
 	{
 		GameObject go = Program.Child(prefabs, entityType.ToString());
-		T camp = TestGame.Serialized(go.AddComponent<T>());
+		T camp = Program.Serialized(go.AddComponent<T>());
 		camp.entityType = entityType;
 		camp.borderTool = go.AddComponent<BorderTool>();
 		camp.cut = go.AddComponent<NMeshCut>();
 		camp.fireLight = Program.Child(go.transform, "FireLight");
 		go.layer = 28;
 		go.AddComponent<SphereCollider>().radius = 1f;
-		OccupiePosition place = TestGame.Serialized(new OccupiePosition { type = OccupiedType.Chilling, PositionTransform = Program.Child(go.transform, "Place").transform });
+		OccupiePosition place = Program.Serialized(new OccupiePosition { type = OccupiedType.Chilling, PositionTransform = Program.Child(go.transform, "Place").transform });
 		place.PositionTransform.localPosition = new Vector3(2f, 0f, 0f);
 		camp.occupiePositions = new OccupiePosition[] { place };
 		FieldInfo levels = typeof(T).GetField("levels");
 		if (levels != null)
 		{
-			levels.SetValue(camp, new IndianCampLevel[] { TestGame.Serialized(new IndianCampLevel()), TestGame.Serialized(new IndianCampLevel { maxTribeMembers = members }) });
+			levels.SetValue(camp, new IndianCampLevel[] { Program.Serialized(new IndianCampLevel()), Program.Serialized(new IndianCampLevel { maxTribeMembers = members }) });
 		}
-		ObjectType type = new ObjectType { entityType = entityType, templates = new GameEntityTypeTemplate[] { TestGame.Serialized(new GameEntityTypeTemplate { PrefabPoolName = "Objects", Prefab = go }) } };
+		ObjectType type = new ObjectType { entityType = entityType, templates = new GameEntityTypeTemplate[] { Program.Serialized(new GameEntityTypeTemplate { PrefabPoolName = "Objects", Prefab = go }) } };
 		GameObjects.Instance.objectTypes = GameObjects.Instance.objectTypes.Concat(new[] { type }).ToArray();
 		GameManager.entityTypeToGameEntityType[entityType] = type;
 	}

@@ -44,7 +44,7 @@ public static class FarmScene
 	{
 		template.PrefabPoolName = "Objects";
 		template.Prefab = prefab;
-		return new GameEntityTypeTemplate[] { TestGame.Serialized(template) };
+		return new GameEntityTypeTemplate[] { Program.Serialized(template) };
 	}
 
 	// A tree: its trunk collider, the top that falls (a rigidbody) and the top's sound trigger, as
@@ -121,7 +121,7 @@ public static class FarmScene
 	public static BuildingType Building<T>(EntityType entityType, out T building, Task tree = null, params SharedVariable[] variables) where T : Building
 	{
 		GameObject go = Prefab(entityType.ToString());
-		building = TestGame.Serialized(go.AddComponent<T>());
+		building = Program.Serialized(go.AddComponent<T>());
 		building.entityType = entityType;
 		Prefab("ExplodeAreas", go.transform);
 		Program.BuildingArea(go.transform, new Vector3(10f, 1f, 10f));
@@ -130,7 +130,7 @@ public static class FarmScene
 			Program.Tree(go, tree, new SharedVariable[] { new SharedObject { Name = "building" } }.Concat(variables).ToArray()).RestartWhenComplete = true;
 		}
 		// Built at once, of no population, and not in the build menu.
-		BuildingType type = TestGame.Serialized(new BuildingType { entityType = entityType, buildTicks = 1 });
+		BuildingType type = Program.Serialized(new BuildingType { entityType = entityType, buildTicks = 1 });
 		type.requiredPopulation = new BuildingPopulation { population = ScriptableObject.CreateInstance<Population>() };
 		type.templates = Templates(new BuildingTemplate { showInBuildMenu = false }, go);
 		GameBuildings buildings = Scene<GameBuildings>();

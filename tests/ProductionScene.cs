@@ -139,10 +139,10 @@ public static class ProductionScene
 	// as in a store once finished), its area, nothing drawn.
 	static BuildingType Building<T>(Transform prefabs, BuildingTab tab, EntityType entityType, params SlotType[] places) where T : Building
 	{
-		BuildingType type = TestGame.Serialized(new BuildingType { entityType = entityType, name = entityType.ToString(), buildTicks = 10, Tab = tab });
+		BuildingType type = Program.Serialized(new BuildingType { entityType = entityType, name = entityType.ToString(), buildTicks = 10, Tab = tab });
 		type.requiredPopulation = new BuildingPopulation { population = ScriptableObject.CreateInstance<Population>() };
 		GameObject go = Program.Child(prefabs, entityType.ToString());
-		T b = TestGame.Serialized(go.AddComponent<T>());
+		T b = Program.Serialized(go.AddComponent<T>());
 		b.entityType = entityType;
 		b.workStorageSlots = places.Length;
 		b.slotPositions = places.Select((slotType, i) => new StorageSlotPosition { positionTransform = Program.Child(go.transform, "Place" + i).transform, slotType = slotType, stackTypeFinished = SlotPositionStackType.StorageStack }).ToArray();
@@ -151,7 +151,7 @@ public static class ProductionScene
 			b.slotPositions[i].positionTransform.localPosition = new Vector3(2f * i, 0f, 2f);
 		}
 		Program.BuildingArea(go.transform, new Vector3(6f, 1f, 6f));
-		type.templates = new GameEntityTypeTemplate[] { TestGame.Serialized(new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = go }) };
+		type.templates = new GameEntityTypeTemplate[] { Program.Serialized(new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = go }) };
 		return type;
 	}
 

@@ -90,10 +90,10 @@ public class SaveLoadTests
 			FarmScene.Start(() =>
 			{
 				NatureType tree = FarmScene.Forest();
-				TestGame.Serialized(tree.templates[0].Prefab.GetComponent<GameEntity>());
+				Program.Serialized(tree.templates[0].Prefab.GetComponent<GameEntity>());
 				Cattlefarm prefab;
 				type = FarmScene.CattleFarm(3, out prefab);
-				TestGame.Serialized(prefab.farmAnimalType.templates[0].Prefab.GetComponent<GameEntity>());
+				Program.Serialized(prefab.farmAnimalType.templates[0].Prefab.GetComponent<GameEntity>());
 			});
 			// The game's attributes, by which a saved creature's attributes are found again.
 			GameManager.Instance.gameAttributes = GameCreatures.gc.animalTypes[0].attributes;

@@ -92,7 +92,7 @@ public static class SettlerScene
 	{
 		GameObject go = new GameObject(entityType.ToString());
 		go.SetActive(false);
-		T building = TestGame.Serialized(go.AddComponent<T>());
+		T building = Program.Serialized(go.AddComponent<T>());
 		building.entityType = entityType;
 		building.inhabitants = new HomeSlot[homes];
 		for (int i = 0; i < homes; i++)
@@ -104,8 +104,8 @@ public static class SettlerScene
 		building.placeWarningStripesRenderer = Program.Ui<MeshRenderer>(go.transform, "PlaceWarningStripes");
 		building.placeWarningStripesRenderer.sharedMaterial = new Material((Shader)null);
 		Program.BuildingArea(go.transform, Vector3.one);
-		BuildingType type = TestGame.Serialized(new BuildingType { entityType = entityType, buildTicks = 1 });
-		type.templates = new GameEntityTypeTemplate[] { TestGame.Serialized(new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = go, showInBuildMenu = false }) };
+		BuildingType type = Program.Serialized(new BuildingType { entityType = entityType, buildTicks = 1 });
+		type.templates = new GameEntityTypeTemplate[] { Program.Serialized(new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = go, showInBuildMenu = false }) };
 		return type;
 	}
 

@@ -1,10 +1,9 @@
 // The game as a test runs it: started as the host starts it (with the test's scene data), the errors
 // that it logs meanwhile, frames, the player's click, and the pieces that the scene helpers build
-// alike (serialized data, towns' buildings, small trees of the game's tasks).
+// alike (towns' buildings, small trees of the game's tasks).
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
@@ -136,32 +135,6 @@ public static class TestGame
 	public static T Spawn<T>(BuildingType type, Hall town, Vector3 offset, int buildProgress = 100) where T : Building
 	{
 		return (T)GameBuildings.SpawnBuilding(type, 0, town.CachedTransform.position + offset, Quaternion.identity, buildProgress, town.EntityId);
-	}
-
-	// As Unity loads a type, a template or a prefab's component: every serialized array and list
-	// (its public fields and those marked SerializeField, below the engine's own classes) that the
-	// data does not fill is empty, not null.
-	public static T Serialized<T>(T o)
-	{
-		for (Type type = o.GetType(); type != typeof(object) && type.Namespace != "UnityEngine"; type = type.BaseType)
-		{
-			foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-			{
-				if (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(o) != null)
-				{
-					continue;
-				}
-				if (f.FieldType.IsArray)
-				{
-					f.SetValue(o, Array.CreateInstance(f.FieldType.GetElementType(), 0));
-				}
-				else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
-				{
-					f.SetValue(o, Activator.CreateInstance(f.FieldType));
-				}
-			}
-		}
-		return o;
 	}
 
 	// A task's field that the designer binds to the tree's variable of that name.

@@ -28,7 +28,7 @@ public static class TradeScene
 		GameResources gr = TestGame.Scene<GameResources>(roots);
 		gr.resourceTypes = gr.resourceTypes.Concat(new[] { Wood, Tools }).ToArray();
 		UnitType trader = new UnitType { entityType = EntityType.TraderWagon };
-		trader.templates = new GameEntityTypeTemplate[] { TestGame.Serialized(new GameEntityTypeTemplate { PrefabPoolName = "Units", Prefab = TraderWagon(prefabs) }) };
+		trader.templates = new GameEntityTypeTemplate[] { Program.Serialized(new GameEntityTypeTemplate { PrefabPoolName = "Units", Prefab = TraderWagon(prefabs) }) };
 		GameUnits gu = TestGame.Scene<GameUnits>(roots);
 		gu.unitTypes = gu.unitTypes.Concat(new[] { trader }).ToArray();
 		PoolManager.Pools["Units"].CreatePrefabPool(new PrefabPool(trader.Template.Prefab.transform) { preloadAmount = 0 });
@@ -39,7 +39,7 @@ public static class TradeScene
 
 	static ResourceType Good(EntityType type, string name, int price, int sellPrice)
 	{
-		ResourceType r = TestGame.Serialized(new ResourceType { entityType = type, name = name, price = price, sellPrice = sellPrice, StackAmount = 100, defaultSlotType = SlotType.ForStorage });
+		ResourceType r = Program.Serialized(new ResourceType { entityType = type, name = name, price = price, sellPrice = sellPrice, StackAmount = 100, defaultSlotType = SlotType.ForStorage });
 		r.icon = ScriptableObject.CreateInstance<GameSprite>();
 		r.icon.spriteName = "res_icon_" + name;
 		r.nameLocFile = ScriptableObject.CreateInstance<GameLocalisation>();
@@ -51,21 +51,21 @@ public static class TradeScene
 	// code reaches them and its tree with the wagon's variables, blank; the art is not there.
 	static GameObject TraderWagon(Transform prefabs)
 	{
-		return TestGame.Serialized(Program.WagonPrefab<TraderWagon>(prefabs, "Trader", EntityType.TraderWagon)).gameObject;
+		return Program.Serialized(Program.WagonPrefab<TraderWagon>(prefabs, "Trader", EntityType.TraderWagon)).gameObject;
 	}
 
 	// The train station, built on two pieces of the track; the art is not there.
 	static BuildingType TrainStationType(Transform prefabs)
 	{
 		GameObject go = Program.Child(prefabs, "TrainStation");
-		TrainStation station = TestGame.Serialized(go.AddComponent<TrainStation>());
+		TrainStation station = Program.Serialized(go.AddComponent<TrainStation>());
 		station.entityType = EntityType.TrainStation;
 		station.doorPosition = Program.Child(go.transform, "Door").transform;
 		station.visitorDropPosition = Program.Child(go.transform, "VisitorDrop").transform;
 		Program.BuildingArea(go.transform, new Vector3(8f, 1f, 20f));
-		BuildingType type = TestGame.Serialized(new BuildingType { entityType = EntityType.TrainStation, buildTicks = 1 });
+		BuildingType type = Program.Serialized(new BuildingType { entityType = EntityType.TrainStation, buildTicks = 1 });
 		type.requiredPopulation = new BuildingPopulation { population = ScriptableObject.CreateInstance<Population>() };
-		type.templates = new GameEntityTypeTemplate[] { TestGame.Serialized(new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = go, showInBuildMenu = false }) };
+		type.templates = new GameEntityTypeTemplate[] { Program.Serialized(new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = go, showInBuildMenu = false }) };
 		return type;
 	}
 
