@@ -321,6 +321,14 @@ public static class Program
 		settings.controls45DegreeScrollToggle = controlToggles[2];
 	}
 
+	// A warning icon's prefab: the warning with its icon.
+	static GameObject Warning<T>(Transform prefabs, string name) where T : WarningItem
+	{
+		T warning = Child(prefabs, name).AddComponent<T>();
+		warning.icon = Ui<UISprite>(warning.transform, "Icon");
+		return warning.gameObject;
+	}
+
 	// The building tab button prefab: its background and icon sprites and its glow.
 	static GameObject BuildingTabItem(Transform prefabs, UIAtlas atlas)
 	{
@@ -374,6 +382,7 @@ public static class Program
 		hall.borderTool = hall.gameObject.AddComponent<BorderTool>();
 		// Four storage places, on which the hall panel's trade slots sit (HallUI's storagePositions).
 		hall.slotPositions = new StorageSlotPosition[4];
+		hall.workStorageSlots = hall.slotPositions.Length;
 		for (int i = 0; i < hall.slotPositions.Length; i++)
 		{
 			hall.slotPositions[i] = new StorageSlotPosition { positionTransform = Child(hall.transform, "Slot" + i).transform, slotType = SlotType.ForStorage, showStorage = false };
@@ -862,15 +871,13 @@ public static class Program
 			item.circle = Ui<UISprite>(item.transform, "Circle");
 			requestItems[i] = item.gameObject;
 		}
-		// The warnings' icons (a town's high crime, its missing workers) on their grid, and their
-		// prefabs.
+		// The warnings' icons (a town's high crime, its missing workers, a good in short supply) on
+		// their grid.
 		gui.AddComponent<WarningItemManager>().warningGrid = Ui<UIGrid>(ui, "Warnings");
-		CrimeWarningItem crimeWarning = Child(prefabs, "CrimeWarning").AddComponent<CrimeWarningItem>();
-		crimeWarning.icon = Ui<UISprite>(crimeWarning.transform, "Icon");
-		JobWarningItem jobWarning = Child(prefabs, "JobWarning").AddComponent<JobWarningItem>();
-		jobWarning.icon = Ui<UISprite>(jobWarning.transform, "Icon");
 		// The hall's trade panel (in the building profile): four trade slots on the hall's storage
-		// places 0 to 3, spawned from the Gui pool's SalesSlotItem.
+		// places 0 to 3, spawned from the Gui pool's SalesSlotItem, whose amount slider calls the slot.
+		SaleSlotItem saleSlot = WoodenSlot<SaleSlotItem>(prefabs, "SalesSlotItem", atlas);
+		EventDelegate.Add(saleSlot.AmountSlider.onChange, saleSlot.SliderValueChanged);
 		HallUI hallUI = Child(ui, "HallTrading").AddComponent<HallUI>();
 		hallUI.slotGrid = Ui<UIGrid>(hallUI.transform, "Slots");
 		hallUI.slotPositions = new Transform[4];
@@ -922,9 +929,13 @@ public static class Program
 		GameObject pools = root("Pools");
 		// With the trade slots and the contract and order slots that the hall and contract panels spawn.
 		Pool(pools.transform, "Gui", pinTip.gameObject, Child(prefabs, "MiniSettlerWagonMarker"), Child(prefabs, "MiniTransportWagonMarker"),
-			WoodenSlot<SaleSlotItem>(prefabs, "SalesSlotItem", atlas).gameObject, contractSlot.gameObject, orderSlot.gameObject, messageItem.gameObject,
-			diplomacyCard.gameObject, requestItems[0], requestItems[1], crimeWarning.gameObject, jobWarning.gameObject);
-		Pool(pools.transform, "Objects", Child(prefabs, "river_ambient"), BorderLine(prefabs), DestroySmoke(prefabs));
+			saleSlot.gameObject, contractSlot.gameObject, orderSlot.gameObject, messageItem.gameObject,
+			diplomacyCard.gameObject, requestItems[0], requestItems[1], Warning<CrimeWarningItem>(prefabs, "CrimeWarning"), Warning<JobWarningItem>(prefabs, "JobWarning"),
+			Warning<ResWarningItem>(prefabs, "ResWarning"));
+		// With the blood of a fight: a wound's splash, the lane of a bleeding creature (a particle
+		// system that it plays and stops) and the pool where one died.
+		Pool(pools.transform, "Objects", Child(prefabs, "river_ambient"), BorderLine(prefabs), DestroySmoke(prefabs), Child(prefabs, "bloodsplash"),
+			Ui<ParticleSystem>(prefabs, "bloodlane").gameObject, Child(prefabs, "Blood"));
 		Pool(pools.transform, "Units");
 		// The trains on the track, which a locomotive gives back at the track's end.
 		Pool(pools.transform, "Trains");

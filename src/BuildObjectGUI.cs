@@ -22,6 +22,7 @@ public class BuildObjectGUI : BaseClass
 		}
 		if (GUI.Button(new Rect(70f, 210f, 100f, 50f), "Delete Building"))
 		{
+			WorldEventHandler.ChooseDeleteBuilding.TryStart();
 		}
 	}
 }

@@ -3348,7 +3348,7 @@ public class Building : GameEntity
         {
             if (slotIdx != -1)
             {
-                if (sl.PositionIndex == slotIdx)
+                if (sl.PositionIndex == slotIdx && sl.Amount < GetMaximumStorageSlotAmount(sl.ResourceType))
                 {
                     return sl;
                 }

@@ -94,8 +94,10 @@ public class BuildingTests
 		Assert.All(ids, id => Assert.Contains(GameTransports.TransportList, t => t.ToEntityId == id));
 		int money = GameManager.Money;
 
-		// The delete tool (nothing in the game's code starts it: started as its button would).
-		Assert.True(WorldEventHandler.Instance.ChooseDeleteBuilding.TryStart());
+		// The delete tool, from its button (the build buttons' GUI pass, as the engine runs it).
+		GUI.click = "Delete Building";
+		GUIManager.Instance.gameObject.AddComponent<BuildObjectGUI>().SendMessage("OnGUI");
+		Assert.True(WorldEventHandler.Instance.ChooseDeleteBuilding.Active);
 		BuildingScene.PointAt(first);
 		TestGame.Click();
 		BuildingScene.RightClick();

@@ -321,4 +321,29 @@ public class CrimeTests
 		Assert.Same(defenders[0], defenders[1].banditLeader);
 		TestGame.End();
 	}
+
+	// A fight: an armed pioneer of the town and a gang's bandit hit each other (the game's
+	// CreatureHit task, as their trees run it): both are wounded, the bandit's shot leaves the
+	// pioneer bleeding, and the pioneer fights back at the one who shot him.
+	[Fact]
+	public void AnArmedPioneerAndABanditWoundEachOther()
+	{
+		CrimeScene.Start("1234", roots => CrimeScene.Parties(roots, new GangEvent { maxGangs = 1, maxMembers = 5 }, null));
+		CrimeScene.Gangs();
+		TestGame.Settle();
+		Human pioneer = WorldEventHandler.Instance.Humans.Get()[0];
+		CrimeScene.RunUntilParties(1);
+		Bandit bandit = GameCreatures.Humans.OfType<Bandit>().First();
+		pioneer.HasColt = bandit.HasColt = true;
+		for (int i = 0; i < 20 && (pioneer.Health == 1f || bandit.Health == 1f); i++)
+		{
+			TestGame.Run(new CreatureHit { fromCreatureObject = new SharedObject { Value = bandit }, targetCreatureObject = new SharedObject { Value = pioneer } });
+			TestGame.Run(new CreatureHit { fromCreatureObject = new SharedObject { Value = pioneer }, targetCreatureObject = new SharedObject { Value = bandit } });
+		}
+		Assert.True(pioneer.Health < 1f && bandit.Health < 1f);
+		Assert.True(pioneer.IsBleeding);
+		Assert.Same(bandit, pioneer.attackTarget);
+		TestGame.Frames(2);
+		TestGame.End();
+	}
 }

@@ -42,14 +42,24 @@ public class SaveLoadTests
 		return lists.SelectMany(l => l.Cast<GameEntity>()).OrderBy(e => e.EntityId).Select(e => e.CachedTransform.position + " " + Written(e)).ToArray();
 	}
 
-	// A started game saved with the pause menu's save button, a new game on another map, and the
-	// save loaded from the list: the map, clock, money, river, track, units and records are back.
+	// The town's hall and settlers: each in its place, the settlers with their names and attributes
+	// (their buffer times tick on while the save loads).
+	static string[] Settlers()
+	{
+		return WorldEventHandler.Instance.Buildings.Get().Select(b => b.CachedTransform.position + " " + b.entityType)
+			.Concat(WorldEventHandler.Instance.Humans.Get().Select(h => h.CachedTransform.position + " " + h.humanName + " " + h.Health + " " + h.Mood + " " + h.Hunger + " " + h.Thirst)).ToArray();
+	}
+
+	// A started game, its town founded, saved with the pause menu's save button, a new game on another map, and the
+	// save loaded from the list: the map, clock, money, river, track, units, records, hall and
+	// settlers are back.
 	[Fact]
 	public void SavedGameLoadsBackFromTheListOverAnotherGame()
 	{
 		using (new GameDataScope())
 		{
 			TestGame.NewGame("1234");
+			TestGame.Settle();
 			TestGame.Frames(150);
 			GameManager.Money = 12345;
 			GameManager.Instance.tradePrice[EntityType.Log] = 3.5f;
@@ -59,7 +69,7 @@ public class SaveLoadTests
 			TransportRoute route = new TransportRoute { routeName = "Loop" };
 			route.AddPost(null);
 			TransportRoutes.Instance.routes.Add(route);
-			string[] saved = State();
+			string[] saved = State().Concat(Settlers()).ToArray();
 			MenuManager.Instance.EscLoadGame();
 			LoadSaveManager.mgr.nameInput.value = "Frontier";
 			LoadSaveManager.mgr.CanSaveSelectedGame();
@@ -72,7 +82,7 @@ public class SaveLoadTests
 			row.SelectSaveGame(row.nameLabel);
 			LoadSaveManager.mgr.LoadSelectedGame();
 			Program.RunUntilStarted();
-			Assert.Equal(saved, State());
+			Assert.Equal(saved, State().Concat(Settlers()).ToArray());
 			TestGame.Frames(100);
 			TestGame.NoErrors();
 		}

@@ -56,12 +56,13 @@ public static class SettlerScene
 		TestGame.Frames(count);
 	}
 
-	// A resource type with its name.
+	// A resource type with its name and icons.
 	public static ResourceType Resource(EntityType entityType)
 	{
 		GameLocalisation name = ScriptableObject.CreateInstance<GameLocalisation>();
 		name.I18n = "resources/" + entityType.ToString().ToLower();
-		return new ResourceType { entityType = entityType, name = entityType.ToString(), nameLocFile = name };
+		GameSprite icon = ScriptableObject.CreateInstance<GameSprite>();
+		return new ResourceType { entityType = entityType, name = entityType.ToString(), nameLocFile = name, icon = icon, iconSmall = icon };
 	}
 
 	// The game's resource types from now on, each with the trade price entry that

@@ -135,7 +135,8 @@ public class SettlerTests
 	// A settler's needs (the resources of its population) tick like its attributes: water falls
 	// and costs mood at its critical value, drink rises and counts the time spent at one. Carried
 	// water, once consumed (the HumanConsumeCarry task), fills the need and the attribute that it
-	// refills back to their start values.
+	// refills back to their start values. A need below its mark with none of it in town warns of
+	// short supply.
 	[Fact]
 	public void NeedsTickAndConsumingRefillsThem()
 	{
@@ -165,6 +166,14 @@ public class SettlerTests
 		Assert.Equal(1f, human.GetNeed("Alcohol").Value);
 		Assert.Equal(2f, human.GetNeed("Alcohol").BufferTime);
 		Assert.Equal(0.25f, human.Thirst);
+		// Below its consume mark, with no water in the town (its hall and a tent): the short-supply
+		// warning shows water.
+		water.consumeAfter = 0.5f;
+		BuildingType tent = SettlerScene.Building<Building>(EntityType.Workertent, 4);
+		SettlerScene.AddBuildingTypes(tent);
+		TestGame.Spawn<Building>(tent, GameBuildings.halls[0], new Vector3(20f, 0f, 0f));
+		Assert.Equal(TaskStatus.Failure, TestGame.Run(new HumanFindNeedAttrBuilding { humanObject = new SharedObject { Value = human }, freeTime = new SharedBool(), buildingFound = new SharedObject() }));
+		Assert.Same(water, WarningItemManager.Instance.warningGrid.GetComponentInChildren<ResWarningItem>().resType);
 
 		human.SetCarryResource(EntityType.Water, 1f);
 		SettlerScene.Tree(human.gameObject, false, new HumanConsumeCarry { humanObject = new SharedObject { Value = human } });

@@ -30,6 +30,10 @@ public class TradeTests : IDisposable
 		panel.SetHall(hall);
 		Assert.Equal("5", Pick(panel.slotItems[1], false, TradeScene.Wood));
 		Assert.Equal("40", Pick(panel.slotItems[2], true, TradeScene.Tools));
+		// 25 tools, on the slot's slider, where a slot holds 20.
+		TradeScene.Tools.StackAmount = 20;
+		panel.slotItems[2].AmountSlider.value = 25f / SaleSlotItem.MaxAmount;
+		Assert.Equal("+25", panel.slotItems[2].amountLabel.text);
 		Assert.Equal(2, hall.sendResources.Count);
 		int money = GameManager.Money;
 		TestGame.Frames(30);
@@ -37,14 +41,15 @@ public class TradeTests : IDisposable
 		Assert.Same(hall, trader.toHall);
 		TestGame.Frames(2);
 
-		// 10 wood sold at 5, 10 tools bought at 40; both trades done and their slots emptied.
-		Assert.Equal(money + 10 * 5 - 10 * 40, GameManager.Money);
+		// 10 wood sold at 5, 25 tools bought at 40, their place filled with 20; both trades done and
+		// their slots emptied.
+		Assert.Equal(money + 10 * 5 - 25 * 40, GameManager.Money);
 		Assert.Equal(20f, TradeScene.Stock(hall, TradeScene.Wood));
-		Assert.Equal(10f, hall.GetStorageSlotByIndex(2).Amount);
+		Assert.Equal(20f, hall.GetStorageSlotByIndex(2).Amount);
 		Assert.Equal(TradeScene.Tools, hall.GetStorageSlotByIndex(2).ResourceType);
 		Assert.Empty(hall.sendResources);
 		Assert.All(panel.slotItems, s => Assert.Null(s.sendResource));
-		Assert.Equal(10 * 0.2f, GameManager.Instance.tradePrice[EntityType.Hammer], 3);
+		Assert.Equal(25 * 0.2f, GameManager.Instance.tradePrice[EntityType.Hammer], 3);
 		Assert.Equal(0f, GameManager.Instance.tradePrice[EntityType.WoodenPlank]);
 		// The game given up (the game-over paper's button): the next game's prices start at 0.
 		GameManager.Instance.AcceptGameOver();

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): the immediate-mode GUI (GUI, GUILayout, GUIStyle, Event); nothing is drawn and nothing is clicked.
+// Stand-in for the Unity engine (UnityEngine): the immediate-mode GUI (GUI, GUILayout, GUIStyle, Event); nothing is drawn, and no button is clicked unless one is named (no device).
 namespace UnityEngine
 {
 	public enum FontStyle
@@ -43,13 +43,23 @@ namespace UnityEngine
 
 	public static class GUI
 	{
+		/// <summary>
+		/// The text of the button that the next GUI pass clicks, once; none unless set.
+		/// </summary>
+		public static string click;
+
 		public static void Label(Rect position, string text)
 		{
 		}
 
 		public static bool Button(Rect position, string text)
 		{
-			return false;
+			if (text != click)
+			{
+				return false;
+			}
+			click = null;
+			return true;
 		}
 
 		public static string TextField(Rect position, string text, int maxLength)
