@@ -11,7 +11,7 @@ using I2.Loc;
 using PathologicalGames;
 using UnityEngine;
 
-public static class Program
+public static partial class Program
 {
 	// dotnet run --project host -- SEED FRAMES
 	public static int Main(string[] args)
@@ -120,43 +120,52 @@ public static class Program
 		{
 			return;
 		}
+		foreach (FieldInfo f in SerializedFields(o))
+		{
+			object value = f.GetValue(o);
+			if (value == null)
+			{
+				if (f.FieldType.IsArray)
+				{
+					f.SetValue(o, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+				}
+				else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+				{
+					f.SetValue(o, Activator.CreateInstance(f.FieldType));
+				}
+				else if (f.FieldType == typeof(AnimationCurve))
+				{
+					f.SetValue(o, new AnimationCurve());
+				}
+			}
+			else if (value is System.Collections.IList list && (f.FieldType.IsArray || f.FieldType.IsGenericType))
+			{
+				foreach (object item in list)
+				{
+					if (Loaded(item))
+					{
+						Serialized(item, done);
+					}
+				}
+			}
+			else if (Loaded(value))
+			{
+				Serialized(value, done);
+			}
+		}
+	}
+
+	// The fields that Unity serializes on the object: public or marked SerializeField, neither
+	// readonly nor NonSerialized, declared below the engine's own classes.
+	static IEnumerable<FieldInfo> SerializedFields(object o)
+	{
 		for (Type type = o.GetType(); type != typeof(object) && type.Namespace != "UnityEngine"; type = type.BaseType)
 		{
 			foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
-				if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+				if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
 				{
-					continue;
-				}
-				object value = f.GetValue(o);
-				if (value == null)
-				{
-					if (f.FieldType.IsArray)
-					{
-						f.SetValue(o, Array.CreateInstance(f.FieldType.GetElementType(), 0));
-					}
-					else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
-					{
-						f.SetValue(o, Activator.CreateInstance(f.FieldType));
-					}
-					else if (f.FieldType == typeof(AnimationCurve))
-					{
-						f.SetValue(o, new AnimationCurve());
-					}
-				}
-				else if (value is System.Collections.IList list && (f.FieldType.IsArray || f.FieldType.IsGenericType))
-				{
-					foreach (object item in list)
-					{
-						if (Loaded(item))
-						{
-							Serialized(item, done);
-						}
-					}
-				}
-				else if (Loaded(value))
-				{
-					Serialized(value, done);
+					yield return f;
 				}
 			}
 		}
@@ -401,17 +410,31 @@ public static class Program
 		ghost.gameObject.AddComponent<BoxCollider>().size = new Vector3(8f, 1f, 8f);
 		ghost.borderTool = ghost.gameObject.AddComponent<BorderTool>();
 		BuildingType type = new BuildingType { entityType = EntityType.Hall, buildTicks = 1, requiredPopulation = new BuildingPopulation { population = population } };
+		// Its name and pictures, which its profile shows.
+		type.titleLocFile = ScriptableObject.CreateInstance<GameLocalisation>();
+		type.titleLocFile.I18n = "buildings/hall";
+		type.spritePictureFile = type.spriteIconSmallFile = ScriptableObject.CreateInstance<GameSprite>();
 		type.templates = new GameEntityTypeTemplate[] { new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = hall.gameObject, GhostPrefabPoolName = "Ghosts", GhostPrefab = ghost.gameObject, showInBuildMenu = false } };
 		return type;
 	}
 
-	// A building's area (its collider, of the given size) and the stripes that show it.
+	// A building's area (its collider, of the given size) and the stripes that show it; on a
+	// building, the place warning over it too (its background and stripes, which selecting the
+	// building and a blocked placement light).
 	public static BuildingAreaResizer BuildingArea(Transform building, Vector3 size)
 	{
 		BuildingAreaResizer area = Ui<BuildingAreaResizer>(building, "BuildingArea");
 		area.buildingAreaCollider = area.gameObject.AddComponent<BoxCollider>();
 		area.buildingAreaCollider.size = size;
 		area.stripeTransform = Child(area.transform, "Stripes").transform;
+		Building b = building.GetComponent<Building>();
+		if (b != null)
+		{
+			b.placeWarningBgRenderer = Ui<MeshRenderer>(building, "PlaceWarningBg");
+			b.placeWarningBgRenderer.sharedMaterial = new Material((Shader)null);
+			b.placeWarningStripesRenderer = Ui<MeshRenderer>(building, "PlaceWarningStripes");
+			b.placeWarningStripesRenderer.sharedMaterial = new Material((Shader)null);
+		}
 		return area;
 	}
 
@@ -446,7 +469,8 @@ public static class Program
 			new GameAttribute { key = "health", startValue = 1f },
 			new GameAttribute { key = "mood", startValue = 1f },
 			new GameAttribute { key = "hunger", startValue = 1f, substractTick = true },
-			new GameAttribute { key = "thirst", startValue = 1f, substractTick = true }
+			new GameAttribute { key = "thirst", startValue = 1f, substractTick = true },
+			new GameAttribute { key = "religion", startValue = 1f }
 		};
 		gc.populations = new Population[] { pioneers };
 
@@ -550,7 +574,8 @@ public static class Program
 		gb.buildingTypes = new BuildingType[] { HallType(prefabs, gc.populations[0]) };
 		gm.gameObject.AddComponent<GameNatures>();
 		GameUnits gu = gm.gameObject.AddComponent<GameUnits>();
-		UnitType wagonType = new UnitType { entityType = EntityType.SettlerWagon };
+		UnitType wagonType = new UnitType { entityType = EntityType.SettlerWagon, nameLocFile = ScriptableObject.CreateInstance<GameLocalisation>() };
+		wagonType.nameLocFile.I18n = "units/settlerwagon";
 		wagonType.templates = new GameEntityTypeTemplate[] { new GameEntityTypeTemplate { PrefabPoolName = "Units", Prefab = SettlerWagon(prefabs) } };
 		gu.unitTypes = new UnitType[] { wagonType };
 		gm.gameObject.AddComponent<AITickManager>();
@@ -818,9 +843,7 @@ public static class Program
 		messages.lowestMessageRoot = Child(messages.root, "LowestMessage").transform;
 		messages.maxMessages = 3;
 		gui.AddComponent<InputController>();
-		TransportRoutes routes = gui.AddComponent<TransportRoutes>();
-		routes.postsScrollView = Ui<UIScrollView>(ui, "RoutePosts");
-		routes.postsScrollbar = Ui<UIScrollBar>(ui, "RoutePostsBar");
+		gui.AddComponent<TransportRoutes>();
 		TutorialManager tutorial = gui.AddComponent<TutorialManager>();
 		tutorial.frame = Child(ui, "TutorialFrame");
 		tutorial.cameraMovementPage = Child(ui, "TutorialCameraMovement");
@@ -834,9 +857,6 @@ public static class Program
 		windows.buildingToggleComp = Ui<GUIToggle>(ui, "BuildingsToggle");
 		windows.profileAnchor = Child(ui, "Profile");
 		windows.unitAnchor = Child(ui, "UnitProfile");
-		// The unit profile, on its panel's animation.
-		windows.unitAnimation = windows.unitAnchor.AddComponent<Animation>();
-		windows.unitAnchor.AddComponent<UnitProfile>();
 		windows.diplomacyAnchor = Child(ui, "Diplomacy");
 		windows.cityOverviewToggleComp = Ui<GUIToggle>(ui, "CityOverviewToggle");
 		windows.routesToggleComp = Ui<GUIToggle>(ui, "RoutesToggle");
@@ -874,19 +894,9 @@ public static class Program
 		// The warnings' icons (a town's high crime, its missing workers, a good in short supply) on
 		// their grid.
 		gui.AddComponent<WarningItemManager>().warningGrid = Ui<UIGrid>(ui, "Warnings");
-		// The hall's trade panel (in the building profile): four trade slots on the hall's storage
-		// places 0 to 3, spawned from the Gui pool's SalesSlotItem, whose amount slider calls the slot.
+		// The hall panel's trade slot (the Gui pool's SalesSlotItem), whose amount slider calls the slot.
 		SaleSlotItem saleSlot = WoodenSlot<SaleSlotItem>(prefabs, "SalesSlotItem", atlas);
 		EventDelegate.Add(saleSlot.AmountSlider.onChange, saleSlot.SliderValueChanged);
-		HallUI hallUI = Child(ui, "HallTrading").AddComponent<HallUI>();
-		hallUI.slotGrid = Ui<UIGrid>(hallUI.transform, "Slots");
-		hallUI.slotPositions = new Transform[4];
-		hallUI.storagePositions = new int[4];
-		for (int i = 0; i < hallUI.slotPositions.Length; i++)
-		{
-			hallUI.slotPositions[i] = Child(hallUI.slotGrid.transform, "Slot" + i).transform;
-			hallUI.storagePositions[i] = i;
-		}
 		// The contracts window (opened from a train station), its offer and order lists, and the
 		// slot prefabs it spawns from the Gui pool.
 		windows.contractsAnchor = Child(ui, "Contracts");
@@ -916,6 +926,7 @@ public static class Program
 		orderSlot.goodIcon = Ui<UISprite>(orderSlot.transform, "Good");
 		orderSlot.goodTooltip = orderSlot.goodIcon.gameObject.AddComponent<GUILocTooltip>();
 		orderSlot.timeLeftLabel = Ui<UILabel>(orderSlot.transform, "TimeLeft");
+		GameObject[] screenPrefabs = Screens(windows, ui, prefabs, atlas);
 
 		PinTip pinTip = Child(prefabs, "PinTip").AddComponent<PinTip>();
 		pinTip.textLabel = Ui<UILabel>(pinTip.transform, "Text");
@@ -927,11 +938,12 @@ public static class Program
 		messageItem.message = Ui<UILabel>(messageItem.transform, "Text");
 
 		GameObject pools = root("Pools");
-		// With the trade slots and the contract and order slots that the hall and contract panels spawn.
-		Pool(pools.transform, "Gui", pinTip.gameObject, Child(prefabs, "MiniSettlerWagonMarker"), Child(prefabs, "MiniTransportWagonMarker"),
+		// With the trade slots and the contract and order slots that the hall and contract panels spawn,
+		// and the screens' prefabs.
+		Pool(pools.transform, "Gui", screenPrefabs.Concat(new GameObject[] { pinTip.gameObject, Child(prefabs, "MiniSettlerWagonMarker"), Child(prefabs, "MiniTransportWagonMarker"),
 			saleSlot.gameObject, contractSlot.gameObject, orderSlot.gameObject, messageItem.gameObject,
 			diplomacyCard.gameObject, requestItems[0], requestItems[1], Warning<CrimeWarningItem>(prefabs, "CrimeWarning"), Warning<JobWarningItem>(prefabs, "JobWarning"),
-			Warning<ResWarningItem>(prefabs, "ResWarning"));
+			Warning<ResWarningItem>(prefabs, "ResWarning") }).ToArray());
 		// With the blood of a fight: a wound's splash, the lane of a bleeding creature (a particle
 		// system that it plays and stops) and the pool where one died.
 		Pool(pools.transform, "Objects", Child(prefabs, "river_ambient"), BorderLine(prefabs), DestroySmoke(prefabs), Child(prefabs, "bloodsplash"),

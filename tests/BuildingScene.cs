@@ -107,10 +107,6 @@ public static class BuildingScene
 		Sawmill building = Program.Serialized(go.AddComponent<Sawmill>());
 		building.entityType = EntityType.Sawmill;
 		building.slotPositions = new StorageSlotPosition[] { new StorageSlotPosition { positionTransform = Program.Child(go.transform, "BuildUpSlot").transform, slotType = SlotType.ForBuildUp, showStorage = false } };
-		building.placeWarningBgRenderer = Program.Child(go.transform, "WarningBackground").AddComponent<MeshRenderer>();
-		building.placeWarningBgRenderer.sharedMaterial = new Material((Shader)null);
-		building.placeWarningStripesRenderer = Program.Child(go.transform, "WarningStripes").AddComponent<MeshRenderer>();
-		building.placeWarningStripesRenderer.sharedMaterial = new Material((Shader)null);
 		Program.Serialized(go.AddComponent<BakerLOD>()).forResult = ScriptableObject.CreateInstance<MB2_TextureBakeResults>();
 		Program.BuildingArea(go.transform, new Vector3(8f, 1f, 8f));
 		return go;

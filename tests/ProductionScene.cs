@@ -48,7 +48,8 @@ public static class ProductionScene
 			GameBuildings gb = TestGame.Scene<GameBuildings>(roots);
 			gb.buildingTypes = gb.buildingTypes.Concat(new[] { WarehouseType, SawmillType, TradingpostType }).ToArray();
 			GameUnits gu = TestGame.Scene<GameUnits>(roots);
-			UnitType wagonType = new UnitType { entityType = EntityType.TransportWagon };
+			UnitType wagonType = new UnitType { entityType = EntityType.TransportWagon, nameLocFile = ScriptableObject.CreateInstance<GameLocalisation>() };
+			wagonType.nameLocFile.I18n = "units/wagon";
 			wagonType.templates = new GameEntityTypeTemplate[] { new GameEntityTypeTemplate { PrefabPoolName = "Units", Prefab = TransportWagon(prefabs) } };
 			gu.unitTypes = gu.unitTypes.Concat(new[] { wagonType }).ToArray();
 
@@ -157,7 +158,7 @@ public static class ProductionScene
 
 	static BuildingProduction Production(EntityType type, float amount)
 	{
-		return new BuildingProduction { productionResources = new BuildingProductionResource[] { new BuildingProductionResource { entityType = type, amount = amount } } };
+		return new BuildingProduction { productionResources = new BuildingProductionResource[] { new BuildingProductionResource { entityType = type, amount = amount, sprite = ScriptableObject.CreateInstance<GameSprite>() } } };
 	}
 
 	// A visible thing: a quad with its renderer.

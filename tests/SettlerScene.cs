@@ -100,10 +100,6 @@ public static class SettlerScene
 		{
 			building.inhabitants[i] = new HomeSlot();
 		}
-		building.placeWarningBgRenderer = Program.Ui<MeshRenderer>(go.transform, "PlaceWarningBg");
-		building.placeWarningBgRenderer.sharedMaterial = new Material((Shader)null);
-		building.placeWarningStripesRenderer = Program.Ui<MeshRenderer>(go.transform, "PlaceWarningStripes");
-		building.placeWarningStripesRenderer.sharedMaterial = new Material((Shader)null);
 		Program.BuildingArea(go.transform, Vector3.one);
 		BuildingType type = Program.Serialized(new BuildingType { entityType = entityType, buildTicks = 1 });
 		type.templates = new GameEntityTypeTemplate[] { Program.Serialized(new BuildingTemplate { PrefabPoolName = "Buildings", Prefab = go, showInBuildMenu = false }) };

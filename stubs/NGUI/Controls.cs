@@ -28,6 +28,10 @@ public class UIButtonColor : MonoBehaviour
 
 public class UIButton : UIButtonColor
 {
+	/// <summary>
+	/// What a click on an enabled button calls (the scene wires it).
+	/// </summary>
+	public List<EventDelegate> onClick = new List<EventDelegate>();
 	[System.NonSerialized]
 	string mNormalSprite;
 	bool mIsEnabled = true;
@@ -42,6 +46,14 @@ public class UIButton : UIButtonColor
 				mIsEnabled = value;
 				SetState(value ? State.Normal : State.Disabled, false);
 			}
+		}
+	}
+
+	void OnClick()
+	{
+		if (isEnabled)
+		{
+			EventDelegate.Execute(onClick);
 		}
 	}
 

@@ -1,4 +1,5 @@
-// Stand-in for NGUI (UICamera, UITooltip): no device, so nothing is touched or hovered unless set; notifications are sent for real.
+// Stand-in for NGUI (UICamera, UITooltip): no device, so nothing is touched or hovered unless set; notifications are sent for real,
+// and the hovered object's tooltip is asked for after the tooltip delay.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,12 +9,21 @@ public class UICamera : MonoBehaviour
 
 	static readonly List<UICamera> list = new List<UICamera>();
 	static GameObject mHover;
+	static float mHoverTime;
 	static int mNotifying;
+
+	/// <summary>
+	/// Seconds of real time that the pointer rests on an object before OnTooltip(true) is sent to it.
+	/// </summary>
+	public float tooltipDelay = 1f;
 
 	/// <summary>
 	/// The touch or button of the event being handled: -1 left, -2 right, -3 middle; -100 when there is none.
 	/// </summary>
 	public static int currentTouchID = -100;
+	/// <summary>
+	/// The object whose tooltip shows (told OnTooltip(true)), if any.
+	/// </summary>
 	public static GameObject tooltipObject;
 	public static Vector2 lastEventPosition;
 	public static BoolDelegate onHover;
@@ -27,7 +37,8 @@ public class UICamera : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The object under the pointer; a change sends OnHover(false) to the old one and OnHover(true) to the new one.
+	/// The object under the pointer; a change hides the tooltip shown (OnTooltip(false)), sends OnHover(false) to the old
+	/// one and OnHover(true) to the new one, and starts the tooltip delay.
 	/// </summary>
 	public static GameObject hoveredObject
 	{
@@ -38,9 +49,39 @@ public class UICamera : MonoBehaviour
 			{
 				return;
 			}
+			ShowTooltip(null);
 			SendHover(false);
 			mHover = value;
+			mHoverTime = Time.realtimeSinceStartup;
 			SendHover(true);
+		}
+	}
+
+	/// <summary>
+	/// Once the pointer has rested on an object for the tooltip delay, its tooltip is asked for (once).
+	/// </summary>
+	void Update()
+	{
+		if (mHover != null && tooltipObject != mHover && mHoverTime + tooltipDelay <= Time.realtimeSinceStartup)
+		{
+			ShowTooltip(mHover);
+		}
+	}
+
+	static void ShowTooltip(GameObject go)
+	{
+		if (tooltipObject == go)
+		{
+			return;
+		}
+		if (tooltipObject != null)
+		{
+			Notify(tooltipObject, "OnTooltip", false);
+		}
+		tooltipObject = go;
+		if (go != null)
+		{
+			Notify(go, "OnTooltip", true);
 		}
 	}
 
