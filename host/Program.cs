@@ -315,19 +315,20 @@ public static partial class Program
 		EventDelegate.Add(settings.controlsMouseMove.onChange, settings.OnValueMovementMouse);
 		settings.controlsEdgeMove = Ui<UIScrollBar>(controls, "EdgeMove");
 		EventDelegate.Add(settings.controlsEdgeMove.onChange, settings.OnValueMovementEdge);
-		string[] toggles = { "ToggleAllowDragDropMove", "ToggleEdgeScroll", "Toggle45DegreeRotation" };
-		UIToggle[] controlToggles = new UIToggle[toggles.Length];
-		for (int i = 0; i < toggles.Length; i++)
-		{
-			controlToggles[i] = Ui<UIToggle>(controls, toggles[i]);
-			EventDelegate call = new EventDelegate();
-			call.Set(settings, toggles[i]);
-			call.parameters[0].obj = controlToggles[i];
-			controlToggles[i].onChange.Add(call);
-		}
-		settings.controlsAllowRightClickToggle = controlToggles[0];
-		settings.controlsEdgeScrollToggle = controlToggles[1];
-		settings.controls45DegreeScrollToggle = controlToggles[2];
+		settings.controlsAllowRightClickToggle = Toggle(controls, settings, "ToggleAllowDragDropMove");
+		settings.controlsEdgeScrollToggle = Toggle(controls, settings, "ToggleEdgeScroll");
+		settings.controls45DegreeScrollToggle = Toggle(controls, settings, "Toggle45DegreeRotation");
+	}
+
+	// A toggle, named after its method, whose change calls the screen's method with the toggle.
+	static UIToggle Toggle(Transform parent, MonoBehaviour screen, string method)
+	{
+		UIToggle toggle = Ui<UIToggle>(parent, method);
+		EventDelegate call = new EventDelegate();
+		call.Set(screen, method);
+		call.parameters[0].obj = toggle;
+		toggle.onChange.Add(call);
+		return toggle;
 	}
 
 	// A warning icon's prefab: the warning with its icon.
@@ -752,20 +753,10 @@ public static partial class Program
 		menu.mapOptionsRoot = Child(menu.mainRoot.transform, "MapOptions");
 		menu.mapOptionsRoot.SetActive(false);
 		menu.difficultyLabel = Ui<UILabel>(menu.mapOptionsRoot.transform, "Difficulty");
-		UIToggle[] mapToggles = new UIToggle[4];
-		string[] mapOptions = { "AggrAnimals", "Bandits", "Indians", "WildBreed" };
-		for (int i = 0; i < mapToggles.Length; i++)
-		{
-			mapToggles[i] = Ui<UIToggle>(menu.mapOptionsRoot.transform, mapOptions[i]);
-			EventDelegate call = new EventDelegate();
-			call.Set(menu, "Toggle" + mapOptions[i]);
-			call.parameters[0].obj = mapToggles[i];
-			mapToggles[i].onChange.Add(call);
-		}
-		menu.aggrAnimalsToggle = mapToggles[0];
-		menu.banditsToggle = mapToggles[1];
-		menu.indiansToggle = mapToggles[2];
-		menu.wildBreedToggle = mapToggles[3];
+		menu.aggrAnimalsToggle = Toggle(menu.mapOptionsRoot.transform, menu, "ToggleAggrAnimals");
+		menu.banditsToggle = Toggle(menu.mapOptionsRoot.transform, menu, "ToggleBandits");
+		menu.indiansToggle = Toggle(menu.mapOptionsRoot.transform, menu, "ToggleIndians");
+		menu.wildBreedToggle = Toggle(menu.mapOptionsRoot.transform, menu, "ToggleWildBreed");
 		menu.generateMapRoot = Child(menu.mainRoot.transform, "GenerateMap");
 		menu.generateMapRoot.SetActive(false);
 		Ui<UIInput>(menu.generateMapRoot.transform, "SeedInput");
@@ -908,24 +899,14 @@ public static partial class Program
 		contracts.orderScrollView = Ui<UIScrollView>(contracts.transform, "OrderList");
 		contracts.orderScrollView.verticalScrollBar = Ui<UIScrollBar>(contracts.transform, "OrderListBar");
 		contracts.orderGrid = Ui<UIGrid>(contracts.orderScrollView.transform, "Grid");
-		ContractSlot contractSlot = Child(prefabs, "Contract_slot").AddComponent<ContractSlot>();
-		contractSlot.companyNameLabel = Ui<UILabel>(contractSlot.transform, "Company");
-		contractSlot.penaltyLabel = Ui<UILabel>(contractSlot.transform, "Penalty");
-		contractSlot.paymentLabel = Ui<UILabel>(contractSlot.transform, "Payment");
-		contractSlot.goodAmountLabel = Ui<UILabel>(contractSlot.transform, "Amount");
+		ContractSlot contractSlot = Ui<ContractSlot>(prefabs, "Contract_slot");
 		contractSlot.goodIcon = Ui<UISprite>(contractSlot.transform, "Good");
 		contractSlot.goodTooltip = contractSlot.goodIcon.gameObject.AddComponent<GUILocTooltip>();
-		contractSlot.timeLabel = Ui<UILabel>(contractSlot.transform, "Time");
-		contractSlot.offerEndsLabel = Ui<UILabel>(contractSlot.transform, "OfferEnds");
-		OrderSlot orderSlot = Child(prefabs, "Order_slot").AddComponent<OrderSlot>();
-		orderSlot.companyNameLabel = Ui<UILabel>(orderSlot.transform, "Company");
-		orderSlot.penaltyLabel = Ui<UILabel>(orderSlot.transform, "Penalty");
-		orderSlot.paymentLabel = Ui<UILabel>(orderSlot.transform, "Payment");
-		orderSlot.goodAmountToDeliverLabel = Ui<UILabel>(orderSlot.transform, "Amount");
-		orderSlot.goodAmountDeliveredLabel = Ui<UILabel>(orderSlot.transform, "Delivered");
+		Blank(contractSlot, atlas);
+		OrderSlot orderSlot = Ui<OrderSlot>(prefabs, "Order_slot");
 		orderSlot.goodIcon = Ui<UISprite>(orderSlot.transform, "Good");
 		orderSlot.goodTooltip = orderSlot.goodIcon.gameObject.AddComponent<GUILocTooltip>();
-		orderSlot.timeLeftLabel = Ui<UILabel>(orderSlot.transform, "TimeLeft");
+		Blank(orderSlot, atlas);
 		GameObject[] screenPrefabs = Screens(windows, ui, prefabs, atlas);
 
 		PinTip pinTip = Child(prefabs, "PinTip").AddComponent<PinTip>();
