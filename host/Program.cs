@@ -448,6 +448,37 @@ public static partial class Program
 		return go;
 	}
 
+	// A campfire's prefab: the campfire (T) on the ground objects' layer, its cut in the walkable
+	// ground, its fire and its sitting place; the art is not there.
+	public static T Campfire<T>(Transform prefabs, string name, EntityType entityType) where T : Campfire
+	{
+		GameObject go = Child(prefabs, name);
+		T camp = go.AddComponent<T>();
+		camp.entityType = entityType;
+		camp.cut = go.AddComponent<NMeshCut>();
+		camp.fireLight = Child(go.transform, "FireLight");
+		go.layer = 28;
+		go.AddComponent<SphereCollider>().radius = 1f;
+		OccupiePosition place = new OccupiePosition { type = OccupiedType.Chilling, PositionTransform = Child(go.transform, "Place").transform };
+		place.PositionTransform.localPosition = new Vector3(2f, 0f, 0f);
+		camp.occupiePositions = new OccupiePosition[] { place };
+		return camp;
+	}
+
+	// What the settlers, bandits and tribes leave in the world, spawned from the Objects pool by
+	// name: the campfire that a settler makes, the droppings (their tint fades), a drowned one's
+	// splash, the skeleton of one struck by lightning, the foliage of a trampled bush, the thrown
+	// torch and bottle and their impact; the art is not there.
+	static GameObject[] WorldObjects(Transform prefabs)
+	{
+		Crap crap = Ui<Crap>(prefabs, "Crap");
+		crap.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+		crap.GetComponent<MeshRenderer>().sharedMaterial.SetColor("_TintColor", Color.white);
+		return new GameObject[] { Campfire<Campfire>(prefabs, "Campfire2", EntityType.Campfire).gameObject, crap.gameObject, Child(prefabs, "WaterSplash"),
+			Child(prefabs, "skeleton"), Child(prefabs, "foliageonground"), Ui<ThrownTorch>(prefabs, "ThrownTorch").gameObject,
+			Ui<ThrownBottle>(prefabs, "ThrownBottle").gameObject, Child(prefabs, "bottle_impact") };
+	}
+
 	// A piece of a territory's border line: a track piece that the border tool colours.
 	static GameObject BorderLine(Transform prefabs)
 	{
@@ -471,7 +502,8 @@ public static partial class Program
 			new GameAttribute { key = "mood", startValue = 1f },
 			new GameAttribute { key = "hunger", startValue = 1f, substractTick = true },
 			new GameAttribute { key = "thirst", startValue = 1f, substractTick = true },
-			new GameAttribute { key = "religion", startValue = 1f }
+			new GameAttribute { key = "religion", startValue = 1f },
+			new GameAttribute { key = "con" }
 		};
 		gc.populations = new Population[] { pioneers };
 
@@ -918,17 +950,30 @@ public static partial class Program
 		messageItem.iconSprite = Ui<UISprite>(messageItem.transform, "Icon");
 		messageItem.message = Ui<UILabel>(messageItem.transform, "Text");
 
+		// The ground's markers: a move order's target, an attack's (on its target) and the areas' light
+		// circles (a picture for a building's or a patrol's area, then one numbered for each job
+		// place; the outline coloured by the circle). A trade good of a party's card. A control key's
+		// row in the settings, whose key label starts its change.
+		LightCircle lightCircle = Ui<LightCircle>(prefabs, "LightCircle");
+		lightCircle.textureMaps = Enumerable.Range(0, 10).Select(i => (Texture)new Texture2D(1, 1)).ToArray();
+		lightCircle.outerLine = Ui<MeshRenderer>(lightCircle.transform, "OuterLine");
+		lightCircle.outerLine.sharedMaterial = new Material((Shader)null);
+		NeedResourceMiniItem tradeGood = Blank(Ui<NeedResourceMiniItem>(prefabs, "NeedResource_big"), atlas);
+		ControlKeyBindItem keyBind = Blank(Ui<ControlKeyBindItem>(prefabs, "KeyBind"), atlas);
+		Buttons(keyBind, (keyBind.keyLabel.gameObject, "ChangeKey"));
+
 		GameObject pools = root("Pools");
 		// With the trade slots and the contract and order slots that the hall and contract panels spawn,
 		// and the screens' prefabs.
 		Pool(pools.transform, "Gui", screenPrefabs.Concat(new GameObject[] { pinTip.gameObject, Child(prefabs, "MiniSettlerWagonMarker"), Child(prefabs, "MiniTransportWagonMarker"),
 			saleSlot.gameObject, contractSlot.gameObject, orderSlot.gameObject, messageItem.gameObject,
 			diplomacyCard.gameObject, requestItems[0], requestItems[1], Warning<CrimeWarningItem>(prefabs, "CrimeWarning"), Warning<JobWarningItem>(prefabs, "JobWarning"),
-			Warning<ResWarningItem>(prefabs, "ResWarning") }).ToArray());
+			Warning<ResWarningItem>(prefabs, "ResWarning"), Child(prefabs, "TargetCircle"), Child(prefabs, "AttackCircle"), lightCircle.gameObject, tradeGood.gameObject,
+			keyBind.gameObject }).ToArray());
 		// With the blood of a fight: a wound's splash, the lane of a bleeding creature (a particle
 		// system that it plays and stops) and the pool where one died.
-		Pool(pools.transform, "Objects", Child(prefabs, "river_ambient"), BorderLine(prefabs), DestroySmoke(prefabs), Child(prefabs, "bloodsplash"),
-			Ui<ParticleSystem>(prefabs, "bloodlane").gameObject, Child(prefabs, "Blood"));
+		Pool(pools.transform, "Objects", WorldObjects(prefabs).Concat(new GameObject[] { Child(prefabs, "river_ambient"), BorderLine(prefabs), DestroySmoke(prefabs),
+			Child(prefabs, "bloodsplash"), Ui<ParticleSystem>(prefabs, "bloodlane").gameObject, Child(prefabs, "Blood") }).ToArray());
 		Pool(pools.transform, "Units");
 		// The trains on the track, which a locomotive gives back at the track's end.
 		Pool(pools.transform, "Trains");

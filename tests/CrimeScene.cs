@@ -192,22 +192,14 @@ public static class CrimeScene
 		};
 	}
 
-	// A camp's object type: its placeholder prefab holds the campfire (T) on the ground objects'
-	// layer, its fire, its sitting place and, for a party's camp, its two levels (the first grown
-	// to at the start) with members.
+	// A camp's object type: its placeholder prefab holds the campfire (T) as the scene's campfire
+	// prefab holds it, its border and, for a party's camp, its two levels (the first grown to at
+	// the start) with members.
 	public static void AddCampType<T>(EntityType entityType, int members) where T : Campfire
 	{
-		GameObject go = Program.Child(prefabs, entityType.ToString());
-		T camp = Program.Serialized(go.AddComponent<T>());
-		camp.entityType = entityType;
+		T camp = Program.Serialized(Program.Campfire<T>(prefabs, entityType.ToString(), entityType));
+		GameObject go = camp.gameObject;
 		camp.borderTool = go.AddComponent<BorderTool>();
-		camp.cut = go.AddComponent<NMeshCut>();
-		camp.fireLight = Program.Child(go.transform, "FireLight");
-		go.layer = 28;
-		go.AddComponent<SphereCollider>().radius = 1f;
-		OccupiePosition place = Program.Serialized(new OccupiePosition { type = OccupiedType.Chilling, PositionTransform = Program.Child(go.transform, "Place").transform });
-		place.PositionTransform.localPosition = new Vector3(2f, 0f, 0f);
-		camp.occupiePositions = new OccupiePosition[] { place };
 		FieldInfo levels = typeof(T).GetField("levels");
 		if (levels != null)
 		{

@@ -48,12 +48,27 @@ public class ScreensTests
 		Assert.True(profile.hallTradingUIGO.activeSelf);
 		Assert.Equal(4, HallUI.Instance.slotItems.Count);
 
-		// The sawmill's worker, once a settler has taken its job.
+		// The sawmill's worker, once a settler has taken its job; its work area may be moved.
+		ProductionScene.SawmillType.cruisingRadius = 20f;
+		ProductionScene.SawmillType.canChangeCruisingRadius = true;
 		Building sawmill = TestGame.Spawn<Building>(ProductionScene.SawmillType, hall, new Vector3(12f, 0f, 0f));
 		TestGame.FramesWhile(60, () => sawmill.jobs[0].employeeId == 0);
 		Select(sawmill);
 		Assert.Equal("menu/personal (1/1)", profile.personalLineLabel.text);
-		Assert.Equal(sawmill.jobs[0].employeeId, profile.personalTable.GetComponentInChildren<ProfileItem>().human.EntityId);
+		ProfileItem worker = profile.personalTable.GetComponentInChildren<ProfileItem>();
+		Assert.Equal(sawmill.jobs[0].employeeId, worker.human.EntityId);
+		// Its work area: the zone button, left-clicked, shows the area's light circle, which follows
+		// the pointer until a left click on the ground sets it there.
+		UICamera.currentTouchID = -1;
+		worker.zoneButton.SendMessage("OnClick");
+		UICamera.currentTouchID = -100;
+		Vector3 area = sawmill.CachedTransform.position + new Vector3(6f, 0f, 4f);
+		BuildingScene.PointAt(area);
+		Vector3 circle = Object.FindObjectOfType<LightCircle>().transform.position;
+		Assert.True(Vector2.Distance(new Vector2(area.x, area.z), new Vector2(circle.x, circle.z)) < 0.01f);
+		WorldEventHandler.Instance.SetCircle.TryStart();
+		Assert.False(WorldEventHandler.Instance.MoveCircle.Active);
+		Assert.True(Vector2.Distance(new Vector2(6f, 4f), new Vector2(sawmill.jobs[0].relativePosition.x, sawmill.jobs[0].relativePosition.z)) < 0.01f);
 
 		// A settler: its name, its need and that it is homeless; the need's round icon's tooltip
 		// shows after the delay.

@@ -7,10 +7,12 @@ using Xunit;
 
 public class SettingsTests
 {
-	// The game's languages: English and German (the host's scene has English only).
+	// The game's languages: English and German (the host's scene has English only); a control key,
+	// the map's.
 	static void German(List<GameObject> roots, Transform prefabs)
 	{
 		TestGame.Scene<LanguageSource>(roots).mLanguages.Add(new LanguageData { Name = "German", Code = "de" });
+		TestGame.Scene<SettingsManager>(roots).Keys = new ControlKey[] { new ControlKey { defaultKey = KeyCode.K, currentKey = KeyCode.K, saveLocation = "settings.controls.map", localisationString = "settings/controls/map" } };
 	}
 
 	// Video, audio, gameplay and controls chosen on the pause menu's settings tabs and accepted are
@@ -57,6 +59,8 @@ public class SettingsTests
 
 				settings.SettingsControls();
 				TestGame.Frames(1);
+				// A row for each control key, with its key.
+				Assert.Equal("K", Assert.Single(settings.settingsControlsGrid.GetComponentsInChildren<ControlKeyBindItem>()).keyLabel.text);
 				settings.controlsKeyboardMove.value = 0.75f;
 				settings.controlsEdgeScrollToggle.value = true;
 				Assert.Equal("German", LocalizationManager.CurrentLanguage);

@@ -103,8 +103,9 @@ public class SettlerTests
 		hunger.criticalAfter = 0.5f;
 		hunger.tickMalus = 1f;
 		hunger.dTickMalus = SettlerScene.Value(0.0625f);
-		GameAttribute con = new GameAttribute { key = "con", dTickValue = SettlerScene.Value(0.5f), criticalAfter = 0.25f };
-		pioneers.attributes = pioneers.attributes.Concat(new GameAttribute[] { con }).ToArray();
+		GameAttribute con = pioneers.attributes.First(a => a.key == "con");
+		con.dTickValue = SettlerScene.Value(0.5f);
+		con.criticalAfter = 0.25f;
 		SettlerScene.Settle();
 		List<Human> settlers = WorldEventHandler.Instance.Humans.Get();
 		Human fired = settlers[2];
@@ -384,6 +385,32 @@ public class SettlerTests
 		TestGame.Frames(4);
 		Assert.Equal(0f, human.Hunger);
 		Assert.Equal(0f, human.Health);
+		TestGame.End();
+	}
+
+	// What a settler leaves on the ground (the HumanSpawnShit and CreateCampfireAtPosition tasks,
+	// from the scene's Objects pool): droppings whose tint fades every ten seconds, and a campfire of
+	// its town that burns, then goes out and is removed at its first check with nobody at it.
+	[Fact]
+	public void SettlersDroppingsFadeAndAnEmptyCampfireGoesOut()
+	{
+		Hall hall = SettlerScene.Found("1234");
+		Human human = WorldEventHandler.Instance.Humans.Get()[0];
+		SharedObject self = new SharedObject { Value = human };
+		Assert.Equal(TaskStatus.Success, TestGame.Run(new HumanSpawnShit { humanObject = self }));
+		Crap crap = Object.FindObjectOfType<Crap>();
+		Assert.Same(human, crap.fromHuman);
+		Vector3 at = hall.CachedTransform.position + new Vector3(15f, 0f, 0f);
+		Assert.Equal(TaskStatus.Success, TestGame.Run(new CreateCampfireAtPosition { humanObject = self, position = new SharedVector3 { Value = at } }));
+		Campfire campfire = Assert.IsType<Campfire>(Assert.Single(GameManager.GetEntitiesByEntityType(EntityType.Campfire)));
+		Assert.Equal(hall.EntityId, campfire.townEntityId);
+		Assert.Equal(at, campfire.CachedTransform.position);
+		Assert.Contains(campfire, GameObjects.Objects.Values);
+		Assert.True(campfire.fireLight.activeSelf);
+		TestGame.Frames(310);
+		Assert.Equal(0.99f, crap.GetComponent<Renderer>().material.GetColor("_TintColor").a, 3);
+		Assert.False(campfire.gameObject.activeSelf);
+		Assert.DoesNotContain(campfire, GameObjects.Objects.Values);
 		TestGame.End();
 	}
 }
