@@ -983,8 +983,10 @@ public static partial class Program
 		// settler's head; the settlers and their trees.
 		Pool(pools.transform, "Ghosts");
 		Pool(pools.transform, "Icons", Child(prefabs, "HallIcon"), Child(prefabs, "Homeless"), Child(prefabs, "Injured"), Child(prefabs, "BadMood"),
-			Child(prefabs, "Flu"), Child(prefabs, "Cholera"), Child(prefabs, "Handcuffs"));
+			Child(prefabs, "Flu"), Child(prefabs, "Cholera"), Child(prefabs, "Handcuffs"), Child(prefabs, "Rage"), Child(prefabs, "Scared"), Child(prefabs, "Zzz"));
 		Pool(pools.transform, "Humans");
+		// The hats and hair that the human types' data spawn on a settler's head, given back here.
+		Pool(pools.transform, "HumanItems");
 		Pool(pools.transform, "BehaviorTrees", HumanTree(prefabs));
 		Pool(pools.transform, "ResourceStacks");
 		PoolManagerLoader loader = pools.AddComponent<PoolManagerLoader>();

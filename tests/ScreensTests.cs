@@ -87,6 +87,10 @@ public class ScreensTests
 		Assert.Equal((settler.GetNeed("Water").Value * 100f).ToString("F1") + "/100", tooltip.description.text);
 		Hover(Terrain.activeTerrain.gameObject);
 		Assert.False(GameTooltip.isVisible);
+		// Its stop button: in the player's hands and standing, it shows the idle icon over its head.
+		human.stopMovingButton.SendMessage("OnClick");
+		TestGame.Frames(32);
+		Assert.True(settler.HasIcon("Zzz"));
 
 		// A tent's upgrade button: a shack in its place.
 		Building tentInTown = TestGame.Spawn<Building>(tent, hall, new Vector3(-12f, 0f, 0f));
