@@ -360,6 +360,24 @@ public static partial class Program
 		return wagon.gameObject;
 	}
 
+	// The fire station's wagon: a wagon with its hose and the hose's water (a particle system).
+	static GameObject FireWagon(Transform prefabs)
+	{
+		FireWagon wagon = WagonPrefab<FireWagon>(prefabs, "FireWagon", EntityType.FireWagon);
+		wagon.hose = Child(wagon.wagonTransform, "Hose").transform;
+		wagon.hoseParticle = Ui<ParticleSystem>(wagon.hose, "Water");
+		return wagon.gameObject;
+	}
+
+	// A wagon's unit type: its name and its prefab in the units' pool.
+	static UnitType WagonType(EntityType entityType, string name, GameObject prefab)
+	{
+		UnitType type = new UnitType { entityType = entityType, nameLocFile = ScriptableObject.CreateInstance<GameLocalisation>() };
+		type.nameLocFile.I18n = "units/" + name;
+		type.templates = new GameEntityTypeTemplate[] { new GameEntityTypeTemplate { PrefabPoolName = "Units", Prefab = prefab } };
+		return type;
+	}
+
 	// A wagon prefab: its tree (blank) with the wagon's variables and those given, the wagon, its axis
 	// that the path agent moves, the horses and the driver, as the Wagon code reaches them; the art is
 	// not there.
@@ -411,6 +429,8 @@ public static partial class Program
 		ghost.gameObject.AddComponent<BoxCollider>().size = new Vector3(8f, 1f, 8f);
 		ghost.borderTool = ghost.gameObject.AddComponent<BorderTool>();
 		BuildingType type = new BuildingType { entityType = EntityType.Hall, buildTicks = 1, requiredPopulation = new BuildingPopulation { population = population } };
+		// Its goods are the town's stock, never cleared as build-up leftovers when its places are full.
+		type.buildUpResLeftCheck = false;
 		// Its name and pictures, which its profile shows.
 		type.titleLocFile = ScriptableObject.CreateInstance<GameLocalisation>();
 		type.titleLocFile.I18n = "buildings/hall";
@@ -477,6 +497,25 @@ public static partial class Program
 		return new GameObject[] { Campfire<Campfire>(prefabs, "Campfire2", EntityType.Campfire).gameObject, crap.gameObject, Child(prefabs, "WaterSplash"),
 			Child(prefabs, "skeleton"), Child(prefabs, "foliageonground"), Ui<ThrownTorch>(prefabs, "ThrownTorch").gameObject,
 			Ui<ThrownBottle>(prefabs, "ThrownBottle").gameObject, Child(prefabs, "bottle_impact") };
+	}
+
+	// The undertaker's cart: its axis (which the settler who pulls it takes along) with the place
+	// where he stands, the cart on it with its loads (a coffin, a body: hidden) and their animations,
+	// and its cut in the paths; the art is not there.
+	static GameObject Cart(Transform prefabs)
+	{
+		Cart cart = Child(prefabs, "Cart").AddComponent<Cart>();
+		cart.cut = cart.gameObject.AddComponent<NMeshCut>();
+		cart.axisTransform = Child(cart.transform, "Axis").transform;
+		cart.cartAnimationAxis = cart.axisTransform.gameObject.AddComponent<Animation>();
+		cart.connectSpot = Child(cart.axisTransform, "ConnectSpot").transform;
+		cart.wagonTransform = Child(cart.axisTransform, "Wagon").transform;
+		cart.cartAnimationWagon = cart.wagonTransform.gameObject.AddComponent<Animation>();
+		cart.coffin = Child(cart.wagonTransform, "Coffin");
+		cart.coffin.SetActive(false);
+		cart.deadBody = Child(cart.wagonTransform, "DeadBody");
+		cart.deadBody.SetActive(false);
+		return cart.gameObject;
 	}
 
 	// A piece of a territory's border line: a track piece that the border tool colours.
@@ -607,10 +646,12 @@ public static partial class Program
 		gb.buildingTypes = new BuildingType[] { HallType(prefabs, gc.populations[0]) };
 		gm.gameObject.AddComponent<GameNatures>();
 		GameUnits gu = gm.gameObject.AddComponent<GameUnits>();
-		UnitType wagonType = new UnitType { entityType = EntityType.SettlerWagon, nameLocFile = ScriptableObject.CreateInstance<GameLocalisation>() };
-		wagonType.nameLocFile.I18n = "units/settlerwagon";
-		wagonType.templates = new GameEntityTypeTemplate[] { new GameEntityTypeTemplate { PrefabPoolName = "Units", Prefab = SettlerWagon(prefabs) } };
-		gu.unitTypes = new UnitType[] { wagonType };
+		// The settler wagon, the trader that the hall's tree sends and the fire station's wagon (the
+		// last two spawned from the units' pool by name).
+		GameObject trader = WagonPrefab<TraderWagon>(prefabs, "Trader", EntityType.TraderWagon).gameObject;
+		GameObject fireWagon = FireWagon(prefabs);
+		gu.unitTypes = new UnitType[] { WagonType(EntityType.SettlerWagon, "settlerwagon", SettlerWagon(prefabs)), WagonType(EntityType.TraderWagon, "trader", trader),
+			WagonType(EntityType.FireWagon, "firewagon", fireWagon) };
 		gm.gameObject.AddComponent<AITickManager>();
 		// The ghost of a building being placed (the hall's, when a settler wagon settles).
 		gm.gameObject.AddComponent<PlaceHelper>();
@@ -971,19 +1012,21 @@ public static partial class Program
 			Warning<ResWarningItem>(prefabs, "ResWarning"), Child(prefabs, "TargetCircle"), Child(prefabs, "AttackCircle"), lightCircle.gameObject, tradeGood.gameObject,
 			keyBind.gameObject }).ToArray());
 		// With the blood of a fight: a wound's splash, the lane of a bleeding creature (a particle
-		// system that it plays and stops) and the pool where one died.
+		// system that it plays and stops) and the pool where one died; the undertaker's cart.
 		Pool(pools.transform, "Objects", WorldObjects(prefabs).Concat(new GameObject[] { Child(prefabs, "river_ambient"), BorderLine(prefabs), DestroySmoke(prefabs),
-			Child(prefabs, "bloodsplash"), Ui<ParticleSystem>(prefabs, "bloodlane").gameObject, Child(prefabs, "Blood") }).ToArray());
-		Pool(pools.transform, "Units");
+			Child(prefabs, "bloodsplash"), Ui<ParticleSystem>(prefabs, "bloodlane").gameObject, Child(prefabs, "Blood"), Cart(prefabs) }).ToArray());
+		// The hall's trader and the fire station's wagon.
+		Pool(pools.transform, "Units", trader, fireWagon);
 		// The trains on the track, which a locomotive gives back at the track's end.
 		Pool(pools.transform, "Trains");
 		// Buildings and the stacks of goods that storage slots and ground piles show.
 		Pool(pools.transform, "Buildings");
-		// The ghosts of buildings being placed; a founding's site marker and the icons over a
-		// settler's head; the settlers and their trees.
+		// The ghosts of buildings being placed; a founding's site marker, the icons over a settler's
+		// head and over a building (stopped, or with a problem); the settlers and their trees.
 		Pool(pools.transform, "Ghosts");
 		Pool(pools.transform, "Icons", Child(prefabs, "HallIcon"), Child(prefabs, "Homeless"), Child(prefabs, "Injured"), Child(prefabs, "BadMood"),
-			Child(prefabs, "Flu"), Child(prefabs, "Cholera"), Child(prefabs, "Handcuffs"), Child(prefabs, "Rage"), Child(prefabs, "Scared"), Child(prefabs, "Zzz"));
+			Child(prefabs, "Flu"), Child(prefabs, "Cholera"), Child(prefabs, "Handcuffs"), Child(prefabs, "Rage"), Child(prefabs, "Scared"), Child(prefabs, "Zzz"),
+			Child(prefabs, "buildingstop"), Child(prefabs, "questionmark"));
 		Pool(pools.transform, "Humans");
 		// The hats and hair that the human types' data spawn on a settler's head, given back here.
 		Pool(pools.transform, "HumanItems");

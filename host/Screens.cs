@@ -31,7 +31,7 @@ public static partial class Program
 	// hall's window in GUIWindows slides rather than shuts), with four trade slots on the hall's
 	// places 0 to 3; the warehouse panel and its tabs (one radio group); the buttons: upgrade, the
 	// loan's borrow and repay, the station's contracts, the wagons, the territory, the hotel, the
-	// gibbet, the pickup, the stable and the cemetery.
+	// gibbet, the pickup, the stable, the cemetery and the pauses.
 	static void BuildingProfile(GUIWindows windows, Transform ui, UIAtlas atlas)
 	{
 		Transform anchor = windows.buildingProfileAnchor.transform;
@@ -50,6 +50,10 @@ public static partial class Program
 			(profile.settlerWagonBtn.gameObject, "BuySettlerWagon"), (profile.transportWagonBtn.gameObject, "BuyTransportWagon"), (profile.expandTerritoryBtn.gameObject, "ExpandTerritory"),
 			(profile.hotelUpgradeSettlerBtn.gameObject, "HotelUpgrade"), (profile.hotelUpgradeMerchantsBtn.gameObject, "HotelUpgrade"), (profile.hangBtn.gameObject, "Hang"),
 			(profile.instantPickupBtn, "InstantPickup"), (profile.sellHorsesBtn, "SellHorses"), (profile.digUpGraveyardBtn, "DigUpCemetery"));
+		// The pause buttons of the production and of the building site: each shows the state (the
+		// "unpause" one while running), and a click turns it over.
+		Buttons(profile, (profile.productionUnPauseBtn, "PauseProduction"), (profile.productionPauseBtn, "UnpauseProduction"), (profile.csUnPauseBtn, "PauseProduction"),
+			(profile.csPauseBtn, "UnpauseProduction"));
 		Buttons(windows, (profile.contractsIcon, "ToggleContracts"));
 	}
 

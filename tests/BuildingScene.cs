@@ -76,6 +76,18 @@ public static class BuildingScene
 		}
 	}
 
+	// A finished building of the town, of a type given now (SettlerScene.Building), at the offset
+	// from its hall; its prefab's place for its wagon or cart is given to place (a fire station's,
+	// an undertaker's yard's).
+	public static T WithCart<T>(Hall hall, EntityType entityType, Vector3 offset, System.Action<T, Transform> place) where T : Building
+	{
+		BuildingType type = SettlerScene.Building<T>(entityType, 0);
+		T prefab = type.Template.Prefab.GetComponent<T>();
+		place(prefab, Program.Child(prefab.transform, "CartPlace").transform);
+		SettlerScene.AddBuildingTypes(type);
+		return TestGame.Spawn<T>(type, hall, offset);
+	}
+
 	static void AddData(List<GameObject> roots, Transform prefabs)
 	{
 		Plank = Program.Serialized(new ResourceType { entityType = EntityType.WoodenPlank, StackAmount = 10, defaultSlotType = SlotType.ForStorage });

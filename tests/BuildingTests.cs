@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -187,6 +189,47 @@ public class BuildingTests
 		Assert.True(hitPoints < BuildingScene.Sawmill.hitPoints);
 		TestGame.Frames(5);
 		Assert.Equal(hitPoints, building.HitPoints);
+		TestGame.End();
+	}
+
+	// A built fire station sends its wagon out from the units' pool to its place; with a building
+	// of the town on fire, the wagon's tasks (FireWagonFindFire, FireWagonSprayWater; the designer's
+	// tree is not there) find the fire and spray water from the hose.
+	[Fact]
+	public void AFireStationsWagonFindsTheTownsFireAndSprays()
+	{
+		Hall hall = BuildingScene.Start("1234");
+		FireStation station = BuildingScene.WithCart<FireStation>(hall, EntityType.FireStation, new Vector3(0f, 0f, 14f), (b, place) => b.cartStandardPosition = place);
+		FireWagon wagon = station.cart;
+		Assert.Equal(station.cartStandardPosition.position, wagon.axisTransform.position);
+		Assert.Contains(wagon, WorldEventHandler.Instance.Units.Get());
+		Assert.Equal(hall.EntityId, wagon.cityEntityId);
+		Building burning = TestGame.Spawn<Building>(BuildingScene.Sawmill, hall, new Vector3(14f, 0f, 0f));
+		burning.SetOnFire();
+		BuildingScene.Fast();
+		TestGame.Frames(10);
+		SharedObject self = new SharedObject { Value = wagon };
+		Assert.Equal(TaskStatus.Success, TestGame.Run(TestGame.Parent<Sequence>(new FireWagonFindFire { wagonObject = self, resultBuildingObject = new SharedObject() },
+			new FireWagonSprayWater { wagonObject = self, show = new SharedBool { Value = true } })));
+		Assert.True(wagon.hoseParticle.isPlaying);
+		TestGame.End();
+	}
+
+	// A built undertaker's yard puts its cart (the objects' pool) at its place; a settler hitched
+	// to it (HumanConnectToCart) stands at its coupling and takes its axis along, for a second.
+	[Fact]
+	public void AnUndertakersYardHasItsCartThatASettlerPulls()
+	{
+		Hall hall = BuildingScene.Start("1234");
+		Undertaker yard = BuildingScene.WithCart<Undertaker>(hall, EntityType.UndertakerBuilding, new Vector3(0f, 0f, 14f), (b, place) => b.cartStandardPosition = place);
+		Cart cart = yard.cart;
+		Assert.Equal(yard.cartStandardPosition.position, cart.CachedTransform.position);
+		Assert.Contains(yard.connectedEntities, c => c.entity == cart);
+		Human settler = WorldEventHandler.Instance.Humans.Get()[0];
+		TestGame.Run(new HumanConnectToCart { humanObject = new SharedObject { Value = settler }, cartObject = new SharedObject { Value = cart } });
+		Assert.Equal(cart.connectSpot.position, settler.CachedTransform.position);
+		Assert.Same(settler.CachedTransform, cart.axisTransform.parent);
+		TestGame.Frames(30);
 		TestGame.End();
 	}
 }

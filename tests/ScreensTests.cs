@@ -69,6 +69,17 @@ public class ScreensTests
 		WorldEventHandler.Instance.SetCircle.TryStart();
 		Assert.False(WorldEventHandler.Instance.MoveCircle.Active);
 		Assert.True(Vector2.Distance(new Vector2(6f, 4f), new Vector2(sawmill.jobs[0].relativePosition.x, sawmill.jobs[0].relativePosition.z)) < 0.01f);
+		// Its pause button (the one shown while it runs): out of service, its stop icon over it at
+		// the second's tick; the button shown then unpauses it, and the icon goes.
+		Assert.True(profile.productionUnPauseBtn.activeSelf);
+		profile.productionUnPauseBtn.SendMessage("OnClick");
+		TestGame.Frames(31);
+		Assert.True(sawmill.IsOutOfService);
+		Transform icon = Assert.Single(sawmill.GetComponentsInChildren<Transform>(), t => t.name.StartsWith("buildingstop"));
+		profile.productionPauseBtn.SendMessage("OnClick");
+		TestGame.Frames(31);
+		Assert.False(sawmill.IsOutOfService);
+		Assert.False(icon.gameObject.activeSelf);
 
 		// A settler: its name, its need and that it is homeless; the need's round icon's tooltip
 		// shows after the delay.

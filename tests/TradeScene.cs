@@ -1,4 +1,4 @@
-// The game data that the trade tests give the scene: two goods, the trader's wagon, the train
+// The game data that the trade tests give the scene: two goods, the train
 // station and a locomotive; a hall founded where the start's wagon stands, and the game's behaviour
 // tree tasks assembled into small trees (the designers' tree assets are not there).
 using System.Collections.Generic;
@@ -13,7 +13,7 @@ public static class TradeScene
 	public static ResourceType Wood;
 	public static ResourceType Tools;
 
-	// A new game on the seed, with the goods, the trader, the train station and a locomotive in the
+	// A new game on the seed, with the goods, the train station and a locomotive in the
 	// scene's data.
 	public static void Start(string seed)
 	{
@@ -27,11 +27,6 @@ public static class TradeScene
 		Tools = Good(EntityType.Hammer, "tools", 40, 20);
 		GameResources gr = TestGame.Scene<GameResources>(roots);
 		gr.resourceTypes = gr.resourceTypes.Concat(new[] { Wood, Tools }).ToArray();
-		UnitType trader = new UnitType { entityType = EntityType.TraderWagon };
-		trader.templates = new GameEntityTypeTemplate[] { Program.Serialized(new GameEntityTypeTemplate { PrefabPoolName = "Units", Prefab = TraderWagon(prefabs) }) };
-		GameUnits gu = TestGame.Scene<GameUnits>(roots);
-		gu.unitTypes = gu.unitTypes.Concat(new[] { trader }).ToArray();
-		PoolManager.Pools["Units"].CreatePrefabPool(new PrefabPool(trader.Template.Prefab.transform) { preloadAmount = 0 });
 		GameBuildings gb = TestGame.Scene<GameBuildings>(roots);
 		gb.buildingTypes = gb.buildingTypes.Concat(new[] { TrainStationType(prefabs) }).ToArray();
 		PoolManager.Pools["Trains"].CreatePrefabPool(new PrefabPool(Locomotive(prefabs).transform) { preloadAmount = 0 });
@@ -45,13 +40,6 @@ public static class TradeScene
 		r.nameLocFile = ScriptableObject.CreateInstance<GameLocalisation>();
 		r.nameLocFile.I18n = "resource/" + name;
 		return r;
-	}
-
-	// The trader's wagon as the hall's tree spawns it from the units' pool: its parts as the Wagon
-	// code reaches them and its tree with the wagon's variables, blank; the art is not there.
-	static GameObject TraderWagon(Transform prefabs)
-	{
-		return Program.Serialized(Program.WagonPrefab<TraderWagon>(prefabs, "Trader", EntityType.TraderWagon)).gameObject;
 	}
 
 	// The train station, built on two pieces of the track; the art is not there.

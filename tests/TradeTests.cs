@@ -19,13 +19,17 @@ public class TradeTests : IDisposable
 	// The hall's trade: the player sells wood in one trade slot and buys tools in another (the
 	// slot's sell and buy buttons, the sale picker); the hall's tree sends a trader, whose tree
 	// trades at the hall: the wood leaves the city and is paid, the tools come into their place
-	// and are paid for, and the traded goods' price offsets move, until a new game.
+	// and are paid for, and the traded goods' price offsets move, until a new game. With tools in two
+	// more places, those bought take the last of the hall's four: the goods stay (the hall's are
+	// no build-up leftovers).
 	[Fact]
 	public void ATraderSellsAndBuysWhatTheHallsTradeSlotsAsk()
 	{
 		TradeScene.Start("1234");
 		Hall hall = TradeScene.FoundHall();
 		hall.AddResource(null, EntityType.WoodenPlank, 30f, SlotType.ForStorage, 0);
+		hall.AddResource(null, EntityType.Hammer, 5f, SlotType.ForStorage, 1);
+		hall.AddResource(null, EntityType.Hammer, 5f, SlotType.ForStorage, 3);
 		HallUI panel = HallUI.Instance;
 		panel.SetHall(hall);
 		Assert.Equal("5", Pick(panel.slotItems[1], false, TradeScene.Wood));
@@ -42,11 +46,13 @@ public class TradeTests : IDisposable
 		TestGame.Frames(2);
 
 		// 10 wood sold at 5, 25 tools bought at 40, their place filled with 20; both trades done and
-		// their slots emptied.
+		// their slots emptied; the other places keep their goods.
 		Assert.Equal(money + 10 * 5 - 25 * 40, GameManager.Money);
 		Assert.Equal(20f, TradeScene.Stock(hall, TradeScene.Wood));
 		Assert.Equal(20f, hall.GetStorageSlotByIndex(2).Amount);
 		Assert.Equal(TradeScene.Tools, hall.GetStorageSlotByIndex(2).ResourceType);
+		Assert.Equal(5f, hall.GetStorageSlotByIndex(1).Amount);
+		Assert.Equal(5f, hall.GetStorageSlotByIndex(3).Amount);
 		Assert.Empty(hall.sendResources);
 		Assert.All(panel.slotItems, s => Assert.Null(s.sendResource));
 		Assert.Equal(25 * 0.2f, GameManager.Instance.tradePrice[EntityType.Hammer], 3);
