@@ -106,8 +106,8 @@ public static partial class Program
 
 	// As Unity loads a scene object, a prefab, a type or an asset: every serialized field (public or
 	// marked SerializeField, below the engine's own classes) that is an array or a list and is not
-	// filled is empty, an AnimationCurve is a curve; the serializable classes and the assets that it
-	// holds are loaded alike.
+	// filled is empty, a string is "", an AnimationCurve is a curve; the serializable classes and the
+	// assets that it holds are loaded alike.
 	public static T Serialized<T>(T o)
 	{
 		Serialized(o, new HashSet<object>(ReferenceEqualityComparer.Instance));
@@ -136,6 +136,10 @@ public static partial class Program
 				else if (f.FieldType == typeof(AnimationCurve))
 				{
 					f.SetValue(o, new AnimationCurve());
+				}
+				else if (f.FieldType == typeof(string))
+				{
+					f.SetValue(o, "");
 				}
 			}
 			else if (value is System.Collections.IList list && (f.FieldType.IsArray || f.FieldType.IsGenericType))
@@ -227,7 +231,8 @@ public static partial class Program
 	}
 
 	// A wooden slot prefab (the pickers' and the trade slots' tile): background, icon, the amount
-	// with its slider, the sell and buy buttons and the cargo box, as WoodenSlotItem reaches them.
+	// with its slider (and the slider's thumb), the sell and buy buttons and the cargo box, as
+	// WoodenSlotItem reaches them.
 	static T WoodenSlot<T>(Transform prefabs, string name, UIAtlas atlas) where T : WoodenSlotItem
 	{
 		GameObject go = Child(prefabs, name);
@@ -238,6 +243,7 @@ public static partial class Program
 		item.IconSprite = Ui<UISprite>(go.transform, "Icon");
 		item.IconSprite.atlas = atlas;
 		item.AmountSlider = Ui<UISlider>(go.transform, "AmountSlider");
+		item.AmountSlider.thumb = Child(item.AmountSlider.transform, "Thumb").transform;
 		item.amountBackground = Child(go.transform, "AmountBackground");
 		item.amountLabel = Ui<UILabel>(go.transform, "Amount");
 		item.sellBuyGroup = Child(go.transform, "SellBuy");
@@ -331,11 +337,12 @@ public static partial class Program
 		return toggle;
 	}
 
-	// A warning icon's prefab: the warning with its icon.
+	// A warning icon's prefab: the warning with its icon, on the UI's layer.
 	static GameObject Warning<T>(Transform prefabs, string name) where T : WarningItem
 	{
 		T warning = Child(prefabs, name).AddComponent<T>();
 		warning.icon = Ui<UISprite>(warning.transform, "Icon");
+		warning.gameObject.layer = warning.icon.gameObject.layer = LayerMask.NameToLayer("UI");
 		return warning.gameObject;
 	}
 
@@ -527,13 +534,14 @@ public static partial class Program
 		return go;
 	}
 
-	// The settlers that founding a hall brings: the pioneers (unlocked at the start, with the
-	// attributes that a human's life reads) and one laborer type with its template; the human
-	// prefab holds the parts that the Human code reaches, the art is not there.
+	// The settlers that founding a hall brings: the pioneers (their name's key, unlocked at the
+	// start, with the attributes that a human's life reads) and one laborer type with its template;
+	// the human prefab holds the parts that the Human code reaches, the art is not there.
 	static void Settlers(GameCreatures gc, Transform prefabs)
 	{
 		Population pioneers = ScriptableObject.CreateInstance<Population>();
 		pioneers.type = PopulationType.Pioneer;
+		pioneers.i18nId = "population/pioneer";
 		pioneers.unlockAtStart = true;
 		pioneers.attributes = new GameAttribute[]
 		{

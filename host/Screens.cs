@@ -29,7 +29,8 @@ public static partial class Program
 	// The building profile on its panel's animation (selecting a building opens it): the hall's trade
 	// panel, which the profile shows for a hall (a window of its own that stays active, as the
 	// hall's window in GUIWindows slides rather than shuts), with four trade slots on the hall's
-	// places 0 to 3; the warehouse panel and its tabs (one radio group); the buttons: upgrade, the
+	// places 0 to 3; the warehouse panel (a slot on each of a warehouse's nine places, and on the
+	// nine more of a big warehouse's) and its tabs (one radio group); the buttons: upgrade, the
 	// loan's borrow and repay, the station's contracts, the wagons, the territory, the hotel, the
 	// gibbet, the pickup, the stable, the cemetery and the pauses.
 	static void BuildingProfile(GUIWindows windows, Transform ui, UIAtlas atlas)
@@ -43,6 +44,8 @@ public static partial class Program
 		hallUI.slotPositions = Places(hallUI.slotGrid.transform, 4);
 		hallUI.storagePositions = new int[] { 0, 1, 2, 3 };
 		profile.warehouseUI = Blank(Ui<WarehouseUI>(anchor, "WarehouseWares"), atlas);
+		profile.warehouseUI.slotPositions = Places(profile.warehouseUI.normalWarehouse.transform, 9).Concat(Places(profile.warehouseUI.largeWarehouse.transform, 9)).ToArray();
+		profile.warehouseUI.storagePositions = Enumerable.Range(0, 18).ToArray();
 		profile.warehouseWaresUIGO = profile.warehouseUI.gameObject;
 		Blank(profile, atlas);
 		Tabs(2, profile, (profile.infoToggle, "SetInfoTab"), (profile.blackListToggle, "SetWarehouseBlacklistTab"), (profile.slotListToggle, "SetWarehouseSlotlistTab"));
@@ -121,8 +124,9 @@ public static partial class Program
 	}
 
 	// The prefabs that the screens spawn from the Gui pool by name: the profiles' rows and icons, the
-	// overview's and the warehouse's slots, the routes' items (their remove buttons) and the
-	// transport map's markers (a click adds the post or the wagon to the route).
+	// overview's and the warehouse's slots, the routes' items (their remove buttons, a post's slots'
+	// load and unload buttons that open the picker) and the transport map's markers (a click adds
+	// the post or the wagon to the route).
 	static GameObject[] ScreenPrefabs(Transform prefabs, UIAtlas atlas)
 	{
 		TradingPostItem post = Ui<TradingPostItem>(prefabs, "TradingPostItemSlot");
@@ -134,6 +138,7 @@ public static partial class Program
 		TransportWagonMarker wagonMarker = Ui<TransportWagonMarker>(prefabs, "WagonMarker");
 		ProfileItem worker = Ui<ProfileItem>(prefabs, "ProfileItem");
 		ImprisonedItem prisoner = Ui<ImprisonedItem>(prefabs, "ImprisonedItem");
+		TransportSlotItem transportSlot = WoodenSlot<TransportSlotItem>(prefabs, "TransportSlotItem", atlas);
 		Component[] parts =
 		{
 			worker, prisoner, Ui<InhabitantItem>(prefabs, "InhabitantItem"),
@@ -142,7 +147,7 @@ public static partial class Program
 			Ui<RoundButton>(prefabs, "RoundIcon"), Ui<MaxGoodSlotItem>(prefabs, "MaxGoodSlotItem"), Ui<GoodDistributionSlotItem>(prefabs, "GoodDistributionSlotItem"),
 			Ui<WagonTransferSlotItem>(prefabs, "WagonTransferItem"), WoodenSlot<WareOverviewItem>(prefabs, "WareOverviewItemSlot", atlas),
 			WoodenSlot<GroundStackItem>(prefabs, "GroundStackItem", atlas), WoodenSlot<WagonSlotItem>(prefabs, "WagonStorageSlotItem", atlas),
-			WoodenSlot<TransportSlotItem>(prefabs, "TransportSlotItem", atlas), WoodenSlot<WarehouseSlotItem>(prefabs, "WarehouseSlotItem", atlas),
+			transportSlot, WoodenSlot<WarehouseSlotItem>(prefabs, "WarehouseSlotItem", atlas),
 			WoodenSlot<BlacklistSlotItem>(prefabs, "BlacklistSlotItem", atlas), WoodenSlot<TransferSlotItem>(prefabs, "TransferSlotItem", atlas),
 			post, route, wagon, postMarker, wagonMarker
 		};
@@ -154,6 +159,7 @@ public static partial class Program
 		Buttons(prisoner, (prisoner.gibbetButton, "Hang"));
 		Buttons(route, (route.inactiveButton.gameObject, "SelectRoute"), (Child(route.transform, "Remove"), "Remove"));
 		Buttons(post, (Child(post.transform, "Remove"), "Remove"));
+		Buttons(transportSlot, (transportSlot.loadButton, "AddTake"), (transportSlot.unloadButton, "AddLeave"));
 		Buttons(wagon, (wagon.startButton.gameObject, "StartRoute"), (wagon.stopButton.gameObject, "StopRoute"), (Child(wagon.transform, "Remove"), "Remove"));
 		Buttons(postMarker, (postMarker.gameObject, "AddTradingPost"));
 		Buttons(wagonMarker, (wagonMarker.gameObject, "AddWagonToRoute"));

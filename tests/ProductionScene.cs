@@ -85,11 +85,13 @@ public static class ProductionScene
 		return ((DigitalOpus.MB.Core.MB3_MeshCombinerSingle)stack.baker.meshCombiner).GetMesh().triangles.Length / 6;
 	}
 
-	// A resource of ten to a stack: one piece (a quad), a storage stack of ten pieces and a work
-	// stack of four.
+	// A resource (named, its small icon blank) of ten to a stack: its icon, one piece (a quad), a
+	// storage stack of ten pieces and a work stack of four.
 	static ResourceType Resource(Transform prefabs, EntityType entityType)
 	{
-		ResourceType type = new ResourceType { entityType = entityType, name = entityType.ToString(), StackAmount = 10, defaultSlotType = SlotType.ForStorage };
+		ResourceType type = SettlerScene.Resource(entityType);
+		type.StackAmount = 10;
+		type.defaultSlotType = SlotType.ForStorage;
 		type.icon = ScriptableObject.CreateInstance<GameSprite>();
 		type.icon.spriteName = "icon_" + entityType;
 		ResourceTemplate template = new ResourceTemplate { PrefabPoolName = "ResourceStacks" };

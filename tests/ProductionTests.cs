@@ -257,8 +257,8 @@ public class ProductionTests
 	// towns' trading posts: at the first it loads what it can hold of the planks the route takes
 	// there from the town's warehouse, showing them on its load, at the second it unloads them into
 	// that town's warehouse, each time going on to the next post; a post torn down leaves the route
-	// too short, and the wagon stops. The route is made as the routes window makes it (its route, post and wagon items,
-	// UI, are not there); the towns' stock as their overview counts it.
+	// too short, and the wagon stops. The route is made as the routes window makes it (by hand; the
+	// screens test makes one through the window); the towns' stock as their overview counts it.
 	[Fact]
 	public void ATransportWagonCarriesPlanksBetweenTheTradingPostsOfItsRoute()
 	{

@@ -1,11 +1,13 @@
 using System.Linq;
+using BehaviorDesigner.Runtime;
 using UnityEngine;
 using Xunit;
 
 // The in-game screens as the player opens them in a town founded from the start's wagon (the
-// production tests' sawmill, trading post and transport wagon, a tent that upgrades to a shack and
-// a bank): the profiles by selecting, the overviews and the routes window from the bar's toggles,
-// their buttons, and the tooltips of hovered widgets.
+// production tests' sawmill, warehouse, trading post and transport wagon, a tent that upgrades to a
+// shack and a bank; a second town's trading post for a route): the profiles by selecting, the
+// overviews and the routes window from the bar's toggles, their buttons, and the tooltips of
+// hovered widgets.
 public class ScreensTests
 {
 	[Fact]
@@ -17,7 +19,7 @@ public class ScreensTests
 		water.icon = water.iconSmall = ScriptableObject.CreateInstance<GameSprite>();
 		water.icon.spriteName = "res_icon_water";
 		pioneers.needs = new GameType[] { water };
-		SettlerScene.Resources(water);
+		SettlerScene.Resources(water, ProductionScene.Log, ProductionScene.Plank);
 		BuildingType shack = SettlerScene.Building<Building>(EntityType.Shack, 4);
 		BuildingType tent = SettlerScene.Building<Building>(EntityType.Workertent, 4);
 		tent.nextUpgradeBuilding = shack;
@@ -26,7 +28,7 @@ public class ScreensTests
 		BuildingType bank = SettlerScene.Building<Bank>(EntityType.Bank, 0);
 		SettlerScene.AddBuildingTypes(tent, shack, bank);
 		pioneers.homeBuildings = new BuildingType[] { tent };
-		foreach (BuildingType type in new[] { tent, shack, bank, ProductionScene.SawmillType, ProductionScene.TradingpostType })
+		foreach (BuildingType type in new[] { tent, shack, bank, ProductionScene.SawmillType, ProductionScene.TradingpostType, ProductionScene.WarehouseType })
 		{
 			type.titleLocFile = ScriptableObject.CreateInstance<GameLocalisation>();
 			type.titleLocFile.I18n = "buildings/" + type.entityType.ToString().ToLower();
@@ -87,7 +89,7 @@ public class ScreensTests
 		Select(settler);
 		HumanProfile human = windows.profileAnchor.GetComponent<HumanProfile>();
 		Assert.Same(settler, human.human);
-		Assert.StartsWith(settler.humanName, human.nameLabel.text);
+		Assert.Equal(settler.humanName + " (population/pioneer)", human.nameLabel.text);
 		RoundButton[] icons = human.needsGrid.GetComponentsInChildren<RoundButton>();
 		Assert.Equal(new[] { "00_Water", "10_homeless" }, icons.Select(b => b.name));
 		RoundButton need = icons[0];
@@ -151,14 +153,50 @@ public class ScreensTests
 		Assert.True(levels.headsActive[0].activeSelf);
 		Assert.Equal("Water", Assert.Single(levels.needsGrids[0].GetComponentsInChildren<RoundButton>()).id);
 
-		// The routes window: a new route, and the trading post's marker on the transport map.
+		// A warehouse: its planks in its profile's slots; its blacklist tab, a row for each good.
+		Warehouse warehouse = TestGame.Spawn<Warehouse>(ProductionScene.WarehouseType, hall, new Vector3(-12f, 0f, 12f));
+		warehouse.AddResource(null, EntityType.WoodenPlank, 20f);
+		Select(warehouse);
+		Assert.Equal(new[] { "10", "10" }, profile.warehouseUI.slotItems.Where(s => s.slot != null).Select(s => s.amountLabel.text));
+		profile.blackListToggle.SendMessage("OnClick");
+		TestGame.Frames(1);
+		Assert.True(profile.warehouseBlacklistUIGO.activeSelf);
+		Assert.Equal(GameResources.GetAllTypes(), profile.warehouseUI.blacklistSlotItems.Select(b => b.resType));
+
+		// The routes window: a new route; the trading posts' markers on the transport map, this
+		// town's and a second town's; planks picked for a slot of each post, loaded here and
+		// unloaded there, 20 at a stop on the slots' sliders; the wagon's marker adds and starts it,
+		// and it carries the warehouse's planks to the second town's warehouse.
+		Hall far = TestGame.Hall(hall.CachedTransform.position + new Vector3(-150f, 0f, 0f));
+		Warehouse farWarehouse = TestGame.Spawn<Warehouse>(ProductionScene.WarehouseType, far, new Vector3(-12f, 0f, 0f));
+		Tradingpost farPost = TestGame.Spawn<Tradingpost>(ProductionScene.TradingpostType, far, new Vector3(0f, 0f, 12f));
 		windows.routesToggleComp.SendMessage("OnClick");
 		Assert.True(windows.routesAnchor.activeSelf);
 		windows.routesAnchor.transform.Find("NewRoute").SendMessage("OnClick");
 		TransportRoute route = Assert.Single(TransportRoutes.Instance.routes);
-		MapController.Instance.transportMapOverlay.GetComponentInChildren<TradingPostMarker>().SendMessage("OnClick");
-		Assert.Same(post, Assert.Single(route.posts).tradingPost);
-		Assert.Equal(hall.cityName, TransportRoutes.Instance.postsGrid.GetComponentInChildren<TradingPostItem>().tradingPostNameLabel.text);
+		TradingPostMarker[] markers = MapController.Instance.transportMapOverlay.GetComponentsInChildren<TradingPostMarker>();
+		markers.Single(m => m.tradingPost == post).SendMessage("OnClick");
+		markers.Single(m => m.tradingPost == farPost).SendMessage("OnClick");
+		Assert.Equal(new[] { post, farPost }, route.posts.Select(p => p.tradingPost));
+		TradingPostItem[] posts = TransportRoutes.Instance.postsGrid.GetComponentsInChildren<TradingPostItem>();
+		Assert.Equal(new[] { hall.cityName, far.cityName }, posts.Select(p => p.tradingPostNameLabel.text));
+		Pick(posts[0].slotItems[0].loadButton, ProductionScene.Plank);
+		Pick(posts[1].slotItems[0].unloadButton, ProductionScene.Plank);
+		foreach (TradingPostItem item in posts)
+		{
+			item.slotItems[0].AmountSlider.value = 0.4f;
+		}
+		Assert.Equal(new[] { "+20", "-20" }, posts.Select(p => p.slotItems[0].amountLabel.text));
+		MapController.Instance.transportMapOverlay.GetComponentInChildren<TransportWagonMarker>().SendMessage("OnClick");
+		Assert.True(wagon.routeStarted);
+		// A stop: the wagon's tasks (its tree is blank) at its post, then on to the next post.
+		System.Action stop = () => ProductionScene.Run(null, wagon, new TransporterDoTransport { transporterObject = TestGame.Variable<SharedObject>("building") },
+			new TransporterSetNextPost { transporterObject = TestGame.Variable<SharedObject>("building") });
+		stop();
+		Assert.Equal(20f, wagon.storage.Sum(s => s.Amount));
+		stop();
+		Assert.Empty(wagon.storage);
+		Assert.Equal(20f, farWarehouse.storage.Sum(s => s.Amount));
 		TestGame.End();
 	}
 
@@ -188,8 +226,18 @@ public class ScreensTests
 		TestGame.Frames(2);
 	}
 
+	// A slot's load or unload button opens the resource picker, and the player clicks the good in it
+	// (left clicks: NGUI's touch id -1 while it sends them).
+	static void Pick(GameObject button, ResourceType good)
+	{
+		UICamera.currentTouchID = -1;
+		button.SendMessage("OnClick");
+		GUIManager.Instance.resourcePickerGrid.GetComponentsInChildren<ResourcePicker>(true).Single(p => p.resourceType == good).SendMessage("OnClick");
+		UICamera.currentTouchID = -100;
+	}
+
 	// The pointer resting on the object for a little more than the tooltip's delay.
-	static void Hover(GameObject go)
+	internal static void Hover(GameObject go)
 	{
 		UICamera.hoveredObject = go;
 		TestGame.Frames(32);

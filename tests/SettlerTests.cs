@@ -137,7 +137,7 @@ public class SettlerTests
 	// and costs mood at its critical value, drink rises and counts the time spent at one. Carried
 	// water, once consumed (the HumanConsumeCarry task), fills the need and the attribute that it
 	// refills back to their start values. A need below its mark with none of it in town warns of
-	// short supply.
+	// short supply, and the warning's icon shows its tooltip on hover.
 	[Fact]
 	public void NeedsTickAndConsumingRefillsThem()
 	{
@@ -174,7 +174,12 @@ public class SettlerTests
 		SettlerScene.AddBuildingTypes(tent);
 		TestGame.Spawn<Building>(tent, GameBuildings.halls[0], new Vector3(20f, 0f, 0f));
 		Assert.Equal(TaskStatus.Failure, TestGame.Run(new HumanFindNeedAttrBuilding { humanObject = new SharedObject { Value = human }, freeTime = new SharedBool(), buildingFound = new SharedObject() }));
-		Assert.Same(water, WarningItemManager.Instance.warningGrid.GetComponentInChildren<ResWarningItem>().resType);
+		ResWarningItem warning = WarningItemManager.Instance.warningGrid.GetComponentInChildren<ResWarningItem>();
+		Assert.Same(water, warning.resType);
+		// The pointer resting on the warning's icon shows its tooltip.
+		ScreensTests.Hover(warning.gameObject);
+		Assert.True(GameTooltip.isVisible);
+		Assert.Equal("messages/ingame/short_supply_warning", GUIWindows.Instance.GetComponentInChildren<GameTooltip>().text.text);
 
 		human.SetCarryResource(EntityType.Water, 1f);
 		SettlerScene.Tree(human.gameObject, false, new HumanConsumeCarry { humanObject = new SharedObject { Value = human } });
