@@ -585,6 +585,41 @@ public static partial class Program
 		gc.humanNameList.femaleNames = new HumanName[] { new HumanName("Ann", "Miller") };
 	}
 
+	// A crop field's tile: its border models and the five growth models of each crop (shut); the
+	// art is not there.
+	static GameObject CropTile(Transform prefabs)
+	{
+		CropFieldTile tile = Child(prefabs, "CropTile").AddComponent<CropFieldTile>();
+		tile.tileTop = Child(tile.transform, "Top");
+		tile.tileTopLeft = Child(tile.transform, "TopLeft");
+		tile.tileTopRight = Child(tile.transform, "TopRight");
+		tile.tileBottom = Child(tile.transform, "Bottom");
+		tile.tileBottomLeft = Child(tile.transform, "BottomLeft");
+		tile.tileBottomRight = Child(tile.transform, "BottomRight");
+		tile.tileLeft = Child(tile.transform, "Left");
+		tile.tileRight = Child(tile.transform, "Right");
+		tile.tileMiddle = Child(tile.transform, "Middle");
+		// One map for each crop but None.
+		tile.cropLevels = new CropTileMap[Enum.GetValues(typeof(CropType)).Length - 1];
+		for (int c = 0; c < tile.cropLevels.Length; c++)
+		{
+			tile.cropLevels[c] = new CropTileMap { cropLevel = new Transform[5] };
+			for (int l = 0; l < 5; l++)
+			{
+				tile.cropLevels[c].cropLevel[l] = Child(tile.transform, (CropType)(c + 1) + "" + (l + 1)).transform;
+				tile.cropLevels[c].cropLevel[l].gameObject.SetActive(false);
+			}
+		}
+		return tile.gameObject;
+	}
+
+	// The icons over the mountains' mines, one for each mine type, named after it ("CoalSpawn" ...),
+	// with the tooltip of the mine that it stands over.
+	static GameObject[] MineIcons(Transform prefabs)
+	{
+		return Enum.GetValues(typeof(MineType)).Cast<MineType>().Where(t => t != MineType.None).Select(t => Ui<MineIconTooltip>(prefabs, t + "Spawn").gameObject).ToArray();
+	}
+
 	// The human's tree (the pool's TreeHuman), blank, with the variables that the Human code reads.
 	static GameObject HumanTree(Transform prefabs)
 	{
@@ -1012,17 +1047,19 @@ public static partial class Program
 		Buttons(keyBind, (keyBind.keyLabel.gameObject, "ChangeKey"));
 
 		GameObject pools = root("Pools");
-		// With the trade slots and the contract and order slots that the hall and contract panels spawn,
-		// and the screens' prefabs.
-		Pool(pools.transform, "Gui", screenPrefabs.Concat(new GameObject[] { pinTip.gameObject, Child(prefabs, "MiniSettlerWagonMarker"), Child(prefabs, "MiniTransportWagonMarker"),
+		// With the minimap's wagon and bandit camp markers, the trade slots and the contract and order
+		// slots that the hall and contract panels spawn, and the screens' prefabs.
+		Pool(pools.transform, "Gui", screenPrefabs.Concat(new GameObject[] { pinTip.gameObject, Child(prefabs, "MiniSettlerWagonMarker"), Child(prefabs, "MiniTransportWagonMarker"), Child(prefabs, "MiniBanditCampMarker"),
 			saleSlot.gameObject, contractSlot.gameObject, orderSlot.gameObject, messageItem.gameObject,
 			diplomacyCard.gameObject, requestItems[0], requestItems[1], Warning<CrimeWarningItem>(prefabs, "CrimeWarning"), Warning<JobWarningItem>(prefabs, "JobWarning"),
 			Warning<ResWarningItem>(prefabs, "ResWarning"), Child(prefabs, "TargetCircle"), Child(prefabs, "AttackCircle"), lightCircle.gameObject, tradeGood.gameObject,
 			keyBind.gameObject }).ToArray());
 		// With the blood of a fight: a wound's splash, the lane of a bleeding creature (a particle
-		// system that it plays and stops) and the pool where one died; the undertaker's cart.
+		// system that it plays and stops) and the pool where one died; the undertaker's cart; a crop
+		// field's tiles and its ghost's; the icons over the mountains' mines.
 		Pool(pools.transform, "Objects", WorldObjects(prefabs).Concat(new GameObject[] { Child(prefabs, "river_ambient"), BorderLine(prefabs), DestroySmoke(prefabs),
-			Child(prefabs, "bloodsplash"), Ui<ParticleSystem>(prefabs, "bloodlane").gameObject, Child(prefabs, "Blood"), Cart(prefabs) }).ToArray());
+			Child(prefabs, "bloodsplash"), Ui<ParticleSystem>(prefabs, "bloodlane").gameObject, Child(prefabs, "Blood"), Cart(prefabs), CropTile(prefabs),
+			Child(prefabs, "GhostCropTile") }).Concat(MineIcons(prefabs)).ToArray());
 		// The hall's trader and the fire station's wagon.
 		Pool(pools.transform, "Units", trader, fireWagon);
 		// The trains on the track, which a locomotive gives back at the track's end.

@@ -1,7 +1,7 @@
 // The scene's in-game screens, as the scene file holds them: the building, human and unit profiles,
-// the city overview, the population levels, the transport routes window and the tooltip, with the
-// widgets that their scripts reach (blank where they only show art), their buttons and toggles wired
-// to the methods that they call, and the prefabs that they spawn from the Gui pool.
+// the city overview, the population levels, the transport routes window, the overview map and the
+// tooltip, with the widgets that their scripts reach (blank where they only show art), their buttons
+// and toggles wired to the methods that they call, and the prefabs that they spawn from the Gui pool.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -18,6 +18,7 @@ public static partial class Program
 		UnitProfile(windows, atlas);
 		Overviews(windows, ui, atlas);
 		Routes(windows, ui, atlas);
+		Map(windows, ui);
 		// The tooltip that the hovered widgets show, placed by the UI's camera, its widgets under it.
 		GameTooltip tooltip = Child(ui, "Tooltip").AddComponent<GameTooltip>();
 		tooltip.uiCamera = ui.GetComponentInChildren<UICamera>(true).GetComponent<Camera>();
@@ -123,10 +124,20 @@ public static partial class Program
 		EventDelegate.Add(windows.routesToggleComp.onChange, () => windows.ToggleRoutes());
 	}
 
+	// The overview map, shut (its markers stand on MapController's big map overlay); the bar's
+	// toggle opens it.
+	static void Map(GUIWindows windows, Transform ui)
+	{
+		windows.mapAnchor = Child(ui, "Map");
+		windows.mapAnchor.SetActive(false);
+		EventDelegate.Add(windows.mapToggleComp.onChange, () => windows.ToggleMap());
+	}
+
 	// The prefabs that the screens spawn from the Gui pool by name: the profiles' rows and icons, the
 	// overview's and the warehouse's slots, the routes' items (their remove buttons, a post's slots'
-	// load and unload buttons that open the picker) and the transport map's markers (a click adds
-	// the post or the wagon to the route).
+	// load and unload buttons that open the picker), the transport map's markers (a click adds the
+	// post or the wagon to the route) and the overview map's markers (a town's, whose click goes to
+	// it, and a bandit camp's).
 	static GameObject[] ScreenPrefabs(Transform prefabs, UIAtlas atlas)
 	{
 		TradingPostItem post = Ui<TradingPostItem>(prefabs, "TradingPostItemSlot");
@@ -136,6 +147,7 @@ public static partial class Program
 		WagonItem wagon = Ui<WagonItem>(prefabs, "WagonItemSlot");
 		TradingPostMarker postMarker = Ui<TradingPostMarker>(prefabs, "TPMarker");
 		TransportWagonMarker wagonMarker = Ui<TransportWagonMarker>(prefabs, "WagonMarker");
+		CityMarker cityMarker = Ui<CityMarker>(prefabs, "CityMarker");
 		ProfileItem worker = Ui<ProfileItem>(prefabs, "ProfileItem");
 		ImprisonedItem prisoner = Ui<ImprisonedItem>(prefabs, "ImprisonedItem");
 		TransportSlotItem transportSlot = WoodenSlot<TransportSlotItem>(prefabs, "TransportSlotItem", atlas);
@@ -149,7 +161,7 @@ public static partial class Program
 			WoodenSlot<GroundStackItem>(prefabs, "GroundStackItem", atlas), WoodenSlot<WagonSlotItem>(prefabs, "WagonStorageSlotItem", atlas),
 			transportSlot, WoodenSlot<WarehouseSlotItem>(prefabs, "WarehouseSlotItem", atlas),
 			WoodenSlot<BlacklistSlotItem>(prefabs, "BlacklistSlotItem", atlas), WoodenSlot<TransferSlotItem>(prefabs, "TransferSlotItem", atlas),
-			post, route, wagon, postMarker, wagonMarker
+			post, route, wagon, postMarker, wagonMarker, cityMarker, Child(prefabs, "BanditCampMarker").transform
 		};
 		foreach (Component part in parts)
 		{
@@ -163,6 +175,7 @@ public static partial class Program
 		Buttons(wagon, (wagon.startButton.gameObject, "StartRoute"), (wagon.stopButton.gameObject, "StopRoute"), (Child(wagon.transform, "Remove"), "Remove"));
 		Buttons(postMarker, (postMarker.gameObject, "AddTradingPost"));
 		Buttons(wagonMarker, (wagonMarker.gameObject, "AddWagonToRoute"));
+		Buttons(cityMarker, (cityMarker.gameObject, "GoTo"));
 		return parts.Select(p => p.gameObject).ToArray();
 	}
 

@@ -6,7 +6,6 @@ using System.Linq;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
-using PathologicalGames;
 using Xunit;
 
 public static class FarmScene
@@ -74,6 +73,29 @@ public static class FarmScene
 	{
 		NatureType type = Tree();
 		Biom(Biome.Forest).nature = new NatureMapEntry[] { new NatureMapEntry { type = type, minSpread = 0.01f, maxSpread = 0.01f, templates = new TemplateMapEntry[] { new TemplateMapEntry { ratio = 1f, sSize = 1f } } } };
+		return type;
+	}
+
+	// Mountains in the desert cells, each with two mines at its sides (coal or gold), as its
+	// mountain entry places them.
+	public static NatureType Mountains()
+	{
+		GameObject go = Prefab("Mountain");
+		go.AddComponent<BoxCollider>().size = new Vector3(20f, 10f, 20f);
+		Mountain mountain = go.AddComponent<Mountain>();
+		mountain.entityType = EntityType.Mountain;
+		mountain.mines = new MountainMine[2];
+		for (int i = 0; i < mountain.mines.Length; i++)
+		{
+			mountain.mines[i] = Prefab("Mine" + i, go.transform).AddComponent<MountainMine>();
+			mountain.mines[i].entityType = EntityType.MountainMine;
+			mountain.mines[i].transform.localPosition = new Vector3(i * 20f - 10f, 0f, 0f);
+		}
+		NatureType type = new NatureType { entityType = EntityType.Mountain };
+		type.templates = Templates(new NatureTemplate { placeWhenActive = true }, go);
+		Scene<GameNatures>().natureTypes = new NatureType[] { type };
+		MountainMineChance[] ores = { new MountainMineChance { type = MineType.Coal, chance = 50 }, new MountainMineChance { type = MineType.Gold, chance = 50 } };
+		Biom(Biome.Desert).mountains = new MountainMapEntry[] { new MountainMapEntry { type = type, spawnChance = 100, templates = new MountainTemplateMapEntry[] { new MountainTemplateMapEntry { ratio = 1f, minMines = 2, maxMines = 2, possibleTypes = ores } } } };
 		return type;
 	}
 
@@ -152,39 +174,27 @@ public static class FarmScene
 		return type;
 	}
 
-	// A crop field of w x h tiles, its tree's variable "tile", its area outline (its own area
-	// collider), and the pooled
-	// tile that the field lays: its border models and the five growth models of each crop.
-	public static BuildingType CropField(int w, int h, out CropField field, Task tree)
+	// A crop field (the scene's CropTile for its tiles), its tree's variable "tile", its area
+	// outline (its own area collider); in the build menu for the pioneers at a cost for each tile,
+	// with its ghost (its area, the resize arrows), which measures the soil.
+	public static BuildingType CropField(out CropField field, Task tree)
 	{
 		BuildingType type = Building<CropField>(EntityType.CropField, out field, tree, TestGame.Variable<SharedSystemObject>("tile"));
-		field.fieldWidth = w;
-		field.fieldHeight = h;
 		BuildingAreaLineRenderer area = Prefab("Area", field.transform).AddComponent<BuildingAreaLineRenderer>();
 		area.buildingAreaCollider = area.gameObject.AddComponent<BoxCollider>();
-		CropFieldTile tile = Prefab("CropTile").AddComponent<CropFieldTile>();
-		tile.tileTop = Prefab("Top", tile.transform);
-		tile.tileTopLeft = Prefab("TopLeft", tile.transform);
-		tile.tileTopRight = Prefab("TopRight", tile.transform);
-		tile.tileBottom = Prefab("Bottom", tile.transform);
-		tile.tileBottomLeft = Prefab("BottomLeft", tile.transform);
-		tile.tileBottomRight = Prefab("BottomRight", tile.transform);
-		tile.tileLeft = Prefab("Left", tile.transform);
-		tile.tileRight = Prefab("Right", tile.transform);
-		tile.tileMiddle = Prefab("Middle", tile.transform);
-		tile.cropLevels = new CropTileMap[3];
-		for (int c = 0; c < tile.cropLevels.Length; c++)
-		{
-			tile.cropLevels[c] = new CropTileMap { cropLevel = new Transform[5] };
-			for (int l = 0; l < 5; l++)
-			{
-				tile.cropLevels[c].cropLevel[l] = Prefab((CropType)(c + 1) + "" + (l + 1), tile.transform).transform;
-				tile.cropLevels[c].cropLevel[l].gameObject.SetActive(false);
-			}
-		}
-		PrefabPool pool = new PrefabPool(tile.transform);
-		pool.preloadAmount = 0;
-		PoolManager.Pools["Objects"].CreatePrefabPool(pool);
+		type.costsforBuildUp = 10;
+		type.calculateGroundQuality = true;
+		type.Tab = Scene<GameBuildingTabs>().buildingTabs[0];
+		type.requiredPopulation.population = Scene<GameCreatures>().populations[0];
+		GhostField ghost = Prefab("GhostCropField").AddComponent<GhostField>();
+		ghost.entityType = EntityType.CropField;
+		ghost.gameObject.AddComponent<BoxCollider>();
+		ghost.arrowAnimation = ghost.gameObject.AddComponent<Animation>();
+		ghost.arrowsRoot = Prefab("Arrows", ghost.transform);
+		BuildingTemplate template = (BuildingTemplate)type.templates[0];
+		template.showInBuildMenu = true;
+		template.GhostPrefabPoolName = "Ghosts";
+		template.GhostPrefab = ghost.gameObject;
 		return type;
 	}
 

@@ -136,10 +136,11 @@ public class FarmTests
 		TestGame.End();
 	}
 
-	// A crop field as its tree works it (CropFieldCheck, then CropFieldFindEmptyField and
-	// CropFieldPlantTile, every tick): its tiles laid out over the field, each sown with the field's
-	// crop, grown through the five stages at the speed of the field's ground, and cleared when the
-	// winter comes, with nothing sown in the winter.
+	// A crop field placed from the build menu in the town (its ghost at its least size, 2 x 2 tiles,
+	// paid for each tile, the soil measured) as its tree works it (CropFieldCheck, then
+	// CropFieldFindEmptyField and CropFieldPlantTile, every tick): its tiles laid out over the
+	// field, each sown with the field's crop, grown through the five stages at the speed of the
+	// field's soil, and cleared when the winter comes, with nothing sown in the winter.
 	[Fact]
 	public void ACropFieldIsSownGrownAndClearedInWinter()
 	{
@@ -150,15 +151,20 @@ public class FarmTests
 				new CropFieldFindEmptyField { buildingObject = TestGame.Variable<SharedObject>("building"), resultPosition = TestGame.Variable<SharedSystemObject>("tile") },
 				new CropFieldPlantTile { buildingObject = TestGame.Variable<SharedObject>("building"), workPosition = TestGame.Variable<SharedSystemObject>("tile") });
 			CropField prefab;
-			type = FarmScene.CropField(3, 2, out prefab, work);
+			type = FarmScene.CropField(out prefab, work);
 			prefab.cropType = CropType.Corn;
-			prefab.groundQuality = 10;
+			// The grassland's ground is the best soil (the terrain's texture 5).
+			FarmScene.Biom(Biome.Grassland).splatMaps = new SplatMap[] { new SplatMap { splatMapIndex = 5, minWeight = 1f, maxWeight = 1f } };
 		});
-		Vector3 site = LevelController.Instance.cameraMover.position;
-		CropField field = FarmScene.Place<CropField>(type, site);
-		Assert.Equal(6, field.workPositions.Length);
-		Vector3[] tiles = field.workPositions.Select(wp => wp.positionTransform.position - site).ToArray();
-		Assert.True(tiles[0] == new Vector3(-3f, 0.01f, -1.5f) && tiles[1] == new Vector3(-3f, 0.01f, 1.5f) && tiles[5] == new Vector3(3f, 0.01f, 1.5f));
+		Vector3 site = TestGame.Settle().CachedTransform.position + new Vector3(14f, 0f, 0f);
+		int money = GameManager.Money;
+		CropField field = (CropField)BuildingScene.Place(type, site);
+		field.behaviorTree.SetVariableValue("building", field);
+		Assert.Equal(money - 4 * 10, GameManager.Money);
+		Assert.Equal(10, field.groundQuality);
+		Assert.Equal(4, field.workPositions.Length);
+		Vector3[] tiles = field.workPositions.Select(wp => wp.positionTransform.position - field.CachedTransform.position).ToArray();
+		Assert.True(tiles[0] == new Vector3(-1.5f, 0.01f, -1.5f) && tiles[1] == new Vector3(-1.5f, 0.01f, 1.5f) && tiles[3] == new Vector3(1.5f, 0.01f, 1.5f));
 
 		TestGame.Frames(7);
 		Assert.All(field.workPositions, wp => Assert.Equal(1, wp.loadStep));

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Assets.Map;
 using UnityEngine;
@@ -23,6 +24,29 @@ public class MapTests
 
 		TestGame.NewGame("78");
 		Assert.NotEqual(first, string.Join(" ", ProceduralMap.MapCenters.Select(c => c.point)));
+		TestGame.End();
+	}
+
+	// A map whose mountains carry mines: the mountains in their biome's cells, each with a coal
+	// and a gold mine, and over each placed mine its type's icon, which names the mine.
+	[Fact]
+	public void TheMapsMountainsCarryMinesWithTheirIcons()
+	{
+		NatureType type = null;
+		FarmScene.Start(() =>
+		{
+			type = FarmScene.Mountains();
+		});
+		List<CellObject2> mountains = ClusterManager2.cachedCellObjects.Where(c => c.gameType == type).ToList();
+		Assert.NotEmpty(mountains);
+		Assert.All(mountains, c => Assert.Equal(Biome.Desert, c.biom));
+		Assert.All(mountains, c => Assert.Equal(new int[] { (int)MineType.Coal, (int)MineType.Gold }, new int[] { c.fillAmounts[0], c.fillAmounts[2] }.OrderBy(t => t)));
+		MountainMine[] mines = mountains.Where(c => c.gameEntity != null).SelectMany(c => ((Mountain)c.gameEntity).mines).ToArray();
+		Assert.NotEmpty(mines);
+		MineIconTooltip[] icons = Object.FindObjectsOfType<MineIconTooltip>();
+		Assert.Equal(mines.OrderBy(m => m.GetInstanceID()), icons.Select(i => i.mine).OrderBy(m => m.GetInstanceID()));
+		Assert.All(icons, i => Assert.StartsWith(i.mine.type + "Spawn", i.name));
+		Assert.All(icons, i => Assert.Equal(new Vector3(i.mine.transform.position.x, i.mine.iconHeight, i.mine.transform.position.z), i.transform.position));
 		TestGame.End();
 	}
 }

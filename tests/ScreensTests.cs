@@ -6,8 +6,8 @@ using Xunit;
 // The in-game screens as the player opens them in a town founded from the start's wagon (the
 // production tests' sawmill, warehouse, trading post and transport wagon, a tent that upgrades to a
 // shack and a bank; a second town's trading post for a route): the profiles by selecting, the
-// overviews and the routes window from the bar's toggles, their buttons, and the tooltips of
-// hovered widgets.
+// overviews, the map and the routes window from the bar's toggles, their buttons, and the tooltips
+// of hovered widgets.
 public class ScreensTests
 {
 	[Fact]
@@ -152,6 +152,15 @@ public class ScreensTests
 		Assert.False(windows.cityOverviewAnchor.activeSelf);
 		Assert.True(levels.headsActive[0].activeSelf);
 		Assert.Equal("Water", Assert.Single(levels.needsGrids[0].GetComponentsInChildren<RoundButton>()).id);
+
+		// The overview map from its toggle: the town's marker; pressed again, it shuts.
+		windows.mapToggleComp.SendMessage("OnClick");
+		TestGame.Frames(2);
+		Assert.True(windows.mapAnchor.activeSelf);
+		Assert.Same(hall, MapController.Instance.bigMapOverlay.GetComponentInChildren<CityMarker>().hall);
+		windows.mapToggleComp.SendMessage("OnClick");
+		Assert.False(windows.mapAnchor.activeSelf);
+		Assert.Null(MapController.Instance.bigMapOverlay.GetComponentInChildren<CityMarker>());
 
 		// A warehouse: its planks in its profile's slots; its blacklist tab, a row for each good.
 		Warehouse warehouse = TestGame.Spawn<Warehouse>(ProductionScene.WarehouseType, hall, new Vector3(-12f, 0f, 12f));
