@@ -364,7 +364,7 @@ public static partial class Program
 	{
 		SettlerWagon wagon = WagonPrefab<SettlerWagon>(prefabs, "SettlerWagon", EntityType.SettlerWagon);
 		wagon.peopleDropTransform = Child(wagon.transform, "PeopleDrop").transform;
-		return wagon.gameObject;
+		return wagon.transform.parent.gameObject;
 	}
 
 	// The fire station's wagon: a wagon with its hose and the hose's water (a particle system).
@@ -373,7 +373,7 @@ public static partial class Program
 		FireWagon wagon = WagonPrefab<FireWagon>(prefabs, "FireWagon", EntityType.FireWagon);
 		wagon.hose = Child(wagon.wagonTransform, "Hose").transform;
 		wagon.hoseParticle = Ui<ParticleSystem>(wagon.hose, "Water");
-		return wagon.gameObject;
+		return wagon.transform.parent.gameObject;
 	}
 
 	// A wagon's unit type: its name and its prefab in the units' pool.
@@ -385,21 +385,21 @@ public static partial class Program
 		return type;
 	}
 
-	// A wagon prefab: its tree (blank) with the wagon's variables and those given, the wagon, its axis
-	// that the path agent moves, the horses and the driver, as the Wagon code reaches them; the art is
-	// not there.
+	// A wagon prefab (the pooled object, the wagon's parent): its axis, which the path agent moves,
+	// holds the wagon with its tree (blank) with the wagon's variables and those given, its body, the
+	// horses and the driver, as the Wagon code reaches them; the art is not there.
 	public static T WagonPrefab<T>(Transform prefabs, string name, EntityType entityType, params SharedVariable[] variables) where T : Wagon
 	{
-		GameObject go = Child(prefabs, name);
+		GameObject go = Child(Child(prefabs, name).transform, "Axis");
 		Tree(go, null, new SharedVariable[] { new SharedVector3 { Name = "targetPosition" }, new SharedGameObject { Name = "wagonGameObject" },
 			new SharedGameObject { Name = "horse1GameObject" }, new SharedGameObject { Name = "horse2GameObject" },
 			new SharedBool { Name = "startPathfinding" }, new SharedTransform { Name = "moveTargetTransform" } }.Concat(variables).ToArray());
 		T wagon = go.AddComponent<T>();
 		wagon.entityType = entityType;
 		wagon.selectCircle = Child(go.transform, "SelectCircle");
-		wagon.axisTransform = Child(go.transform, "Axis").transform;
-		wagon.axisTransform.gameObject.AddComponent<Seeker>();
-		wagon.axisTransform.gameObject.AddComponent<AIPathAgent>();
+		wagon.axisTransform = go.transform;
+		go.AddComponent<Seeker>();
+		go.AddComponent<AIPathAgent>();
 		wagon.wagonTransform = Child(go.transform, "Wagon").transform;
 		wagon.wagonGameObject = wagon.wagonTransform.gameObject;
 		wagon.horse1GameObject = Child(go.transform, "Horse1");
@@ -691,7 +691,7 @@ public static partial class Program
 		GameUnits gu = gm.gameObject.AddComponent<GameUnits>();
 		// The settler wagon, the trader that the hall's tree sends and the fire station's wagon (the
 		// last two spawned from the units' pool by name).
-		GameObject trader = WagonPrefab<TraderWagon>(prefabs, "Trader", EntityType.TraderWagon).gameObject;
+		GameObject trader = WagonPrefab<TraderWagon>(prefabs, "Trader", EntityType.TraderWagon).transform.parent.gameObject;
 		GameObject fireWagon = FireWagon(prefabs);
 		gu.unitTypes = new UnitType[] { WagonType(EntityType.SettlerWagon, "settlerwagon", SettlerWagon(prefabs)), WagonType(EntityType.TraderWagon, "trader", trader),
 			WagonType(EntityType.FireWagon, "firewagon", fireWagon) };

@@ -126,7 +126,7 @@ public static class ProductionScene
 	{
 		TransportWagon wagon = Program.WagonPrefab<TransportWagon>(prefabs, "TransportWagon", EntityType.TransportWagon, new SharedBool { Name = "stopRoute" }, new SharedBool { Name = "stopAndGoRoute" });
 		wagon.slotPositions = new Transform[] { Program.Child(wagon.wagonTransform, "Load0").transform, Program.Child(wagon.wagonTransform, "Load1").transform };
-		return wagon.gameObject;
+		return wagon.transform.parent.gameObject;
 	}
 
 	static HumanResourceTemplate Carried(Transform prefabs, EntityType type)

@@ -165,15 +165,15 @@ public static class TradeScene
 	}
 
 	// The hall's tree sends a trader (HallTraderSpawner), and the trader's tree trades at the hall
-	// (TraderDoTrades); each tree holds only that task, and the trader's binds traderObject to its
-	// wagon as the asset binds it to the prefab's own.
+	// (TraderDoTrades) and leaves (WagonDespawn); the hall's tree holds only its task, and the
+	// trader's binds traderObject to its wagon as the asset binds it to the prefab's own.
 	public static TraderWagon Trader(Hall hall)
 	{
 		HallTask(hall, new HallTraderSpawner { buildingObject = TestGame.Variable<SharedObject>("buildingObject"), spawnRadius = 20f });
 		TraderWagon trader = WorldEventHandler.Instance.Units.Get().OfType<TraderWagon>().Last();
 		AdvancedBehaviorTree tree = trader.GetComponent<AdvancedBehaviorTree>();
-		tree.ExternalBehavior = Program.TreeAsset(new TraderDoTrades { traderObject = TestGame.Variable<SharedObject>("traderObject") },
-			new SharedObject { Name = "traderObject", Value = trader });
+		tree.ExternalBehavior = Program.TreeAsset(TestGame.Parent<Sequence>(new TraderDoTrades { traderObject = TestGame.Variable<SharedObject>("traderObject") },
+			new WagonDespawn { traderObject = TestGame.Variable<SharedObject>("traderObject") }), new SharedObject { Name = "traderObject", Value = trader });
 		tree.EnableBehavior();
 		return trader;
 	}

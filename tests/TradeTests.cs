@@ -46,8 +46,10 @@ public class TradeTests : IDisposable
 		TestGame.Frames(2);
 
 		// 10 wood sold at 5, 25 tools bought at 40, their place filled with 20; both trades done and
-		// their slots emptied; the other places keep their goods.
+		// their slots emptied; the other places keep their goods. The trader has left, back in its pool.
 		Assert.Equal(money + 10 * 5 - 25 * 40, GameManager.Money);
+		Assert.DoesNotContain(trader, WorldEventHandler.Instance.Units.Get());
+		Assert.False(PathologicalGames.PoolManager.Pools["Units"].IsSpawned(trader.transform.parent));
 		Assert.Equal(20f, TradeScene.Stock(hall, TradeScene.Wood));
 		Assert.Equal(20f, hall.GetStorageSlotByIndex(2).Amount);
 		Assert.Equal(TradeScene.Tools, hall.GetStorageSlotByIndex(2).ResourceType);
