@@ -542,6 +542,7 @@ public static partial class Program
 		Population pioneers = ScriptableObject.CreateInstance<Population>();
 		pioneers.type = PopulationType.Pioneer;
 		pioneers.i18nId = "population/pioneer";
+		pioneers.i18nPluralId = "population/pioneer_pl";
 		pioneers.unlockAtStart = true;
 		pioneers.attributes = new GameAttribute[]
 		{
@@ -941,6 +942,8 @@ public static partial class Program
 		top.res7Label = Ui<UILabel>(ui, "Res7");
 		top.res8Label = Ui<UILabel>(ui, "Res8");
 		top.res9Label = Ui<UILabel>(ui, "Res9");
+		// The bar's count of the current town's pioneers.
+		Blank(Ui<HumanCounter>(ui, "PioneersCounter"), atlas).forPopulation = gc.populations[0];
 		GameMessages messages = gui.AddComponent<GameMessages>();
 		messages.messageListScrollView = Ui<UIScrollView>(ui, "MessageList");
 		messages.messageListScrollbar = Ui<UIScrollBar>(ui, "MessageListBar");

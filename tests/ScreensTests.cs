@@ -98,6 +98,12 @@ public class ScreensTests
 		Assert.True(GameTooltip.isVisible);
 		Assert.Equal("resources/water", tooltip.text.text);
 		Assert.Equal((settler.GetNeed("Water").Value * 100f).ToString("F1") + "/100", tooltip.description.text);
+		// The bar's count of the town's pioneers (its three settlers), and its tooltip with their
+		// plural name.
+		HumanCounter counter = ui.GetComponentInChildren<HumanCounter>();
+		Assert.Equal("3", counter.humansLabel.text);
+		Hover(counter.gameObject);
+		Assert.Equal("population/pioneer_pl", tooltip.text.text);
 		Hover(Terrain.activeTerrain.gameObject);
 		Assert.False(GameTooltip.isVisible);
 		// Its stop button: in the player's hands and standing, it shows the idle icon over its head.
