@@ -1400,13 +1400,13 @@ public class Animal : Creature
 						sb.Append(cellObject2.fillAmounts[0]).Append(" ").Append(meatType.TranslatedName);
 					}
 					sb.Append("\n");
-					if (cellObject2.fillAmounts[1] > 1)
+					if (LeatherAmount > 1)
 					{
-						sb.Append(cellObject2.fillAmounts[1]).Append(" ").Append( leatherType.TranslatedNamePlural);
+						sb.Append(LeatherAmount).Append(" ").Append( leatherType.TranslatedNamePlural);
 					}
 					else
 					{
-						sb.Append(cellObject2.fillAmounts[1]).Append(" ").Append( leatherType.TranslatedName);
+						sb.Append(LeatherAmount).Append(" ").Append( leatherType.TranslatedName);
 					}
 
 					GameTooltip.Show(gameObject, animalType.TranslatedName + " " + GetBehaviorText(), sb.ToString());
