@@ -25,6 +25,8 @@ public class AreaLineRenderer : MonoBehaviour {
 
 	// Update is called once per frame
 	protected virtual void Update () {
+        if (lineInfo[0] == null) OnEnable();
+        if (lineInfo[0] == null) return;
         // One list is reused for every side; each line is drawn before the list is cleared for the
         // next.
         path.Clear();
@@ -66,8 +68,8 @@ public class AreaLineRenderer : MonoBehaviour {
 
     void OnEnable()
     {
-        // No lines are created without the sky camera; Update and OnDisable expect all four to
-        // exist.
+        // No lines are created without the sky camera; Update retries until they exist, and
+        // OnDisable expects all four to exist.
         if (SkyCam.SkyCamera == null) return;
         VectorLine.SetCamera3D(SkyCam.SkyCamera);
 
