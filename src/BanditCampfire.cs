@@ -120,11 +120,11 @@ public class BanditCampfire : Campfire
         banditList.Clear();
         for (int i = 0; i < newDefender; i++)
         {
-            // Runs out of buildings before reaching newDefender; the early return also skips the
+            // Runs out of buildings before reaching newDefender; stops spawning and goes on to the
             // leader linking below for those already spawned.
             if (tmpBuildings.Count <= i)
             {
-                return;
+                break;
             }
             Vector3 position = tmpBuildings[i].CachedTransform.position;
             banditList.Add(SpawnDefenderBandit(position));
@@ -288,7 +288,6 @@ public class BanditCampfire : Campfire
         human.wantedLevel = UnityEngine.Random.Range(eAmount.wantedLvLMin, eAmount.wantedLvLMax + 1);
         human.banditType = bEvent.type;
         human.banditEventTimer = bEvent.eventTime;
-        human.wantedLevel = UnityEngine.Random.Range(5,7);
         human.HasRifle = eAmount.ChanceForRifle != 0 && UnityEngine.Random.value <= eAmount.ChanceForRifle;
         human.HasColt = !human.HasRifle && eAmount.ChanceForColt != 0 && UnityEngine.Random.value <= eAmount.ChanceForColt;
         // The hall gets a horse for the bandit only when free horse spots exist there and the
