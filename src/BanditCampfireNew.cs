@@ -57,7 +57,7 @@ public class BanditCampfireNew : Campfire
             }
         }else
         {
-            for (int i = 0; i < campSize; i++)
+            for (int i = 0; i < campSize + 1; i++)
             {
                 SetObjects(i);
             }
