@@ -51,7 +51,8 @@ public class BasicActionTask : Action
 			if (variables [i].Name == "human") {
 				Human human = (Human) variables [i].GetValue ();
 
-				human.Despawn ();
+				if (human != null)
+					human.Despawn ();
 			}
 		}
 	}
