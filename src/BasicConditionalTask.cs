@@ -51,7 +51,8 @@ public class BasicConditionalTask : Conditional
             if (variables [i].Name == "human") {
                 Human human = (Human) variables [i].GetValue ();
 
-                human.Despawn ();
+                if (human != null)
+                    human.Despawn ();
             }
         }
     }
