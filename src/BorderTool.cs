@@ -122,7 +122,7 @@ public class BorderTool : MonoBehaviour
         vectorPoints.Clear();
         // Stops when the ring count reaches the request, or when two passes in a row yield the
         // same adjusted count.
-        while (iterations < points && iterations != vectorPoints.Count)
+        while (iterations < points && iterations != vectorPoints.Count - (int)(tries * 0.7f))
         {
             // Points that lie on the map edge count against the total at 0.7 each, e.g. 20 points
             // with 10 on the edge give 13.
@@ -357,6 +357,11 @@ public class BorderTool : MonoBehaviour
             // success.
             if (back == current && prev != current)
             {
+                for (int t = tracks.Count - 1; t >= i; t--)
+                {
+                    PoolManager.Pools["Objects"].Despawn(tracks[t].transform);
+                    tracks.RemoveAt(t);
+                }
                 isTrue = true;
                 break;
             }
