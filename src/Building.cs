@@ -1074,7 +1074,7 @@ public class Building : GameEntity
                     }
 
                     int diff = missingOnBuildingFinishedResourceAmount - tAmountToBe;
-                    if (diff > 1)
+                    if (diff > 0)
                     {
                         for (int a = 0; a < diff; a++)
                         {
@@ -1992,9 +1992,9 @@ public class Building : GameEntity
                 if (ge != null)
                 {
                     connectedEntities.Add(ListObjectPool<OccupiedGameEntity>.Claim().Initialize(ge.EntityId, ge));
-                }
 
-                ge.OnPlaced();
+                    ge.OnPlaced();
+                }
             }
         }
 
@@ -4631,7 +4631,7 @@ public class Building : GameEntity
                 {
                     occupationAmount++;
                 }
-                else if (!occupiePositions[i].Occupied)
+                else
                 {
                     freeOccupations++;
                 }
