@@ -88,10 +88,10 @@ public class BuildingProduceWorkposition : BasicActionTask{
 				building.workPositions[j].workStep = resetWorkStepAfterAddLoadStepValue.Value;
 
 				// This hides the object at loadStep+offset-1 and shows the one at loadStep+offset.
-				// Example: loadStep 3 with offset 0 hides index 2 and shows index 3. Only the
-				// lower bound is checked before hiding.
+				// Example: loadStep 3 with offset 0 hides index 2 and shows index 3. Both bounds
+				// are checked before hiding.
 				if(showObjectsWithLoadStepIdx.Value){
-					if(building.workPositions[j].loadStep+showObjectsIdxOffset.Value-1>=0){
+					if(building.workPositions[j].loadStep+showObjectsIdxOffset.Value-1>=0 && building.workPositions[j].loadStep+showObjectsIdxOffset.Value-1<building.workPositions[j].objects.Length){
 						building.workPositions[j].objects[building.workPositions[j].loadStep+showObjectsIdxOffset.Value-1].SetActive(false);
 					}
 					if(building.workPositions[j].objects.Length>building.workPositions[j].loadStep+showObjectsIdxOffset.Value){
