@@ -1193,6 +1193,8 @@ public class BuildingProfileUI : MonoBehaviour
                     imprisonedUI.SetActive(true);
                     productionPauseBtn.SetActive(false);
                     productionUnPauseBtn.SetActive(false);
+                    // Counts the humans in prison now, so a new prisoner makes the rows rebuild.
+                    lastImprisonedAmount = currentBuilding.workPositions.Count(wp => wp.occupiedBy != null && ((Human)wp.occupiedBy).inPrison);
                     CheckImprisonedItems();
                     // Only one released prisoner is removed per frame, so several releases at once
                     // are cleaned up over several frames.
@@ -1204,9 +1206,6 @@ public class BuildingProfileUI : MonoBehaviour
                     {
                         ClearImprisonedItems();
                         AddImprisonedItems();
-                        // Records the row count after a rebuild so the next frame's comparison
-                        // does not rebuild again.
-                        lastImprisonedAmount = imprisonedItems.Count;
                     }
                     MakeImprisonedPixelPerfect();
                 }
@@ -1250,6 +1249,7 @@ public class BuildingProfileUI : MonoBehaviour
                     {
                         if (productionItemsBottom.Count == 0 || productionItemsTop.Count == 0)
                         {
+                            ClearProductionItems();
                             AddProductionItems();
                         }
                     }
