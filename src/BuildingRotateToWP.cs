@@ -21,7 +21,7 @@ public class BuildingRotateToWP : BasicActionTask{
 		building = (Building)buildingObject.Value;
 		human = (Human)humanObject.Value;
 		humanAnimator = human.CachedAnimator;
-		lastQuaternion = Quaternion.identity;
+		lastQuaternion = new Quaternion(0f, 0f, 0f, 0f);
 	}
 	public override TaskStatus TaskUpdate(){
 		if(building.workPositions.Length == 0)
@@ -36,8 +36,8 @@ public class BuildingRotateToWP : BasicActionTask{
 		// turn cannot run forever.
 		if(lastQuaternion == human.CachedTransform.rotation || angle <= 0.05f){
 			humanAnimator.SetBool("walk",false);
-			// rotateAnimation is not null-checked here, but it is checked below.
-			if(rotateAnimation.Value.Length>0)
+			// rotateAnimation and its value are null-checked here.
+			if(rotateAnimation != null && !string.IsNullOrEmpty(rotateAnimation.Value))
 				humanAnimator.SetBool(rotateAnimation.Value,false);
 			return TaskStatus.Success;
 		}
