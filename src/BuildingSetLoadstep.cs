@@ -57,7 +57,7 @@ public class BuildingSetLoadstep : BasicActionTask{
 			}else{
 				// This hides the previous object at loadStep+offset-1 and shows the one at
 				// loadStep+offset when it is in range.
-				if(building.workPositions[position.Value-1].loadStep+showObjectsIdxOffset.Value-1>=0){
+				if(building.workPositions[position.Value-1].loadStep+showObjectsIdxOffset.Value-1>=0 && building.workPositions[position.Value-1].loadStep+showObjectsIdxOffset.Value-1<building.workPositions[position.Value-1].objects.Length){
 					building.workPositions[position.Value-1].objects[building.workPositions[position.Value-1].loadStep+showObjectsIdxOffset.Value-1].SetActive(false);
 				}
 				if(building.workPositions[position.Value-1].objects.Length>building.workPositions[position.Value-1].loadStep+showObjectsIdxOffset.Value){
