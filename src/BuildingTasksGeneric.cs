@@ -27,9 +27,13 @@ public class FindBuilding : BasicConditionalTask
 		
 		if (building != null)
 		{
-			// A found building overwrites the shared value, but a miss leaves any earlier value in
-			// place, so the task can still succeed with a building found on an earlier run.
+			// A found building overwrites the shared value, and a miss clears it, so only a
+			// building found on this run can make the task succeed.
 			buildingFound.Value = building;
+		}
+		else
+		{
+			buildingFound.Value = null;
 		}
 		
 		if (buildingFound.Value != null) 
