@@ -182,7 +182,7 @@ public class Cart : GameEntity
         }
 
         axisTransform.localPosition = Vector3.zero;
-        occupiePosition = null;
+        UnOccupiePosition();
         
         base.OnDespawned();
     }
