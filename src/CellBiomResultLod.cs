@@ -36,6 +36,11 @@ public class CellBiomResultLod
                 return;
             }
         }
+        if (cachedLodLevelToBaker.ContainsKey(lodLevel))
+        {
+            Debug.LogWarning("Lod Level of " + instance.ToString() + " already in baker?");
+            return;
+        }
         // A new combiner is created only when none of the existing ones has room left.
         CellBiomResultLodBaker newBaker = new CellBiomResultLodBaker(templateBakeResult);
         bakers.Add(newBaker);
