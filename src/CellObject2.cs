@@ -180,7 +180,7 @@ public class CellObject2 : IPooledObject {
 		if(spawnInstance != null) {
 			// Activate only places when placeWhenActive is set, so an instance spawned without
 			// placing is placed here before its entity is returned.
-			if(!placedOnce) {
+			if(!placedOnce || gameEntity == null) {
 				Place();
 			}
 			disableDeactivation = disableDeactivate;
