@@ -251,7 +251,7 @@ public class CityOverview : MonoBehaviour
                 {
                     CityOverview.cCity = GameBuildings.halls[i + 1];
                 }
-                RefreshCity();
+                SetHall(CityOverview.cCity);
                 AddInhabitantsItems();
                 AddImprisonedItems();
                 break;
@@ -276,7 +276,7 @@ public class CityOverview : MonoBehaviour
                 {
                     CityOverview.cCity = GameBuildings.halls[i - 1];
                 }
-                RefreshCity();
+                SetHall(CityOverview.cCity);
                 AddInhabitantsItems();
                 AddImprisonedItems();
                 break;
