@@ -9,8 +9,8 @@ using UnityEngine;
 public class ClusterCellBiom2
 {
     /// <summary>
-    /// Shared by all cells; a result file is cloned for a special blend only once, by whichever
-    /// biome first bakes it, and later checks skip it for every biome.
+    /// Shared by all cells; records each result file that some biome cloned for a special blend.
+    /// The check that skips a file already cloned for a biome reads cachedSpecialBiomResults.
     /// </summary>
     public static Dictionary<MB2_TextureBakeResults, bool> cachedWasResultBiomCheck = new Dictionary<MB2_TextureBakeResults, bool>();
     /// <summary>
@@ -123,7 +123,7 @@ public class ClusterCellBiom2
     {
         for (int i = 0; i < bakeResults.Length; i++)
         {
-            if (cachedWasResultBiomCheck.ContainsKey(bakeResults[i].bakeResultFile))
+            if (cachedSpecialBiomResults.ContainsKey(this.biom) && cachedSpecialBiomResults[this.biom].ContainsKey(bakeResults[i].bakeResultFile))
                 continue;
             var cachedBakeResult = new TemplateBakeResult();
             cachedBakeResult.bakeResultFile = UnityEngine.Object.Instantiate(bakeResults[i].bakeResultFile);
@@ -163,8 +163,8 @@ public class ClusterCellBiom2
             if (!cachedSpecialBiomResults.ContainsKey(this.biom))
                 cachedSpecialBiomResults.Add(this.biom, new Dictionary<MB2_TextureBakeResults, TemplateBakeResult>());
             cachedSpecialBiomResults[this.biom].Add(bakeResults[i].bakeResultFile, cachedBakeResult);
-            // Marked after the clone is stored, so a second call skips this file.
-            cachedWasResultBiomCheck.Add(bakeResults[i].bakeResultFile, true);
+            // Marked after the clone is stored; the stored clone makes a second call for this biome skip this file.
+            cachedWasResultBiomCheck[bakeResults[i].bakeResultFile] = true;
         }
     }
 }
