@@ -149,8 +149,10 @@ public class ClusterManager2 : MonoBehaviour
     public void CheckActiveCells()
     {
         Vector3 camPos = this.cullCamera.CachedTransform.position;
-        // Null when the camera is outside every cell, which makes the neighbor loops below throw.
+        // Null when the camera is outside every cell; the active cells are then left as they are.
         var cell = GetCellContaining(camPos);
+        if (cell == null)
+            return;
 
         foreach (var v in this.cells)
         {
