@@ -588,8 +588,8 @@ public class Creature : GameEntity {
 		// Let every armed human attack!
 		if (fromCreature is Human && ((Human)fromCreature).IsArmed) {
 			fromCreature.canAttackTarget = true;
-			// This clears currentMeleePosition on the target, not on fromCreature.
-			currentMeleePosition = -1;
+			// Armed humans take no melee slot, so fromCreature holds none.
+			fromCreature.currentMeleePosition = -1;
 			attackedFrom.Add(fromCreature);
 			return true;
 		}
