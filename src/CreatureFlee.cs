@@ -73,8 +73,8 @@ public class CreatureFlee : BasicActionTask
 			int pointsOnCircle = 0;
 			int pointsInCircle = 0;
 			bool pointValid = false;
-			// Loops until WaypointValid accepts a point; with no valid point nearby this never
-			// ends and stalls the frame.
+			// Loops until WaypointValid accepts a point or the rings pass lookAheadDistance; then
+			// the target keeps its previous position.
 			while(!pointValid)
 			{
 				// The first probe is the flee point itself; later rings hold floor(2*pi*r) points,
@@ -84,6 +84,10 @@ public class CreatureFlee : BasicActionTask
 				// the same spot as index 0 of that ring.
 				if(pointsInCircle > pointsForThisCircle)
 				{
+					if(currentRadius >= lookAheadDistance.Value)
+					{
+						break;
+					}
 					currentRadius += 1;
 					pointsInCircle = 0;
 				}
