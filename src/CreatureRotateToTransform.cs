@@ -32,7 +32,7 @@ public class CreatureRotateToTransform : BasicActionTask
 		this.human = (Human)this.humanObject.Value;
 		this.humanAnimator = this.human.CachedAnimator;
 		((AdvancedBehaviorTree)base.Owner).SetPriority(TickPriority.High);
-		this.lastQuaternion = Quaternion.identity;
+		this.lastQuaternion = new Quaternion(0f, 0f, 0f, 0f);
 	}
 
 	public override TaskStatus TaskUpdate()
@@ -40,6 +40,7 @@ public class CreatureRotateToTransform : BasicActionTask
 		// A zero vector here, when target and human share a position, gives LookRotation no
 		// direction to face.
 		Vector3 forward = this.target.Value.position - this.human.CachedTransform.position;
+		forward.y = 0f;
 		Quaternion targetRotation = Quaternion.LookRotation(forward);
 		// The offset is applied in the local frame of the look rotation, after it.
 		targetRotation *= Quaternion.Euler(this.rotationOffset.Value);
