@@ -80,7 +80,10 @@ public class CreatureSendEvent : BasicActionTask
 			{
 				ExecuteTree executeTree = (ExecuteTree)task;
 				this.SendEventToTree(executeTree.GetTree());
-				this.SendEventToChildTrees(executeTree.GetTree());
+				if ((UnityEngine.Object)executeTree.GetTree() != (UnityEngine.Object)null)
+				{
+					this.SendEventToChildTrees(executeTree.GetTree());
+				}
 			}
 		}
 	}
