@@ -68,7 +68,9 @@ public class CreatureWander : BasicActionTask
 	public override TaskStatus TaskUpdate()
 	{
 		var pathCalculated = aiPathAgent.PathCalculated();
-		var targetDistanceSqr = Vector3.SqrMagnitude(transform.position - TargetPosition());
+		var targetOffset = transform.position - TargetPosition();
+		targetOffset.y = 0f;
+		var targetDistanceSqr = Vector3.SqrMagnitude(targetOffset);
 		// Squared distance, so the next point is picked within about 0.45 units of the current
 		// one.
 		if(pathCalculated && targetDistanceSqr <= 0.2f)
@@ -88,8 +90,8 @@ public class CreatureWander : BasicActionTask
 		// A larger wanderRate bends the heading more from forward; e.g. 2 can nearly reverse it.
 		var forward = transform.forward + (Random.insideUnitSphere * wanderRate.Value);
 		var position = transform.position + forward.normalized * wanderDistance.Value;
-		// Y is forced to 10, so the distance check above includes height and on low ground may
-		// never fall under 0.2.
+		// Y is forced to 10, so the distance check above leaves height out and compares only the
+		// horizontal offset.
 		position.y = 10f; //<- makes sure the raycast comes from above the ground
 		return position;
 	}
