@@ -55,7 +55,7 @@ public class DeleteChooser : BaseClass {
 	
 	#region DeleteBuilding
 	/// <summary>
-	/// Deleting needs delete-choose mode to be active and a building to be chosen.
+	/// Deleting needs delete-choose mode to be active and a deletable building to be chosen.
 	/// </summary>
 	protected virtual bool CanStart_DeleteBuilding()
 	{
@@ -65,7 +65,7 @@ public class DeleteChooser : BaseClass {
 		}
 
 		
-		if (choosenBuilding == null)
+		if (choosenBuilding == null || !choosenBuilding.CanDelete())
         {
 			return false;
 		}

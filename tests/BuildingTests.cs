@@ -80,9 +80,9 @@ public class BuildingTests
 		TestGame.End();
 	}
 
-	// The delete tool removes the building under the pointer on a click, and a demolished building
-	// sinks and is removed once its collapse is over; either way its orders go with it, and no
-	// money comes back.
+	// The delete tool removes the deletable building under the pointer on a click, and a
+	// demolished building sinks and is removed once its collapse is over; either way its orders go
+	// with it, and no money comes back.
 	[Fact]
 	public void DeletedAndDemolishedBuildingsLeaveTheTownWithTheirOrdersAndNoRefund()
 	{
@@ -100,6 +100,13 @@ public class BuildingTests
 		GUI.click = "Delete Building";
 		GUIManager.Instance.gameObject.AddComponent<BuildObjectGUI>().SendMessage("OnGUI");
 		Assert.True(WorldEventHandler.Instance.ChooseDeleteBuilding.Active);
+		// A building that may not be deleted stays on a click.
+		demolished.canDelete = false;
+		BuildingScene.PointAt(second);
+		TestGame.Click();
+		TestGame.Frames(70);
+		Assert.False(demolished.IsDespawned);
+		demolished.canDelete = true;
 		BuildingScene.PointAt(first);
 		TestGame.Click();
 		BuildingScene.RightClick();
