@@ -170,6 +170,7 @@ public class DirtPainter : MonoBehaviour
         texture.Apply();
 
         SetDirtTexture(texture);
+        Destroy(texture);
         // Mirrored right away so GetColor answers from the loaded data instead of waiting for the
         // timer.
         Instance.MirrorDirtTexture();
@@ -223,6 +224,8 @@ public class DirtPainter : MonoBehaviour
 	}
 
 	public static void UnRegister (Human actor) {
+		if (Instance == null)
+			return;
 		if (Instance.humans.Contains(actor))
 			Instance.humans.Remove(actor);
 	}
