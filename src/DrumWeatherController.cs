@@ -69,6 +69,11 @@ public class DrumWeatherController : MonoBehaviour
 	{
 		if ( show == true ) 
 		{
+			// No time to show if WeatherSystem isn't set (In Main Menu)
+			if ( WorldEventHandler.Instance.WeatherSystem.Get() == null )
+			{
+				return;
+			}
 			GameTooltip.Show ( gameObject , WorldEventHandler.Instance.WeatherSystem.Get().TimeFormated , string.Empty );
 		} 
 		else 
