@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class ES2UserType_Contract : ES2Type
 {
-	public ES2UserType_Contract() : base(typeof(GameParty))
+	public ES2UserType_Contract() : base(typeof(Contract))
 	{
 	}
 
