@@ -81,6 +81,10 @@ public class ES2UserType_GameEntity : ES2Type
 		{
 			ge.occupiedFrom = reader.Read<OccupiedGameEntity>();
 		}
+		else
+		{
+			ge.occupiedFrom = null;
+		}
 		// Marks the entity as restored from a save.
 		ge.loaded = true;
 	}
