@@ -26,6 +26,20 @@ public class ES2UserType_GroundResource : ES2UserType_GameResource
     public override object Read(ES2Reader reader)
     {
         GameResource gameResource = (GameResource)base.Read(reader);
+
+        if(gameResource == null)
+        {
+            // No resource type was saved; consume the remaining fields to keep the stream aligned.
+            reader.Read<int>();
+            reader.Read<int>();
+            reader.Read<Vector3>();
+            reader.Read<float>();
+            reader.Read<float>();
+            reader.Read<bool>();
+            if(LoadSaveManager.SaveGameGameVersion > 54)
+                reader.Read<bool>();
+            return null;
+        }
         
         GroundResource groundResource = new GroundResource(gameResource.ResourceType.entityType);
 

@@ -640,7 +640,9 @@ public class LoadSaveManager : BaseClass
             for (var i = 0; i < groundResourceCount; i++)
             {
                 var gameground = reader.Read<GroundResource>();
-                GroundResources.Add(gameground);
+                // A pile saved without a resource type comes back null and is skipped.
+                if (gameground != null)
+                    GroundResources.Add(gameground);
             }
             // Cached cell objects are read and thrown away. The read is still needed to move past
             // them in the stream, since SaveAll always writes them.
