@@ -348,9 +348,9 @@ public class ES2UserType_Human : ES2UserType_Creature
         if (occupiePosEntityEntityId2 != 0)
         {
             GameEntity entity = GameManager.GetEntityByEntityId(occupiePosEntityEntityId2);
-            if (entity != null)
+            if (entity != null && occupiePosEntityPositionId2 >= 0 && entity.occupiePositions.Length > occupiePosEntityPositionId2)
             {
-                // Unlike the work position, this index is not range checked.
+                // Like the work position, this index is range checked above.
                 human.occupiePosition = entity.occupiePositions[occupiePosEntityPositionId2];
                 // An id of 0 (also the result for saves at version 27 or below) makes this human
                 // the occupant.
