@@ -56,7 +56,12 @@ public class FindCampfireSpot : BasicActionTask
 		// campfire for the next try.
 		this.human.makingCampfire = true;
 
-		this.position.Value = this.RandomGroundPoint(building.CachedTransform.position, 12f);
+		Vector3 spot;
+		if (!this.RandomGroundPoint(building.CachedTransform.position, 12f, out spot))
+		{
+			return TaskStatus.Failure;
+		}
+		this.position.Value = spot;
 
 		if(Physics.CheckSphere(position.Value, 2f, -2147377152))
 		{
@@ -74,18 +79,22 @@ public class FindCampfireSpot : BasicActionTask
 
 
 	/// <summary>
-	/// Retries with a radius 0.1 larger until a point is clear of obstacles and has ground beneath
-	/// it; there is no retry limit.
+	/// Tries up to 200 points, the radius 0.1 larger each time, for one clear of obstacles with
+	/// ground beneath it; false when none is found.
 	/// </summary>
-	private Vector3 RandomGroundPoint(Vector3 center, float radius)
+	private bool RandomGroundPoint(Vector3 center, float radius, out Vector3 result)
 	{
-		Vector3 result = RandomUtils.RandomPoint(center, radius);
-		int num = Physics.OverlapSphere (result, 1f, 268538880).Length;
-		bool flag = Physics.Raycast (result, -Vector3.up, 100f, 256);
-		if (num > 0 || !flag) //!flag == soil is not there
+		for (int tries = 0; tries < 200; tries++, radius += 0.1f)
 		{
-			return this.RandomGroundPoint(center, radius + 0.1f);
+			result = RandomUtils.RandomPoint(center, radius);
+			int num = Physics.OverlapSphere (result, 1f, 268538880).Length;
+			bool flag = Physics.Raycast (result, -Vector3.up, 100f, 256);
+			if (num == 0 && flag) //!flag == soil is not there
+			{
+				return true;
+			}
 		}
-		return result;
+		result = center;
+		return false;
 	}
 }
