@@ -419,9 +419,15 @@ public partial class GUIManager : BaseClass
 
             vp_Timer.In(0.5f, () =>
             {
-                // The seed comes from the text field; int.Parse throws on empty or non-numeric
-                // input.
-                ProceduralMap.Instance.GenerateAll(int.Parse(input.value));
+                // Non-numeric or empty text falls back to the tick count, written back as PreviewMap
+                // does, so the field shows a seed that reproduces the map.
+                int seed;
+                if (!int.TryParse(input.value, out seed))
+                {
+                    seed = Environment.TickCount;
+                    input.value = seed.ToString();
+                }
+                ProceduralMap.Instance.GenerateAll(seed);
             });
         });
     }

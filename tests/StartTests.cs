@@ -26,6 +26,12 @@ public class StartTests
 		Assert.NotEmpty(cells);
 		Assert.Equal(cells, ProceduralMap.MapCenters.Select(c => c.point + " " + c.biome).ToArray());
 		Assert.Equal(GameManager.Instance.startMoney, GameManager.Money);
+		Program.Quit();
+
+		// A seed field that holds no number: play starts the map of the tick count, which the field
+		// then shows.
+		TestGame.NewGame("abc");
+		Assert.Equal(ProceduralMap.Seed.ToString(), MenuManager.Instance.generateMapRoot.GetComponentInChildren<UIInput>(true).value);
 		TestGame.End();
 	}
 
