@@ -411,7 +411,7 @@ public class GameBuildings : BaseClass
     }
 
     /// <summary>
-    /// With insidePositionsFirst, the first pass skips outside spots. The second pass scans every
+    /// With insidePositionsFirst or insidePositionsOnly, the first pass skips outside spots. The second pass scans every
     /// spot only if that pass found nothing and insidePositionsOnly is false.
     /// </summary>
     public OccupiePosition FindNearestOccupiePosition(OccupiedType occupieType, Vector3 fromPosition, bool insidePositionsFirst, bool insidePositionsOnly, bool onlyFinishedBuildings,int homeTownEntityId)
@@ -438,9 +438,8 @@ public class GameBuildings : BaseClass
                 {
                     for (int i = 0; i < building.occupiePositions.Length; i++)
                     {
-                        // The skip is keyed on insidePositionsFirst; with insidePositionsOnly
-                        // alone, outside spots are also scored in this pass.
-                        if (insidePositionsFirst && !building.occupiePositions[i].isInside)
+                        // Outside spots are skipped in this pass when either flag is set.
+                        if ((insidePositionsFirst || insidePositionsOnly) && !building.occupiePositions[i].isInside)
                             continue;
 
 
