@@ -703,7 +703,7 @@ public class GameCreatures : BaseClass {
             }
             else
             {
-                item.Translate(jitem.Position + ParentBone.position);
+                item.Translate(jitem.Position + (ParentBone != null ? ParentBone.position : Vector3.zero));
                 item.localRotation = Quaternion.Euler(jitem.Rotation);
             }
             if (item != null)
