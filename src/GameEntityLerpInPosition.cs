@@ -16,14 +16,16 @@ public class GameEntityLerpInPosition : BasicActionTask
 	}
 	public override TaskStatus TaskUpdate ()
 	{
-		// Time.time counts from game start. The factor reaches 1 once time × speed does, e.g.
-		// speed 0.5 after 2 s, and then the entity lands on the target in one step.
-		entity.CachedTransform.position = Vector3.Lerp(entity.CachedTransform.position, position.Value, Time.time* speed.Value);
+		// Time.deltaTime is the last frame's duration, so each step covers a fraction of the
+		// remaining distance scaled by speed, easing the entity towards the target.
+		entity.CachedTransform.position = Vector3.Lerp(entity.CachedTransform.position, position.Value, Time.deltaTime* speed.Value);
 		
-		// Unity's vector comparison tolerates tiny differences, so near-arrival counts as arrived.
-		if(entity.CachedTransform.position !=  position.Value)
+		// Easing stalls short of the target in float (about 1e-3 at map coordinates), so within
+		// 0.01 units the entity snaps onto it.
+		if((entity.CachedTransform.position - position.Value).sqrMagnitude > 0.0001f)
 			return TaskStatus.Running;
 		
+		entity.CachedTransform.position = position.Value;
 			return TaskStatus.Success;
 
 	}
