@@ -65,9 +65,9 @@ public class GameMessages : MonoBehaviour
 		}
 
 		messages.Clear();
-		// Instance is dereferenced here even though it was null-checked above, so a reset before
-		// Awake throws.
-		Instance.shownMessages = 0;
+		// shownMessages lives on the instance, so it is only reset once Awake has run.
+		if (Instance != null)
+			Instance.shownMessages = 0;
 		lastMessageItem = null;
 	}
 
