@@ -59,6 +59,7 @@ public abstract class GameRichAIAgentMovement : BasicActionTask
     {
         richAIAgent.maxSpeed = maxSpeed.Value;
         richAIAgent.rotationSpeed = rotationSpeed.Value;
+        richAIAgent.endReachedDistance = endReachDistance.Value;
         richAIAgent.enabled = true;
     }
 
@@ -71,9 +72,6 @@ public abstract class GameRichAIAgentMovement : BasicActionTask
         {
             rvoController.Move(Vector3.zero);
         }
-
-        // Applied on end, so the value affects the agent's next run.
-        richAIAgent.endReachedDistance = endReachDistance.Value;
     }
 
     public override void OnReset()
