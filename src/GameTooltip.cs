@@ -101,8 +101,8 @@ public class GameTooltip : UITooltip {
 				mPos		+= positionOffset;
 				// Pulls the box left by its border plus 10 px and rounds so it sits on whole
 				// pixels.
-				mPos.x = Mathf.Round(mPos.x - background.border.x -10f);
-				mPos.y = Mathf.Round(mPos.y + background.border.y);
+				mPos.x = Mathf.Round(mPos.x - (background != null ? background.border.x : 0f) -10f);
+				mPos.y = Mathf.Round(mPos.y + (background != null ? background.border.y : 0f));
 				mTrans.localPosition = mPos;
 				////////////////////////////// GameTooltip: End
 			} else {
