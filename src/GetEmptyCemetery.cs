@@ -33,6 +33,7 @@ public class GetEmptyCemetery : BasicActionTask
             pos = human.RawCachedTransform.position;
 
         float nearestDistance = 0;
+        cemetery.Value = null;
 
         //Get Cemeteries
         var cemeteries = WorldEventHandler.Instance.GetBuildings.Get().ByEntityType(EntityType.Cemetery, human.homeTownEntityId, false);
@@ -58,8 +59,8 @@ public class GetEmptyCemetery : BasicActionTask
                         {
                             if (cemeteries[i].workPositions[w].loadStep <= 1)
                             {
-                                // The shared cemetery keeps its earlier value when nothing
-                                // matches, so the check below can pass using a stale cemetery.
+                                // The shared cemetery is cleared before the search, so only
+                                // a cemetery matched here passes the check below.
                                 cemetery.Value = cemeteries[i];
                                 nearestDistance = distance;
                                 break;
