@@ -20,8 +20,10 @@ public class GetTransformFromEntity : BasicActionTask {
 
 	override public TaskStatus TaskUpdate()
 	{
-		// Unlike the position and rotation tasks, there is no null check here, so a missing entity
-		// throws.
+		// Like the position and rotation tasks, a missing entity
+		// returns Failure.
+		if (entity == null)
+			return TaskStatus.Failure;
 		transform.Value = entity.CachedTransform;
 
 		return TaskStatus.Success;
