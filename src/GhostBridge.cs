@@ -17,7 +17,11 @@ public class GhostBridge : GhostBuilding {
 			return false;
 
 		if(go1 == null)
+		{
 			go1 = GameObject.CreatePrimitive(PrimitiveType.Sphere);
+			go1.SetActive(false);
+			go1.transform.SetParent(CachedTransform, false);
+		}
 
 		if(insideCity == null)
 			return false;
