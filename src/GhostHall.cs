@@ -28,9 +28,9 @@ public class GhostHall : GhostBuilding
     /// <returns><c>true</c> if this instance can build; otherwise, <c>false</c>.</returns>
     protected override bool CanBuild()
 	{
-		// A hall is founded by the selected wagon, so nothing can be placed while no entity is
-		// selected.
-		if (InputController.SelectedEntities.Count == 0)
+		// A hall is founded by the selected wagon, so nothing can be placed unless the first
+		// selected entity is a settler wagon.
+		if (InputController.SelectedEntities.Count == 0 || !(InputController.SelectedEntities.First() is SettlerWagon))
 		{
 			return false;
 		}
