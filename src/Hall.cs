@@ -852,8 +852,8 @@ public class Hall : Building {
 
   /// <summary>
   /// Picks a random point and keeps retrying with the radius grown by nextRadius until the point is
-  /// on ground, away from mountains and other buildings. The recursion has no limit, so an area
-  /// with no valid point never returns. The normPoint argument is not passed on, so retries use the
+  /// on ground, away from mountains and other buildings. If a shrinking radius would reach zero,
+  /// the last point is returned unchecked. The normPoint argument is not passed on, so retries use the
   /// default of 2.
   /// </summary>
   public Vector3 RandomGroundPoint(Vector3 center, float radius, float nextRadius = -0.1f, float mountainRadius = 0.4f, float normPoint = 2f) {
@@ -878,6 +878,7 @@ public class Hall : Building {
     bool isInMap = true;
 
     if(radiusMountain || mountains > 0 || !isOnGround || !isInMap || nonUnits > 0) {
+      if(radius + nextRadius <= 0f) { return point; }
       return RandomGroundPoint(center, radius + nextRadius, nextRadius, mountainRadius);
     }
 
