@@ -31,6 +31,8 @@ public class HumanAddResourceToBuildingTask : BasicActionTask {
         // always wins.
         if(setResource.Value == null) {
             transport = (GameTransport)transportObject.Value;
+        } else {
+            transport = null;
         }
         building = (Building)buildingObject.Value;
 	}
