@@ -22,8 +22,8 @@ public class HumanBowSetAim : BasicActionTask {
         if(human.jobItems.ContainsKey(JobItem.Bow)) {
             var bow = human.jobItems[JobItem.Bow].go.GetComponent<Bow>();
 
-            // Stores the bow's own local position for unaiming to restore.
-            bow.startLinePosition = bow.transform.localPosition;
+            // Stores the line's local position for unaiming to restore.
+            bow.startLinePosition = bow.line.localPosition;
 
             bow.line.parent = human.rightHandBone;
             bow.line.localPosition = Vector3.zero;
