@@ -25,7 +25,7 @@ public class HumanFindNeedAttrBuilding:BasicActionTask {
 		List<Building> buildings = WorldEventHandler.Instance.GetBuildings.Get ().ByTownId (human.homeTownEntityId);
 		bool isNight = WorldEventHandler.Instance.WeatherIsNight.Get ();
 		if(buildings.Count==0){
-			return TaskStatus.Failed;
+			return TaskStatus.Failure;
 		}
 		//Attributes
 		human.attributesList.Sort((x, y) => x.normalizedValue.CompareTo(y.normalizedValue));
@@ -251,6 +251,6 @@ public class HumanFindNeedAttrBuilding:BasicActionTask {
 			}
 		}
 
-		return TaskStatus.Failed;
+		return TaskStatus.Failure;
 	}
 }
