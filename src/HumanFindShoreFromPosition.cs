@@ -22,6 +22,7 @@ public class HumanFindShoreFromPosition : BasicActionTask
 	public override TaskStatus TaskUpdate()
 	{
 		// Resumes at currentAmount, so a scan that returned Running goes on where it stopped.
+		int startIndex = this.currentAmount;
 		for (int i = this.currentAmount; i < GameManager.riverGUS.points.Length; i++) {
 			float dis = Vector3.Distance(this.fromPosition.Value, GameManager.riverGUS.points[i]);
 
@@ -38,8 +39,8 @@ public class HumanFindShoreFromPosition : BasicActionTask
 
 			this.currentAmount++;
 			
-			// Yields once the index passes maxAmountPerRound to spread the cost over frames.
-			if (i > maxAmountPerRound) {
+			// Yields once this round has checked maxAmountPerRound points to spread the cost over frames.
+			if (i - startIndex + 1 >= maxAmountPerRound) {
 				return TaskStatus.Running;
 			}
 		}
