@@ -52,8 +52,8 @@ public class HumanFindWaitOPInDoctor : BasicActionTask
 
 		bool alreadyOneHere = false;
 		OccupiePosition emptyOP = null;
-		// Walks the places from the last one down and never checks index 0.
-		for (int i = this.nearestBuilding.occupiePositions.Length - 1; i != 0; i--) {
+		// Walks the places from the last one down to index 0.
+		for (int i = this.nearestBuilding.occupiePositions.Length - 1; i >= 0; i--) {
 			// Keeps the lowest free wait place seen so far in the walk.
 			if (!this.nearestBuilding.occupiePositions[i].Occupied && this.nearestBuilding.occupiePositions[i].type == OccupiedType.Wait) {
 				emptyOP = this.nearestBuilding.occupiePositions[i];
@@ -71,6 +71,11 @@ public class HumanFindWaitOPInDoctor : BasicActionTask
 			if (alreadyOneHere) {
 				break;
 			}
+		}
+
+		if (emptyOP != null) {
+			this.foundOccupiePosition.Value = emptyOP;
+			return TaskStatus.Success;
 		}
 
 		return TaskStatus.Failure;
