@@ -24,6 +24,7 @@ public class HumanGaveUp : BasicConditionalTask
 		if (this.humanObject.Value == null || !(this.humanObject.Value is Human)) {
 			return TaskStatus.Failure;
 		}
+		this.human = (Human)this.humanObject.Value;
 
 		// Zero turns the time limit off.
 		if (this.statusTimeBelow.Value == 0) {
