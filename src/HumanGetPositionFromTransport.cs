@@ -26,7 +26,12 @@ public class HumanGetPositionFromTransport : BasicActionTask {
 		if (toDirection) {
 			// The To side is always a building looked up by ToEntityId; when toDirection is false
 			// the From side may be a ground resource or a building, chosen by fromGround.
-			position.Value = GameBuildings.ById(transport.ToEntityId).CachedTransform.position;
+			Building toBuilding = GameBuildings.ById(transport.ToEntityId);
+			if (toBuilding == null) {
+				Debug.LogWarning(string.Concat("Can't find building position from transport ", transport.TransportId, ". Building ", transport.ToEntityId, " missing?"));
+				return TaskStatus.Failure;
+			}
+			position.Value = toBuilding.CachedTransform.position;
 		}
 		else if (transport.fromGround) {
 			// A ground resource can be gone by the time this runs, so a missing one fails the task
