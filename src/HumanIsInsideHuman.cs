@@ -27,9 +27,9 @@ public class HumanIsInsideHuman : BasicConditionalTask
                 {
                     Vector3 toDirection = human.CachedTransform.position - human.insideHumans[a].human.CachedTransform.position;
 
-                    // Measures the angle from the human's world position, not its facing;
+                    // Measures the angle from the human's facing;
                     // Vector3.Angle returns 0 to 180, so the >270 test never holds.
-                    float angle = Vector3.Angle(human.CachedTransform.position, toDirection);
+                    float angle = Vector3.Angle(human.CachedTransform.forward, toDirection);
 
                     if (Mathf.Abs(angle) < 90 || Mathf.Abs(angle) > 270)
                     {
