@@ -29,17 +29,17 @@ public class HumanOccupiedAnimal : BasicConditionalTask
             }
 
             Animal animal = (Animal)human.occupiedEntities [i].entity;
-            // The filter loop only ever runs continue, so every animal passes whatever filter and
-            // isNot hold.
+            // Skip animals whose type is not in the filter, or is in it when isNot is set.
             if (filter != null && filter.Length > 0) {
+                bool inFilter = false;
                 for (int ix = 0; ix < filter.Length; ix++) {
-                    if (isNot.Value && filter [ix] == animal.entityType) {
-                        continue;
+                    if (filter [ix] == animal.entityType) {
+                        inFilter = true;
                     }
+                }
 
-                    if (filter [ix] != animal.entityType) {
-                        continue;
-                    }
+                if (inFilter == isNot.Value) {
+                    continue;
                 }
             }
 
