@@ -430,6 +430,7 @@ public class HumanProfile : MonoBehaviour {
 	public void SetHuman(Human h) {
 		human = h;
 
+		jobSlot = null;
 		if(human.jobBuilding!=null){
 			jobSlot = human.jobBuilding.GetJobByHuman(human);
 		}
