@@ -24,15 +24,15 @@ public class HumanRotateToOccupiePosition : BasicActionTask
         humanAnimator = human.CachedAnimator;
         position = (OccupiePosition)occupiePositionObject.Value;
         ((AdvancedBehaviorTree)Owner).SetPriority(TickPriority.High);
-        lastQuaternion = Quaternion.identity;
+        lastQuaternion = new Quaternion(0f, 0f, 0f, 0f);
     }
 
     public override TaskStatus TaskUpdate()
     {
         float angle = Quaternion.Angle(human.CachedTransform.rotation, position.PositionTransform.rotation);
         // Ends within 0.06 degrees of the target, or when the rotation did not change since the
-        // last update. lastQuaternion starts as identity, so a human already at identity ends on
-        // the first update.
+        // last update. lastQuaternion starts as a zero quaternion, which matches no rotation, so
+        // the first update never ends on that check.
         if (lastQuaternion == human.CachedTransform.rotation || angle <= 0.06f)
         {
             human.status = HumanStatus.Idle;
