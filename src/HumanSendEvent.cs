@@ -43,7 +43,11 @@ public class HumanSendEvent : BasicActionTask
     void SendEventToChildTrees(BehaviorTree tree)
     {
         // Only active tasks are searched, so an ExecuteTree that is not running gets nothing. A
-        // null list ends this level.
+        // null tree or a null list ends this level.
+        if (tree == null)
+        {
+            return;
+        }
         List<Task> tasks = tree.GetActiveTasks();
         if (tasks == null)
         {
