@@ -26,8 +26,7 @@ public class HumanSetJobItem : BasicActionTask
     {
         human = (Human)humanObject.Value;
 
-        // Picks up the current item entity early when an object position will be activated, in
-        // case the dynamic path doesn't refresh it.
+        // Picks up the current item entity early when an object position will be activated.
         if (human.currentJobItem != JobItem.None && activateObjectsPositions != null && activateObjectsPositions.Value != 0)
         {
             itemEntity = human.jobItems[human.currentJobItem].go.GetComponent<JobItemEntity>();
@@ -42,11 +41,14 @@ public class HumanSetJobItem : BasicActionTask
             human.UnsetJobItem();
         }
 
-        // A nonzero dynamic item overrides the inspector item; in that path the item entity is not
-        // refreshed.
+        // A nonzero dynamic item overrides the inspector item.
         if (!dynJobItem.IsNone && dynJobItem.Value != 0)
         {
             human.SetJobItem((JobItem)dynJobItem.Value);
+            if (human.currentJobItem != JobItem.None)
+            {
+                itemEntity = human.jobItems[human.currentJobItem].go.GetComponent<JobItemEntity>();
+            }
         }
         else
         {
