@@ -19,8 +19,9 @@ public class HumanTickNeeds : BasicActionTask
     public override void OnStart()
     {
         human = (Human)humanObject.Value;
-        // OnStart adds without clearing, so restarting this task lists entries again and ticks
-        // them twice.
+        // OnStart clears the lists first, so restarting this task does not list entries again.
+        attributes.Clear();
+        needs.Clear();
         foreach (var n in human.attributes)
         {
             attributes.Add(n.Value);
