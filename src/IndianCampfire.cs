@@ -129,7 +129,7 @@ public class IndianCampfire : Campfire
 		{
 			// A loaded camp only reactivates level objects; its buildings are expected to already
 			// exist, so SetCampLevel would duplicate them.
-			for(int i = 0; i < this.campSize; i++)
+			for(int i = 0; i < this.campSize + 1; i++)
 			{
 				this.SetObjects(i);
 			}
