@@ -1124,6 +1124,12 @@ public class InputController : BaseClass {
 				currentRadius += 1f * unitRadius;
 				j = 0;
 			}
+			if(currentRadius > SelectedEntities.Count * unitRadius) {
+				SelectedPositions.Add (ClickVector);
+				currentRadius = unitRadius;
+				j = 0;
+				continue;
+			}
 			float s = j * 1f / max;
 			float t = s *	Mathf.PI * 2;
 			float X = Mathf.Sin( t ) * currentRadius ;
@@ -1135,8 +1141,9 @@ public class InputController : BaseClass {
 			}
 			// A slot is kept only when the next entity still without a position accepts it as a
 			// waypoint. A rejected slot is skipped and the search moves on to the next angle or
-			// ring, so entity n gets the n-th valid slot. If no slot is ever valid for that
-			// entity, the loop does not end.
+			// ring, so entity n gets the n-th valid slot. If no slot up to one ring per selected
+			// entity is valid, that entity gets the click point and the next search restarts at
+			// the first ring.
 			if(SelectedEntities[SelectedPositions.Count].WaypointValid(pointPos)) {
 				SelectedPositions.Add (pointPos);
 			}
