@@ -704,6 +704,12 @@ public class LaborerFindTransport : BasicActionTask
                         //check for same resource id and building resource
                         if (GameTransports.TransportList[j].ResourceEntityType == sortedTransportList[i].ResourceEntityType && GameTransports.TransportList[j].FromId == 0 && GameTransports.TransportList[j].ToEntityId != 0 && GameTransports.TransportList[j].fromGround == false)
                         {
+                            //only search for transports to specific target building
+                            if (!toEntityId.IsNone && toEntityId.Value != 0 && GameTransports.TransportList[j].ToEntityId != toEntityId.Value)
+                            {
+                                continue;
+                            }
+
                             entity = GameManager.GetEntityByEntityId(GameTransports.TransportList[j].ToEntityId);
                             Building g = (Building)entity;
                             if (g != null && g.IsOutOfService)
@@ -850,7 +856,7 @@ public class LaborerFindTransport : BasicActionTask
             if (distance == 0 || compareDistance < distance)
             {
                 //disallow the target from transporting to the same target
-                if (buildings[i].StorageAccessible && buildings[i].ResourceIsAvailable(transport.ResourceEntityType, transport.Amount, transport.transportType, false))
+                if (buildings[i].EntityId != transport.ToEntityId && buildings[i].StorageAccessible && buildings[i].ResourceIsAvailable(transport.ResourceEntityType, transport.Amount, transport.transportType, false))
                 {
                     foundBuilding = buildings[i];
                     distance = compareDistance;
