@@ -347,7 +347,8 @@ public class MapController : MonoBehaviour
 			// single point at Vector2.zero is added.
 			newPoints.Add(first);
 			newLine.points2 = newPoints;
-			newLine.color = hall.borderTool.color;
+			if (hall.borderTool != null)
+				newLine.color = hall.borderTool.color;
 
 			newLine.Draw();
 			bigBorderLines.Add(newLine);
@@ -355,6 +356,8 @@ public class MapController : MonoBehaviour
 
 		foreach (var hall in GameParties.Parties)
 		{
+			if (hall.mainEntity == null || hall.mainEntity.BorderPoints == null)
+				continue;
 			VectorLine newLine = new VectorLine("borderBigParty" + hall.id, emptyLineInfo, 2.0f, LineType.Continuous, Joins.Weld);
 			newLine.layer = 0;
 
@@ -410,7 +413,7 @@ public class MapController : MonoBehaviour
 		{
 			// A party whose BorderPoints is null gets no minimap border, which also leaves the
 			// count check in Update unequal.
-			if (g.mainEntity.BorderPoints == null)
+			if (g.mainEntity == null || g.mainEntity.BorderPoints == null)
 				continue;
 
 			VectorLine newLine = new VectorLine("borderParty" + g.id, emptyLineInfo, 1.0f, LineType.Continuous);
