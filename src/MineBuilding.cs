@@ -94,7 +94,10 @@ public class MineBuilding : Building
     protected override void OnDespawned()
     {
         // Shows the mine icon again before the reference is dropped, so the site reads as free.
-        mine.ShowIcon(true);
+        if (mine != null)
+        {
+            mine.ShowIcon(true);
+        }
         mine = null;
         base.OnDespawned();
     }
