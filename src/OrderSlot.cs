@@ -67,7 +67,7 @@ public class OrderSlot : MonoBehaviour {
         }
 
         //make sure the grid is rearanged because of the 'closest contract' order
-        name = forContract.GetTimeLeft().ToString("D2");
+        name = forContract.GetTimeLeft().ToString("D10");
     }
 
     public void UpdateContract()
@@ -75,7 +75,7 @@ public class OrderSlot : MonoBehaviour {
         timeLeftLabel.text = GetFormatedTimeString(forContract.GetTimeLeft());
         goodAmountDeliveredLabel.text = forContract.amountDelivered.ToString();
         // Renamed on each refresh so the sort order follows the remaining time.
-        name = forContract.GetTimeLeft().ToString("D2");
+        name = forContract.GetTimeLeft().ToString("D10");
     }
 
     public void Deliver10()
