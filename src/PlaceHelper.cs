@@ -44,6 +44,7 @@ public class PlaceHelper : BaseClass{
 	public Transform entityTransform;
 	public static BuildingType choosenGameType;
 	int choosenTemplateIndex;
+	string ghostPoolName;
 
 	Vector2 positionBeforeRotate;
 	bool isRotating;
@@ -398,7 +399,8 @@ public class PlaceHelper : BaseClass{
 			choosenTemplateIndex = 0;
 		}
 		
-		entityTransform = PoolManager.Pools[((BuildingTemplate)choosenGameType.templates[choosenTemplateIndex]).GhostPrefabPoolName].Spawn(((BuildingTemplate)choosenGameType.templates[choosenTemplateIndex]).GhostPrefab);
+		ghostPoolName = ((BuildingTemplate)choosenGameType.templates[choosenTemplateIndex]).GhostPrefabPoolName;
+		entityTransform = PoolManager.Pools[ghostPoolName].Spawn(((BuildingTemplate)choosenGameType.templates[choosenTemplateIndex]).GhostPrefab);
 
 		// Reuses the last free-rotation yaw unless the type demands zero rotation.
 		entityTransform.rotation = choosenGameType.zeroRotationOnBuildSelection?Quaternion.identity:Quaternion.Euler(lastRotation);
@@ -448,9 +450,8 @@ public class PlaceHelper : BaseClass{
 		}
 		
 		
-		// Despawn must run before choosenGameType is cleared, because the pool name is read from
-		// it.
-		PoolManager.Pools[((BuildingTemplate)choosenGameType.templates[choosenTemplateIndex]).GhostPrefabPoolName].Despawn(entityTransform);
+		// The preview is returned to the pool it was spawned from.
+		PoolManager.Pools[ghostPoolName].Despawn(entityTransform);
 		
 		entityTransform = null;
 		choosenGameType = null;
