@@ -24,6 +24,9 @@ public class PlayMasterAudioSound : BasicActionTask
 
 	public override TaskStatus TaskUpdate ()
 	{
+		if(entity == null)
+			return TaskStatus.Success;
+
 		// if playing already, do nothing
 		if(DarkTonic.MasterAudio.MasterAudio.IsTransformPlayingSoundGroup(clip.Value, entity.CachedTransform)==true)
 			return TaskStatus.Success;
