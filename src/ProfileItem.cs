@@ -40,9 +40,10 @@ public class ProfileItem : MonoBehaviour
 
     /// <summary>
     /// Static, so only one idle-worker list exists across all slots. The slot that opened it fills
-    /// it, and any slot's Update refreshes it.
+    /// it and refreshes it in its Update.
     /// </summary>
     static List<UnemployedItem> unemployedItems = new List<UnemployedItem>();
+    static ProfileItem unemployedListOwner;
     static float unemployedListCheckCD = 0;
 
     public void SetJob(HumanJob j, Building b)
@@ -169,10 +170,10 @@ public class ProfileItem : MonoBehaviour
             zoneButton.SetActive(false);
         }
 
-        if (unemployedListShown)
+        if (unemployedListShown && unemployedListOwner == this)
         {
-            // The idle-worker list is rebuilt about once a second rather than every frame. Every
-            // slot's Update adds its own deltaTime, so with several slots the interval is shorter.
+            // The idle-worker list is rebuilt about once a second rather than every frame, by the
+            // slot that opened it.
             if (unemployedListCheckCD >= 1.0f)
             {
                 ShowUnemployedList();
@@ -450,6 +451,7 @@ public class ProfileItem : MonoBehaviour
         AddUnemployedItems();
         BuildingProfileUI.Instance.unemployedUI.SetActive(true);
         unemployedListShown = true;
+        unemployedListOwner = this;
     }
 
     public void HideUnemployedList()
