@@ -193,9 +193,9 @@ public class RiverGenerator : MonoBehaviour
             maxTerrainSize = terrain.transform.position + terrain.terrainData.size;
             // The river starts on the west or east edge, whichever half the random x falls in, and
             // points inward (yaw 90 or 270).
-            Vector3 pos = new Vector3(Random.Range(0, maxTerrainSize.x), 10, Random.Range(0, maxTerrainSize.z));
+            Vector3 pos = new Vector3(Random.Range(terrain.transform.position.x, maxTerrainSize.x), 10, Random.Range(terrain.transform.position.z, maxTerrainSize.z));
             Quaternion rot = Quaternion.identity;
-            if (pos.x < maxTerrainSize.x / 2)
+            if (pos.x < terrain.transform.position.x + terrain.terrainData.size.x / 2)
             {
                 pos.x = terrain.transform.position.x;
                 bend = new Vector3(0, 90, 0);
@@ -304,9 +304,9 @@ public class RiverGenerator : MonoBehaviour
         SimpleTransform st = SimpleTransform.identity;
         while (track != null)
         {
-            // Uses the local-space NearestPoint, unlike GetNearestPointFromPosition, so the result
-            // depends on each track's own transform.
-            SimpleTransform pt = track.NearestPoint(fromPosition);
+            // Uses the world-space NearestPointAbsolute, like GetNearestPointFromPosition, so
+            // distances and yaw are in world space.
+            SimpleTransform pt = track.NearestPointAbsolute(fromPosition);
             if (st == SimpleTransform.identity || Vector3.Distance(pt.position, fromPosition) < Vector3.Distance(st.position, fromPosition))
             {
                 st = pt;
@@ -458,7 +458,7 @@ public class RiverGenerator : MonoBehaviour
                 if (d >= 0.025f)
                 {
                     SimpleTransform st = track.Curve.GetPointAt(r);
-                    Vector3 pos = (track.transform * st).position + terrain.transform.position;
+                    Vector3 pos = (track.transform * st).position;
 
                     GameObject cutter = new GameObject("Cut");
                     cutter.transform.parent = tracksRoot;
@@ -503,7 +503,7 @@ public class RiverGenerator : MonoBehaviour
             for (float r = 0; r < 1f; r += 0.01f)
             {
                 SimpleTransform st = track.Curve.GetPointAt(r);
-                Vector3 pos = (track.transform * st).position + terrain.transform.position;
+                Vector3 pos = (track.transform * st).position;
 
                 // Offsets 8 units to each side of the centreline, giving a corridor about 16 units
                 // wide.
