@@ -1202,14 +1202,21 @@ public class SettingsManager : MonoBehaviour
     {
         foreach(var key in Instance.Keys)
         {
-            // Defaults are restored in memory only. The stored bindings in PlayerPrefs are not
-            // rewritten here.
+            // Defaults are restored in memory and written back to the stored bindings in
+            // PlayerPrefs.
             key.currentKey = key.defaultKey;
+            PlayerPrefs.SetString(key.saveLocation, key.defaultKey.ToString());
         }
+
+        PlayerPrefs.SetFloat("settings.controls.sensitivities.keyboard.move", 0.2f);
+        PlayerPrefs.SetFloat("settings.controls.sensitivities.keyboard.rotate", 0.2f);
+        PlayerPrefs.SetFloat("settings.controls.sensitivities.mouse.move", 0.2f);
+        PlayerPrefs.SetFloat("settings.controls.sensitivities.edge.move", 0.2f);
 
         controlsKeyboardMove.value = 0.2f;
         controlsKeyboardRotate.value = 0.2f;
         controlsMouseMove.value = 0.2f;
+        ShowControlsSettings();
     }
 
     public static KeyCode GetKey(string identifier)
