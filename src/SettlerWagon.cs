@@ -44,6 +44,7 @@ public class SettlerWagon : Wagon {
 	public void Settle() {
         RemoveHallIcon();
 		StopMoving();
+		settleDown = false;
         if (InputController.FirstSelectedEntity == this) {
             InputController.SelectedEntities.Clear();
             WorldEventHandler.HideUnitProfile.Start();
