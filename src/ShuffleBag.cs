@@ -71,5 +71,6 @@ public class ShuffleBag<T>
     public void EmptyTheBag()
     {
         bag.Clear();
+        currentPosition = -1;
     }
 }
