@@ -13,8 +13,8 @@ public class SmallMinestone : MineBuilding
             {
                 continue;
             }
-            // The carry check matches Coal.
-            if (job.Employee.HasCarryResource && job.Employee.carryResource.ResourceType.entityType == EntityType.Coal)
+            // The carry check matches Stone.
+            if (job.Employee.HasCarryResource && job.Employee.carryResource.ResourceType.entityType == EntityType.Stone)
             {
                 return true;
             }
