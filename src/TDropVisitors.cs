@@ -38,7 +38,7 @@ public class TDropVisitors : BasicActionTask {
 		foreach(Building b in WorldEventHandler.Instance.Buildings.Get()){
 			// Each finished linked building counts as one working place for laborers and for
 			// builders. Jobs with employeeId 0 are counted as free.
-			if(b.linkedMainBuildingEntityId == building.EntityId && !b.Unfinished){
+			if(b.linkedMainBuildingEntityId == linkedMainBuildingId && !b.Unfinished){
 				workingPlaces++;
 				foreach(HumanJob j in b.jobs){
 					if(j.employeeId == 0){
@@ -55,7 +55,7 @@ public class TDropVisitors : BasicActionTask {
 		//Get all humans going to the main th
 		List<Human> humansOfTh = new List<Human>();
 		foreach(Human h in WorldEventHandler.Instance.Humans.Get()){
-			if(h.homeTownEntityId == building.EntityId){
+			if(h.homeTownEntityId == linkedMainBuildingId){
 				humansOfTh.Add(h);
 			}
 		}
@@ -144,14 +144,14 @@ public class TDropVisitors : BasicActionTask {
 	Vector3 RandomGroundPoint(Vector3 center, float radius){
 		// Rejects points that lie close to buildings, have no ground within 100 units below, or
 		// have no path to the center on graph 1, and retries with a radius 0.1 smaller. The
-		// recursion has no floor if no point ever qualifies.
+		// recursion stops once the radius reaches zero and then returns the last point tried.
 		Vector3 groundPoint = GameUtils.RandomUtils.RandomPoint(center, radius);
 		Pathfinding.NNInfoInternal info1 = AstarPath.active.graphs[1].GetNearest(center, Pathfinding.NNConstraint.Default);
 		Pathfinding.NNInfoInternal info2 = AstarPath.active.graphs[1].GetNearest(groundPoint, Pathfinding.NNConstraint.Default);
 		bool buildingsNear = Physics.OverlapSphere(groundPoint, 0.4f, 268538880).Length > 0;
 		bool hasGround = Physics.Raycast(groundPoint, -Vector3.up, 100, 256);
 		bool connected = Pathfinding.PathUtilities.IsPathPossible(info1.node, info2.node);
-		if(buildingsNear || !hasGround || !connected){
+		if((buildingsNear || !hasGround || !connected) && radius > 0f){
 			return RandomGroundPoint(center, radius-0.1f);
 		}else{
 			return groundPoint;
