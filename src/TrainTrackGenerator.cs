@@ -374,6 +374,7 @@ public class TrainTrackGenerator : MonoBehaviour {
 		Track track = Instantiate(origTrack, sTransform.position, sTransform.rotation);
 		track.railMesh = railMesh;
 		track.tieMesh = tieMesh;
+		track.GetComponent<MeshRenderer>().material = meshMaterial;
 		track.gameObject.layer = 13;
 		track.PrevTrack = origTrack;
 		origTrack.NextTrack = track;
