@@ -44,9 +44,9 @@ public class TrainstationHumanSpawner : BasicActionTask
     public override TaskStatus TaskUpdate()
     {
         Vector3 dropPos = station.visitorDropPosition.position;
-        // This is the hall's own linked id, not hall.EntityId, and it is passed as the town id to
+        // This is the hall's own entity id, and it is passed as the town id to
         // DropVisitor.
-        int hallId = hall.linkedMainBuildingEntityId;
+        int hallId = hall.EntityId;
 
         int bCount = 0;
         int freeSlots = 0;
