@@ -263,6 +263,7 @@ public class UnitProfile : MonoBehaviour
                 GroundStackItem g = IsStackAlreadyInList(stack.id);
                 if (g != null)
                 {
+                    g.wagon = (TransportWagon)unit;
                     g.Render();
                     g.stillInRange = true;
                 }
