@@ -25,8 +25,8 @@ public class TrainController : TrainAIPath
 	public bool destinationReached;
 
 	/// <summary>
-	/// Seconds the train still waits before it moves; the locomotive and every wagon count it
-	/// down.
+	/// Seconds the train still waits before it moves; the locomotive counts it down, and its
+	/// wagons wait with it.
 	/// </summary>
 	public float stopTimeBeforeMove;
 

@@ -34,11 +34,10 @@ public class WagonController : TrainAIPath
 
     public override void Update()
     {
-        // While the locomotive is waiting, every wagon counts down the same shared timer, so the
-        // wait runs out faster as wagons are added.
+        // While the locomotive is waiting, the wagons wait too; only the locomotive counts the
+        // timer down.
         if(lok.stopTimeBeforeMove > 0)
         {
-            lok.stopTimeBeforeMove -= Time.deltaTime;
             return;
         }
         Debug.DrawLine(transform.position + new Vector3(0,1,0), transform.position - new Vector3(wagonLength / 2, -1, 0), Color.blue);
