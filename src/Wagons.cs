@@ -117,7 +117,7 @@ public class ES2UserType_TransportWagon : ES2UserType_Wagon
             }
         }
         writer.Write<bool>(transportWagon.routeStarted);
-        bool flag = transportWagon.currentRoutePost != null;
+        bool flag = transportWagon.currentRoutePost != null && transportWagon.Route != null;
         writer.Write<bool>(flag);
         if (transportWagon.Route != null && flag)
         {
