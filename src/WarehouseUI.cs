@@ -363,6 +363,7 @@ public class WarehouseUI : MonoBehaviour
 		}
 		
 		transportStorage.Clear();
+		transportInRouteResources.Clear();
 		
 		//update transporting
 		foreach(GameTransport tt in GameTransports.GetTransportsByToEntityId(u.EntityId))
