@@ -19,7 +19,7 @@ public class HumanFindNextWaitingBuilding:BasicActionTask {
 	public override TaskStatus TaskUpdate(){
 		Building building = WorldEventHandler.Instance.GetNearestBuildingWithWaitingArea.Send (human.CachedTransform.position);
 		if(building == null){
-			return TaskStatus.Failed;
+			return TaskStatus.Failure;
 		}
 		nextWaitingBuilding.Value = building;
 		return TaskStatus.Success;

@@ -26,7 +26,7 @@ public class HumanFindOPInBuildingCR:BasicActionTask {
 	public override TaskStatus TaskUpdate(){
 		List<Building> buildings = WorldEventHandler.Instance.GetBuildings.Get ().ByEntityType (buildingType, human.homeTownEntityId);
 		if(buildings.Count==0){
-			return TaskStatus.Failed;
+			return TaskStatus.Failure;
 		}
 		OccupiePosition occupiePosition = null;
 		float distance = 0;
@@ -64,7 +64,7 @@ public class HumanFindOPInBuildingCR:BasicActionTask {
 			}
 		}
 		if (occupiePosition == null) {
-			return TaskStatus.Failed;
+			return TaskStatus.Failure;
 		}
 		foundOccupiePosition.Value = occupiePosition;
 		return TaskStatus.Success;

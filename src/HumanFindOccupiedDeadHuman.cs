@@ -27,6 +27,6 @@ public class HumanFindOccupiedDeadHuman:BasicActionTask {
 				}
 			}
 		}
-		return TaskStatus.Failed;
+		return TaskStatus.Failure;
 	}
 }

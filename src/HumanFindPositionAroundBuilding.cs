@@ -71,11 +71,11 @@ public class HumanFindPositionAroundBuilding:BasicActionTask {
 			if(Physics.Raycast (human.CachedTransform.position.ToY (10.1f), raySource.ToY (0), out hit, 30, 1 << 10)){
 				Building tmpBuilding = hit.collider.transform.GetComponent<Building> ();
 				if(tmpBuilding == null){
-					return TaskStatus.Failed;
+					return TaskStatus.Failure;
 				}
 
 				if(tmpBuilding != building){
-					return TaskStatus.Failed;
+					return TaskStatus.Failure;
 				}
 
 				if(hitPoint.IsNone == false){
@@ -84,6 +84,6 @@ public class HumanFindPositionAroundBuilding:BasicActionTask {
 				return TaskStatus.Success;
 			}	
 		}
-		return TaskStatus.Failed;
+		return TaskStatus.Failure;
 	}
 }

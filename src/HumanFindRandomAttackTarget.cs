@@ -20,7 +20,7 @@ public class HumanFindRandomAttackTarget:BasicActionTask {
 	public override TaskStatus TaskUpdate(){
 		Collider[] hitColliders = Physics.OverlapSphere (human.RawCachedTransform.position, radius.Value, (1<<14)|(1<<10));
 		if(hitColliders.Length == 0){
-			return TaskStatus.Failed;
+			return TaskStatus.Failure;
 		}
 		GameEntity targetEntity = null;
 		float distance = 0;
@@ -82,7 +82,7 @@ public class HumanFindRandomAttackTarget:BasicActionTask {
 		nearestEntity.Value = targetEntity;
 		// All hits filtered out leaves null, which fails the task.
 		if(nearestEntity.Value == null){
-			return TaskStatus.Failed;
+			return TaskStatus.Failure;
 		}
 		return TaskStatus.Success;
 	}

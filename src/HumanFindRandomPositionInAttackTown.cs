@@ -21,12 +21,12 @@ public class HumanFindRandomPositionInAttackTown:BasicActionTask {
 
 	public override TaskStatus TaskUpdate(){
 		if(human.banditAttackTown == null){
-			return TaskStatus.Failed;
+			return TaskStatus.Failure;
 		}
 		Vector3 position = human.FindRandomPositionInAttackTown (tries.Value, radius.Value);
 		// Vector3.zero is the helper's failure value, so a real point at the origin also fails.
 		if (position == Vector3.zero) {
-			return TaskStatus.Failed;
+			return TaskStatus.Failure;
 		}
 		positionFound.Value = position;
 		return TaskStatus.Success;

@@ -21,7 +21,7 @@ public class HumanFindRandomPositionInCR:BasicActionTask {
 	public override TaskStatus TaskUpdate(){
 		Vector3 position = human.FindRandomPositionInJobRadius (tries.Value);
 		if (position == Vector3.zero) {
-			return TaskStatus.Failed;
+			return TaskStatus.Failure;
 		}
 		positionFound.Value = position;
 		return TaskStatus.Success;

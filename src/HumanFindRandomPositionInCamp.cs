@@ -22,7 +22,7 @@ public class HumanFindRandomPositionInCamp:BasicActionTask {
 	public override TaskStatus TaskUpdate(){
 		Vector3 position = human.FindRandomPositionInCampCenter (tries.Value, radius.Value);
 		if (position == Vector3.zero) {
-			return TaskStatus.Failed;
+			return TaskStatus.Failure;
 		}
 		positionFound.Value = position;
 		return TaskStatus.Success;

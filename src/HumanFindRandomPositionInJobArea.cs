@@ -21,7 +21,7 @@ public class HumanFindRandomPositionInJobArea:BasicActionTask {
 	public override TaskStatus TaskUpdate(){
 		Vector3 position = human.FindRandomPositionInJobAreaRadius (tries.Value);
 		if (position == Vector3.zero) {
-			return TaskStatus.Failed;
+			return TaskStatus.Failure;
 		}
 		positionFound.Value = position;
 		return TaskStatus.Success;

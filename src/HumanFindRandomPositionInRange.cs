@@ -25,7 +25,7 @@ public class HumanFindRandomPositionInRange:BasicActionTask {
 		bool tmpOntoCircle = (ontoCircle != null && ontoCircle.Value == true) ? true : false;
 		Vector3 position = human.FindRandomPositionInRadius (tries.Value, radius.Value, tmpOntoCircle);
 		if (position == Vector3.zero) {
-			return TaskStatus.Failed;
+			return TaskStatus.Failure;
 		}
 		positionFound.Value = position;
 		return TaskStatus.Success;

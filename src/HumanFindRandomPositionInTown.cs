@@ -22,7 +22,7 @@ public class HumanFindRandomPositionInTown:BasicActionTask {
 	public override TaskStatus TaskUpdate(){
 		Vector3 position = human.FindRandomPositionInTownCenter (tries.Value, radius.Value);
 		if (position == Vector3.zero) {
-			return TaskStatus.Failed;
+			return TaskStatus.Failure;
 		}
 		positionFound.Value = position;
 		return TaskStatus.Success;

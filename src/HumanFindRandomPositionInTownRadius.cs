@@ -23,12 +23,12 @@ public class HumanFindRandomPositionInTownRadius:BasicActionTask {
 	public override TaskStatus TaskUpdate(){
 		// Without a hall there is no town to search around, so the task fails early.
 		if(human.HumanHall == null){
-			return TaskStatus.Failed;
+			return TaskStatus.Failure;
 		}
 		bool tmpOntoCircle = (ontoCircle != null && ontoCircle.Value == true) ? true : false;
 		Vector3 position = human.FindRandomPositionInTownRadius (tries.Value, radius.Value, tmpOntoCircle);
 		if (position == Vector3.zero) {
-			return TaskStatus.Failed;
+			return TaskStatus.Failure;
 		}
 		positionFound.Value = position;
 		return TaskStatus.Success;

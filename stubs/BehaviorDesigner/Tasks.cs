@@ -11,9 +11,7 @@ namespace BehaviorDesigner.Runtime.Tasks
 		Inactive,
 		Failure,
 		Success,
-		Running,
-		// The game's tasks write Failed as well: the same status as Failure.
-		Failed = Failure
+		Running
 	}
 
 	/// <summary>
