@@ -21,6 +21,8 @@ public class HumanCheckCriminalActivity : BasicActionTask
 	public override void OnStart()
 	{
 		human = (Human)humanObject.Value;
+		attributes.Clear();
+		needs.Clear();
 
 		foreach(var attr in human.attributes)
 		{
