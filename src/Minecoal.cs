@@ -24,7 +24,7 @@ public class Minecoal : MineBuilding
 
     public override void OnTooltip(bool show)
     {
-        if (show)
+        if (show && mine != null)
         {
             // The title comes from the building type; the text shows the coal left.
             GameTooltip.Show(base.gameObject, BuildingType.TranslatedTitle, string.Format(I2.Loc.ScriptLocalization.Get("mine/coal_left", false), mine.amountLeft));
@@ -37,6 +37,7 @@ public class Minecoal : MineBuilding
 
     protected override void OnTooltipUpdate()
     {
-        GameTooltip.Show(base.gameObject, BuildingType.TranslatedTitle, string.Format(I2.Loc.ScriptLocalization.Get("mine/coal_left", false), mine.amountLeft));
+        if (mine != null)
+            GameTooltip.Show(base.gameObject, BuildingType.TranslatedTitle, string.Format(I2.Loc.ScriptLocalization.Get("mine/coal_left", false), mine.amountLeft));
     }
 }

@@ -24,7 +24,7 @@ public class SmallMinecoal : MineBuilding
 
     public override void OnTooltip(bool show)
     {
-        if (show)
+        if (show && mine != null)
         {
             GameTooltip.Show(base.gameObject, BuildingType.TranslatedTitle, string.Format(I2.Loc.ScriptLocalization.Get("mine/coal_left", false), mine.amountLeft));
         }
@@ -36,6 +36,7 @@ public class SmallMinecoal : MineBuilding
 
     protected override void OnTooltipUpdate()
     {
-        GameTooltip.Show(base.gameObject, BuildingType.TranslatedTitle, string.Format(I2.Loc.ScriptLocalization.Get("mine/coal_left", false), mine.amountLeft));
+        if (mine != null)
+            GameTooltip.Show(base.gameObject, BuildingType.TranslatedTitle, string.Format(I2.Loc.ScriptLocalization.Get("mine/coal_left", false), mine.amountLeft));
     }
 }

@@ -37,6 +37,7 @@ public class SmallMinestone : MineBuilding
 
     protected override void OnTooltipUpdate()
     {
-        GameTooltip.Show(base.gameObject, BuildingType.TranslatedTitle, string.Format(I2.Loc.ScriptLocalization.Get("mine/stone_left", false), mine.amountLeft));
+        if (mine != null)
+            GameTooltip.Show(base.gameObject, BuildingType.TranslatedTitle, string.Format(I2.Loc.ScriptLocalization.Get("mine/stone_left", false), mine.amountLeft));
     }
 }
