@@ -57,9 +57,9 @@ public class ContractSlot : MonoBehaviour
 			goodIcon.spriteName = cattleIconName;
 			goodTooltip.topic = LocalizationManager.GetTranslation ( "animal/cattle" );
 		}
-		// The slot is named by its zero-padded offer time, e.g. 5 becomes "05", so that names sort
-		// by time left.
-		name = forContract.GetOfferEndsTime().ToString ( "D2" );
+		// The slot is named by its offer time zero-padded to 10 digits, e.g. 5 becomes
+		// "0000000005", so that names sort by time left.
+		name = forContract.GetOfferEndsTime().ToString ( "D10" );
 	}
 
 	public void UpdateContract ()
@@ -67,7 +67,7 @@ public class ContractSlot : MonoBehaviour
 		// The contract length is shown unchanged; only the offer countdown moves.
 		timeLabel.text = GetFormatedTimeString ( forContract.hoursToComplete );
 		offerEndsLabel.text = GetFormatedTimeString ( forContract.GetOfferEndsTime() );
-		name = forContract.GetOfferEndsTime().ToString ( "D2" );
+		name = forContract.GetOfferEndsTime().ToString ( "D10" );
 	}
 
 	public void AcceptContract ()
