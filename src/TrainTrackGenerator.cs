@@ -149,13 +149,13 @@ public class TrainTrackGenerator : MonoBehaviour {
 	void Generate() {
 		if(lastTrackPiece == null) {
 			maxTerrainSize = terrain.transform.position + terrain.terrainData.size;
-			float xVal = UnityEngine.Random.Range(0f, maxTerrainSize.x);
+			float xVal = UnityEngine.Random.Range(terrain.transform.position.x, maxTerrainSize.x);
 			Vector3 trackRootPos = tracksRoot.transform.position;
-			randomPosition = new Vector3(xVal, trackRootPos.y, UnityEngine.Random.Range(0f, maxTerrainSize.z));
+			randomPosition = new Vector3(xVal, trackRootPos.y, UnityEngine.Random.Range(terrain.transform.position.z, maxTerrainSize.z));
 			randomRot = Quaternion.identity;
 			// Snaps the start to the nearer x edge and faces inward: 90 degrees from the left
 			// edge, 270 degrees from the right.
-			if(randomPosition.x < maxTerrainSize.x / 2) {
+			if(randomPosition.x < terrain.transform.position.x + terrain.terrainData.size.x / 2) {
 				randomPosition.x = terrain.transform.position.x;
 				bend = new Vector3(0, 90, 0);
 				randomRot = Quaternion.Euler(bend);
