@@ -44,10 +44,14 @@ public class ES2UserType_Animal : ES2UserType_Creature
         int posIndex = reader.Read<int>();
         if (entityId != 0)
         {
-            // Assumes the building is loaded and still has the slot at that index; the slot is
-            // marked as occupied again.
-            animal.occupieWorkPosition = GameBuildings.ById(entityId).workPositions[posIndex];
-            animal.occupieWorkPosition.occupiedBy = animal;
+            // Only a loaded building that still has the slot at that index takes the animal back;
+            // the slot is marked as occupied again.
+            Building b = GameBuildings.ById(entityId);
+            if (b != null && posIndex >= 0 && b.workPositions.Length > posIndex)
+            {
+                animal.occupieWorkPosition = b.workPositions[posIndex];
+                animal.occupieWorkPosition.occupiedBy = animal;
+            }
         }
     }
 

@@ -43,7 +43,7 @@ public class ES2UserType_Horse : ES2UserType_Animal
         {
             GameEntity entity = GameManager.GetEntityByEntityId(entityId);
             horse.standPosition = null;
-            if (entity != null)
+            if (entity != null && posIndex >= 0 && entity.occupiePositions.Length > posIndex)
             {
                 horse.standPosition = entity.occupiePositions[posIndex];
                 horse.standPosition.OccupiedByEntity = horse;
