@@ -26,7 +26,8 @@ public class Watchtower : Building
         if (human.jobBuilding != null && human.jobBuilding != this && human.Job != JobType.Undertaker)
         {
 
-            // This runs on the human's old job building, so every worker there is removed as well.
+            // Every current worker of this watchtower is removed first, so the entering human takes
+            // over its job; the human then leaves the old one.
             RemoveAllHumansFromJob(false);
             human.Fire(false);
         }
