@@ -29,9 +29,9 @@ public class CreatureIsRotatedToPosition : BasicConditionalTask
         Vector3 direction = Vector3.zero;
         Quaternion rotation = Quaternion.identity;
 
-        // Heights are not flattened here, so a target 1 up and 1 ahead adds 45 degrees of pitch to
-        // the angle.
+        // Heights are flattened, as the rotate tasks turn creatures about the vertical axis only.
         direction = targetPosition.Value - creature.CachedTransform.position;
+        direction.y = 0f;
         rotation = Quaternion.LookRotation(direction);
 
         // The offset is multiplied on the right, so it applies in the look rotation's local axes.
