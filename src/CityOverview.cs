@@ -920,15 +920,15 @@ public class CityOverview : MonoBehaviour
             }
         }
 
-        if (sum > 200)
+        if (sum > SaleSlotItem.MaxAmount)
         {
             int overflow = 0;
             // If si is the only filled slot, nothing else can shrink and this loop never ends.
-            while (sum > 200)
+            while (sum > SaleSlotItem.MaxAmount)
             {
                 for (int i = 0; i < slotItems.Count; i++)
                 {
-                    if (sum == 200)
+                    if (sum == SaleSlotItem.MaxAmount)
                     {
                         break;
                     }

@@ -216,11 +216,11 @@ public class HallUI : MonoBehaviour {
 		// is not reduced and is counted in deleted, which is then taken from the dragged slot.
 		// Example: 150+60=210, one other slot at 1: nine pass-steps from others, with the 1-slot's
 		// step moved onto si.
-		if (totalAmount > 200) {
+		if (totalAmount > SaleSlotItem.MaxAmount) {
 			int deleted = 0;
-			while (totalAmount > 200) {
+			while (totalAmount > SaleSlotItem.MaxAmount) {
 				for (int i = 0; i < slotItems.Count; i++) {
-					if (totalAmount == 200) {
+					if (totalAmount == SaleSlotItem.MaxAmount) {
 						break;
 					}
 					
