@@ -98,43 +98,41 @@ public class BuildBuildingItem : BaseClass
 	{
 		if (show)
 		{
-			string text = string.Empty;
+			string requirements = string.Empty;
 			for (int i = 0; i < buildingType.requiredBuildings.Length; i++)
 			{
 				// Required buildings start on a new line; missing ones are shown in red NGUI
 				// markup.
 				if (i == 0)
 				{
-					text += "\n";
+					requirements += "\n";
 				}
-				bool flag = GameBuildings.BuildingAlreadyBuilt(buildingType.requiredBuildings[i]);
-				string text2 = text;
-				text = text2 + ((!flag) ? "[FF0000]" : string.Empty) + buildingType.requiredBuildings[i].TranslatedTitle + ((!flag) ? "[-]" : string.Empty) + ((i < buildingType.requiredBuildings.Length - 1) ? "\n" : string.Empty);
+				bool built = GameBuildings.BuildingAlreadyBuilt(buildingType.requiredBuildings[i]);
+				requirements += ((!built) ? "[FF0000]" : string.Empty) + buildingType.requiredBuildings[i].TranslatedTitle + ((!built) ? "[-]" : string.Empty) + ((i < buildingType.requiredBuildings.Length - 1) ? "\n" : string.Empty);
 			}
-			string text3 = string.Empty;
+			string resources = string.Empty;
 			for (int j = 0; j < buildingType.buildResources.Length; j++)
 			{
-				string str = text3;
-				text3 = str + buildingType.buildResources[j].Amount + " " + buildingType.buildResources[j].ResourceType.TranslatedNamePlural + ((j + 1 >= buildingType.buildResources.Length) ? string.Empty : "\n");
+				resources += buildingType.buildResources[j].Amount + " " + buildingType.buildResources[j].ResourceType.TranslatedNamePlural + ((j + 1 >= buildingType.buildResources.Length) ? string.Empty : "\n");
 			}
-			string text4 = string.Empty;
+			string description = string.Empty;
 			// A nonzero rent is inserted into the description as {0}; otherwise the text is used
 			// as is.
 			if (buildingType.dRentTenant.Get() != 0)
 			{
 				string format = ScriptLocalization.Get(buildingType.titleLocFile.ToString().ToLower() + "_desc");
-				int num = buildingType.dRentTenant.Get();
-				text4 = string.Format(format, num.ToString());
+				int rent = buildingType.dRentTenant.Get();
+				description = string.Format(format, rent.ToString());
 			}
 			else
 			{
-				text4 = ScriptLocalization.Get(buildingType.titleLocFile.ToString().ToLower() + "_desc");
+				description = ScriptLocalization.Get(buildingType.titleLocFile.ToString().ToLower() + "_desc");
 			}
 			// Crop fields show four times the build cost, e.g. 25 becomes $100.
-			int num2 = (buildingType.entityType != EntityType.CropField) ? buildingType.costsforBuildUp : (buildingType.costsforBuildUp * 4);
+			int cost = (buildingType.entityType != EntityType.CropField) ? buildingType.costsforBuildUp : (buildingType.costsforBuildUp * 4);
 			// Title shows the cost and, when lacking, population in red; the body omits the
 			// description line when it is empty.
-			GameTooltip.Show(base.gameObject, buildingType.TranslatedTitle + " (" + ((!buildingType.IsAffordable) ? ("[FF0000]$" + num2 + "[-]") : ("$" + num2)) + ((!buildingType.HasRequiredPopulation) ? (",[FF0000]" + buildingType.PopulationString + "[-]") : string.Empty) + ")", (!string.IsNullOrEmpty(text4)) ? (text4 + "\n" + text3 + text + "\n" + buildingType.CostIncomeString) : (text3 + text + "\n" + buildingType.CostIncomeString));
+			GameTooltip.Show(base.gameObject, buildingType.TranslatedTitle + " (" + ((!buildingType.IsAffordable) ? ("[FF0000]$" + cost + "[-]") : ("$" + cost)) + ((!buildingType.HasRequiredPopulation) ? (",[FF0000]" + buildingType.PopulationString + "[-]") : string.Empty) + ")", (!string.IsNullOrEmpty(description)) ? (description + "\n" + resources + requirements + "\n" + buildingType.CostIncomeString) : (resources + requirements + "\n" + buildingType.CostIncomeString));
 			// Hovering counts as having noticed the building, so the glow stops.
 			StopGlow();
 		}
@@ -150,36 +148,34 @@ public class BuildBuildingItem : BaseClass
 	/// </summary>
 	private void OnTooltipUpdate()
 	{
-		string text = string.Empty;
+		string requirements = string.Empty;
 		for (int i = 0; i < buildingType.requiredBuildings.Length; i++)
 		{
 			if (i == 0)
 			{
-				text += "\n";
+				requirements += "\n";
 			}
-			bool flag = GameBuildings.BuildingAlreadyBuilt(buildingType.requiredBuildings[i]);
-			string text2 = text;
-			text = text2 + ((!flag) ? "[FF0000]" : string.Empty) + buildingType.requiredBuildings[i].TranslatedTitle + ((!flag) ? "[-]" : string.Empty) + ((i < buildingType.requiredBuildings.Length - 1) ? "\n" : string.Empty);
+			bool built = GameBuildings.BuildingAlreadyBuilt(buildingType.requiredBuildings[i]);
+			requirements += ((!built) ? "[FF0000]" : string.Empty) + buildingType.requiredBuildings[i].TranslatedTitle + ((!built) ? "[-]" : string.Empty) + ((i < buildingType.requiredBuildings.Length - 1) ? "\n" : string.Empty);
 		}
-		string text3 = string.Empty;
+		string resources = string.Empty;
 		for (int j = 0; j < buildingType.buildResources.Length; j++)
 		{
-			string str = text3;
-			text3 = str + buildingType.buildResources[j].Amount + " " + buildingType.buildResources[j].ResourceType.TranslatedNamePlural + ((j + 1 >= buildingType.buildResources.Length) ? string.Empty : "\n");
+			resources += buildingType.buildResources[j].Amount + " " + buildingType.buildResources[j].ResourceType.TranslatedNamePlural + ((j + 1 >= buildingType.buildResources.Length) ? string.Empty : "\n");
 		}
-		string text4 = string.Empty;
+		string description = string.Empty;
 		if (buildingType.dRentTenant.Get() != 0)
 		{
 			string format = ScriptLocalization.Get(buildingType.titleLocFile.ToString().ToLower() + "_desc");
-			int num = buildingType.dRentTenant.Get();
-			text4 = string.Format(format, num.ToString());
+			int rent = buildingType.dRentTenant.Get();
+			description = string.Format(format, rent.ToString());
 		}
 		else
 		{
-			text4 = ScriptLocalization.Get(buildingType.titleLocFile.ToString().ToLower() + "_desc");
+			description = ScriptLocalization.Get(buildingType.titleLocFile.ToString().ToLower() + "_desc");
 		}
-		int num2 = (buildingType.entityType != EntityType.CropField) ? buildingType.costsforBuildUp : (buildingType.costsforBuildUp * 4);
-		GameTooltip.Show(base.gameObject, buildingType.TranslatedTitle + " (" + ((!buildingType.IsAffordable) ? ("[FF0000]$" + num2 + "[-]") : ("$" + num2)) + ((!buildingType.HasRequiredPopulation) ? (",[FF0000]" + buildingType.PopulationString + "[-]") : string.Empty) + ")", (!string.IsNullOrEmpty(text4)) ? (text4 + "\n" + text3 + text + "\n" + buildingType.CostIncomeString) : (text3 + text + "\n" + buildingType.CostIncomeString));
+		int cost = (buildingType.entityType != EntityType.CropField) ? buildingType.costsforBuildUp : (buildingType.costsforBuildUp * 4);
+		GameTooltip.Show(base.gameObject, buildingType.TranslatedTitle + " (" + ((!buildingType.IsAffordable) ? ("[FF0000]$" + cost + "[-]") : ("$" + cost)) + ((!buildingType.HasRequiredPopulation) ? (",[FF0000]" + buildingType.PopulationString + "[-]") : string.Empty) + ")", (!string.IsNullOrEmpty(description)) ? (description + "\n" + resources + requirements + "\n" + buildingType.CostIncomeString) : (resources + requirements + "\n" + buildingType.CostIncomeString));
 		StopGlow();
 	}
 
