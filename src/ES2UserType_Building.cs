@@ -127,10 +127,10 @@ public class ES2UserType_Building : ES2UserType_GameEntity
 		{
 			instance.IsInUpgrade = reader.Read<bool>();
 		}
-		int num = reader.Read<int>();
-		for (int j = 0; j < num; j++)
+		int count = reader.Read<int>();
+		for (int i = 0; i < count; i++)
 		{
-			int num2 = reader.Read<int>();
+			int jobIndex = reader.Read<int>();
 			int employeeId = reader.Read<int>();
 			Vector3 relativePosition = reader.Read<Vector3>();
 			// Placeholders for files that lack these flags; they are assigned only under the same
@@ -149,71 +149,71 @@ public class ES2UserType_Building : ES2UserType_GameEntity
 			}
 			// Saved jobs beyond the current array are still read but dropped, so the stream stays
 			// aligned; 4 saved jobs into a 3-slot array loses the fourth.
-			if (num2 < instance.jobs.Length)
+			if (jobIndex < instance.jobs.Length)
 			{
-				instance.jobs[num2].employeeId = employeeId;
-				instance.jobs[num2].relativePosition = relativePosition;
+				instance.jobs[jobIndex].employeeId = employeeId;
+				instance.jobs[jobIndex].relativePosition = relativePosition;
 				if (LoadSaveManager.SaveGameGameVersion > 48)
 				{
-					instance.jobs[num2].autoScan = autoScan;
-					instance.jobs[num2].locked = locked;
+					instance.jobs[jobIndex].autoScan = autoScan;
+					instance.jobs[jobIndex].locked = locked;
 				}
 				if (LoadSaveManager.SaveGameGameVersion > 51)
 				{
-					instance.jobs[num2].empty = empty;
+					instance.jobs[jobIndex].empty = empty;
 				}
 			}
 		}
-		num = reader.Read<int>();
-		for (int k = 0; k < num; k++)
+		count = reader.Read<int>();
+		for (int i = 0; i < count; i++)
 		{
-			int num3 = reader.Read<int>();
+			int inhabitantIndex = reader.Read<int>();
 			int humanId = reader.Read<int>();
-			if (instance.inhabitants.Length > num3)
+			if (instance.inhabitants.Length > inhabitantIndex)
 			{
-				instance.inhabitants[num3].humanId = humanId;
+				instance.inhabitants[inhabitantIndex].humanId = humanId;
 			}
 		}
 		// The list is cleared so that loaded entries replace existing ones instead of extending
 		// them.
 		instance.connectedEntities.Clear();
-		int num4 = reader.Read<int>();
-		for (int l = 0; l < num4; l++)
+		int entityCount = reader.Read<int>();
+		for (int i = 0; i < entityCount; i++)
 		{
-			OccupiedGameEntity item = reader.Read<OccupiedGameEntity>();
-			instance.connectedEntities.Add(item);
+			OccupiedGameEntity entity = reader.Read<OccupiedGameEntity>();
+			instance.connectedEntities.Add(entity);
 		}
-		num = reader.Read<int>();
-		for (int m = 0; m < num; m++)
+		count = reader.Read<int>();
+		for (int i = 0; i < count; i++)
 		{
-			int num5 = reader.Read<int>();
+			int positionIndex = reader.Read<int>();
 			int loadStep = reader.Read<int>();
 			int workStep = reader.Read<int>();
 			int overallWorkStep = reader.Read<int>();
 			bool occupied = reader.Read<bool>();
-			if (instance.workPositions.Length > num5)
+			if (instance.workPositions.Length > positionIndex)
 			{
-				instance.workPositions[num5].loadStep = loadStep;
-				instance.workPositions[num5].workStep = workStep;
-				instance.workPositions[num5].overallWorkStep = overallWorkStep;
-				instance.workPositions[num5].occupied = occupied;
+				instance.workPositions[positionIndex].loadStep = loadStep;
+				instance.workPositions[positionIndex].workStep = workStep;
+				instance.workPositions[positionIndex].overallWorkStep = overallWorkStep;
+				instance.workPositions[positionIndex].occupied = occupied;
 			}
 			// Object entries are always consumed, even when the position index is out of range, so
 			// the following data still lines up.
-			int num6 = reader.Read<int>();
-			for (int n = 0; n < num6; n++)
+			int objectCount = reader.Read<int>();
+			for (int j = 0; j < objectCount; j++)
 			{
-				int num7 = reader.Read<int>();
+				int objectIndex = reader.Read<int>();
 				bool activeInHierarchy = reader.Read<bool>();
-				if (instance.workPositions.Length > num5 && instance.workPositions[num5].objects.Length > num7)
+				if (instance.workPositions.Length > positionIndex && instance.workPositions[positionIndex].objects.Length > objectIndex)
 				{
-					instance.workPositions[num5].objects[num7].SetActive(activeInHierarchy);
+					instance.workPositions[positionIndex].objects[objectIndex].SetActive(activeInHierarchy);
 				}
 			}
 		}
-		num = reader.Read<int>();
+		count = reader.Read<int>();
 		instance.buildUpResources.Clear();
-		for (int num8 = 0; num8 < num; num8++)
+		for (int i = 0; i < count; i++)
 		{
 			// C# evaluates arguments left to right, so the key is read before its value;
 			// Dictionary.Add throws on a duplicate key.
@@ -240,19 +240,19 @@ public class ES2UserType_Building : ES2UserType_GameEntity
 			instance.BuildUpOnce = reader.Read<bool>();
 		}
 		instance.cResScale = reader.Read<float>();
-		num = reader.Read<int>();
-		for (int num9 = 0; num9 < num; num9++)
+		count = reader.Read<int>();
+		for (int i = 0; i < count; i++)
 		{
-			StorageSlot item2 = reader.Read<StorageSlot>();
+			StorageSlot slot = reader.Read<StorageSlot>();
 			// For Warehouse saves up to version 53, the stored slot type is replaced by the
 			// resource's default slot type.
 			if (LoadSaveManager.SaveGameGameVersion <= 53 && instance is Warehouse)
 			{
-				item2.slotType = item2.ResourceType.defaultSlotType;
+				slot.slotType = slot.ResourceType.defaultSlotType;
 			}
-			instance.storage.Add(item2);
+			instance.storage.Add(slot);
 			// Each slot is set up right after it is added, before the next one is read.
-			instance.SetupResourceItems(item2);
+			instance.SetupResourceItems(slot);
 		}
     }
 	
