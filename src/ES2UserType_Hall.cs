@@ -77,8 +77,8 @@ public class ES2UserType_Hall : ES2UserType_Building
 			instance.armResidents = reader.Read<bool>();
 		}
 		instance.Crime = reader.Read<float>();
-		int num = reader.Read<int>();
-		for (int i = 0; i < num; i++)
+		int sendCount = reader.Read<int>();
+		for (int i = 0; i < sendCount; i++)
 		{
 			GameSendResource gameSendResource = new GameSendResource(reader.Read<EntityType>());
 			gameSendResource.SendAmount = reader.Read<float>();
@@ -100,8 +100,8 @@ public class ES2UserType_Hall : ES2UserType_Building
 		}
 		// Cleared before loading; Dictionary.Add would throw on a key already present.
 		instance.maxProduction.Clear();
-		int num2 = reader.Read<int>();
-		for (int j = 0; j < num2; j++)
+		int productionCount = reader.Read<int>();
+		for (int j = 0; j < productionCount; j++)
 		{
 			EntityType key = reader.Read<EntityType>();
 			int value = reader.Read<int>();
