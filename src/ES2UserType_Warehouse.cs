@@ -28,8 +28,8 @@ public class ES2UserType_Warehouse : ES2UserType_Building
 		// Cleared first because AddToBlackList appends, and a reused instance could otherwise keep
 		// stale entries.
 		item.blackList.Clear();
-		int num = reader.Read<int>();
-		for (int i = 0; i < num; i++)
+		int count = reader.Read<int>();
+		for (int i = 0; i < count; i++)
 		{
 			item.AddToBlackList(reader.Read<EntityType>());
 		}
@@ -38,8 +38,8 @@ public class ES2UserType_Warehouse : ES2UserType_Building
 		if (LoadSaveManager.SaveGameGameVersion > 46)
         {
 			item.splitList.Clear();
-			num = reader.Read<int>();
-			for (int i = 0; i < num; i++)
+			count = reader.Read<int>();
+			for (int i = 0; i < count; i++)
 			{
                 var key = reader.Read<EntityType>();
                 var value = reader.Read<int>();
