@@ -22,8 +22,8 @@ public class ES2UserType_Storage : ES2UserType_Building
 		base.Read (reader, data);
 		Storage item = (Storage)data;
 		item.buildStorageSlots = reader.Read<System.Int32>();
-		int num = reader.Read<System.Int32>();
-		for (int i = 0; i < num; i++)
+		int count = reader.Read<System.Int32>();
+		for (int i = 0; i < count; i++)
 		{
 			StorageSlot resource = reader.Read<StorageSlot>();
 			// Slots are re-added through AddResource rather than assigned, so existing slots on a
