@@ -32,56 +32,56 @@ public class StorageTestGUI : BaseClass
 			{
 				Amount = logsAmount
 			};
-			string text = string.Empty;
+			string message = string.Empty;
 			// When the storage is full, AddResource returns false and the amount left over stays
 			// on gameResource.
 			if (!storage.AddResource(null, gameResource, SlotType.ForStorage, -1))
 			{
-				text = text + "Full, left: " + gameResource.Amount;
+				message = message + "Full, left: " + gameResource.Amount;
 			}
 			BuildString();
 			// BuildString clears info, so the message has to be appended after it is called.
-			info += text;
+			info += message;
 		}
 		if (GUI.Button(new Rect(110f, 140f, 100f, 50f), "Remove Logs"))
 		{
 			// The return value is the amount that could not be taken. Any value above zero means
 			// the storage held too little.
-			float num = storage.TakeResource(EntityType.Log, logsAmount, SlotType.ForStorage, -1);
-			string text2 = string.Empty;
-			if (num > 0f)
+			float missing = storage.TakeResource(EntityType.Log, logsAmount, SlotType.ForStorage, -1);
+			string message = string.Empty;
+			if (missing > 0f)
 			{
-				text2 = text2 + "Missing logs: " + num;
+				message = message + "Missing logs: " + missing;
 			}
 			BuildString();
-			info += text2;
+			info += message;
 		}
 		// Unlike the log field, this one goes through int.Parse, so a decimal entry throws.
 		plankAmount = int.Parse(GUI.TextField(new Rect(10f, 200f, 40f, 20f), plankAmount.ToString(), 5));
 		if (GUI.Button(new Rect(10f, 220f, 100f, 50f), "Add Planks"))
 		{
-			GameResource gameResource2 = new GameResource(EntityType.WoodenPlank)
+			GameResource gameResource = new GameResource(EntityType.WoodenPlank)
 			{
 				Amount = plankAmount
 			};
-			string text3 = string.Empty;
-			if (!storage.AddResource(null, gameResource2, SlotType.ForStorage, -1))
+			string message = string.Empty;
+			if (!storage.AddResource(null, gameResource, SlotType.ForStorage, -1))
 			{
-				text3 = text3 + "Full, left: " + gameResource2.Amount;
+				message = message + "Full, left: " + gameResource.Amount;
 			}
 			BuildString();
-			info += text3;
+			info += message;
 		}
 		if (GUI.Button(new Rect(110f, 220f, 100f, 50f), "Remove Planks"))
 		{
-			float num2 = storage.TakeResource(EntityType.WoodenPlank, plankAmount, SlotType.ForStorage, -1);
-			string text4 = string.Empty;
-			if (num2 > 0f)
+			float missing = storage.TakeResource(EntityType.WoodenPlank, plankAmount, SlotType.ForStorage, -1);
+			string message = string.Empty;
+			if (missing > 0f)
 			{
-				text4 = text4 + "Missing Planks: " + num2;
+				message = message + "Missing Planks: " + missing;
 			}
 			BuildString();
-			info += text4;
+			info += message;
 		}
 	}
 
@@ -91,9 +91,9 @@ public class StorageTestGUI : BaseClass
 	private void BuildString()
 	{
 		info = string.Empty;
-		foreach (StorageSlot item in storage.storage)
+		foreach (StorageSlot slot in storage.storage)
 		{
-			info = info + item.ResourceType.entityType + ": " + item.Amount + "\n";
+			info = info + slot.ResourceType.entityType + ": " + slot.Amount + "\n";
 		}
 	}
 }
