@@ -255,9 +255,9 @@ public class ClusterManager2 : MonoBehaviour
             {
                 if (cell.IsInRange(point, radius))
                 {
-                    var obj = cell.GetNearestCellObjectByEntityType(eType, point, radius, ref objDist);
-                    if (obj != null)
-                        nearestObject = obj;
+                    var nearestInCell = cell.GetNearestCellObjectByEntityType(eType, point, radius, ref objDist);
+                    if (nearestInCell != null)
+                        nearestObject = nearestInCell;
                 }
             }
         return nearestObject;
@@ -281,9 +281,9 @@ public class ClusterManager2 : MonoBehaviour
             {
                 if (cell.IsInRange(point, radius))
                 {
-                    var obj = cell.GetNearestCellObjectByEntityType(eTypes, point, radius, ref objDist);
-                    if (obj != null)
-                        nearestObject = obj;
+                    var nearestInCell = cell.GetNearestCellObjectByEntityType(eTypes, point, radius, ref objDist);
+                    if (nearestInCell != null)
+                        nearestObject = nearestInCell;
                 }
             }
         return nearestObject;
