@@ -45,10 +45,10 @@ public class Locomotive : TrainCart
 	/// none.
 	/// </summary>
 	private TrainStation GetTrainstationByTrack(ZenFulcrum.Track.Track track){
-		List<Building> trains = WorldEventHandler.Instance.GetBuildings.Get().ByEntityType(EntityType.TrainStation);
-		for (int i = 0; i < trains.Count; i++)
+		List<Building> stations = WorldEventHandler.Instance.GetBuildings.Get().ByEntityType(EntityType.TrainStation);
+		for (int i = 0; i < stations.Count; i++)
 		{
-			cStation = (TrainStation)trains[i];
+			cStation = (TrainStation)stations[i];
 			if (cStation.firstTrack == track || cStation.secondTrack == track)
 			{
 				return cStation;
@@ -94,12 +94,12 @@ public class Locomotive : TrainCart
 	{
 		// Walks forward track by track and skips unfinished stations and the station the train is
 		// on now. It returns null when the track ends before any station is reached.
-		List<Building> trains = WorldEventHandler.Instance.GetBuildings.Get().ByEntityType(EntityType.TrainStation);
+		List<Building> stations = WorldEventHandler.Instance.GetBuildings.Get().ByEntityType(EntityType.TrainStation);
 		while (cTrack != null)
 		{
-			for (int i = 0; i < trains.Count; i++)
+			for (int i = 0; i < stations.Count; i++)
 			{
-				TrainStation tstation = (TrainStation)trains[i];
+				TrainStation tstation = (TrainStation)stations[i];
 				if (tstation.Unfinished)
 				{
 					continue;
@@ -132,7 +132,7 @@ public class Locomotive : TrainCart
 	{
 		// Reports whether tFind can be reached from tStart by following NextTrack. Only the null
 		// check looks at currentTrack.
-		bool flag = false;
+		bool found = false;
 		if (currentTrack == null)
 		{
 			return false;
@@ -142,7 +142,7 @@ public class Locomotive : TrainCart
 		{
 			if (nextTrack == tFind)
 			{
-				flag = true;
+				found = true;
 				nextTrack = null;
 			}
 			else
@@ -150,7 +150,7 @@ public class Locomotive : TrainCart
 				nextTrack = nextTrack.NextTrack;
 			}
 		}
-		return flag;
+		return found;
 	}
 
 	/// <summary>
