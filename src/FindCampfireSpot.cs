@@ -87,9 +87,9 @@ public class FindCampfireSpot : BasicActionTask
 		for (int tries = 0; tries < 200; tries++, radius += 0.1f)
 		{
 			result = RandomUtils.RandomPoint(center, radius);
-			int num = Physics.OverlapSphere (result, 1f, 268538880).Length;
-			bool flag = Physics.Raycast (result, -Vector3.up, 100f, 256);
-			if (num == 0 && flag) //!flag == soil is not there
+			int obstacleCount = Physics.OverlapSphere (result, 1f, 268538880).Length;
+			bool groundBelow = Physics.Raycast (result, -Vector3.up, 100f, 256);
+			if (obstacleCount == 0 && groundBelow) //!groundBelow == soil is not there
 			{
 				return true;
 			}
