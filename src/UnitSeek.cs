@@ -49,9 +49,9 @@ public class UnitSeek : Seek {
 
     public override TaskStatus TaskUpdate() {
         // Every 5 ticks the unit's position is compared with the one from 5 ticks ago.
-        int num = this.waitFrames - 1;
-        this.waitFrames = num;
-        if (num == 0) {
+        int framesLeft = this.waitFrames - 1;
+        this.waitFrames = framesLeft;
+        if (framesLeft == 0) {
             // If the unit has not moved since the last check, the agent is limited to terrain
             // positions; once it moves again it may use any position.
             if (this.previousPosition == this.unit.CachedTransform.position) {
@@ -73,8 +73,8 @@ public class UnitSeek : Seek {
         // TargetReached alone is not trusted; the distance check allows one unit of slack beyond
         // endReachDistance, for example 2 + 1 = 3.
         if (this.aiPathAgent.PathCalculated() && this.aiPathAgent.TargetReached) {
-            float single = Vector3.Distance(this.aiPathAgent.target.position, this.unit.CachedTransform.position);
-            if (single <= this.endReachDistance.Value + 1f) {
+            float distance = Vector3.Distance(this.aiPathAgent.target.position, this.unit.CachedTransform.position);
+            if (distance <= this.endReachDistance.Value + 1f) {
                 return TaskStatus.Success;
             }
             return TaskStatus.Running;
