@@ -57,17 +57,17 @@ public class Stable : Building
 
     public List<Horse> GetAllHorses()
     {
-        List<Horse> list = new List<Horse>();
+        List<Horse> horses = new List<Horse>();
         for (int i = 0; i < occupiePositions.Length; i++)
         {
             // Only horses inside and standing on their point are listed; an empty stable gives an
             // empty list.
             if (occupiePositions[i].type == OccupiedType.Horse && occupiePositions[i].isInside && occupiePositions[i].Occupied && occupiePositions[i].onPoint)
             {
-                list.Add((Horse)occupiePositions[i].OccupiedByEntity);
+                horses.Add((Horse)occupiePositions[i].OccupiedByEntity);
             }
         }
-        return list;
+        return horses;
     }
 
     public bool SellRandomHorse()
@@ -86,12 +86,12 @@ public class Stable : Building
         }
         // Second pass takes any horse inside when none is ownerless; both passes pay the same
         // price.
-        foreach (OccupiePosition occupiePosition2 in occupiePositions)
+        foreach (OccupiePosition occupiePosition in occupiePositions)
         {
-            if (occupiePosition2.type == OccupiedType.Horse && occupiePosition2.isInside && occupiePosition2.Occupied && occupiePosition2.onPoint && occupiePosition2.OccupiedByEntity is Horse)
+            if (occupiePosition.type == OccupiedType.Horse && occupiePosition.isInside && occupiePosition.Occupied && occupiePosition.onPoint && occupiePosition.OccupiedByEntity is Horse)
             {
-                ((Horse)occupiePosition2.OccupiedByEntity).Despawn();
-                occupiePosition2.Reset();
+                ((Horse)occupiePosition.OccupiedByEntity).Despawn();
+                occupiePosition.Reset();
                 GameManager.Money += GameManager.Instance.moneyForAbondenedHorse;
                 return true;
             }
@@ -102,7 +102,7 @@ public class Stable : Building
 
     public void SellAbondenedHorses()
     {
-        int num = 0;
+        int sold = 0;
         foreach (OccupiePosition occupiePosition in occupiePositions)
         {
             // Every ownerless horse inside is despawned, and its slot is reset.
@@ -110,16 +110,16 @@ public class Stable : Building
             {
                 ((Horse)occupiePosition.OccupiedByEntity).Despawn();
                 occupiePosition.Reset();
-                num++;
+                sold++;
             }
         }
         // Paid once for the total, e.g. 3 horses at 50 gives 150; nothing is paid when none were
         // sold.
-        if (num == 0)
+        if (sold == 0)
         {
             return;
         }
-        GameManager.Money += num * GameManager.Instance.moneyForAbondenedHorse;
+        GameManager.Money += sold * GameManager.Instance.moneyForAbondenedHorse;
     }
 
     public override void DestroyBuilding(bool force = false)
