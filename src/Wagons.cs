@@ -34,9 +34,9 @@ public class ES2UserType_FireWagon : ES2UserType_Wagon
     public override object Read(ES2Reader reader)
     {
         // Gets or creates the instance and then fills it through the overload above.
-        FireWagon orCreate = ES2Type.GetOrCreate<FireWagon>();
-        this.Read(reader, orCreate);
-        return orCreate;
+        FireWagon fireWagon = ES2Type.GetOrCreate<FireWagon>();
+        this.Read(reader, fireWagon);
+        return fireWagon;
     }
 }
 
@@ -58,9 +58,9 @@ public class ES2UserType_SettlerWagon : ES2UserType_Wagon
 
     public override object Read(ES2Reader reader)
     {
-        TraderWagon orCreate = ES2Type.GetOrCreate<TraderWagon>();
-        this.Read(reader, orCreate);
-        return orCreate;
+        TraderWagon traderWagon = ES2Type.GetOrCreate<TraderWagon>();
+        this.Read(reader, traderWagon);
+        return traderWagon;
     }
 }
 
@@ -90,9 +90,9 @@ public class ES2UserType_TraderWagon : ES2UserType_Wagon
 
     public override object Read(ES2Reader reader)
     {
-        TraderWagon orCreate = ES2Type.GetOrCreate<TraderWagon>();
-        this.Read(reader, orCreate);
-        return orCreate;
+        TraderWagon traderWagon = ES2Type.GetOrCreate<TraderWagon>();
+        this.Read(reader, traderWagon);
+        return traderWagon;
     }
 }
 
@@ -112,14 +112,14 @@ public class ES2UserType_TransportWagon : ES2UserType_Wagon
         {
             while (enumerator.MoveNext())
             {
-                StorageSlot value = enumerator.Current;
-                writer.Write<StorageSlot>(value);
+                StorageSlot storageSlot = enumerator.Current;
+                writer.Write<StorageSlot>(storageSlot);
             }
         }
         writer.Write<bool>(transportWagon.routeStarted);
-        bool flag = transportWagon.currentRoutePost != null && transportWagon.Route != null;
-        writer.Write<bool>(flag);
-        if (transportWagon.Route != null && flag)
+        bool hasCurrentPost = transportWagon.currentRoutePost != null && transportWagon.Route != null;
+        writer.Write<bool>(hasCurrentPost);
+        if (transportWagon.Route != null && hasCurrentPost)
         {
             writer.Write<int>(transportWagon.Route.posts.IndexOf(transportWagon.currentRoutePost));
         }
@@ -133,8 +133,8 @@ public class ES2UserType_TransportWagon : ES2UserType_Wagon
         // `routeStarted`.
         if (LoadSaveManager.SaveGameGameVersion > 7)
         {
-            int num = reader.Read<int>();
-            for (int i = 0; i < num; i++)
+            int slotCount = reader.Read<int>();
+            for (int i = 0; i < slotCount; i++)
             {
                 StorageSlot storageSlot = reader.Read<StorageSlot>();
                 transportWagon.storage.Add(storageSlot);
@@ -142,8 +142,8 @@ public class ES2UserType_TransportWagon : ES2UserType_Wagon
             }
         }
         transportWagon.routeStarted = reader.Read<bool>();
-        bool flag = reader.Read<bool>();
-        if (flag)
+        bool hasCurrentPost = reader.Read<bool>();
+        if (hasCurrentPost)
         {
             int index = reader.Read<int>();
             // The current post is stored as an index into `Route.posts`. On load it resolves only
@@ -154,9 +154,9 @@ public class ES2UserType_TransportWagon : ES2UserType_Wagon
 
     public override object Read(ES2Reader reader)
     {
-        TransportWagon orCreate = ES2Type.GetOrCreate<TransportWagon>();
-        this.Read(reader, orCreate);
-        return orCreate;
+        TransportWagon transportWagon = ES2Type.GetOrCreate<TransportWagon>();
+        this.Read(reader, transportWagon);
+        return transportWagon;
     }
 }
 
@@ -182,9 +182,9 @@ public class ES2UserType_Unit : ES2UserType_GameEntity
 
     public override object Read(ES2Reader reader)
     {
-        Unit orCreate = ES2Type.GetOrCreate<Unit>();
-        this.Read(reader, orCreate);
-        return orCreate;
+        Unit unit = ES2Type.GetOrCreate<Unit>();
+        this.Read(reader, unit);
+        return unit;
     }
 }
 
@@ -227,9 +227,9 @@ public class ES2UserType_Wagon : ES2UserType_Unit
 
     public override object Read(ES2Reader reader)
     {
-        Wagon orCreate = ES2Type.GetOrCreate<Wagon>();
-        this.Read(reader, orCreate);
-        return orCreate;
+        Wagon wagon = ES2Type.GetOrCreate<Wagon>();
+        this.Read(reader, wagon);
+        return wagon;
     }
 }
 
