@@ -117,11 +117,11 @@ public class TransportWagon : Wagon {
             this.currentRoutePost = null;
             return;
         }
-        int num = route.posts.IndexOf(this.currentRoutePost);
-        if (num + 1 >= route.posts.Count) {
+        int currentIndex = route.posts.IndexOf(this.currentRoutePost);
+        if (currentIndex + 1 >= route.posts.Count) {
             this.currentRoutePost = route.posts[0];
         } else {
-            this.currentRoutePost = route.posts[num + 1];
+            this.currentRoutePost = route.posts[currentIndex + 1];
         }
     }
 
@@ -131,27 +131,27 @@ public class TransportWagon : Wagon {
     /// 20 + 50 = 70.
     /// </summary>
     public float ResourceAmountCanBeStored(EntityType type) {
-        float single = 0f;
+        float freeSpace = 0f;
         for (int i = 0; i < this.storage.Count; i++) {
             if (this.storage[i].ResourceType.entityType == type) {
                 float maximumStorageSlotAmount = this.GetMaximumStorageSlotAmount(this.storage[i].ResourceType);
                 if (this.storage[i].Amount < maximumStorageSlotAmount) {
-                    single = single + (maximumStorageSlotAmount - this.storage[i].Amount);
+                    freeSpace = freeSpace + (maximumStorageSlotAmount - this.storage[i].Amount);
                 }
             }
         }
-        single = single + (float)(this.storageSlotMax - this.storage.Count) * this.GetMaximumStorageSlotAmount(GameResources.GetResourceTypeByEntityType(type));
-        return single;
+        freeSpace = freeSpace + (float)(this.storageSlotMax - this.storage.Count) * this.GetMaximumStorageSlotAmount(GameResources.GetResourceTypeByEntityType(type));
+        return freeSpace;
     }
 
     public float ResourceAmountToUnload(EntityType type) {
-        float single = 0f;
+        float total = 0f;
         for (int i = 0; i < this.storage.Count; i++) {
             if (this.storage[i].ResourceType.entityType == type) {
-                single = single + this.storage[i].Amount;
+                total = total + this.storage[i].Amount;
             }
         }
-        return single;
+        return total;
     }
 
     /// <summary>
@@ -175,9 +175,9 @@ public class TransportWagon : Wagon {
                 freeStorageSlot.Amount = freeStorageSlot.Amount + res.Amount;
                 res.Amount = res.Amount - res.Amount;
             } else {
-                float maximumStorageSlotAmount = this.GetMaximumStorageSlotAmount(freeStorageSlot.ResourceType) - freeStorageSlot.Amount;
+                float spaceLeft = this.GetMaximumStorageSlotAmount(freeStorageSlot.ResourceType) - freeStorageSlot.Amount;
                 freeStorageSlot.Amount = this.GetMaximumStorageSlotAmount(freeStorageSlot.ResourceType);
-                res.Amount = res.Amount - maximumStorageSlotAmount;
+                res.Amount = res.Amount - spaceLeft;
             }
             this.SetupResourceItems(freeStorageSlot);
             if (res.Amount == 0f) {
@@ -203,22 +203,22 @@ public class TransportWagon : Wagon {
     /// matching the default two slots.
     /// </summary>
     private int GetFreeStoragePositionIndex() {
-        int num = 0;
+        int index = 0;
         for (int i = 0; i < 2; i++) {
-            bool flag = false;
-            foreach (StorageSlot storage in this.storage) {
-                if (storage.PositionIndex != num) {
+            bool indexUsed = false;
+            foreach (StorageSlot storageSlot in this.storage) {
+                if (storageSlot.PositionIndex != index) {
                     continue;
                 }
-                num++;
-                flag = true;
+                index++;
+                indexUsed = true;
                 break;
             }
-            if (!flag) {
-                return num;
+            if (!indexUsed) {
+                return index;
             }
         }
-        return num;
+        return index;
     }
 
     /// <summary>
@@ -235,11 +235,11 @@ public class TransportWagon : Wagon {
                 amount = 0f;
                 this.SetupResourceItems(existingStorageSlot);
             } else {
-                float amount1 = amount - existingStorageSlot.Amount;
+                float remaining = amount - existingStorageSlot.Amount;
                 existingStorageSlot.Amount = 0f;
                 this.SetupResourceItems(existingStorageSlot);
                 this.storage.Remove(existingStorageSlot);
-                amount = amount1;
+                amount = remaining;
             }
             if (amount == 0f) {
                 return 0f;
@@ -250,11 +250,11 @@ public class TransportWagon : Wagon {
     }
 
     public StorageSlot GetStorageSlotByIndex(int idx) {
-        foreach (StorageSlot storage in this.storage) {
-            if (storage.PositionIndex != idx) {
+        foreach (StorageSlot storageSlot in this.storage) {
+            if (storageSlot.PositionIndex != idx) {
                 continue;
             }
-            return storage;
+            return storageSlot;
         }
         return null;
     }
@@ -285,21 +285,20 @@ public class TransportWagon : Wagon {
     /// only a non-full slot of the same type counts.
     /// </summary>
     private StorageSlot GetFreeStorageSlot(EntityType type, int slotIdx) {
-        foreach (StorageSlot storage in this.storage) {
-            if (slotIdx != -1 && storage.PositionIndex == slotIdx) {
-                return storage;
+        foreach (StorageSlot storageSlot in this.storage) {
+            if (slotIdx != -1 && storageSlot.PositionIndex == slotIdx) {
+                return storageSlot;
             }
-            if (slotIdx != -1 || storage.ResourceType.entityType != type || storage.Amount >= this.GetMaximumStorageSlotAmount(storage.ResourceType)) {
+            if (slotIdx != -1 || storageSlot.ResourceType.entityType != type || storageSlot.Amount >= this.GetMaximumStorageSlotAmount(storageSlot.ResourceType)) {
                 continue;
             }
-            return storage;
+            return storageSlot;
         }
         return null;
     }
 
     private float GetMaximumStorageSlotAmount(ResourceType resType) {
-        float stackAmount = resType.StackAmount;
-        return stackAmount;
+        return resType.StackAmount;
     }
 
     /// <summary>
@@ -315,14 +314,14 @@ public class TransportWagon : Wagon {
         if (positionIndex > this.slotPositions.Length - 1) {
             return;
         }
-        Transform transforms = this.slotPositions[positionIndex];
+        Transform slotPosition = this.slotPositions[positionIndex];
         if (slot.stackBaker == null) {
-            GameObject gameObject = ((ResourceTemplate)slot.ResourceType.Template).combinedStorageStackPrefab;
-            slot.stackBaker = PoolManager.Pools["ResourceStacks"].Spawn(gameObject, transforms).GetComponent<ResourceStackBaker>();
+            GameObject stackPrefab = ((ResourceTemplate)slot.ResourceType.Template).combinedStorageStackPrefab;
+            slot.stackBaker = PoolManager.Pools["ResourceStacks"].Spawn(stackPrefab, slotPosition).GetComponent<ResourceStackBaker>();
             slot.stackBaker.CachedTransform.localPosition = Vector3.zero;
             // The stack is turned to match the yaw of its slot transform, since it is spawned with
             // its own rotation.
-            slot.stackBaker.CachedTransform.RotateAround(transforms.position, Vector3.up, transforms.eulerAngles.y);
+            slot.stackBaker.CachedTransform.RotateAround(slotPosition.position, Vector3.up, slotPosition.eulerAngles.y);
         }
         if (slot.Amount <= 0f) {
             PoolManager.Pools["ResourceStacks"].Despawn(slot.stackBaker.CachedTransform, PoolManager.Pools["ResourceStacks"].transform, string.Empty, true, true);
