@@ -145,8 +145,8 @@ public class TransportSlotItem : WoodenSlotItem
             return;
         }
         int storageResourceAmount = building.GetHall ().GetStorageResourceAmount (transportResource.ResourceType.entityType);
-        int num = (storageResourceAmount < 200) ? 200 : storageResourceAmount;
-        float value = (float)num * UIProgressBar.current.value;
+        int sliderMax = (storageResourceAmount < 200) ? 200 : storageResourceAmount;
+        float value = (float)sliderMax * UIProgressBar.current.value;
         SetStorageValue (value);
         stringBuilder.Length = 0;
         stringBuilder.AppendLine (string.Format (ScriptLocalization.Get ("menu/transport/amount_in_stock"), storageResourceAmount, transportResource.ResourceType.TranslatedNamePlural));
@@ -165,7 +165,7 @@ public class TransportSlotItem : WoodenSlotItem
     {
         transportResource.Amount = Mathf.Clamp ((int)value, 1, 50);
         amountLabel.text = (transportResource.UnloadResource ? ("-" + transportResource.Amount.ToString ()) : ("+" + transportResource.Amount.ToString ()));
-        AmountSlider.value = (float)transportResource.Amount / 50f;
+        AmountSlider.value = transportResource.Amount / 50f;
     }
 
     /// <summary>
@@ -175,10 +175,10 @@ public class TransportSlotItem : WoodenSlotItem
     public void SetStorageValue (float value)
     {
         int storageResourceAmount = building.GetHall ().GetStorageResourceAmount (transportResource.ResourceType.entityType);
-        int num = (storageResourceAmount < 200) ? 200 : storageResourceAmount;
-        transportResource.StorageAmount = Mathf.Clamp ((int)value, 0, num);
+        int sliderMax = (storageResourceAmount < 200) ? 200 : storageResourceAmount;
+        transportResource.StorageAmount = Mathf.Clamp ((int)value, 0, sliderMax);
         storageAmountLabel.text = ">" + transportResource.StorageAmount.ToString ();
-        StorageSlider.value = (float)transportResource.StorageAmount / (float)num;
+        StorageSlider.value = transportResource.StorageAmount / (float)sliderMax;
     }
 
     public void AmountSliderDragFinished ()
@@ -258,12 +258,12 @@ public class TransportSlotItem : WoodenSlotItem
         amountLabel.text = (transportResource.UnloadResource ? ("-" + transportResource.Amount.ToString ()) : ("+" + transportResource.Amount.ToString ()));
         // Slots that belong to another route keep the slider untouched; OnClick also ignores them.
         if (!otherRoute) {
-            AmountSlider.value = (float)transportResource.Amount / 50f;
+            AmountSlider.value = transportResource.Amount / 50f;
         }
         int storageResourceAmount = building.GetHall ().GetStorageResourceAmount (transportResource.ResourceType.entityType);
         // Uses the same range as SetStorageValue. The background bar shows the stock against 200,
         // and it is full once the stock reaches 200.
-        StorageSlider.value = ((storageResourceAmount >= 200) ? ((float)transportResource.StorageAmount / (float)storageResourceAmount) : ((float)transportResource.StorageAmount / 200f));
+        StorageSlider.value = ((storageResourceAmount >= 200) ? (transportResource.StorageAmount / (float)storageResourceAmount) : (transportResource.StorageAmount / 200f));
         StorageBackgroundSlider.value = ((storageResourceAmount >= 200) ? 1f : ((float)storageResourceAmount / 200f));
         storageLabelTooltip.topic = string.Format (ScriptLocalization.Get ("menu/transport/amount_city"), transportResource.ResourceType.TranslatedNamePlural);
         storageGlasTooltip.topic = string.Format (ScriptLocalization.Get ("menu/transport/amount_city"), transportResource.ResourceType.TranslatedNamePlural);
