@@ -55,12 +55,12 @@ public class TransportRoutes : MonoBehaviour
         {
             // Iterates a copy because `RemovePost` changes `posts`. Removing from the live list
             // while indexing forward would skip the entry that follows each removal.
-            List<TransportRoutePost> list = new List<TransportRoutePost>(TransportRoutes.Instance.routes[i].posts);
-            for (int j = 0; j < list.Count; j++)
+            List<TransportRoutePost> postsCopy = new List<TransportRoutePost>(TransportRoutes.Instance.routes[i].posts);
+            for (int j = 0; j < postsCopy.Count; j++)
             {
-                if (list[j].tradingPost == post)
+                if (postsCopy[j].tradingPost == post)
                 {
-                    TransportRoutes.Instance.routes[i].RemovePost(list[j]);
+                    TransportRoutes.Instance.routes[i].RemovePost(postsCopy[j]);
                 }
             }
         }
@@ -80,12 +80,9 @@ public class TransportRoutes : MonoBehaviour
         // Hooked to every way a post scroll can end: stopped moving, drag finished, momentum, and
         // a scrollbar drag.
         this.postsScrollView.onStoppedMoving += new UIScrollView.OnDragNotification(this.MakePostsPixelPerfect);
-        UIScrollView uiscrollView = this.postsScrollView;
-        uiscrollView.onDragFinished = (UIScrollView.OnDragNotification)Delegate.Combine(uiscrollView.onDragFinished, new UIScrollView.OnDragNotification(this.MakePostsPixelPerfect));
-        UIScrollView uiscrollView2 = this.postsScrollView;
-        uiscrollView2.onMomentumMove = (UIScrollView.OnDragNotification)Delegate.Combine(uiscrollView2.onMomentumMove, new UIScrollView.OnDragNotification(this.MakePostsPixelPerfect));
-        UIScrollBar uiscrollBar = this.postsScrollbar;
-        uiscrollBar.onDragFinished = (UIProgressBar.OnDragFinished)Delegate.Combine(uiscrollBar.onDragFinished, new UIProgressBar.OnDragFinished(this.MakePostsPixelPerfect));
+        this.postsScrollView.onDragFinished += new UIScrollView.OnDragNotification(this.MakePostsPixelPerfect);
+        this.postsScrollView.onMomentumMove += new UIScrollView.OnDragNotification(this.MakePostsPixelPerfect);
+        this.postsScrollbar.onDragFinished += new UIProgressBar.OnDragFinished(this.MakePostsPixelPerfect);
     }
 
     private void Update()
@@ -102,11 +99,11 @@ public class TransportRoutes : MonoBehaviour
                     VectorUtils.Round(routeItem.transform);
                 }
             }
-            using (List<WagonItem>.Enumerator enumerator2 = this.wagonItems.GetEnumerator())
+            using (List<WagonItem>.Enumerator enumerator = this.wagonItems.GetEnumerator())
             {
-                while (enumerator2.MoveNext())
+                while (enumerator.MoveNext())
                 {
-                    WagonItem wagonItem = enumerator2.Current;
+                    WagonItem wagonItem = enumerator.Current;
                     VectorUtils.Round(wagonItem.transform);
                 }
             }
@@ -298,18 +295,18 @@ public class TransportRoutes : MonoBehaviour
     /// </summary>
     public static List<TransportRoutePost> FindRoutePostsByTradingPost(TransportRoute route, Tradingpost post)
     {
-        List<TransportRoutePost> list = new List<TransportRoutePost>();
+        List<TransportRoutePost> routePosts = new List<TransportRoutePost>();
         for (int i = 0; i < TransportRoutes.Instance.routes.Count; i++)
         {
             for (int j = 0; j < TransportRoutes.Instance.routes[i].posts.Count; j++)
             {
                 if (TransportRoutes.Instance.routes[i] == route && TransportRoutes.Instance.routes[i].posts[j].tradingPost == post)
                 {
-                    list.Add(TransportRoutes.Instance.routes[i].posts[j]);
+                    routePosts.Add(TransportRoutes.Instance.routes[i].posts[j]);
                 }
             }
         }
-        return list;
+        return routePosts;
     }
 
     /// <summary>
@@ -352,20 +349,20 @@ public class TransportRoutes : MonoBehaviour
     private void RemoveTradingPosts()
     {
         // Copy, because `RemoveTradingPost` removes each item from `postItems`.
-        List<TradingPostItem> list = new List<TradingPostItem>(this.postItems);
-        for (int i = 0; i < list.Count; i++)
+        List<TradingPostItem> items = new List<TradingPostItem>(this.postItems);
+        for (int i = 0; i < items.Count; i++)
         {
-            TransportRoutes.RemoveTradingPost(list[i]);
+            TransportRoutes.RemoveTradingPost(items[i]);
         }
         this.postItems.Clear();
     }
 
     private void RemoveTradingPostItems()
     {
-        List<TradingPostItem> list = new List<TradingPostItem>(this.postItems);
-        for (int i = 0; i < list.Count; i++)
+        List<TradingPostItem> items = new List<TradingPostItem>(this.postItems);
+        for (int i = 0; i < items.Count; i++)
         {
-            this.RemoveTradingPostItem(list[i]);
+            this.RemoveTradingPostItem(items[i]);
         }
         this.postItems.Clear();
     }
@@ -402,15 +399,15 @@ public class TransportRoutes : MonoBehaviour
     private RouteItem AddRouteItem(TransportRoute route, bool fromLoading = false)
     {
         // Scale and position are reset because the spawned slot is reused from the "Gui" pool.
-        Transform transform = PoolManager.Pools["Gui"].Spawn("RouteItemSlot", this.routeGrid.transform);
-        transform.localScale = Vector3.one;
-        transform.localPosition = Vector3.zero;
-        RouteItem component = transform.GetComponent<RouteItem>();
-        component.SetRoute(route);
-        this.routeItems.Add(component);
+        Transform slot = PoolManager.Pools["Gui"].Spawn("RouteItemSlot", this.routeGrid.transform);
+        slot.localScale = Vector3.one;
+        slot.localPosition = Vector3.zero;
+        RouteItem routeItem = slot.GetComponent<RouteItem>();
+        routeItem.SetRoute(route);
+        this.routeItems.Add(routeItem);
         if (!fromLoading)
         {
-            component.SelectRoute();
+            routeItem.SelectRoute();
         }
         this.routeGrid.Reposition();
         // With more than 5 items the scrollbar jumps to the end so the new item is visible. The
@@ -433,15 +430,15 @@ public class TransportRoutes : MonoBehaviour
         }
         NGUITools.MakePixelPerfect(this.routeGrid.transform);
         this.CheckInfoLabel();
-        return component;
+        return routeItem;
     }
 
     private void RemoveRouteItems()
     {
-        List<RouteItem> list = new List<RouteItem>(this.routeItems);
-        for (int i = 0; i < list.Count; i++)
+        List<RouteItem> items = new List<RouteItem>(this.routeItems);
+        for (int i = 0; i < items.Count; i++)
         {
-            this.RemoveRouteItem(list[i]);
+            this.RemoveRouteItem(items[i]);
         }
         this.routeItems.Clear();
     }
@@ -512,12 +509,12 @@ public class TransportRoutes : MonoBehaviour
 
     private WagonItem AddWagonItem(TransportWagon wagon, bool fromLoading = false)
     {
-        Transform transform = PoolManager.Pools["Gui"].Spawn("WagonItemSlot", this.wagonsGrid.transform);
-        transform.localScale = Vector3.one;
-        transform.localPosition = Vector3.zero;
-        WagonItem component = transform.GetComponent<WagonItem>();
-        component.wagon = wagon;
-        this.wagonItems.Add(component);
+        Transform slot = PoolManager.Pools["Gui"].Spawn("WagonItemSlot", this.wagonsGrid.transform);
+        slot.localScale = Vector3.one;
+        slot.localPosition = Vector3.zero;
+        WagonItem wagonItem = slot.GetComponent<WagonItem>();
+        wagonItem.wagon = wagon;
+        this.wagonItems.Add(wagonItem);
         this.wagonsGrid.Reposition();
         if (this.wagonItems.Count > 5)
         {
@@ -537,15 +534,15 @@ public class TransportRoutes : MonoBehaviour
         }
         NGUITools.MakePixelPerfect(this.wagonsGrid.transform);
         this.wagonsInfo.SetActive(false);
-        return component;
+        return wagonItem;
     }
 
     private void RemoveWagonItems()
     {
-        List<WagonItem> list = new List<WagonItem>(this.wagonItems);
-        for (int i = 0; i < list.Count; i++)
+        List<WagonItem> items = new List<WagonItem>(this.wagonItems);
+        for (int i = 0; i < items.Count; i++)
         {
-            this.RemoveWagonItem(list[i]);
+            this.RemoveWagonItem(items[i]);
         }
         this.wagonItems.Clear();
     }
@@ -574,14 +571,14 @@ public class TransportRoutes : MonoBehaviour
 
     private void AddTradingPostItem(TransportRoutePost routePost, bool fromLoading = false)
     {
-        Transform transform = PoolManager.Pools["Gui"].Spawn("TradingPostItemSlot", this.postsGrid.transform);
-        transform.localScale = Vector3.one;
-        transform.localPosition = Vector3.zero;
-        TradingPostItem component = transform.GetComponent<TradingPostItem>();
-        component.SetTradingPost(routePost);
+        Transform slot = PoolManager.Pools["Gui"].Spawn("TradingPostItemSlot", this.postsGrid.transform);
+        slot.localScale = Vector3.one;
+        slot.localPosition = Vector3.zero;
+        TradingPostItem postItem = slot.GetComponent<TradingPostItem>();
+        postItem.SetTradingPost(routePost);
         // Numbering is 1-based: the first item shows 1.
-        component.SetPosition(this.postItems.Count + 1);
-        this.postItems.Add(component);
+        postItem.SetPosition(this.postItems.Count + 1);
+        this.postItems.Add(postItem);
         this.postsGrid.Reposition();
         if (!fromLoading)
         {
@@ -650,15 +647,15 @@ public class TransportRoutes : MonoBehaviour
     /// </summary>
     private void RepositionWagons()
     {
-        int num = 1;
+        int number = 1;
         for (int i = 0; i < this.selectedRouteItem.route.wagons.Count; i++)
         {
             for (int j = 0; j < this.wagonItems.Count; j++)
             {
                 if (this.wagonItems[j].wagon == this.selectedRouteItem.route.wagons[i])
                 {
-                    this.wagonItems[j].SetPosition(num);
-                    num++;
+                    this.wagonItems[j].SetPosition(number);
+                    number++;
                 }
             }
         }
@@ -668,15 +665,15 @@ public class TransportRoutes : MonoBehaviour
     {
         // Same 1-based numbering for posts, following `route.posts` order. A post that appears
         // twice gets both numbers, one per stop.
-        int num = 1;
+        int number = 1;
         for (int i = 0; i < this.selectedRouteItem.route.posts.Count; i++)
         {
             for (int j = 0; j < this.postItems.Count; j++)
             {
                 if (this.selectedRouteItem.route.posts[i] == this.postItems[j].routePost)
                 {
-                    this.postItems[j].SetPosition(num);
-                    num++;
+                    this.postItems[j].SetPosition(number);
+                    number++;
                 }
             }
         }
