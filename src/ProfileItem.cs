@@ -409,12 +409,12 @@ public class ProfileItem : MonoBehaviour
             }
         }
 		if (null != circle) {
-			var br = System.Array.IndexOf(building.jobs, job);
+			var slotIndex = System.Array.IndexOf(building.jobs, job);
 
-	        var num= br+ 1;
+	        var slotNumber= slotIndex+ 1;
 	        // Buildings are assumed to have at most three slots. Any index past the second is
 	        // labelled "III".
-	        var roman= num == 1 ? "I" : (num == 2 ? "II" : "III");
+	        var roman= slotNumber == 1 ? "I" : (slotNumber == 2 ? "II" : "III");
 	        numberLabel.text = roman;
 		}
     }
@@ -483,10 +483,10 @@ public class ProfileItem : MonoBehaviour
             {
                 continue;
             }
-            Transform tmp = PoolManager.Pools["Gui"].Spawn("UnemployedItem", BuildingProfileUI.Instance.unemployedTable.transform); 
-            tmp.localScale = Vector3.one;
-            tmp.localPosition = Vector3.zero;
-            UnemployedItem item = tmp.GetComponent<UnemployedItem>();
+            Transform slot = PoolManager.Pools["Gui"].Spawn("UnemployedItem", BuildingProfileUI.Instance.unemployedTable.transform); 
+            slot.localScale = Vector3.one;
+            slot.localPosition = Vector3.zero;
+            UnemployedItem item = slot.GetComponent<UnemployedItem>();
             item.SetHuman(humanList[i], job);
             unemployedItems.Add(item);
         }
