@@ -251,10 +251,10 @@ public class IndianCampfire : Campfire
 			{
 				// Only one member is spawned per spawn window, because the loop breaks after its
 				// first pass.
-				int num = this.levels[this.campSize].maxTribeMembers - this.TribeMemberAmount();
-				if(num > 0)
+				int missingMembers = this.levels[this.campSize].maxTribeMembers - this.TribeMemberAmount();
+				if(missingMembers > 0)
 				{
-					for(int i = 0; i < num; i++)
+					for(int i = 0; i < missingMembers; i++)
 					{
 						this.SpawnTribeMember();
 						break;
@@ -275,10 +275,10 @@ public class IndianCampfire : Campfire
 		{
 			if(this.CheckIntruder(this.borderTool.currentRadius, true))
 			{
-				bool flag = GameParties.PartyHasRequest(this.Party);
+				bool hasRequest = GameParties.PartyHasRequest(this.Party);
 				// The cooldown key includes the entity id so each camp throttles its own territory
 				// message for 300 seconds.
-				if(!flag && !GameMessages.OnCooldown("i_ter_entered" + this.EntityId.ToString()))
+				if(!hasRequest && !GameMessages.OnCooldown("i_ter_entered" + this.EntityId.ToString()))
 				{
 					GameMessages.SetCooldown("i_ter_entered" + this.EntityId.ToString(), 300f);
 					GameParties.AddRequest(this.Party, "request/messages/territory_entered");
@@ -300,8 +300,8 @@ public class IndianCampfire : Campfire
 		}
 		if(!this.tradeMsgSent && this.Party.Mood >= 0.7f)
 		{
-			bool flag2 = GameParties.PartyHasRequest(this.Party);
-			if(!flag2 && !GameMessages.OnCooldown("i_want_trade" + this.EntityId.ToString()))
+			bool hasRequest = GameParties.PartyHasRequest(this.Party);
+			if(!hasRequest && !GameMessages.OnCooldown("i_want_trade" + this.EntityId.ToString()))
 			{
 				GameMessages.SetCooldown("i_want_trade" + this.EntityId.ToString(), 300f);
 				GameParties.AddRequest(this.Party, "request/messages/indian/want_trade");
@@ -390,51 +390,51 @@ public class IndianCampfire : Campfire
 
 		// The collider's parent must carry the Human, so a collider with no parent transform would
 		// throw here.
-		Collider[]array = Physics.OverlapSphere(this.CachedTransform.position, range, 16384);
-		bool flag = false;
-		foreach(Collider collider in array)
+		Collider[]colliders = Physics.OverlapSphere(this.CachedTransform.position, range, 16384);
+		bool intruderFound = false;
+		foreach(Collider collider in colliders)
 		{
-			Human component2 = collider.transform.parent.GetComponent<Human>();
+			Human intruder = collider.transform.parent.GetComponent<Human>();
 
-			if(component2 == null)
+			if(intruder == null)
 			{
 				continue;
 			}
-			if(component2 is Indian)
+			if(intruder is Indian)
 			{
 				continue;
 			}
 
-			if(component2.IsDead || component2.IsDespawned || component2.leavesTown || component2.leavesTownRunning || component2.entersTown || !component2.hired)
+			if(intruder.IsDead || intruder.IsDespawned || intruder.leavesTown || intruder.leavesTownRunning || intruder.entersTown || !intruder.hired)
 			{
 				continue;
 			}
-			if(PolygonUtils.IsPointInPolygon(VectorUtils.ToVector2_XZ(component2.CachedTransform.position), this.BorderPoints))
+			if(PolygonUtils.IsPointInPolygon(VectorUtils.ToVector2_XZ(intruder.CachedTransform.position), this.BorderPoints))
 			{
 				if(sendDefender)
 				{
-					int alloAmount = this.AmountOfAllMaleFighters();
+					int allMaleFighters = this.AmountOfAllMaleFighters();
 					int freeFighters = this.AmountOfFreeMaleFighters();
 
 					// Defenders are sent only while more than half of the living males are idle;
 					// with 6 males at least 4 must be free.
-					if(freeFighters > alloAmount / 2)
+					if(freeFighters > allMaleFighters / 2)
 					{
 						for(int i = 0; i < freeFighters; i++)
 						{
-							Human fighter = this.FindFreeFighter(component2);
+							Human fighter = this.FindFreeFighter(intruder);
 							if(fighter != null)
 							{
-								fighter.attackTarget = component2;
+								fighter.attackTarget = intruder;
 								fighter.AttackOnSight = true;
 							}
 						}
 					}
 				}
-				flag = true;
+				intruderFound = true;
 			}
 		}
-		return flag;
+		return intruderFound;
 	}
 
 	/// <summary>
@@ -502,7 +502,7 @@ public class IndianCampfire : Campfire
 
 	private int AmountOfFreeMaleFighters()
 	{
-		int num = 0;
+		int count = 0;
 		foundFighters = GameCreatures.gc.HumansByTownId(this.EntityId, false);
 		for(int i = 0; i < foundFighters.Count; i++)
 		{
@@ -518,14 +518,14 @@ public class IndianCampfire : Campfire
 			{
 				continue;
 			}
-			num++;
+			count++;
 		}
-		return num;
+		return count;
 	}
 
 	private int AmountOfAllMaleFighters()
 	{
-		int num = 0;
+		int count = 0;
 		foundFighters = GameCreatures.gc.HumansByTownId(this.EntityId, false);
 		for(int i = 0; i < this.foundFighters.Count; i++)
 		{
@@ -537,14 +537,14 @@ public class IndianCampfire : Campfire
 			{
 				continue;
 			}
-			num++;
+			count++;
 		}
-		return num;
+		return count;
 	}
 
 	private int AmountOfAllMembersAlive()
 	{
-		int num = 0;
+		int count = 0;
 		foundFighters = GameCreatures.gc.HumansByTownId(this.EntityId, false);
 		for(int i = 0; i < foundFighters.Count; i++)
 		{
@@ -552,9 +552,9 @@ public class IndianCampfire : Campfire
 			{
 				continue;
 			}
-			num++;
+			count++;
 		}
-		return num;
+		return count;
 	}
 
 	private int TribeMemberAmount()
@@ -603,11 +603,11 @@ public class IndianCampfire : Campfire
 
 	private void SetCampLevel(int lvl)
 	{
-		foreach(IndianPrefabMap i in this.levels[lvl].prefabs)
+		foreach(IndianPrefabMap prefabMap in this.levels[lvl].prefabs)
 		{
 			// Pool names and buildingPositions indices come from level data; a bad index throws
 			// here.
-			Transform trans = PoolManager.Pools["Buildings"].Spawn(i.prefab, this.buildingPositions[i.position].position, this.buildingPositions[i.position].rotation);
+			Transform trans = PoolManager.Pools["Buildings"].Spawn(prefabMap.prefab, this.buildingPositions[prefabMap.position].position, this.buildingPositions[prefabMap.position].rotation);
 			Building building = trans.GetComponent<Building>();
 			building.linkedMainBuildingEntityId = this.EntityId;
 			building.OnPlaced();
@@ -616,7 +616,7 @@ public class IndianCampfire : Campfire
 			campBuildings.Add(building);
 
 			// Clears nature within 10 units so trees and rocks do not overlap spawned buildings.
-			ClusterManager2.RemoveCellObjectsWithingRadius(this.buildingPositions[i.position].position, 10f, new EntityType[]{
+			ClusterManager2.RemoveCellObjectsWithingRadius(this.buildingPositions[prefabMap.position].position, 10f, new EntityType[]{
 				EntityType.Tree,
 				EntityType.StoneMine,
 				EntityType.Bush,
@@ -631,19 +631,19 @@ public class IndianCampfire : Campfire
 
 	private void SetObjects(int lvl)
 	{
-		foreach(GameObject gameObject in this.levels[lvl].objects)
+		foreach(GameObject levelObject in this.levels[lvl].objects)
 		{
-			gameObject.SetActive(true);
+			levelObject.SetActive(true);
 		}
 	}
 
 	private void SpawnTribeMember()
 	{
-		int alloAmount = this.CountFemaleTribeMembers();
+		int femaleMembers = this.CountFemaleTribeMembers();
 
 		// A member is created with 29 until the living non-male count reaches a third of the
 		// level's max; with max 9 that is 3, then 30 is used.
-		Human human = GameCreatures.CreateHuman(EntityType.Indian, false, !(alloAmount >= this.levels[this.campSize].maxTribeMembers / 3f) ? 29 : 30, -1, -1, -1, -1, -1);
+		Human human = GameCreatures.CreateHuman(EntityType.Indian, false, !(femaleMembers >= this.levels[this.campSize].maxTribeMembers / 3f) ? 29 : 30, -1, -1, -1, -1, -1);
 		Transform tHuman = human.CachedTransform;
 		tHuman.position = this.occupiePositions[0].PositionTransform.position;
 		human.homeTownEntityId = this.EntityId;
@@ -709,16 +709,16 @@ public class IndianCampfire : Campfire
 	{
 		foreach(IndianCampLevel lvl in this.levels)
 		{
-			foreach(GameObject gameObject in lvl.objects)
+			foreach(GameObject levelObject in lvl.objects)
 			{
-				gameObject.SetActive(false);
+				levelObject.SetActive(false);
 			}
 		}
 	}
 
 	private int CountFemaleTribeMembers()
 	{
-		int num = 0;
+		int count = 0;
 		foreach(Human creature in GameCreatures.Humans)
 		{
 			if(creature.IsDead)
@@ -733,9 +733,9 @@ public class IndianCampfire : Campfire
 			{
 				continue;
 			}
-			num++;
+			count++;
 		}
-		return num;
+		return count;
 	}
 
 	/// <summary>
