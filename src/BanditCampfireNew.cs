@@ -77,10 +77,10 @@ public class BanditCampfireNew : Campfire
 
     public void BuildingAttackedBy(Human h)
     {
-        Human human = FindFreeFighter(h);
-        if (human != null)
+        Human fighter = FindFreeFighter(h);
+        if (fighter != null)
         {
-            human.attackTarget = h;
+            fighter.attackTarget = h;
             // Being attacked drops the party mood to 0.1, below the 0.3 threshold that triggers
             // town attacks.
             Party.Mood = .1f;
@@ -380,16 +380,16 @@ public class BanditCampfireNew : Campfire
 
     void SetCampLevel(int lvl)
     {
-        foreach (var building in levels[lvl].prefabs)
+        foreach (var prefabMap in levels[lvl].prefabs)
         {
-            Transform t = PoolManager.Pools["Buildings"].Spawn(building.prefab, buildingPositions[building.position].position, buildingPositions[building.position].rotation);
-            Building b = t.GetComponent<Building>();
-            b.linkedMainBuildingEntityId = EntityId;
-            b.templateIndex = building.templateIdx;
-            b.OnPlaced();
-            b.InstantFinishBuilding();
-            campBuildings.Add(b);
-            ClusterManager2.RemoveCellObjectsWithingRadius(buildingPositions[building.position].position, 10, EntityType.Tree, EntityType.StoneMine, EntityType.Bush, 
+            Transform t = PoolManager.Pools["Buildings"].Spawn(prefabMap.prefab, buildingPositions[prefabMap.position].position, buildingPositions[prefabMap.position].rotation);
+            Building building = t.GetComponent<Building>();
+            building.linkedMainBuildingEntityId = EntityId;
+            building.templateIndex = prefabMap.templateIdx;
+            building.OnPlaced();
+            building.InstantFinishBuilding();
+            campBuildings.Add(building);
+            ClusterManager2.RemoveCellObjectsWithingRadius(buildingPositions[prefabMap.position].position, 10, EntityType.Tree, EntityType.StoneMine, EntityType.Bush, 
                 EntityType.Flower, EntityType.Cactus, EntityType.Grass, EntityType.StonePiece);
         }
         SetObjects(lvl);
@@ -397,9 +397,9 @@ public class BanditCampfireNew : Campfire
 
     void SetObjects(int lvl)
     {
-        foreach (var item in levels[lvl].objects)
+        foreach (var levelObject in levels[lvl].objects)
         {
-            item.SetActive(true);
+            levelObject.SetActive(true);
         }
     }
 
@@ -421,11 +421,11 @@ public class BanditCampfireNew : Campfire
         human.HasRifle = UnityEngine.Random.value <= .5f ? true : false;
         human.HasColt = !human.HasRifle;
         
-        CellObject2 newObj = GameUtils.ObjectPool.ListObjectPool<CellObject2>.Claim().Initialize(
+        CellObject2 cellObject = GameUtils.ObjectPool.ListObjectPool<CellObject2>.Claim().Initialize(
                 GameCreatures.GetHumanTypeByEntityType(EntityType.BanditNew), 1, human.templateIndex,
                 CachedTransform.position, Quaternion.identity,
                 ProceduralMap.Instance.GetBiomByPoint(CachedTransform.position), true, false);
-        newObj.Place(human);
+        cellObject.Place(human);
         if (human.sex == HumanSex.Male)
         {
             // An ownerless horse already standing at the camp is reused before a new one is
@@ -469,12 +469,12 @@ public class BanditCampfireNew : Campfire
             {
                 continue;
             }
-            Horse h = (Horse)occupiePositions[i].OccupiedByEntity;
-            if (h.owner != null)
+            Horse horse = (Horse)occupiePositions[i].OccupiedByEntity;
+            if (horse.owner != null)
             {
                 continue;
             }
-            return h;
+            return horse;
         }
         return null;
     }
@@ -484,11 +484,11 @@ public class BanditCampfireNew : Campfire
         Transform t = GameCreatures.CreateAnimal(EntityType.Horse, 0);
         Horse horse = t.GetComponent<Horse>();
         horse.owner = human;
-        CellObject2 newObj = GameUtils.ObjectPool.ListObjectPool<CellObject2>.Claim().Initialize(
+        CellObject2 cellObject = GameUtils.ObjectPool.ListObjectPool<CellObject2>.Claim().Initialize(
                 horse.animalType, 1, 0,
                 t.position, Quaternion.identity,
                 ProceduralMap.Instance.GetBiomByPoint(t.position), true, false);
-        newObj.Place(horse);
+        cellObject.Place(horse);
         return horse;
     }
 
@@ -506,9 +506,9 @@ public class BanditCampfireNew : Campfire
     {
         foreach (var level in levels)
         {
-            foreach (var obj in level.objects)
+            foreach (var levelObject in level.objects)
             {
-                obj.SetActive(false);
+                levelObject.SetActive(false);
             }
         }
     }
