@@ -32,55 +32,54 @@ public class HumanFindNearestAnimal : BasicActionTask
 	public override TaskStatus TaskUpdate()
 	{
 		// Layer 17 (131072); the Animal component is read from the collider's parent.
-		Collider[] array = Physics.OverlapSphere((!fromHumanCenter.Value) ? human.JobPosition : human.RawCachedTransform.position, radius.Value, 131072);
-		if (array.Length == 0)
+		Collider[] colliders = Physics.OverlapSphere((!fromHumanCenter.Value) ? human.JobPosition : human.RawCachedTransform.position, radius.Value, 131072);
+		if (colliders.Length == 0)
 		{
 			return TaskStatus.Failure;
 		}
-		Animal animal = null;
-		float num = 0f;
-		Collider[] array2 = array;
-		foreach (Collider collider in array2)
+		Animal result = null;
+		float nearestDistance = 0f;
+		foreach (Collider collider in colliders)
 		{
-			float num2 = Vector3.Distance(human.CachedTransform.position, collider.transform.position);
-			Animal component = collider.transform.parent.GetComponent<Animal>();
+			float distance = Vector3.Distance(human.CachedTransform.position, collider.transform.position);
+			Animal animal = collider.transform.parent.GetComponent<Animal>();
 			// When gathering, only dead, disease-free animals that still have meat or leather are
 			// kept.
-			if (forGathering.Value && (!component.IsDead || (component.MeatAmount == 0 && component.LeatherAmount == 0) || component.disease != 0))
+			if (forGathering.Value && (!animal.IsDead || (animal.MeatAmount == 0 && animal.LeatherAmount == 0) || animal.disease != 0))
 			{
 				continue;
 			}
 			if (filter != null && filter.Length > 0)
 			{
 				// With isNot false the filter is an allow list; with isNot true it is a deny list.
-				bool flag = !isNot.Value;
+				bool excluded = !isNot.Value;
 				for (int j = 0; j < filter.Length; j++)
 				{
-					if (filter[j] == component.entityType)
+					if (filter[j] == animal.entityType)
 					{
-						flag = isNot.Value;
+						excluded = isNot.Value;
 					}
 				}
-				if (flag)
+				if (excluded)
 				{
 					continue;
 				}
 			}
-			if (num == 0f || num2 < num)
+			if (nearestDistance == 0f || distance < nearestDistance)
 			{
 				// Living animals always qualify; dead ones only when gathering, and occupied
 				// animals are never picked.
-				if ((forGathering.Value && component.IsDead) || !component.IsDead)
+				if ((forGathering.Value && animal.IsDead) || !animal.IsDead)
 				{
-					if (!component.IsOccupied())
+					if (!animal.IsOccupied())
 					{
-						animal = component;
-						num = num2;
+						result = animal;
+						nearestDistance = distance;
 					}
 				}
 			}
 		}
-		nearestEntity.Value = animal;
+		nearestEntity.Value = result;
 		if (nearestEntity.Value == null)
 		{
 			return TaskStatus.Failure;
