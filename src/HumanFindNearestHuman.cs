@@ -26,27 +26,27 @@ public class HumanFindNearestHuman : BasicActionTask
 	public override TaskStatus TaskUpdate()
 	{
 		// Layer 14 (16384); the Human component is read from each collider's parent.
-		Collider[] array = Physics.OverlapSphere(human.CachedTransform.position, radius, 16384);
-		if (array.Length == 0)
+		Collider[] colliders = Physics.OverlapSphere(human.CachedTransform.position, radius, 16384);
+		if (colliders.Length == 0)
 		{
 			return TaskStatus.Failure;
 		}
 		Human result = null;
-		float num = 0f;
-		for (int i = 0; i < array.Length; i++)
+		float nearestDistance = 0f;
+		for (int i = 0; i < colliders.Length; i++)
 		{
-			Human component = array[i].transform.parent.GetComponent<Human>();
+			Human otherHuman = colliders[i].transform.parent.GetComponent<Human>();
 			// Only humans in the given status whose statusTime has reached at least statusTime are
 			// kept.
-			if (!(component == human) && component.status == status && !(component.statusTime < statusTime.Value))
+			if (!(otherHuman == human) && otherHuman.status == status && !(otherHuman.statusTime < statusTime.Value))
 			{
-				float num2 = Vector3.Distance(human.CachedTransform.position, array[i].transform.position);
-				if (num == 0f || num2 < num)
+				float distance = Vector3.Distance(human.CachedTransform.position, colliders[i].transform.position);
+				if (nearestDistance == 0f || distance < nearestDistance)
 				{
-					if (!component.IsDead)
+					if (!otherHuman.IsDead)
 					{
-						result = component;
-						num = num2;
+						result = otherHuman;
+						nearestDistance = distance;
 					}
 				}
 			}
