@@ -27,7 +27,7 @@ public class HumanFindNearestEntityByType : BasicActionTask
 
 	public override TaskStatus TaskUpdate()
 	{
-		float num = 0f;
+		float nearestDistance = 0f;
 		List<GameEntity> entitiesByEntityType = GameManager.GetEntitiesByEntityType(type);
 		for (int i = 0; i < entitiesByEntityType.Count; i++)
 		{
@@ -35,13 +35,13 @@ public class HumanFindNearestEntityByType : BasicActionTask
 			// despawned ones are always skipped.
 			if (!entitiesByEntityType[i].IsDespawned && ((!occupied.Value && !entitiesByEntityType[i].IsOccupied()) || (occupied.Value && entitiesByEntityType[i].IsOccupied())))
 			{
-				float num2 = UnityEngine.Vector3.Distance(human.RawCachedTransform.position, entitiesByEntityType[i].CachedTransform.position);
+				float distance = UnityEngine.Vector3.Distance(human.RawCachedTransform.position, entitiesByEntityType[i].CachedTransform.position);
 				// A radius of 0 means no distance limit, and entities from every town are
 				// searched.
-				if ((radius.Value == 0f || num2 <= radius.Value) && (num == 0f || num > num2))
+				if ((radius.Value == 0f || distance <= radius.Value) && (nearestDistance == 0f || nearestDistance > distance))
 				{
 					nearestEntity.Value = entitiesByEntityType[i];
-					num = num2;
+					nearestDistance = distance;
 				}
 			}
 		}
