@@ -27,37 +27,36 @@ public class HumanFindNearestEntityByLayerAndType : BasicActionTask
 	{
 		// Unlike HumanFindNearestEntityByLayer, the sphere is centred on the human's current
 		// position.
-		Collider[] array = Physics.OverlapSphere(human.CachedTransform.position, radius, layer);
-		if (array.Length == 0)
+		Collider[] colliders = Physics.OverlapSphere(human.CachedTransform.position, radius, layer);
+		if (colliders.Length == 0)
 		{
 			return TaskStatus.Failure;
 		}
-		GameEntity gameEntity = null;
-		float num = 0f;
-		Collider[] array2 = array;
-		foreach (Collider collider in array2)
+		GameEntity result = null;
+		float nearestDistance = 0f;
+		foreach (Collider collider in colliders)
 		{
-			GameEntity gameEntity2 = ((Component)collider.transform).GetComponent<GameEntity>();
-			if (gameEntity2 == null)
+			GameEntity entity = ((Component)collider.transform).GetComponent<GameEntity>();
+			if (entity == null)
 			{
-				gameEntity2 = ((Component)collider.transform.parent).GetComponent<GameEntity>();
+				entity = ((Component)collider.transform.parent).GetComponent<GameEntity>();
 			}
 			// EntityType.None accepts any type.
-			if (!(gameEntity2 == null) && (type == EntityType.None || gameEntity2.entityType == type))
+			if (!(entity == null) && (type == EntityType.None || entity.entityType == type))
 			{
-				float num2 = Vector3.Distance(human.CachedTransform.position, collider.transform.position);
-				if (num == 0f || num2 < num)
+				float distance = Vector3.Distance(human.CachedTransform.position, collider.transform.position);
+				if (nearestDistance == 0f || distance < nearestDistance)
 				{
 					// Only entities that are neither occupied nor used are taken.
-					if (!gameEntity2.IsOccupied() && !gameEntity2.used)
+					if (!entity.IsOccupied() && !entity.used)
 					{
-						gameEntity = gameEntity2;
-						num = num2;
+						result = entity;
+						nearestDistance = distance;
 					}
 				}
 			}
 		}
-		nearestEntity.Value = gameEntity;
+		nearestEntity.Value = result;
 		if (nearestEntity.Value == null)
 		{
 			return TaskStatus.Failure;
