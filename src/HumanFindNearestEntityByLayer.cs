@@ -27,39 +27,38 @@ public class HumanFindNearestEntityByLayer : BasicActionTask
 	{
 		// The sphere is centred on the job position, but distances are measured from the human's
 		// body.
-		Collider[] array = Physics.OverlapSphere(human.JobPosition, radius, layer);
-		if (array.Length == 0)
+		Collider[] colliders = Physics.OverlapSphere(human.JobPosition, radius, layer);
+		if (colliders.Length == 0)
 		{
 			return TaskStatus.Failure;
 		}
-		GameEntity gameEntity = null;
-		float num = 0f;
-		Collider[] array2 = array;
-		foreach (Collider collider in array2)
+		GameEntity result = null;
+		float nearestDistance = 0f;
+		foreach (Collider collider in colliders)
 		{
 			// The entity is looked up on the collider's own object first, then on its parent, so a
 			// collider without either throws.
-			GameEntity gameEntity2 = ((Component)collider.transform).GetComponent<GameEntity>();
-			if (gameEntity2 == null)
+			GameEntity entity = ((Component)collider.transform).GetComponent<GameEntity>();
+			if (entity == null)
 			{
-				gameEntity2 = ((Component)collider.transform.parent).GetComponent<GameEntity>();
+				entity = ((Component)collider.transform.parent).GetComponent<GameEntity>();
 			}
 			// EntityType.None means any entity type.
-			if (!(gameEntity2 == null) && (type == EntityType.None || gameEntity2.entityType == type))
+			if (!(entity == null) && (type == EntityType.None || entity.entityType == type))
 			{
-				float num2 = Vector3.Distance(human.CachedTransform.position, collider.transform.position);
-				if (num == 0f || num2 < num)
+				float distance = Vector3.Distance(human.CachedTransform.position, collider.transform.position);
+				if (nearestDistance == 0f || distance < nearestDistance)
 				{
 					// Occupied or used entities are skipped, so the result is free to claim.
-					if (!gameEntity2.IsOccupied() && !gameEntity2.used)
+					if (!entity.IsOccupied() && !entity.used)
 					{
-						gameEntity = gameEntity2;
-						num = num2;
+						result = entity;
+						nearestDistance = distance;
 					}
 				}
 			}
 		}
-		nearestEntity.Value = gameEntity;
+		nearestEntity.Value = result;
 		if (nearestEntity.Value == null)
 		{
 			return TaskStatus.Failure;
