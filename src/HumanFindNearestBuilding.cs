@@ -25,18 +25,18 @@ public class HumanFindNearestBuilding : BasicActionTask
 
 	public override TaskStatus TaskUpdate()
 	{
-		float num = 0f;
+		float nearestDistance = 0f;
 		nearestBuildingTmp = null;
 		// Only buildings of the given type in the human's home town; onlyfinished is passed
 		// through to the lookup.
-		List<Building> list = WorldEventHandler.Instance.GetBuildings.Get().ByEntityType(type, human.homeTownEntityId, onlyfinished.Value);
-		for (int i = 0; i < list.Count; i++)
+		List<Building> buildings = WorldEventHandler.Instance.GetBuildings.Get().ByEntityType(type, human.homeTownEntityId, onlyfinished.Value);
+		for (int i = 0; i < buildings.Count; i++)
 		{
-			float num2 = UnityEngine.Vector3.Distance(human.RawCachedTransform.position, list[i].CachedTransform.position);
-			if (num == 0f || num > num2)
+			float distance = UnityEngine.Vector3.Distance(human.RawCachedTransform.position, buildings[i].CachedTransform.position);
+			if (nearestDistance == 0f || nearestDistance > distance)
 			{
-				nearestBuildingTmp = list[i];
-				num = num2;
+				nearestBuildingTmp = buildings[i];
+				nearestDistance = distance;
 			}
 		}
 		if (nearestBuildingTmp != null)
