@@ -26,20 +26,20 @@ public class HumanFindFightEnemyInRange : BasicActionTask
 	public override TaskStatus TaskUpdate()
 	{
 		List<Human> humansByTownId = WorldEventHandler.Instance.GetCreatures.Get().HumansByTownId(human.homeTownEntityId, true);
-		float num = 0f;
+		float nearestDistance = 0f;
 		Human result = null;
 		for (int i = 0; i < humansByTownId.Count; i++)
 		{
-			Human human2 = humansByTownId[i];
+			Human otherHuman = humansByTownId[i];
 			// Picks bystanders: not fighting, not criminals, not lawmen, not working, outside and
 			// free; riders count only when includeHorses is set.
-			if (human2 != this.human && (includeHorses.Value || !human2.isOnHorse) && human2.status != HumanStatus.Fighting && !human2.IsOccupied() && !human2.crimeDone && human2.HumanType.entityType != EntityType.Lawman && !human2.IsDead && !human2.IsInside(null) && !human2.inCustody && !human2.isWorking)
+			if (otherHuman != this.human && (includeHorses.Value || !otherHuman.isOnHorse) && otherHuman.status != HumanStatus.Fighting && !otherHuman.IsOccupied() && !otherHuman.crimeDone && otherHuman.HumanType.entityType != EntityType.Lawman && !otherHuman.IsDead && !otherHuman.IsInside(null) && !otherHuman.inCustody && !otherHuman.isWorking)
 			{
-				float num2 = Vector3.Distance(fromPosition.Value, human2.RawCachedTransform.position);
-				if (num2 <= radius.Value && (num == 0f || num > num2))
+				float distance = Vector3.Distance(fromPosition.Value, otherHuman.RawCachedTransform.position);
+				if (distance <= radius.Value && (nearestDistance == 0f || nearestDistance > distance))
 				{
-					result = human2;
-					num = num2;
+					result = otherHuman;
+					nearestDistance = distance;
 				}
 			}
 		}
