@@ -24,18 +24,18 @@ public class HumanFindFarmAnimal : BasicActionTask
 	{
 		// Only farms in the human's home town are searched, and each building is cast to
 		// AnimalFarm, so the list must hold only AnimalFarm buildings.
-		List<Building> list = GameBuildings.gb.AnimalFarmsInTown(human.homeTownEntityId);
-		FarmAnimal farmAnimal = null;
-		float num = 0f;
-		foreach (Building item in list)
+		List<Building> farms = GameBuildings.gb.AnimalFarmsInTown(human.homeTownEntityId);
+		FarmAnimal result = null;
+		float nearestDistance = 0f;
+		foreach (Building building in farms)
 		{
-			AnimalFarm animalFarm = (AnimalFarm)item;
+			AnimalFarm animalFarm = (AnimalFarm)building;
 			for (int i = 0; i < animalFarm.farmAnimals.Count; i++)
 			{
-				FarmAnimal farmAnimal2 = animalFarm.farmAnimals[i];
+				FarmAnimal farmAnimal = animalFarm.farmAnimals[i];
 				// The range check uses the job position and the job building's cruising radius, so
 				// a human without a job building cannot run this task.
-				if (farmAnimal2.IsDead || farmAnimal2.IsOccupied() || !GameUtils.VectorUtils.PointInRadius(human.JobPosition, human.jobBuilding.BuildingType.cruisingRadius, farmAnimal2.CachedTransform.position))
+				if (farmAnimal.IsDead || farmAnimal.IsOccupied() || !GameUtils.VectorUtils.PointInRadius(human.JobPosition, human.jobBuilding.BuildingType.cruisingRadius, farmAnimal.CachedTransform.position))
 				{
 					continue;
 				}
@@ -45,7 +45,7 @@ public class HumanFindFarmAnimal : BasicActionTask
 					bool matched = false;
 					for (int j = 0; j < filter.Length; j++)
 					{
-						if (filter[j] == farmAnimal2.entityType)
+						if (filter[j] == farmAnimal.entityType)
 						{
 							matched = true;
 						}
@@ -55,16 +55,16 @@ public class HumanFindFarmAnimal : BasicActionTask
 						continue;
 					}
 				}
-				float num2 = Vector3.Distance(human.CachedTransform.position, farmAnimal2.CachedTransform.position);
-				if (num == 0f || num2 < num)
+				float distance = Vector3.Distance(human.CachedTransform.position, farmAnimal.CachedTransform.position);
+				if (nearestDistance == 0f || distance < nearestDistance)
 				{
-					farmAnimal = farmAnimal2;
-					num = num2;
+					result = farmAnimal;
+					nearestDistance = distance;
 				}
 			}
 		}
 		// Written even when null, so a failed search also clears the previous result.
-		nearestEntity.Value = farmAnimal;
+		nearestEntity.Value = result;
 		if (nearestEntity.Value == null)
 		{
 			return TaskStatus.Failure;
