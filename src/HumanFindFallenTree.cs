@@ -26,45 +26,44 @@ public class HumanFindFallenTree : BasicActionTask
 	{
 		// Layer 27 (134217728); the tree component is read from the collider's parent, so every
 		// collider on that layer needs a GameTree parent.
-		Collider[] array = Physics.OverlapSphere((!fromHumanCenter.Value) ? human.JobPosition : human.RawCachedTransform.position, radius.Value, 134217728);
-		if (array.Length == 0)
+		Collider[] colliders = Physics.OverlapSphere((!fromHumanCenter.Value) ? human.JobPosition : human.RawCachedTransform.position, radius.Value, 134217728);
+		if (colliders.Length == 0)
 		{
 			return TaskStatus.Failure;
 		}
-		GameTree gameTree = null;
-		float num = 0f;
-		Collider[] array2 = array;
-		foreach (Collider collider in array2)
+		GameTree result = null;
+		float nearestDistance = 0f;
+		foreach (Collider collider in colliders)
 		{
 			// Distance is always measured from the human's body, even when the sphere is centred
 			// on the job position.
-			float num2 = Vector3.Distance(human.CachedTransform.position, collider.transform.position);
-			GameTree component = collider.transform.parent.GetComponent<GameTree>();
+			float distance = Vector3.Distance(human.CachedTransform.position, collider.transform.position);
+			GameTree tree = collider.transform.parent.GetComponent<GameTree>();
 			// A cut tree that is not yet fallen is counted on each scan; after more than two
 			// checks it is marked fallen and becomes a candidate.
-			if (!component.fallen || component.taken)
+			if (!tree.fallen || tree.taken)
 			{
-				if (component.cut && !component.fallen && component.checkFallenCounter > 2)
+				if (tree.cut && !tree.fallen && tree.checkFallenCounter > 2)
 				{
-					component.fallen = true;
+					tree.fallen = true;
 				}
 				else
 				{
-					if (!component.cut || component.fallen)
+					if (!tree.cut || tree.fallen)
 					{
 						continue;
 					}
-					component.checkFallenCounter++;
+					tree.checkFallenCounter++;
 					continue;
 				}
 			}
-			if (num == 0f || num2 < num)
+			if (nearestDistance == 0f || distance < nearestDistance)
 			{
-				gameTree = component;
-				num = num2;
+				result = tree;
+				nearestDistance = distance;
 			}
 		}
-		nearestEntity.Value = gameTree;
+		nearestEntity.Value = result;
 		if (nearestEntity.Value == null)
 		{
 			return TaskStatus.Failure;
