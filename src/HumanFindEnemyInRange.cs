@@ -36,59 +36,59 @@ public class HumanFindEnemyInRange : BasicActionTask
 				existingEntity = null;
 			}
 			// The bit mask selects physics layers 14 and 17 (147456 = 16384 + 131072).
-			Collider[] array = Physics.OverlapSphere(human.CachedTransform.position, radius.Value, 147456);
-			if (array.Length == 0)
+			Collider[] colliders = Physics.OverlapSphere(human.CachedTransform.position, radius.Value, 147456);
+			if (colliders.Length == 0)
 			{
 				entityResult.Value = null;
 				return TaskStatus.Running;
 			}
 			// Distance to the current target, kept so that a new aggressive animal replaces it
 			// only when closer.
-			float num = 0f;
+			float existingDistance = 0f;
 			if (existingEntity != null)
 			{
-				num = Vector3.Distance(existingEntity.CachedTransform.position, human.CachedTransform.position);
+				existingDistance = Vector3.Distance(existingEntity.CachedTransform.position, human.CachedTransform.position);
 			}
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < colliders.Length; i++)
 			{
-				if (array[i].transform == human.CachedTransform)
+				if (colliders[i].transform == human.CachedTransform)
 				{
 					continue;
 				}
-				GameEntity component = array[i].gameObject.GetComponent<GameEntity>();
+				GameEntity entity = colliders[i].gameObject.GetComponent<GameEntity>();
 				// Dead animals are skipped, and aggressive ones count only while the human is on
 				// foot.
-				if (component is Animal)
+				if (entity is Animal)
 				{
-					Animal animal = (Animal)component;
+					Animal animal = (Animal)entity;
 					if (animal.IsDead)
 					{
 						continue;
 					}
 					if (animal.animalType.aggressive && !human.isOnHorse)
 					{
-						float num2 = Vector3.Distance(array[i].transform.position, human.CachedTransform.position);
-						if (existingEntity != null && num2 >= num)
+						float distance = Vector3.Distance(colliders[i].transform.position, human.CachedTransform.position);
+						if (existingEntity != null && distance >= existingDistance)
 						{
 							continue;
 						}
-						entityResult.Value = component;
+						entityResult.Value = entity;
 						return TaskStatus.Success;
 					}
 				}
-				else if (human.Job != JobType.Lawman && component is Human)
+				else if (human.Job != JobType.Lawman && entity is Human)
 				{
-					Human otherHuman = (Human)component;
+					Human otherHuman = (Human)entity;
 					if (otherHuman.Job != JobType.Lawman && otherHuman.HasGunOut && !otherHuman.isInside && otherHuman.status == HumanStatus.Fighting)
 					{
-						entityResult.Value = component;
+						entityResult.Value = entity;
 						return TaskStatus.Success;
 					}
 				}
 			}
 			// Drops a target that has holstered its gun, died, or moved beyond the radius, so the
 			// tree stops chasing it.
-			if (existingEntity != null && ((existingEntity is Human && !((Human)existingEntity).HasGunOut) || existingEntity.IsDead || num > radius.Value))
+			if (existingEntity != null && ((existingEntity is Human && !((Human)existingEntity).HasGunOut) || existingEntity.IsDead || existingDistance > radius.Value))
 			{
 				entityResult.Value = null;
 			}
