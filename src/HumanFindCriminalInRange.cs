@@ -29,20 +29,20 @@ public class HumanFindCriminalInRange : BasicActionTask
 		// Only humans of the same home town are searched; a criminal from another town is never
 		// found.
 		List<Human> humansByTownId = WorldEventHandler.Instance.GetCreatures.Get().HumansByTownId(human.homeTownEntityId, true);
-		float num = 0f;
+		float nearestDistance = 0f;
 		Human result = null;
 		for (int i = 0; i < humansByTownId.Count; i++)
 		{
-			Human human2 = humansByTownId[i];
-			if (!(human2 == this.human) && !human2.IsOccupied() && human2.crimeDone && !human2.IsDead && !human2.IsInside(null) && !human2.inCustody)
+			Human otherHuman = humansByTownId[i];
+			if (!(otherHuman == this.human) && !otherHuman.IsOccupied() && otherHuman.crimeDone && !otherHuman.IsDead && !otherHuman.IsInside(null) && !otherHuman.inCustody)
 			{
-				float num2 = Vector3.Distance(fromPosition.Value, human2.CachedTransform.position);
+				float distance = Vector3.Distance(fromPosition.Value, otherHuman.CachedTransform.position);
 				// A distance of 0 doubles as "nothing picked yet", so a candidate at exactly the
 				// search point can be replaced by a farther one.
-				if (num2 <= radius.Value && (num == 0f || num > num2))
+				if (distance <= radius.Value && (nearestDistance == 0f || nearestDistance > distance))
 				{
-					result = human2;
-					num = num2;
+					result = otherHuman;
+					nearestDistance = distance;
 				}
 			}
 		}
