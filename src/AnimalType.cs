@@ -13,7 +13,7 @@ public class AnimalType : CreatureType {
 	{
 		get
 		{
-			return I2.Loc.ScriptLocalization.Get(((object)this.nameLocFile).ToString(), false);
+			return I2.Loc.ScriptLocalization.Get(nameLocFile.ToString(), false);
 		}
 	}
 

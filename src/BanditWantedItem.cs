@@ -15,7 +15,7 @@ public class BanditWantedItem : MonoBehaviour
 	{
 		wantedHuman = h;
 		// The wanted level indexes wantedLevels directly, so it must stay within that array.
-		dollarLabel.text = "$ " + GameManager.Instance.wantedLevels[(int)h.wantedLevel].bounty;
+		dollarLabel.text = "$ " + GameManager.Instance.wantedLevels[h.wantedLevel].bounty;
 		picGenerator.SetHuman(h);
 	}
 

@@ -609,7 +609,7 @@ public class Building : GameEntity
             int ticks = !BuildingType.debugMode ? BuildingType.buildTicks : buildStorageSlots;
             // buildTicksOffset lets a building start part way. Example: with 100 ticks, offset 10
             // and 40 done, progress is 50%. The result is clamped to 0..100.
-            float progress = (((float)buildTicksDone + (float)BuildingType.buildTicksOffset) / ticks) * 100f;
+            float progress = ((buildTicksDone + (float)BuildingType.buildTicksOffset) / ticks) * 100f;
 
             return Mathf.Clamp((int)progress, 0, 100);
         }
@@ -1297,7 +1297,7 @@ public class Building : GameEntity
                 HideBaker();
             }
 
-            float burnLevel = (float)HitPoints / (float)BuildingType.hitPoints;
+            float burnLevel = HitPoints / (float)BuildingType.hitPoints;
 
             int diff = BuildingType.hitPoints - HitPoints;
 
@@ -1659,7 +1659,7 @@ public class Building : GameEntity
                     item.InstanceMaterial.SetTexture("_MainTex", item.GetTexture(GameWeather.Instance.season));
                     item.InstanceMaterial.SetTexture("_BlendTex", item.GetTexture(GameWeather.Season.Summer));
 
-                    item.InstanceMaterial.SetFloat("_valLerp", (1f - (float)HitPoints / (float)BuildingType.hitPoints));
+                    item.InstanceMaterial.SetFloat("_valLerp", (1f - HitPoints / (float)BuildingType.hitPoints));
                 }
             }
         }
@@ -1721,7 +1721,7 @@ public class Building : GameEntity
                         {
                             item.InstanceMaterial.SetTexture("_MainTex", item.GetExplicitTexture(GameWeather.Season.Summer));
                             item.InstanceMaterial.SetTexture("_BlendTex", item.GetBurnTexture());
-                            item.InstanceMaterial.SetFloat("_valLerp", (1f - (float)HitPoints / (float)BuildingType.hitPoints));
+                            item.InstanceMaterial.SetFloat("_valLerp", (1f - HitPoints / (float)BuildingType.hitPoints));
                         }
                     }
                 }
@@ -3745,7 +3745,7 @@ public class Building : GameEntity
         // remains. At full health, the textures and baked mesh are restored.
         if (HiddenInBaker)
         {
-            float burnLevel = 1f - ((float)HitPoints / (float)BuildingType.hitPoints);
+            float burnLevel = 1f - (HitPoints / (float)BuildingType.hitPoints);
 
             foreach (BakerLODLevel lvl in CachedBakerLODs[0].lodLevels)
             {

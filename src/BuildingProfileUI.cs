@@ -946,7 +946,7 @@ public class BuildingProfileUI : MonoBehaviour
             csPauseBtn.SetActive(false);
             csUnPauseBtn.SetActive(false);
 
-            healthBar.fillAmount = (float)currentBuilding.HitPoints / (float)currentBuilding.BuildingType.hitPoints;
+            healthBar.fillAmount = currentBuilding.HitPoints / (float)currentBuilding.BuildingType.hitPoints;
 
             // A silo is a kind of warehouse but takes no part in the warehouse tabs, so it is
             // handled like every other building here.

@@ -391,7 +391,7 @@ public class CellObject2 : IPooledObject {
 							GameWeather.BiomBlendItem biomBi = new GameWeather.BiomBlendItem();
 							biomBi.biom = item.biom;
 							biomBi.blendToSeason = item.blendToSeason;
-							biomBi.clonedMaterial = GameObject.Instantiate(bi.material) as Material;
+							biomBi.clonedMaterial = GameObject.Instantiate(bi.material);
 							biomBi.clonedMaterial.name = bi.material.name + "_" + item.biom.ToString();
 							biomBlendItems.Add(biomBi);
 						}

@@ -702,7 +702,7 @@ public class CityOverview : MonoBehaviour
             }
             // The average need value over matching residents. With no residents the division gives
             // NaN, and the next line replaces it with 0.
-            float mood = sum / (float)humans.Count;
+            float mood = sum / humans.Count;
             inhabitantsNeedButtons[i].Value = (float)humans.Count != 0 ? mood : 0f;
         }
     }

@@ -55,7 +55,7 @@ public class ClusterManager2 : MonoBehaviour
         Instance = this;
         // Rounds up so the grid covers the whole terrain, e.g. 512 / 100 gives 6 cells per side,
         // 36 cells.
-        int count = Mathf.CeilToInt((float)terrainSize / (float)clusterSize);
+        int count = Mathf.CeilToInt(terrainSize / (float)clusterSize);
         for (int x = 0; x < count; ++x)
             for (int z = 0; z < count; ++z)
             {

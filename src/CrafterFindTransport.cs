@@ -66,7 +66,7 @@ public class CrafterFindTransport : BasicActionTask
 				if (closestStorageDistance == 0f || storageDistance < closestStorageDistance)
 				{
 					// The storage must hold the whole transport amount for the ForBuildUp slot.
-					if (storageBuildings[j].ResourceIsAvailable(gameTransport.ResourceEntityType, (float)gameTransport.Amount, SlotType.ForBuildUp, false))
+					if (storageBuildings[j].ResourceIsAvailable(gameTransport.ResourceEntityType, gameTransport.Amount, SlotType.ForBuildUp, false))
 					{
 						storageBuilding = storageBuildings[j];
 						closestStorageDistance = storageDistance;

@@ -51,7 +51,7 @@ public class CreatureSendEvent : BasicActionTask
 	/// </summary>
 	public override TaskStatus TaskUpdate()
 	{
-		if ((UnityEngine.Object)this.creature.behaviorTree == (UnityEngine.Object)null)
+		if (creature.behaviorTree == null)
 		{
 			return TaskStatus.Success;
 		}
@@ -80,7 +80,7 @@ public class CreatureSendEvent : BasicActionTask
 			{
 				ExecuteTree executeTree = (ExecuteTree)task;
 				this.SendEventToTree(executeTree.GetTree());
-				if ((UnityEngine.Object)executeTree.GetTree() != (UnityEngine.Object)null)
+				if (executeTree.GetTree() != null)
 				{
 					this.SendEventToChildTrees(executeTree.GetTree());
 				}
@@ -90,7 +90,7 @@ public class CreatureSendEvent : BasicActionTask
 
 	private void SendEventToTree(BehaviorTree tree)
 	{
-		if ((UnityEngine.Object)tree == (UnityEngine.Object)null)
+		if (tree == null)
 		{
 			// A missing subtree only logs a warning and does not stop the sends to the other
 			// trees.

@@ -115,7 +115,7 @@ public class DemoSetuper : MonoBehaviour
                                 spawnTransform = null;
                             }
                             spawnTransform = 
-                                (Instantiate(indianVillagePrefab) as GameObject).transform;
+                                Instantiate(indianVillagePrefab).transform;
                         }
                         else
                         {
@@ -127,7 +127,7 @@ public class DemoSetuper : MonoBehaviour
                                     spawnTransform = null;
                                 }
                                 spawnTransform = 
-                                    (Instantiate(indianAttackerPrefab) as GameObject).transform;
+                                    Instantiate(indianAttackerPrefab).transform;
                             }
                             else
                             {
@@ -199,7 +199,7 @@ public class DemoSetuper : MonoBehaviour
                                     spawnTransform = null;
                                 }
                                 spawnTransform = 
-                                    (Instantiate(foliageDestroyer) as GameObject).transform;
+                                    Instantiate(foliageDestroyer).transform;
                             }
                             else
                             {

@@ -66,7 +66,7 @@ public class Gibbet : Building {
 		if (executionInProgress && !executionDone) {
 			HungHuman.CachedAnimator.SetBool ("hanging_fall", true);
 			buildingAnimations [0].animation.Play (buildingAnimations [0].animationClip);
-			DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransformAndForget ((int)HungHuman.sex != 0 ? "hanging_f" : "hanging_m", CachedTransform, 1, null);
+			DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransformAndForget (HungHuman.sex != 0 ? "hanging_f" : "hanging_m", CachedTransform, 1, null);
 			Invoke ("ResetHangAnims", 3);
 			executionDone = true;
 			Hall h = GetHall ();

@@ -248,11 +248,11 @@ public class Hall : Building {
   /// </summary>
   private void UpdateClock() {
     rotH = hourClockHand.eulerAngles;
-    rotH.z = (float)WorldEventHandler.WeatherSystem.Get().Hour * hoursToDegrees - 24.82f;
+    rotH.z = WorldEventHandler.WeatherSystem.Get().Hour * hoursToDegrees - 24.82f;
     hourClockHand.rotation = Quaternion.Euler(rotH);
 
     rotM = minuteClockHand.eulerAngles;
-    rotM.z = (float)WorldEventHandler.WeatherSystem.Get().Minute * minutesToDegrees - 89.95f;
+    rotM.z = WorldEventHandler.WeatherSystem.Get().Minute * minutesToDegrees - 89.95f;
     minuteClockHand.rotation = Quaternion.Euler(rotM);
   }
 

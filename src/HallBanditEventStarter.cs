@@ -234,7 +234,7 @@ public class HallBanditEventStarter : BasicActionTask
         int secondIndex = 0;
         while (forHumans.Count != result.Count)
         {
-            int maxOitems = index == 0 ? 1 : (int)Mathf.FloorToInt((2 * Mathf.PI) * (radius / 1f));
+            int maxOitems = index == 0 ? 1 : Mathf.FloorToInt((2 * Mathf.PI) * (radius / 1f));
             // Wrapping happens at slot count plus one, so the angle 0 spot is tried twice on each
             // ring.
             if (secondIndex > maxOitems)

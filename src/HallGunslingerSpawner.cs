@@ -95,7 +95,7 @@ public class HallGunslingerSpawner : BasicActionTask
         int secondIndex = 0;
         while (forHumans.Count != result.Count)
         {
-            int maxOitems = index == 0 ? 1 : (int)Mathf.FloorToInt((2 * Mathf.PI) * (radius / 1f));
+            int maxOitems = index == 0 ? 1 : Mathf.FloorToInt((2 * Mathf.PI) * (radius / 1f));
             if (secondIndex > maxOitems)
             {
                 radius += 1;

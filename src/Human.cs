@@ -1905,7 +1905,7 @@ public class Human : Creature
         colsInRange = Physics.OverlapSphere(CachedTransform.position, 10f, 1 << 10 | 1 << 14);
         for (int i = 0; i < colsInRange.Length; i++) {
 
-            if (((Component)colsInRange[i].transform).transform.parent == CachedTransform) {
+            if (colsInRange[i].transform.transform.parent == CachedTransform) {
                 continue;
             }
 
@@ -1913,9 +1913,9 @@ public class Human : Creature
                 continue;
             }
 
-            GameEntity gs = ((Transform)colsInRange[i].transform).GetComponent<GameEntity>();
+            GameEntity gs = colsInRange[i].transform.GetComponent<GameEntity>();
             if (gs == null) {
-                gs = ((Transform)colsInRange[i].transform.parent).GetComponent<GameEntity>(); 
+                gs = colsInRange[i].transform.parent.GetComponent<GameEntity>(); 
             }
             if (GameManager.Instance.Difficulty == DifficultyMode.Hard && gs is Building) {
                 Building b = (Building)gs;
@@ -4508,7 +4508,7 @@ public class Human : Creature
 
     public override void OnTriggerEnter(Collider col) {
         if (col.gameObject.layer == 14) {
-            Human h = ((Transform)col.transform.parent).GetComponent<Human>();
+            Human h = col.transform.parent.GetComponent<Human>();
             if (h.IsDead || h.Hang || h.hired == false) {
                 return;
             }
@@ -4568,7 +4568,7 @@ public class Human : Creature
             }
         }
         else if (col.gameObject.layer == 11) {
-            Building b = ((Transform)col.transform.parent).GetComponent<Building>();
+            Building b = col.transform.parent.GetComponent<Building>();
             EnterTown(b.EntityId);
         }
     }
@@ -4675,7 +4675,7 @@ public class Human : Creature
 
     public override void OnTriggerExit(Collider col) {
         if (col.gameObject.layer == 14) {
-            Human h = ((Transform)col.transform.parent).GetComponent<Human>();
+            Human h = col.transform.parent.GetComponent<Human>();
             HumanInside insideHuman = GetInsideHuman(h);
             if (insideHuman != null) {
                 insideHumans.Remove(insideHuman);

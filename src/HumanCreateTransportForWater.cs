@@ -27,7 +27,7 @@ public class HumanCreateTransportForWater : BasicActionTask
 	public override TaskStatus TaskUpdate()
 	{
 		// Starts at infinity so the first candidate in range always wins.
-		float storageDistance = (float)Mathf.Infinity;
+		float storageDistance = Mathf.Infinity;
 		GameTransport foundTransport = null;
 		// check if there is a water transport gone to the human's town
 		for (int i = 0; i < GameTransports.TransportList.Count; i++)
@@ -98,7 +98,7 @@ public class HumanCreateTransportForWater : BasicActionTask
 		Building fromStorageBuildingFound = null;
 		// Second pass: no open transport was found, so look for the nearest finished storage that
 		// holds at least 1 water.
-		float fromStorageBuildingDistance = (float)Mathf.Infinity;
+		float fromStorageBuildingDistance = Mathf.Infinity;
 		// get all building sthat have a storage
 		var stBuildings = WorldEventHandler.Instance.GetBuildings.Get.Invoke().StorageBuildings(human.homeTownEntityId);
 		// run through each of them

@@ -38,10 +38,10 @@ public class HumanFindNearestEntityByLayer : BasicActionTask
 		{
 			// The entity is looked up on the collider's own object first, then on its parent, so a
 			// collider without either throws.
-			GameEntity entity = ((Component)collider.transform).GetComponent<GameEntity>();
+			GameEntity entity = collider.transform.GetComponent<GameEntity>();
 			if (entity == null)
 			{
-				entity = ((Component)collider.transform.parent).GetComponent<GameEntity>();
+				entity = collider.transform.parent.GetComponent<GameEntity>();
 			}
 			// EntityType.None means any entity type.
 			if (!(entity == null) && (type == EntityType.None || entity.entityType == type))

@@ -36,10 +36,10 @@ public class HumanFindNearestEntityByLayerAndType : BasicActionTask
 		float nearestDistance = 0f;
 		foreach (Collider collider in colliders)
 		{
-			GameEntity entity = ((Component)collider.transform).GetComponent<GameEntity>();
+			GameEntity entity = collider.transform.GetComponent<GameEntity>();
 			if (entity == null)
 			{
-				entity = ((Component)collider.transform.parent).GetComponent<GameEntity>();
+				entity = collider.transform.parent.GetComponent<GameEntity>();
 			}
 			// EntityType.None accepts any type.
 			if (!(entity == null) && (type == EntityType.None || entity.entityType == type))

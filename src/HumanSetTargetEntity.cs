@@ -21,7 +21,7 @@ public class HumanSetTargetEntity : BasicActionTask
 		if (targetEntityObject.IsNone)
 		{
 			// Only a live tree with cellObject2 is deactivated before the reference is dropped.
-			if ((Object)human.targetEntity != (Object)null && human.targetEntity.cellObject2 != null && (object)human.targetEntity is GameTree)
+			if (human.targetEntity != null && human.targetEntity.cellObject2 != null && human.targetEntity is GameTree)
 			{
 				human.targetEntity.DeactivateEntity();
 			}

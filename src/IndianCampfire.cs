@@ -576,7 +576,7 @@ public class IndianCampfire : Campfire
 		// possibly of the same type.
 		for(int i = 0; i < this.campSize + UnityEngine.Random.Range(0, 1); i++)
 		{
-			indianWareHouse.AddResource(null, availableResourceTypes[UnityEngine.Random.Range(0, availableResourceTypes.Length)].entityType, (float)UnityEngine.Random.Range(10, 40), SlotType.ForStorage, -1);
+			indianWareHouse.AddResource(null, availableResourceTypes[UnityEngine.Random.Range(0, availableResourceTypes.Length)].entityType, UnityEngine.Random.Range(10, 40), SlotType.ForStorage, -1);
 		}
 
 		// Every type not now in storage is blacklisted, so the warehouse accepts only the goods it

@@ -24,10 +24,10 @@ public class LawmanFindOccupiedHuman : BasicActionTask
 				Human candidate = (Human)human.occupiedEntities[i].entity;
 
 				if(crimeDone.Value && candidate.crimeDone) {
-					humanFoundObject.Value = (Human)candidate;
+					humanFoundObject.Value = candidate;
 					return TaskStatus.Success;
 				} else if(hang.Value && candidate.Hang) {
-					humanFoundObject.Value = (Human)candidate;
+					humanFoundObject.Value = candidate;
 					return TaskStatus.Success;
 				}
 

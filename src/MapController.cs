@@ -673,7 +673,7 @@ public class MapController : MonoBehaviour
 			var route = TransportRoutes.GetTransportRouteByWagon(wagonMarkers[i].wagon);
 			// Wagons with no route stay visible next to those on the selected route. The object
 			// cast compares references.
-			if (route == null || (object)route == (object)selectedRouteItem.route)
+			if (route == null || route == selectedRouteItem.route)
 			{
 				wagonMarkers[i].Show(true);
 			}

@@ -664,7 +664,7 @@ public class ProceduralMap : MonoBehaviour {
                         for (int n = 0; n < bioms[b].animals.Length; n++) {
                             // With herdSpawnchance 30, herds spawn when Random.value is at most
                             // 0.3. A value of 100 always spawns and 0 almost never does.
-                            if (Random.value > ((float)bioms[b].animals[n].herdSpawnchance / 100f)) {
+                            if (Random.value > (bioms[b].animals[n].herdSpawnchance / 100f)) {
                                 continue;
                             }
                             int herdAmount = Random.Range(1, bioms[b].animals[n].maxHerdAmount + 1);
@@ -1040,7 +1040,7 @@ public class ProceduralMap : MonoBehaviour {
                             continue;
                         }
                         for (int r = 0; r < riverBiome.river.Length; r++) {
-                            if (Random.value > ((float)riverBiome.river[r].spawnchance / 100f)) {
+                            if (Random.value > (riverBiome.river[r].spawnchance / 100f)) {
                                 continue;
                             }
                             if (!VectorUtils.PointInRectangle2D(new Vector2(clampPoint.x, clampPoint.z), Center2D, TerrainSize.x, TerrainSize.y)) {

@@ -122,7 +122,7 @@ public class ResourceType : GameEntityType
             Vector3 pos = WorkStackPositions[i];
             Vector3 rot = WorkStackRotations[i];
 
-            GameObject go = GameObject.Instantiate(Template.Prefab, pos, Quaternion.Euler(rot)) as GameObject;
+            GameObject go = GameObject.Instantiate(Template.Prefab, pos, Quaternion.Euler(rot));
             go.transform.parent = stack;
         }
 
@@ -139,7 +139,7 @@ public class ResourceType : GameEntityType
             Vector3 pos = StorageStackPositions[i];
             Vector3 rot = StorageStackRotations[i];
 
-            GameObject go = GameObject.Instantiate(Template.Prefab, pos, Quaternion.Euler(rot)) as GameObject;
+            GameObject go = GameObject.Instantiate(Template.Prefab, pos, Quaternion.Euler(rot));
             go.transform.parent = stack;
         }
 

@@ -567,7 +567,7 @@ public class RiverGenerator : MonoBehaviour
         trackCounter++;
         // Cloning the previous piece copies its components and settings; the caller overwrites the
         // curve ends.
-        var newTrack = (Track)Instantiate(track, sTrans.position, lastTrackPiece.TrackAbsoluteEnd.rotation);
+        var newTrack = Instantiate(track, sTrans.position, lastTrackPiece.TrackAbsoluteEnd.rotation);
         newTrack.PrevTrack = track;
         track.NextTrack = newTrack;
 

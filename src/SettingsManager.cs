@@ -1477,7 +1477,7 @@ public class SettingsManager : MonoBehaviour
 		// 1920x1080 the ratio is 1.7778, and the multiplier 9 gives 16.0, so the result is (16,
 		// 9). For 1280x1024 the ratio is 1.25, and the multiplier 4 gives 5.0, so the result is
 		// (5, 4).
-		float ratio = (float)x/(float)y;
+		float ratio = x / (float)y;
 		int match = 0;
 		while(true)
         {

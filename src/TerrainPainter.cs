@@ -93,7 +93,7 @@ public class TerrainPainter : MonoBehaviour
 			m_brushProjector = value;
 
 			// INFO: Create an instance to avoid leaking the material change to other instances!
-			m_brushProjector.material = (Material)Instantiate(m_brushProjector.material);
+			m_brushProjector.material = Instantiate(m_brushProjector.material);
 		}
 	}
 

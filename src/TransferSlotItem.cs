@@ -231,7 +231,7 @@ public class TransferSlotItem : WoodenSlotItem
 
     public void RenderSlider()
     {
-        AmountSlider.value = (float) slot.Amount / 50f;
+        AmountSlider.value = slot.Amount / 50f;
     }
 
     public void Reset()

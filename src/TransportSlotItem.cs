@@ -146,7 +146,7 @@ public class TransportSlotItem : WoodenSlotItem
         }
         int storageResourceAmount = building.GetHall ().GetStorageResourceAmount (transportResource.ResourceType.entityType);
         int sliderMax = (storageResourceAmount < 200) ? 200 : storageResourceAmount;
-        float value = (float)sliderMax * UIProgressBar.current.value;
+        float value = sliderMax * UIProgressBar.current.value;
         SetStorageValue (value);
         stringBuilder.Length = 0;
         stringBuilder.AppendLine (string.Format (ScriptLocalization.Get ("menu/transport/amount_in_stock"), storageResourceAmount, transportResource.ResourceType.TranslatedNamePlural));
@@ -178,7 +178,7 @@ public class TransportSlotItem : WoodenSlotItem
         int sliderMax = (storageResourceAmount < 200) ? 200 : storageResourceAmount;
         transportResource.StorageAmount = Mathf.Clamp ((int)value, 0, sliderMax);
         storageAmountLabel.text = ">" + transportResource.StorageAmount.ToString ();
-        StorageSlider.value = transportResource.StorageAmount / (float)sliderMax;
+        StorageSlider.value = transportResource.StorageAmount / sliderMax;
     }
 
     public void AmountSliderDragFinished ()
@@ -263,8 +263,8 @@ public class TransportSlotItem : WoodenSlotItem
         int storageResourceAmount = building.GetHall ().GetStorageResourceAmount (transportResource.ResourceType.entityType);
         // Uses the same range as SetStorageValue. The background bar shows the stock against 200,
         // and it is full once the stock reaches 200.
-        StorageSlider.value = ((storageResourceAmount >= 200) ? (transportResource.StorageAmount / (float)storageResourceAmount) : (transportResource.StorageAmount / 200f));
-        StorageBackgroundSlider.value = ((storageResourceAmount >= 200) ? 1f : ((float)storageResourceAmount / 200f));
+        StorageSlider.value = ((storageResourceAmount >= 200) ? (transportResource.StorageAmount / storageResourceAmount) : (transportResource.StorageAmount / 200f));
+        StorageBackgroundSlider.value = ((storageResourceAmount >= 200) ? 1f : (storageResourceAmount / 200f));
         storageLabelTooltip.topic = string.Format (ScriptLocalization.Get ("menu/transport/amount_city"), transportResource.ResourceType.TranslatedNamePlural);
         storageGlasTooltip.topic = string.Format (ScriptLocalization.Get ("menu/transport/amount_city"), transportResource.ResourceType.TranslatedNamePlural);
         stringBuilder.Length = 0;
@@ -385,7 +385,7 @@ public class TransportSlotItem : WoodenSlotItem
             if (otherRoute) {
                 // Compares references to tell whether the slot is used by the route being edited
                 // or by another route.
-                if ((object)routePost.route == (object)TransportRoutes.CurrentRoute) {
+                if (routePost.route == TransportRoutes.CurrentRoute) {
                     GameTooltip.Show (base.gameObject, ScriptLocalization.Get ("menu/transport/slotusedthisroute"));
                 } else {
                     GameTooltip.Show (base.gameObject, string.Format (ScriptLocalization.Get ("menu/transport/slotusedotherroute"), routePost.route.routeName));

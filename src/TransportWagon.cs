@@ -140,7 +140,7 @@ public class TransportWagon : Wagon {
                 }
             }
         }
-        freeSpace = freeSpace + (float)(this.storageSlotMax - this.storage.Count) * this.GetMaximumStorageSlotAmount(GameResources.GetResourceTypeByEntityType(type));
+        freeSpace = freeSpace + (this.storageSlotMax - this.storage.Count) * this.GetMaximumStorageSlotAmount(GameResources.GetResourceTypeByEntityType(type));
         return freeSpace;
     }
 

@@ -40,8 +40,8 @@ public static class Vector2Extensions
 	public static void DrawLine(this Texture2D tex, int x0, int y0, int x1, int y1, Color col)
 	{
 		//from http://roguebasin.roguelikedevelopment.org/index.php?title=Bresenham's_Line_Algorithm#C
-		int dy = (int)(y1-y0);
-		int dx = (int)(x1-x0);
+		int dy = y1 - y0;
+		int dx = x1 - x0;
 		int stepx, stepy;
 
 		if (dy < 0) { dy = -dy;  stepy = -1; } else { stepy = 1; }

@@ -28,7 +28,7 @@ public class WagonSlotItem : WoodenSlotItem
 
             amountLabel.text = slot.Amount.ToString();
             // Slider scale assumes 50 per slot: 25 gives 0.5. The slider is hidden just above.
-            AmountSlider.value = (float)slot.Amount / 50f;
+            AmountSlider.value = slot.Amount / 50f;
         }
     }
 

@@ -8,7 +8,7 @@ public class WeatherEffectCenterer : BaseClass
 		RaycastHit raycastHit;
 		// Rays from the screen centre up to 100 units, hitting only layer 8 (mask 256). On a miss
 		// the last hit is kept.
-		if (Physics.Raycast(Camera.main.ScreenPointToRay(new Vector3((float)(Screen.width / 2), (float)(Screen.height / 2), 0f)), out raycastHit, 100f, 256))
+		if (Physics.Raycast(Camera.main.ScreenPointToRay(new Vector3(Screen.width / 2, Screen.height / 2, 0f)), out raycastHit, 100f, 256))
 		{
 			this.centerPoint = raycastHit.point;
 		}
