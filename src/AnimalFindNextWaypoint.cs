@@ -23,38 +23,38 @@ public class AnimalFindNextWaypoint : BasicConditionalTask
 
     public override TaskStatus TaskUpdate()
     {
-        Vector3 vector = Vector3.zero;
+        Vector3 waypoint = Vector3.zero;
         if (this.animal.leader == this.animal)
         {
             // A leader's area grows with its group: leaderSize × multiplier + 1 on every axis. For
             // example, size 3 and multiplier 2 give 7.
             this.animal.leaderArea = Vector3.one * (this.animal.leaderSize * this.animal.animalType.leaderAreaMultiplier + 1f);
         }
-        Vector3 vector2 = Vector3.zero;
+        Vector3 area = Vector3.zero;
         Vector3 pos = Vector3.zero;
         // Followers pick a point in their leader's area around the leader; leaders and loners use
         // the roaming area around their start point.
         if (this.animal.leader != null && this.animal.leader != this.animal)
         {
-            vector2 = this.animal.leader.leaderArea;
+            area = this.animal.leader.leaderArea;
             pos = this.animal.leader.CachedTransform.position;
         }
         else
         {
-            vector2 = this.animal.animalType.roamingArea;
+            area = this.animal.animalType.roamingArea;
             pos = this.animal.startPosition;
         }
         // A random point within ±area on x and z around the centre. The fixed y of 10 is not a
         // ground height.
-        vector.x = Random.Range(-vector2.x, vector2.x) + pos.x;
-        vector.z = Random.Range(-vector2.z, vector2.z) + pos.z;
-        vector.y = 10f;
+        waypoint.x = Random.Range(-area.x, area.x) + pos.x;
+        waypoint.z = Random.Range(-area.z, area.z) + pos.z;
+        waypoint.y = 10f;
         // Points outside the terrain rectangle fail the task rather than being clamped.
-        if (!this.WaypointValid(vector))
+        if (!this.WaypointValid(waypoint))
         {
             return TaskStatus.Failure;
         }
-        this.targetPosition.Value = vector;
+        this.targetPosition.Value = waypoint;
         return TaskStatus.Success;
     }
 

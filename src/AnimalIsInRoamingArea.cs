@@ -18,17 +18,17 @@ public class AnimalIsInRoamingArea : BasicConditionalTask
 
     public override TaskStatus TaskUpdate()
     {
-        Vector3 vector = Vector3.zero;
-		Vector3 vector2 = Vector3.zero;
-        vector = this.animal.animalType.roamingArea;
-        vector2 = this.animal.startPosition;
+        Vector3 area = Vector3.zero;
+		Vector3 center = Vector3.zero;
+        area = this.animal.animalType.roamingArea;
+        center = this.animal.startPosition;
 
         // Inclusive box test of half-width roamingArea around the start position. Leader areas are
         // ignored and y is not checked.
-        if (this.animal.CachedTransform.position.x < -vector.x + vector2.x ||
-            this.animal.CachedTransform.position.x > vector.x + vector2.x ||
-            this.animal.CachedTransform.position.z < -vector.z + vector2.z ||
-            this.animal.CachedTransform.position.z > vector.z + vector2.z)
+        if (this.animal.CachedTransform.position.x < -area.x + center.x ||
+            this.animal.CachedTransform.position.x > area.x + center.x ||
+            this.animal.CachedTransform.position.z < -area.z + center.z ||
+            this.animal.CachedTransform.position.z > area.z + center.z)
         {
             return TaskStatus.Failure;
         }

@@ -43,14 +43,14 @@ public class HumanFindFleePosition : BasicActionTask
 			{
 				normalized = new Vector3(Random.value, 0f, Random.value);
 			}
-			Vector3 vector = human.RawCachedTransform.position + normalized * fleeDistance.Value;
+			Vector3 point = human.RawCachedTransform.position + normalized * fleeDistance.Value;
 			// The random offset grows with each try: on try 3 the point may move up to 3 units
 			// from the straight flee line.
-			Vector2 vector2 = Random.insideUnitCircle * tryCount;
-			vector += new Vector3(vector2.x, 0f, vector2.y);
-			if (human.WaypointValid(vector, false))
+			Vector2 offset = Random.insideUnitCircle * tryCount;
+			point += new Vector3(offset.x, 0f, offset.y);
+			if (human.WaypointValid(point, false))
 			{
-				targetPosition.Value = vector;
+				targetPosition.Value = point;
 				return TaskStatus.Success;
 			}
 			tryCount++;

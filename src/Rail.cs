@@ -60,8 +60,8 @@ public class Rail : Building
 
     private void RemoveConnections()
     {
-        RailNode[] componentsInChildren = nodes.GetComponentsInChildren<RailNode>();
-        foreach (RailNode railNode in componentsInChildren)
+        RailNode[] railNodes = nodes.GetComponentsInChildren<RailNode>();
+        foreach (RailNode railNode in railNodes)
         {
             if (railNode.node != null)
             {
@@ -78,18 +78,18 @@ public class Rail : Building
         foreach (Magnet magnet in magnets)
         {
             // Radius 2; mask 512 is 1 << 9, so only layer 9 is tested.
-            Collider[] array2 = Physics.OverlapSphere(magnet.transform.position, 2f, 512);
-            foreach (Collider collider in array2)
+            Collider[] colliders = Physics.OverlapSphere(magnet.transform.position, 2f, 512);
+            foreach (Collider collider in colliders)
             {
                 // Skips the magnet's own collider.
                 if (collider.transform.GetInstanceID() != magnet.transform.GetInstanceID())
                 {
-                    Magnet component = collider.transform.GetComponent<Magnet>();
-                    if (component != null)
+                    Magnet otherMagnet = collider.transform.GetComponent<Magnet>();
+                    if (otherMagnet != null)
                     {
                         // Both sides are marked, so the pair reads as snapped from either magnet.
                         magnet.snapped = true;
-                        component.snapped = true;
+                        otherMagnet.snapped = true;
                     }
                 }
             }

@@ -28,18 +28,18 @@ public class UnitGetEndPoint : BasicActionTask {
             return TaskStatus.Failure;
         }
         if (this.endPointResult != null && !this.endPointResult.IsNone) {
-            Vector3 vector = this.unit.CachedAIPathAgent.GetPath().endPoint;
+            Vector3 endPoint = this.unit.CachedAIPathAgent.GetPath().endPoint;
             // Height is forced to 10, the ground level the rest of the unit code treats as land,
             // so the result is comparable with placed positions.
-            vector.y = 10f;
-            this.endPointResult.Value = vector;
+            endPoint.y = 10f;
+            this.endPointResult.Value = endPoint;
         }
         // The requested end point and the reachable end point are written separately; a shared
         // variable left unset is skipped.
         if (this.originalEndPointResult != null && !this.originalEndPointResult.IsNone) {
-            Vector3 vector2 = this.unit.CachedAIPathAgent.GetPath().originalEndPoint;
-            vector2.y = 10f;
-            this.originalEndPointResult.Value = vector2;
+            Vector3 originalEndPoint = this.unit.CachedAIPathAgent.GetPath().originalEndPoint;
+            originalEndPoint.y = 10f;
+            this.originalEndPointResult.Value = originalEndPoint;
         }
         return TaskStatus.Success;
     }

@@ -80,10 +80,10 @@ public class Wagon : Unit {
     /// </summary>
     protected override void Awake() {
         base.Awake();
-        Seeker component = this.axisTransform.GetComponent<Seeker>();
+        Seeker seeker = this.axisTransform.GetComponent<Seeker>();
         // Sets a penalty of 9000 for tag 1 so the seeker avoids those nodes but can still use
         // them.
-        component.tagPenalties[1] = 9000;
+        seeker.tagPenalties[1] = 9000;
         this.targetPosition = (SharedVector3)this.behaviorTree.GetVariable("targetPosition");
         SharedGameObject variable = (SharedGameObject)this.behaviorTree.GetVariable("wagonGameObject");
         variable.Value = this.wagonGameObject;
@@ -110,11 +110,11 @@ public class Wagon : Unit {
             }
         }
         if (this.moveToTransform.Value == null) {
-            GameObject gameObject1 = new GameObject();
-            gameObject1.transform.parent = Wagon.targetsTransform;
-            gameObject1.name = string.Concat(this.CachedTransform.parent.name, " target");
-            this.moveToTransform.Value = gameObject1.transform;
-            gameObject1.layer = 12;
+            GameObject target = new GameObject();
+            target.transform.parent = Wagon.targetsTransform;
+            target.name = string.Concat(this.CachedTransform.parent.name, " target");
+            this.moveToTransform.Value = target.transform;
+            target.layer = 12;
         }
     }
 
@@ -211,11 +211,11 @@ public class Wagon : Unit {
         AITickManager.RemoveTree(this.behaviorTree);
         // Puts the axis back at local (0, 0.6, 0) with a -90 yaw, so the next spawn starts from
         // the prefab's pose.
-        Vector3 vector3 = this.axisTransform.localPosition;
-        vector3.x = 0f;
-        vector3.y = 0.6f;
-        vector3.z = 0f;
-        this.axisTransform.localPosition = vector3;
+        Vector3 axisPosition = this.axisTransform.localPosition;
+        axisPosition.x = 0f;
+        axisPosition.y = 0.6f;
+        axisPosition.z = 0f;
+        this.axisTransform.localPosition = axisPosition;
         Vector3 eulerAngles = this.axisTransform.localRotation.eulerAngles;
         eulerAngles = new Vector3(0f, -90f, 0f);
         this.axisTransform.localRotation = Quaternion.Euler(eulerAngles);
