@@ -422,8 +422,6 @@ public class MapController : MonoBehaviour
 			newPoints.Clear();
 			Vector2 first = Vector2.zero;
 			bool isFirst = false;
-			if (g.mainEntity == null)
-				continue;
 			foreach (var v2 in g.mainEntity.BorderPoints)
 			{
 				var point = new Vector2(v2.x * scaleFactor.x, v2.y * scaleFactor.y) + borderOffset;
