@@ -232,9 +232,8 @@ public class GameParties : MonoBehaviour
 			lastIndianEvent = GameManager.InGameTimeGone;
 		}
 
-		// mainEntity must be non-null here; CheckPartyDeath also passes parties whose entity is
-		// null, and those would throw.
-		if (!p.mainEntity.IsDespawned)
+		// CheckPartyDeath also passes parties whose entity is already gone.
+		if (p.mainEntity != null && !p.mainEntity.IsDespawned)
 		{
 			p.mainEntity.Despawn();
 		}

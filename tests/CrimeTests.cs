@@ -189,6 +189,10 @@ public class CrimeTests
 		Assert.Empty(GameParties.Parties);
 		Assert.True(tribe.mainEntity.IsDespawned);
 		Assert.Equal(GameParties.Instance.partyDiedSpawnPause, GameParties.indianEventCooldown);
+		// A party whose camp is gone (as a save without it loads it) is removed at the check too.
+		GameParties.AddParty("Sioux", GamePartyType.Indian, 0.5f);
+		TestGame.FramesWhile(400, () => GameParties.Parties.Count > 0);
+		Assert.Empty(GameParties.Parties);
 		Program.Quit();
 
 		CrimeScene.Start("1234", tribes);
