@@ -40,6 +40,7 @@ public class TrainTrackGenerator : MonoBehaviour {
 
 	int trackCounter = 0;
 	int count = 0;
+	int startTries = 0;
 
 	float turnChance;
 
@@ -166,8 +167,8 @@ public class TrainTrackGenerator : MonoBehaviour {
 			}
 
 			// Tries a new random start while the sampled height is at or below 9.98, treated here
-			// as water.
-			if(terrain.SampleHeight(randomPosition) <= 9.98f) {
+			// as water; after 100 tries the track starts where the last one fell and bridges out.
+			if(terrain.SampleHeight(randomPosition) <= 9.98f && startTries++ < 100) {
 				Generate();
 				return;
 			}
@@ -469,6 +470,7 @@ public class TrainTrackGenerator : MonoBehaviour {
 		instance.shim = new Vector3(0, 0, 10);
 		instance.bend = Vector3.zero;
 		instance.trackCounter = 0;
+		instance.startTries = 0;
 		trackList.Clear();
 	}
 

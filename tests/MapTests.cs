@@ -20,6 +20,16 @@ public class MapTests
 		// MapTexture lowers each corner by one unit, so a cell's point is painted one row lower.
 		Assert.All(cells, c => Assert.Equal(BiomeProperties.Colors[c.biome], texture.GetPixel((int)c.point.x, (int)c.point.y - 1)));
 		string first = string.Join(" ", cells.Select(c => c.point));
+		// A terrain whose left and right edges are all under water still gets its track.
+		TerrainData data = Terrain.activeTerrain.terrainData;
+		float[,] heights = data.GetHeights(0, 0, data.heightmapResolution, data.heightmapResolution);
+		for (int z = 0; z < data.heightmapResolution; z++)
+		{
+			heights[z, 0] = heights[z, data.heightmapResolution - 1] = 0f;
+		}
+		data.SetHeights(0, 0, heights);
+		TrainTrackGenerator.GenerateTrack();
+		Assert.NotNull(TrainTrackGenerator.FirstTrack);
 		Program.Quit();
 
 		TestGame.NewGame("78");
