@@ -715,14 +715,13 @@ public class LoadSaveManager : BaseClass
                 var buildingEntity = natureObject.GetComponent<Building>();
                 buildingEntity.loaded = true;
                 reader.Read(buildingEntity.CachedTransform);
-                // Hotels from saves at version 48 or below are removed right after their transform
-                // is read.
+                reader.Read<Building>(ES2TypeManager.GetES2Type(buildingEntity.GetType()), buildingEntity);
+                // Hotels from saves at version 48 or below are removed once their data is read.
                 if (buildingEntity is Hotel && SaveGameGameVersion <= 48)
                 {
                     buildingEntity.Delete();
                     continue;
                 }
-                reader.Read<Building>(ES2TypeManager.GetES2Type(buildingEntity.GetType()), buildingEntity);
                 var buildingCellObject = ClusterManager2.FindCellObjectWithGameEntityId(buildingEntity.EntityId);
                 // A building without a cell object is still finalised through OnPlaced rather than
                 // dropped.
