@@ -420,9 +420,8 @@ public class GameWeather : BaseClass {
     [Inspect("IsGeneralsConfig")]
     public int HoursInGame {
         get {
-            // Hardcodes 24 hours, 3 days per month and 4 months per year; these are independent of
-            // numberOfDaysInMonth and numberOfMonthsInYear.
-            return hourCounter + ((dayCounter - 1) * 24) + ((monthCounter - 1) * 3 * 24) + ((yearCounter - 1) * 4 * 3 * 24);
+            // A month runs from day 1 to numberOfDaysInMonth - 1, as CalculateTimes counts it.
+            return hourCounter + ((dayCounter - 1) * 24) + ((monthCounter - 1) * (numberOfDaysInMonth - 1) * 24) + ((yearCounter - 1) * numberOfMonthsInYear * (numberOfDaysInMonth - 1) * 24);
         }
     }
 

@@ -162,8 +162,11 @@ public class WeatherTests : System.IDisposable
 			Assert.Equal(c.dayTime, w.dayTime);
 		}
 		SetClock(29, 4, 23.9f);
+		int hours = w.HoursInGame;
 		TestGame.Frames(10);
 		Assert.Equal((0, 1, 1, 2, GameWeather.Season.Spring), (w.hourCounter, w.dayCounter, w.monthCounter, w.yearCounter, w.season));
+		// The contracts' hours count on by one hour into the new year.
+		Assert.Equal(hours + 1, w.HoursInGame);
 	}
 
 	// A prop of the scene shown only in the given seasons: its SeasonFade and the object it shows.
