@@ -72,15 +72,15 @@ public static partial class Program
 	}
 
 	// The unit profile on its panel's animation (selecting a wagon opens it): the settler wagon's
-	// settle button, a transport wagon's four load places and its route's stop button, a selection's
-	// start and stop of its work.
+	// settle button, a transport wagon's four load places and its route's play, pause and stop
+	// buttons, a selection's start and stop of its work.
 	static void UnitProfile(GUIWindows windows, UIAtlas atlas)
 	{
 		windows.unitAnimation = windows.unitAnchor.AddComponent<Animation>();
 		UnitProfile profile = Blank(windows.unitAnchor.AddComponent<UnitProfile>(), atlas);
 		profile.slotPositions = Places(profile.transportWagonUI.transform, 4);
 		Buttons(profile, (Child(profile.settlerWagonUI.transform, "Settle"), "Settle"), (profile.wagonStopButton, "StopTransport"), (profile.startAIButton, "StartAI"),
-			(profile.stopAIButton, "StopAI"));
+			(profile.stopAIButton, "StopAI"), (profile.wagonPlayButton, "StartTransport"), (profile.wagonPauseButton, "PauseTransport"));
 	}
 
 	// The city overview (its tabs one radio group, the town's four trade slots as in the hall's

@@ -365,17 +365,16 @@ public class UnitProfile : MonoBehaviour
                         wagonPauseButton.SetActive(false);
                     }
 
-                    // Play shows while the route runs and pause while it doesn't. The button named
-                    // by the opposite action is the one shown.
+                    // Pause shows while the route runs and play while it doesn't.
                     if (w.Route != null && w.routeStarted)
-                    {
-                        wagonPlayButton.SetActive(true);
-                        wagonPauseButton.SetActive(false);
-                    }
-                    else if (w.Route != null && !w.routeStarted)
                     {
                         wagonPlayButton.SetActive(false);
                         wagonPauseButton.SetActive(true);
+                    }
+                    else if (w.Route != null && !w.routeStarted)
+                    {
+                        wagonPlayButton.SetActive(true);
+                        wagonPauseButton.SetActive(false);
                     }
 
                 }

@@ -212,6 +212,14 @@ public class ScreensTests
 		stop();
 		Assert.Empty(wagon.storage);
 		Assert.Equal(20f, farWarehouse.storage.Sum(s => s.Amount));
+		// The wagon's profile: pause shows while its route runs; paused, play shows.
+		Select(wagon);
+		TestGame.Frames(4);
+		Assert.True(UnitProfile.Instance.wagonPauseButton.activeSelf && !UnitProfile.Instance.wagonPlayButton.activeSelf);
+		UnitProfile.Instance.wagonPauseButton.SendMessage("OnClick");
+		TestGame.Frames(4);
+		Assert.False(wagon.routeStarted);
+		Assert.True(UnitProfile.Instance.wagonPlayButton.activeSelf && !UnitProfile.Instance.wagonPauseButton.activeSelf);
 		TestGame.End();
 	}
 
