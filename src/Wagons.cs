@@ -58,9 +58,9 @@ public class ES2UserType_SettlerWagon : ES2UserType_Wagon
 
     public override object Read(ES2Reader reader)
     {
-        TraderWagon traderWagon = ES2Type.GetOrCreate<TraderWagon>();
-        this.Read(reader, traderWagon);
-        return traderWagon;
+        SettlerWagon settlerWagon = ES2Type.GetOrCreate<SettlerWagon>();
+        this.Read(reader, settlerWagon);
+        return settlerWagon;
     }
 }
 
