@@ -157,8 +157,8 @@ public class CropField : Building {
 				
 				if(wp.workStep >= 3600 && wp.loadStep >= 1  && wp.loadStep <= 5)
 				{
-					cropTiles[wp.positionTransform].SetCropLevel(wp.loadStep);
 					wp.loadStep++;
+					cropTiles[wp.positionTransform].SetCropLevel(wp.loadStep);
 					wp.workStep = 0;
 				}
 			}

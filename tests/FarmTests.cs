@@ -170,7 +170,11 @@ public class FarmTests
 		Assert.All(field.workPositions, wp => Assert.Equal(1, wp.loadStep));
 		Assert.All(field.cropTiles.Values, t => Assert.Equal(CropType.Corn, t.cropType));
 		Assert.True(field.cropTiles.Values.First().cropLevels[1].cropLevel[0].gameObject.activeSelf);
-		TestGame.Frames(5 * 3600 / 10);
+		// Each stage grown shows at once.
+		TestGame.Frames(3600 / 10);
+		Assert.All(field.workPositions, wp => Assert.Equal(2, wp.loadStep));
+		Assert.True(field.cropTiles.Values.First().cropLevels[1].cropLevel[1].gameObject.activeSelf);
+		TestGame.Frames(4 * 3600 / 10);
 		Assert.All(field.workPositions, wp => Assert.Equal(6, wp.loadStep));
 		Assert.True(field.cropTiles.Values.First().cropLevels[1].cropLevel[4].gameObject.activeSelf);
 
