@@ -29,6 +29,8 @@ public class CreatureRotateTo : BasicActionTask
 
 	private Quaternion lastQuaternion;
 
+	private Quaternion targetRotation;
+
 	/// <summary>
 	/// Caches the human, its animator and, if mounted-capable, the horse animator; the horse
 	/// animator stays null when the human has no horse.
@@ -38,11 +40,11 @@ public class CreatureRotateTo : BasicActionTask
 		this.human = (Human)this.humanObject.Value;
 		this.humanAnimator = this.human.CachedAnimator;
 		this.horseAnimator = ((!(this.human.horse != null)) ? null : this.human.horse.CachedAnimator);
-		// Turns the target a half turn about the up axis, writing the flipped value back into the
-		// shared variable itself.
+		// Turns the target a half turn about the up axis, leaving the shared variable as it is.
+		this.targetRotation = this.rotation.Value;
 		if (this.negativeRotation.Value)
 		{
-			this.rotation.Value = Quaternion.Euler(this.rotation.Value.eulerAngles + 180f * Vector3.up);
+			this.targetRotation = Quaternion.Euler(this.rotation.Value.eulerAngles + 180f * Vector3.up);
 		}
 		this.lastQuaternion = Quaternion.identity;
 	}
@@ -51,7 +53,7 @@ public class CreatureRotateTo : BasicActionTask
 	{
 		// Finishes when the rotation stopped changing since the last tick or is within 0.06
 		// degrees; the first tick never stalls because lastQuaternion starts as identity.
-		if (this.lastQuaternion == this.human.CachedTransform.rotation || Quaternion.Angle(this.human.CachedTransform.rotation, this.rotation.Value) <= 0.06f)
+		if (this.lastQuaternion == this.human.CachedTransform.rotation || Quaternion.Angle(this.human.CachedTransform.rotation, this.targetRotation) <= 0.06f)
 		{
 			if (!this.noAnimation.Value)
 			{
@@ -64,7 +66,7 @@ public class CreatureRotateTo : BasicActionTask
 			}
 			this.human.status = HumanStatus.Idle;
 			// Snaps to the exact target so the small leftover angle does not remain.
-			this.human.CachedTransform.rotation = this.rotation.Value;
+			this.human.CachedTransform.rotation = this.targetRotation;
 			return TaskStatus.Success;
 		}
 		if (!this.noAnimation.Value)
@@ -86,7 +88,7 @@ public class CreatureRotateTo : BasicActionTask
 		// Degrees per frame scale with rotationSpeed times 40; at speed 1 and 60 frames per second
 		// that is about 0.67 degrees per frame.
 		float maxDegrees = this.rotationSpeed.Value * 40f * Time.deltaTime;
-		this.human.CachedTransform.rotation = Quaternion.RotateTowards(this.human.CachedTransform.rotation, this.rotation.Value, maxDegrees);
+		this.human.CachedTransform.rotation = Quaternion.RotateTowards(this.human.CachedTransform.rotation, this.targetRotation, maxDegrees);
 		return TaskStatus.Running;
 	}
 

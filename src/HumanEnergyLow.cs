@@ -2,7 +2,7 @@ using BehaviorDesigner.Runtime.Tasks;
 using BehaviorDesigner.Runtime;
 
 /// <summary>
-/// Succeeds only when the energy level is 1 or more.
+/// Succeeds only when the energy level is below 1.
 /// </summary>
 [TaskCategory("HoW")]
 [TaskDescription("Returns Success if energy is low.")]
@@ -19,9 +19,9 @@ public class HumanEnergyLow : BasicConditionalTask
 	public override TaskStatus TaskUpdate()
 	{
 		if(1f > energyLevel.Value)
-			return TaskStatus.Failure;
+			return TaskStatus.Success;
 		
-		return TaskStatus.Success;	
+		return TaskStatus.Failure;	
 	}
 
 	public override void OnReset()

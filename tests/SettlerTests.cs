@@ -390,6 +390,27 @@ public class SettlerTests
 		TestGame.Frames(4);
 		Assert.Equal(0f, human.Hunger);
 		Assert.Equal(0f, human.Health);
+		// Its energy below 1 is low.
+		Assert.Equal(TaskStatus.Success, TestGame.Run(new HumanEnergyLow { energyLevel = new SharedFloat { Value = 0.5f } }));
+		TestGame.End();
+	}
+
+	// The CreatureRotateTo task with negativeRotation turns a settler away from the given rotation,
+	// each time that it runs again, and leaves the given rotation as it is.
+	[Fact]
+	public void ASettlerTurnsAwayFromTheRotationEachTime()
+	{
+		SettlerScene.Found("1234");
+		Human human = WorldEventHandler.Instance.Humans.Get()[0];
+		SharedQuaternion rotation = new SharedQuaternion { Value = Quaternion.Euler(0f, 90f, 0f) };
+		SettlerScene.Tree(human.gameObject, true, new CreatureRotateTo { humanObject = new SharedObject { Value = human }, rotation = rotation,
+			rotationSpeed = new SharedFloat { Value = 1000f }, noAnimation = new SharedBool { Value = true }, negativeRotation = new SharedBool { Value = true } });
+		for (int i = 0; i < 4; i++)
+		{
+			TestGame.Frames(1);
+			Assert.Equal(Quaternion.Euler(0f, 90f, 0f), rotation.Value);
+			Assert.InRange(Quaternion.Angle(Quaternion.Euler(0f, 270f, 0f), human.CachedTransform.rotation), 0f, 0.1f);
+		}
 		TestGame.End();
 	}
 
